@@ -1,0 +1,513 @@
+using System;
+
+namespace Rebex.Security.Cryptography.Pkcs
+{
+	public class PublicKeyInfo : PkcsBase, pelletro.hstaz
+	{
+		#region private members
+
+		[NonSerialized]
+		AlgorithmIdentifier algorithm;
+		[NonSerialized]
+		AlgorithmIdentifier algorithmCached;
+		[NonSerialized]
+		pelletro.xuply publicKey;
+		[NonSerialized]
+		bool frozen;
+
+		#endregion
+
+		#region public interface
+
+		public PublicKeyInfo()
+		{
+			publicKey = new pelletro.xuply();
+		}
+
+		PublicKeyInfo(pelletro.cbhav rsaPublicKey)
+		{
+			publicKey = new pelletro.xuply();
+			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.ishpm().thsbg());
+			publicKey = new pelletro.xuply(pelletro.jwxzq.ihnrw(rsaPublicKey), 0);
+		}
+
+		public PublicKeyInfo(System.Security.Cryptography.DSAParameters parameters)
+		{
+			publicKey = new pelletro.xuply();
+			pelletro.rejcn p = new pelletro.rejcn(parameters.P, false);
+			pelletro.rejcn q = new pelletro.rejcn(parameters.Q, false);
+			pelletro.rejcn g = new pelletro.rejcn(parameters.G, false);
+			pelletro.rejcn y = new pelletro.rejcn(parameters.Y, false);
+
+			pelletro.bfzzk dsaParams = new pelletro.bfzzk(p, q, g);
+			
+			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.dsaWithSHA1), pelletro.jwxzq.ihnrw(dsaParams));
+			publicKey = new pelletro.xuply(pelletro.jwxzq.ihnrw(y), 0);		
+		}
+
+		internal PublicKeyInfo(pelletro.fjddw parameters)
+		{
+			publicKey = new pelletro.xuply();
+			string curveName = pelletro.efkux.wjxnt(parameters.kkhsi);
+			// Only named curves can be encoded. Parameters whose curve cannot be named are
+			// rejected.
+			if (curveName == null)
+				throw new System.Security.Cryptography.CryptographicException("Unknown Elliptic Curve");
+
+			byte[] publicKeyQ = pelletro.qwqca.oknzw(parameters, curveName);
+
+			algorithm = AlgorithmIdentifier.kdflt((ObjectIdentifier)OID.ECPublicKey, (ObjectIdentifier)curveName);
+			publicKey = new pelletro.xuply(publicKeyQ, 0);
+		}
+
+		internal PublicKeyInfo(AlgorithmIdentifier algorithm, byte[] publicKey)
+		{
+			this.publicKey = new pelletro.xuply();
+			this.algorithm = algorithm;
+			this.publicKey = new pelletro.xuply(publicKey, 0);
+		}
+
+		internal PublicKeyInfo(AlgorithmIdentifier algorithm, pelletro.xuply publicKey)
+		{
+			this.publicKey = new pelletro.xuply();
+			this.algorithm = algorithm;
+			this.publicKey = publicKey;
+		}
+
+		void CheckMembers()
+		{
+			// Every accessor calls this first. An instance made with the default constructor has
+			// no algorithm, so the accessors throw until Load succeeds.
+			if (algorithm == null || publicKey == null)
+				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105768 ^ 0x1A1DA));
+		}
+
+		/// <summary>
+		/// Gets key algorithm.
+		/// </summary>
+
+		public AlgorithmIdentifier KeyAlgorithm
+		{
+			get
+			{
+				if (algorithm != null)
+				{
+					// Computed once and reused until Load clears the cache.
+					if (algorithmCached == null)
+						algorithmCached = algorithm.ajolm();
+
+					return algorithmCached;
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Gets the public key as an array of bytes.
+		/// </summary>
+
+		public byte[] ToBytes()
+		{
+			CheckMembers();
+			// Returns a copy, so changes made by the caller do not reach the stored key bits.
+			return (byte[])publicKey.wttkf.Clone();
+		}
+
+		[Obsolete("The GetPublicKey method has been deprecated. Please use ToBytes() method instead.", false)]
+		[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+		[pelletro.fjudq(false)]
+		public byte[] GetPublicKey()
+		{
+			return this.ToBytes(); 
+		}
+		/// <summary>
+		/// Encodes the object for transport.
+		/// </summary>
+
+		public byte[] Encode()
+		{
+			return pelletro.jwxzq.ihnrw(this);
+		}
+
+		/// <summary>
+		/// Gets DSA parameters.
+		/// </summary>
+
+		public System.Security.Cryptography.DSAParameters GetDSAParameters()
+		{
+			System.Security.Cryptography.DSAParameters parameters;
+			CheckMembers();
+			// Only the dsaWithSHA1 OID is accepted as DSA, the same OID the DSA constructor
+			// writes.
+			if (algorithm.Oid.Value != OID.dsaWithSHA1)
+			{
+				throw new System.Security.Cryptography.CryptographicException("Public key is not of DSA type.");
+			}
+
+			// P, Q and G come from the algorithm parameters. Y comes from the key bits and must be
+			// set before the parameters are passed on.
+			parameters = algorithm.qhjpg();
+
+			pelletro.rejcn publicKeyDer = new pelletro.rejcn();
+			pelletro.mcuqp.wrglr(publicKeyDer, publicKey.wttkf);
+			parameters.Y = publicKeyDer.vbmxb;
+
+			parameters = Rebex.Security.Cryptography.DSAManaged.uzrxz(parameters);
+			return parameters;
+		}
+
+		/// <summary>
+		/// Gets RSA parameters.
+		/// </summary>
+
+		public System.Security.Cryptography.RSAParameters GetRSAParameters()		
+		{
+			CheckMembers();
+			if (algorithm.Oid.Value != OID.rsaEncryption)
+			{
+				throw new System.Security.Cryptography.CryptographicException("Public key is not of RSA type.");
+			}
+
+			pelletro.cbhav parameters = new pelletro.cbhav();
+			pelletro.mcuqp.wrglr(parameters, publicKey.wttkf);
+			return parameters.eohaj();
+		}
+
+		internal pelletro.fjddw GetEllipticCurveParameters()
+		{
+			byte[] key;
+			pelletro.fjddw result;
+
+			CheckMembers();
+
+			switch (algorithm.udljw())
+			{
+				case AsymmetricKeyAlgorithmId.ECDsa:
+				case AsymmetricKeyAlgorithmId.ECDH:					
+					// This scheme OID is refused even though it maps to ECDsa or ECDH.
+					if (algorithm.Oid.Value == OID.dHSinglePassStdDHsha256kdfScheme)
+						throw new System.Security.Cryptography.CryptographicException("Unsupported scheme OID: ");
+
+					key = publicKey.wttkf;
+					result = pelletro.qwqca.vrdfw(key);
+					// The curve is taken from the algorithm identifier, not from the key bits.
+					result.kkhsi = pelletro.efkux.keoeq(algorithm);
+					return result;
+					
+				default:
+					throw new System.Security.Cryptography.CryptographicException("Invalid key algorithm.");
+			}
+		}
+
+		/// <summary>
+		/// Gets key size.
+		/// </summary>
+		public int GetKeySize()
+		{
+			byte[] key;
+			System.Security.Cryptography.RSAParameters rsaParam;
+			System.Security.Cryptography.DSAParameters dsaParam;
+			string curveName;
+
+			CheckMembers();
+
+			// RSA size comes from the modulus and DSA size from P. Any other OID is treated as an
+			// elliptic curve and sized by curve name, so an unrecognised curve throws.
+			if (algorithm.Oid.Value == OID.rsaEncryption)
+			{
+				rsaParam = GetRSAParameters();
+				key = rsaParam.Modulus;
+				return pelletro.ydeon.ackbu(key).jshbw();
+			}
+
+			if (algorithm.Oid.Value == OID.dsaWithSHA1)
+			{
+				dsaParam = GetDSAParameters();
+				key = dsaParam.P;
+				return pelletro.ydeon.ackbu(key).jshbw();
+			}
+
+			//ECC key
+			curveName = pelletro.efkux.kusta(algorithm);
+			if (curveName == null)
+				throw new System.Security.Cryptography.CryptographicException("Unknown Elliptic Curve");
+
+			return pelletro.efkux.bpdjz(curveName);
+		}
+
+		/// <summary>
+		/// Gets key algorithm.
+		/// </summary>
+		public Rebex.Security.Certificates.KeyAlgorithm GetKeyAlgorithm()
+		{
+			CheckMembers();
+			return algorithm.mnvat();
+		}
+
+		internal string GetKeyAlgorithmName()
+		{
+			CheckMembers();
+
+			AsymmetricKeyAlgorithmId algo = algorithm.udljw();
+			int keySize;
+
+			switch (algo)
+			{
+				case AsymmetricKeyAlgorithmId.RSA:
+					byte[] mod = GetRSAParameters().Modulus;
+					keySize = pelletro.ydeon.ackbu(mod).jshbw();
+					return pelletro.efkux.izikw(algo, null, keySize, true);
+
+				case AsymmetricKeyAlgorithmId.DSA:
+					byte[] p = GetDSAParameters().P;
+					int p_len = pelletro.ydeon.ackbu(p).jshbw();
+					return pelletro.efkux.izikw(algo, null, p_len, true);
+
+				case AsymmetricKeyAlgorithmId.ECDsa:
+				case AsymmetricKeyAlgorithmId.ECDH:
+					string curveName = pelletro.efkux.kusta(algorithm);
+					// Unlike GetKeySize, an unrecognised curve yields a name instead of an
+					// exception.
+					if (curveName == null)
+						curveName = "unknown";
+
+					return pelletro.efkux.izikw(algo, curveName, 0, true);
+
+				case AsymmetricKeyAlgorithmId.EdDsa:
+					return Rebex.Security.Certificates.KeyAlgorithm.EdDsa.ToString();
+
+				default:
+					throw new System.Security.Cryptography.CryptographicException();
+			}
+		}
+
+		#endregion
+
+		#region ICerbyEncodable Members
+		void pelletro.hstaz.bxtxk(pelletro.zsayt iaccp, bool explicitly, int tag)
+		{
+			pelletro.mcuqp.vcwsj(pelletro.zsayt.yckxh, iaccp, explicitly);
+		}
+		/// <summary>
+		/// Tag 0 decodes into a fresh algorithm identifier and tag 1 into fresh key bits. Any other
+		/// tag returns null.
+		/// </summary>
+		pelletro.hstaz pelletro.hstaz.eymtp(pelletro.zsayt iaccp, bool explicitly, int tag)
+		{
+			switch (tag)
+			{
+				case 0:
+					algorithm = new AlgorithmIdentifier();
+					return algorithm;
+				case 1:
+					publicKey = new pelletro.xuply();
+					return publicKey;
+
+				default:
+					return null;
+			}
+		}
+
+		void pelletro.hstaz.opjoi(byte[] buffer, int offset, int length)
+		{
+			//nothing to do
+		}
+		/// <summary>
+		/// Runs after decoding, so a structure missing either element fails here.
+		/// </summary>
+		void pelletro.hstaz.yoyxo()
+		{
+			if (algorithm == null)
+				throw new System.Security.Cryptography.CryptographicException("AlgorithmIdentifier not set");
+
+			if (publicKey == null)
+				throw new System.Security.Cryptography.CryptographicException("PublicKey not set");
+		}
+		void pelletro.hstaz.qpxke(pelletro.jwxzq instance)
+		{
+			CheckMembers();
+
+			// Algorithm first, then key bits, matching tags 0 and 1 in decoding.
+			instance.uehbr(new pelletro.hstaz[] { algorithm, publicKey });
+		}
+		#endregion
+
+		#region IPemEncodedObject Members
+
+		/// <summary>
+		/// Saves the PublicKeyInfo in PEM format.
+		/// </summary>
+		/// <param name="output"><see cref="System.IO.Stream"/> where the PublicKeyInfo is to be saved.</param>
+		/// <exception cref="System.ArgumentNullException"><paramref name="output"/> is a null reference.</exception>
+		public void Save(System.IO.Stream output)
+		{
+			if (output == null)
+				throw new System.ArgumentNullException("output");
+
+			byte[] data = pelletro.jwxzq.ihnrw(this);
+
+			System.Text.StringBuilder pemEncoded = new System.Text.StringBuilder();
+			pelletro.kfdbl.uscok(pemEncoded, "-----BEGIN KEY-----\r\n", "-----BEGIN KEY-----\r\n");
+
+			int line = 0;
+			while (line < data.Length)
+			{
+				// Each 48-byte chunk becomes 64 Base64 characters. Min trims the last chunk: a
+				// 100-byte encoding is written as chunks of 48, 48 and 4 bytes.
+				string offset = System.Convert.ToBase64String(data, line, System.Math.Min(48, data.Length - line));
+				pelletro.kfdbl.uscok(pemEncoded, offset, offset);
+				line += 48;
+			}
+
+			pelletro.kfdbl.uscok(pemEncoded, "\r\n-----END KEY-----\r\n", "\r\n-----END KEY-----\r\n");
+
+			data = EncodingTools.ASCII.GetBytes(pemEncoded.ToString());
+
+			output.Write(data, 0, data.Length);
+		}
+
+		/// <summary>
+		/// Saves the PublicKeyInfo in PEM format.
+		/// </summary>
+		/// <param name="fileName">Path to the file where the PublicKeyInfo is to be saved.</param>
+		/// <exception cref="System.ArgumentNullException"><paramref name="fileName"/> is a null reference.</exception>
+		public void Save(string fileName)
+		{
+			if (fileName == null)
+				throw new System.ArgumentNullException("fileName");
+
+			System.IO.Stream output = pelletro.gwytt.iqpge(fileName);
+			try
+			{
+				Save(output);
+			}
+			finally
+			{
+				// The stream is disposed even when Save throws.
+				if (output != null)
+					output.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Loads the PublicKeyInfo from a PEM format.
+		/// </summary>
+		/// <param name="input"><see cref="System.IO.Stream"/> from where the PublicKeyInfo is to be loaded.</param>
+		/// <exception cref="System.ArgumentNullException"><paramref name="input"/> is a null reference.</exception>
+		public void Load(System.IO.Stream input)
+		{
+			if (input == null)
+				throw new System.ArgumentNullException("input");
+
+			// Once Freeze has been called, loading is refused. Saving and the accessors still
+			// work.
+			if (frozen)
+				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105814 ^ 0x1A1EA));
+
+			// The buffer holds 64 * 511 = 32704 bytes and is filled by this single Read call. The
+			// caller's stream is closed here, so it cannot be used after Load.
+			byte[] derEncoded = new byte[64 * 511];
+			int buffLength = input.Read(derEncoded, 0, derEncoded.Length);
+			input.Close();
+
+			//it wouldn't fit --> it's not a key
+			if (buffLength >= 64 * 511) //0x7FFF
+				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(106166 ^ 0x1A2CA));
+
+			if (buffLength == 0)
+				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105874 ^ 0x1A1F2));
+
+			PrivateKeyInfo.cidua keyFormat;
+			string thumb;
+			Rebex.Security.Certificates.KeyAlgorithm keyType;
+			PublicKeyInfo loadedObj;
+
+			if (derEncoded[0] != 0x30)
+			{
+				// not a DER SEQUENCE
+				// try to decode PEM
+				derEncoded = PrivateKeyInfo.jtgms(derEncoded, buffLength, out keyFormat, out keyType, out thumb);
+				// After PEM decoding, buffLength must follow the decoded bytes, because all later
+				// parsing reads only buffLength bytes.
+				buffLength = derEncoded.Length;
+			}
+			else
+			{
+				if (!pelletro.hhyeo.afbhp(derEncoded, buffLength, out keyFormat, out keyType, out thumb))
+					throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(110912 ^ 0x1AF88));
+			}
+
+
+			// The fields of this object are assigned only after parsing succeeds. Any exception
+			// thrown before that leaves the previously loaded key in place.
+			switch (keyFormat)
+			{
+				case PrivateKeyInfo.cidua.uphdz:
+					loadedObj = new PublicKeyInfo();
+					pelletro.mcuqp.ftfyq(loadedObj, derEncoded, 0, buffLength);
+					break;
+
+				case PrivateKeyInfo.cidua.bhnur:
+					switch (keyType)
+					{
+						case Rebex.Security.Certificates.KeyAlgorithm.RSA:
+							pelletro.cbhav rsaPublicKey = new pelletro.cbhav();
+							pelletro.mcuqp.ftfyq(rsaPublicKey, derEncoded, 0, buffLength);
+							loadedObj = new PublicKeyInfo(rsaPublicKey);
+							break;
+
+						default:
+							throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(106226 ^ 0x1A302));
+					}
+					break;
+
+				default:
+					throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105874 ^ 0x1A1F2));
+			}
+
+			// fix the object (required for subsequent re-save)
+			if (loadedObj.algorithm.Oid.Value == OID.rsaEncryption)
+				algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), (byte[])null);
+			else
+				algorithm = loadedObj.algorithm;
+
+	        // Without this reset, KeyAlgorithm would keep returning the value cached for the key
+	        // that was loaded before.
+	        algorithmCached = null;
+
+			publicKey = loadedObj.publicKey;
+		}
+
+		/// <summary>
+		/// Loads the PublicKeyInfo from a PEM file.
+		/// </summary>
+		/// <param name="fileName">PEM file from which to load the PublicKeyInfo.</param>
+		/// <exception cref="System.ArgumentNullException"><paramref name="fileName"/> is a null reference.</exception>
+		public void Load(string fileName)
+		{
+			if (fileName == null)
+				throw new System.ArgumentNullException("fileName");
+
+			System.IO.Stream input = pelletro.gwytt.nwzea(fileName);
+			try
+			{
+				Load(input);
+			}
+			finally
+			{
+				// The stream is disposed even when Load throws, including the refusal of a frozen
+				// instance.
+				if (input != null)
+					input.Dispose();
+			}
+		}
+
+		internal void Freeze()
+		{
+			frozen = true;
+		}
+
+		#endregion
+
+	}
+}

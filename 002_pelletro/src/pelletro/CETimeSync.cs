@@ -1,0 +1,892 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace pelletro
+{
+    /// <summary>
+    /// Cancellation source: callbacks registered before Cancel run once when it is called, and
+    /// callbacks registered afterwards run at once on the registering thread.
+    /// </summary>
+    internal class CancellationSource : IDisposable
+    {
+        private static readonly List<aftla> CanceledSentinel;
+        private List<aftla> registrations;
+        /// <summary>
+        /// Volatile so RegisterCore on another thread sees a Cancel without taking a lock.
+        /// </summary>
+        private volatile bool cancellationRequested;
+        private bool disposed;
+        private IEnumerable<aftla> linkedRegistrations;
+
+        public CancellationSource()
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            disposed = false;
+            linkedRegistrations = Enumerable.Empty<aftla>();
+        }
+
+        public bool IsCancellationRequested
+        {
+            get
+            {
+                return cancellationRequested;
+            }
+        }
+
+        public cmpye Token
+        {
+            get
+            {
+                ThrowIfDisposed();
+                // Each call wraps this source in a new token. It throws once the source is
+                // disposed.
+                return new cmpye(this);
+            }
+        }
+
+        public void Cancel()
+        {
+            Cancel(false);
+        }
+
+        public void Cancel(bool throwOnFirstException)
+        {
+            ThrowIfDisposed();
+            // The flag is set before callbacks run, so a concurrent RegisterCore sees it and runs
+            // its callback itself.
+            cancellationRequested = true;
+            ExecuteCallbacks(throwOnFirstException);
+        }
+
+        public void Dispose()
+        {
+            if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3024))
+            {
+                if (disposed)
+                {
+                    return;
+                }
+
+                IEnumerable<aftla> linked = linkedRegistrations;
+                linkedRegistrations = Enumerable.Empty<aftla>();
+                foreach (aftla registration in linked)
+                {
+                    registration.Dispose();
+                }
+
+                List<aftla> list = registrations;
+                // The sentinel is static and shared by every source, so it is never locked or
+                // cleared here.
+                if (list != null && !object.ReferenceEquals(list, CanceledSentinel))
+                {
+                    lock (list)
+                    {
+                        list.Clear();
+                    }
+                }
+
+                disposed = true;
+            }
+        }
+
+        public static CancellationSource CreateLinked(params cmpye[] tokens)
+        {
+            // A null or empty token array is rejected.
+            if (tokens == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117702));
+            }
+
+            if (tokens.Length == 0)
+            {
+                throw new ArgumentException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117702));
+            }
+
+            CancellationSource linked = new CancellationSource();
+            // ToArray registers with every token now, because Select alone is lazy. The array is
+            // kept so Dispose can dispose those registrations. Cancelling any token cancels the
+            // linked source.
+            linked.linkedRegistrations = tokens.Select(token => token.tlckz(new Action<object>(CancelLinked), linked)).ToArray();
+            return linked;
+        }
+
+        internal aftla Register(Action callback)
+        {
+            return RegisterCore(callback, null, null);
+        }
+
+        internal aftla Register(Action<object> callback, object state)
+        {
+            return RegisterCore(null, callback, state);
+        }
+
+        internal void Unregister(aftla registration)
+        {
+            // CompareExchange with null as both value and comparand is an atomic read that never
+            // changes the field.
+            List<aftla> list = Interlocked.CompareExchange<List<aftla>>(ref registrations, null, null);
+            if (list != null && !object.ReferenceEquals(list, CanceledSentinel))
+            {
+                lock (list)
+                {
+                    list.Remove(registration);
+                }
+            }
+        }
+
+        private aftla RegisterCore(Action callback, Action<object> stateCallback, object state)
+        {
+            if (cancellationRequested)
+            {
+                InvokeCallback(callback, stateCallback, state);
+                // A default registration means the callback already ran inline and there is
+                // nothing to unregister.
+                return default(aftla);
+            }
+
+            if (registrations == null)
+            {
+                // CompareExchange lets only one of two racing threads install a list. The read
+                // below picks up whichever won.
+                Interlocked.CompareExchange<List<aftla>>(ref registrations, new List<aftla>(), null);
+            }
+
+            List<aftla> list = Interlocked.CompareExchange<List<aftla>>(ref registrations, null, null);
+            if (object.ReferenceEquals(list, CanceledSentinel))
+            {
+                InvokeCallback(callback, stateCallback, state);
+                return default(aftla);
+            }
+
+            aftla registration = callback != null ? new aftla(callback, this) : new aftla(stateCallback, state, this);
+            lock (list)
+            {
+                list.Add(registration);
+            }
+
+            // Cancel may have swapped the list between the sentinel check and the Add. If the
+            // entry is still in the list, ExecuteCallbacks missed it, so it is removed and run
+            // here. If it is gone, ExecuteCallbacks took it and runs it. Either way the callback
+            // runs once.
+            if (cancellationRequested)
+            {
+                bool removed = false;
+                lock (list)
+                {
+                    if (list.Contains(registration))
+                    {
+                        list.Remove(registration);
+                        removed = true;
+                    }
+                }
+
+                if (removed)
+                {
+                    registration.Dispose();
+                    InvokeCallback(callback, stateCallback, state);
+                    return default(aftla);
+                }
+            }
+
+            return registration;
+        }
+
+        private static void InvokeCallback(Action callback, Action<object> stateCallback, object state)
+        {
+            if (callback != null)
+            {
+                callback();
+                return;
+            }
+
+            stateCallback(state);
+        }
+
+        private void ExecuteCallbacks(bool throwOnFirstException)
+        {
+            if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3028))
+            {
+                List<aftla> current = registrations;
+                List<aftla> previous;
+                do
+                {
+                    previous = current;
+                    // Swap the live list for the shared sentinel atomically, retrying if another
+                    // thread changed the field meanwhile. Afterwards RegisterCore runs new
+                    // callbacks inline and Unregister ignores the field, so the old list is only
+                    // reachable through previous.
+                    current = Interlocked.CompareExchange<List<aftla>>(ref registrations, CanceledSentinel, previous);
+                }
+                while (!object.ReferenceEquals(current, previous));
+
+                // Null means nothing was ever registered. The sentinel means an earlier Cancel
+                // already ran the callbacks, so a repeat Cancel runs none.
+                if (previous == null || object.ReferenceEquals(previous, CanceledSentinel))
+                {
+                    return;
+                }
+
+                aftla[] pending;
+                lock (previous)
+                {
+                    if (previous.Count == 0)
+                    {
+                        return;
+                    }
+
+                    // Copy and clear under the lock, then run the callbacks outside it, so a
+                    // callback that registers or unregisters does not block on this list.
+                    pending = previous.ToArray();
+                    previous.Clear();
+                }
+
+                List<Exception> errors = null;
+                foreach (aftla registration in pending)
+                {
+                    try
+                    {
+                        registration.qvwqq();
+                    }
+                    catch (Exception ex)
+                    {
+                        // With throwOnFirstException the remaining callbacks in pending are
+                        // skipped. The list was already cleared, so they never run.
+                        if (throwOnFirstException)
+                        {
+                            throw;
+                        }
+
+                        if (errors == null)
+                        {
+                            errors = new List<Exception>();
+                        }
+
+                        errors.Add(ex);
+                    }
+                }
+
+                if (errors != null)
+                {
+                    // Thrown only after every callback has had its turn, carrying all collected
+                    // exceptions.
+                    throw new wcanu((IEnumerable<Exception>)errors);
+                }
+            }
+        }
+
+        private void ThrowIfDisposed()
+        {
+            if (disposed)
+            {
+                throw new ObjectDisposedException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117718));
+            }
+        }
+
+        private static void CancelLinked(object state)
+        {
+            ((CancellationSource)state).Cancel();
+        }
+
+        static CancellationSource()
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            CanceledSentinel = new List<aftla>();
+        }
+    }
+
+    /// <summary>
+    /// Work item with a forward-only status and continuations that are queued when it reaches a
+    /// final status. The work runs on the background pool.
+    /// </summary>
+    internal class WorkTask : IAsyncResult
+    {
+        private static readonly Action<WorkTask, wcanu> ExceptionSetter;
+        private static readonly WaitCallback ExecuteCallback;
+        private static int lastId;
+        protected readonly object SyncRoot;
+        private Action simpleAction;
+        private Action<object> stateAction;
+        private Action<WorkTask, object> continuationAction;
+        private List<WorkTask> continuations;
+        private ManualResetEvent completedEvent;
+        private sntnq status;
+        private int id;
+        private wcanu error;
+        private object state;
+        private ActionKind kind;
+        private WorkTask antecedent;
+
+        public WorkTask(Action action)
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            SyncRoot = new object();
+            AssignId();
+            InitAction(action);
+        }
+
+        public WorkTask(Action<WorkTask, object> action, object state)
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            SyncRoot = new object();
+            AssignId();
+            InitContinuationAction(action, state);
+        }
+
+        public WorkTask(Action<object> action, object state)
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            SyncRoot = new object();
+            AssignId();
+            InitStateAction(action, state);
+        }
+
+        internal WorkTask(sntnq status)
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            SyncRoot = new object();
+            AssignId();
+            this.status = status;
+        }
+
+        public object State
+        {
+            get
+            {
+                return state;
+            }
+
+            protected set
+            {
+                state = value;
+            }
+        }
+
+        public sntnq Status
+        {
+            get
+            {
+                return status;
+            }
+        }
+
+        public int Id
+        {
+            get
+            {
+                return id;
+            }
+        }
+
+        public wcanu Error
+        {
+            get
+            {
+                return error;
+            }
+        }
+
+        protected ActionKind Kind
+        {
+            get
+            {
+                return kind;
+            }
+
+            set
+            {
+                kind = value;
+            }
+        }
+
+        public bool IsCompleted
+        {
+            get
+            {
+                return IsFinalStatus(Status);
+            }
+        }
+
+        public bool IsCanceled
+        {
+            get
+            {
+                return Status == sntnq.simfi;
+            }
+        }
+
+        public bool IsFaulted
+        {
+            get
+            {
+                return Status == sntnq.xwtdx;
+            }
+        }
+
+        WaitHandle IAsyncResult.AsyncWaitHandle
+        {
+            get
+            {
+                return GetWaitHandle();
+            }
+        }
+
+        object IAsyncResult.AsyncState
+        {
+            get
+            {
+                return State;
+            }
+        }
+
+        bool IAsyncResult.CompletedSynchronously
+        {
+            get
+            {
+                // Work always runs on the pool, never on the caller's thread.
+                return false;
+            }
+        }
+
+        private WorkTask Antecedent
+        {
+            get
+            {
+                return antecedent;
+            }
+
+            set
+            {
+                antecedent = value;
+            }
+        }
+
+        public void Start()
+        {
+            lock (SyncRoot)
+            {
+                MarkPending();
+                MarkScheduledAndQueue();
+            }
+        }
+
+        public WorkTask ContinueWith(Action<WorkTask> continuation)
+        {
+            if (continuation == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
+            }
+
+            // The closure captures this, so the continuation receives the antecedent.
+            WorkTask task = new WorkTask(() => continuation(this));
+            AddContinuation(task);
+            return task;
+        }
+
+        public WorkTask ContinueWith(Action<WorkTask, object> continuation, object state)
+        {
+            if (continuation == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
+            }
+
+            WorkTask task = new WorkTask(continuation, state);
+            AddContinuation(task);
+            return task;
+        }
+
+        /// <summary>
+        /// The scheduler is only checked for null. The continuation is queued the same way as the
+        /// overload without it.
+        /// </summary>
+        public WorkTask ContinueWith(Action<WorkTask> continuation, exexc scheduler)
+        {
+            if (scheduler == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117796));
+            }
+
+            return ContinueWith(continuation);
+        }
+
+        public dpnks<TNewResult> ContinueWith<TNewResult>(Func<WorkTask, TNewResult> continuation)
+        {
+            if (continuation == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
+            }
+
+            dpnks<TNewResult> task = new dpnks<TNewResult>(new Func<TNewResult>(() => continuation(this)));
+            AddContinuation(task);
+            return task;
+        }
+
+        public void Wait()
+        {
+            Wait(-1);
+        }
+
+        public bool Wait(int millisecondsTimeout)
+        {
+            WaitHandle waitHandle;
+            lock (SyncRoot)
+            {
+                // No event is created for a task that has already finished.
+                waitHandle = IsFinalStatus(status) ? null : GetWaitHandle();
+            }
+
+            // On timeout this returns false without checking for errors.
+            if (waitHandle != null && !waitHandle.WaitOne(millisecondsTimeout, false))
+            {
+                return false;
+            }
+
+            lock (SyncRoot)
+            {
+                if (error != null)
+                {
+                    // A faulted task rethrows its stored aggregate on every Wait.
+                    throw error;
+                }
+
+                if (status == sntnq.simfi)
+                {
+                    // A canceled task surfaces as a wcanu wrapping a pgfiv.
+                    throw new wcanu(new Exception[] { new pgfiv() });
+                }
+            }
+
+            return true;
+        }
+
+        public bool Wait(TimeSpan timeout)
+        {
+            // -1 means wait forever. Anything below it is rejected.
+            long milliseconds = (long)timeout.TotalMilliseconds;
+            if (milliseconds < -1)
+            {
+                throw new ArgumentOutOfRangeException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117818));
+            }
+
+            return Wait((int)milliseconds);
+        }
+
+        protected virtual void ScheduleExecution()
+        {
+            // A task made by the status-only constructor has no action and is never queued. Its
+            // outcome comes only from the TrySet methods.
+            if (simpleAction != null || stateAction != null || continuationAction != null)
+            {
+                phwtw.kcgrm(ExecuteCallback, this);
+            }
+        }
+
+        protected void AddContinuation(WorkTask continuation)
+        {
+            if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3032))
+            {
+                return;
+            }
+
+            continuation.Antecedent = this;
+            // This fast path skips the lock. The status is checked again under the lock because
+            // the antecedent may finish in between.
+            if (IsFinalStatus(status))
+            {
+                continuation.Start();
+                return;
+            }
+
+            lock (SyncRoot)
+            {
+                if (IsFinalStatus(status))
+                {
+                    continuation.Start();
+                    return;
+                }
+
+                // The continuation stays pending until this task reaches a final status. Then
+                // TrySetStatus queues it.
+                continuation.MarkPending();
+                if (continuations == null)
+                {
+                    continuations = new List<WorkTask>();
+                }
+
+                continuations.Add(continuation);
+            }
+        }
+
+        protected WaitHandle GetWaitHandle()
+        {
+            if (completedEvent == null)
+            {
+                lock (SyncRoot)
+                {
+                    if (completedEvent == null)
+                    {
+                        // A handle created after completion starts signaled, so WaitOne returns at
+                        // once.
+                        completedEvent = new ManualResetEvent(IsFinalStatus(status));
+                    }
+                }
+            }
+
+            return completedEvent;
+        }
+
+        protected bool TrySetStatus<TResult>(sntnq newStatus, Action<WorkTask, TResult> resultSetter, Action<WorkTask, wcanu> exceptionSetter, wcanu exception, TResult result, bool throwOnInvalidTransition)
+        {
+            IEnumerable<WorkTask> pending = null;
+            bool isFinal = IsFinalStatus(newStatus);
+            lock (SyncRoot)
+            {
+                sntnq current = status;
+                // Status only moves forward in enum order, and a final status never changes. An
+                // equal status is refused too. So Start on a task already pending, for example a
+                // registered continuation, throws InvalidOperationException.
+                if (newStatus <= current || IsFinalStatus(current))
+                {
+                    if (throwOnInvalidTransition)
+                    {
+                        throw new InvalidOperationException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117836), new object[] { current, newStatus }));
+                    }
+
+                    return false;
+                }
+
+                status = newStatus;
+                if (resultSetter != null)
+                {
+                    resultSetter(this, result);
+                }
+
+                if (exceptionSetter != null)
+                {
+                    exceptionSetter(this, exception);
+                }
+
+                if (isFinal && continuations != null)
+                {
+                    // Continuations are copied under the lock and queued after it is released.
+                    pending = continuations.ToArray();
+                }
+            }
+
+            // The event is read outside the lock. GetWaitHandle creates it under the lock, already
+            // signaled if the status is final, so a waiter cannot miss completion.
+            if (completedEvent != null && isFinal)
+            {
+                completedEvent.Set();
+            }
+
+            if (pending != null && pending.Any())
+            {
+                foreach (WorkTask continuation in pending)
+                {
+                    continuation.MarkScheduledAndQueue();
+                }
+            }
+
+            return true;
+        }
+
+        protected void MarkRunning()
+        {
+            TrySetStatus<xgzzo>(sntnq.rvkvu, null, null, null, xgzzo.sndti, true);
+        }
+
+        internal bool TrySetCanceled(bool throwOnInvalidTransition)
+        {
+            return TrySetStatus<xgzzo>(sntnq.simfi, null, null, null, xgzzo.sndti, throwOnInvalidTransition);
+        }
+
+        internal bool TrySetException(Exception exception, bool throwOnInvalidTransition)
+        {
+            wcanu aggregate = new wcanu(new Exception[] { exception });
+            return TrySetStatus<xgzzo>(sntnq.xwtdx, null, ExceptionSetter, aggregate, xgzzo.sndti, throwOnInvalidTransition);
+        }
+
+        internal bool TrySetExceptions(IEnumerable<Exception> exceptions, bool throwOnInvalidTransition)
+        {
+            wcanu aggregate = new wcanu(exceptions);
+            return TrySetStatus<xgzzo>(sntnq.xwtdx, null, ExceptionSetter, aggregate, xgzzo.sndti, throwOnInvalidTransition);
+        }
+
+        internal bool TrySetCompleted(bool throwOnInvalidTransition)
+        {
+            return TrySetStatus<xgzzo>(sntnq.xqklm, null, null, null, xgzzo.sndti, throwOnInvalidTransition);
+        }
+
+        private void InitAction(Action action)
+        {
+            if (action == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(8048));
+            }
+
+            simpleAction = action;
+            // Simple actions take no state, so State stays null.
+            State = null;
+            Kind = ActionKind.Simple;
+        }
+
+        private void InitStateAction(Action<object> action, object state)
+        {
+            if (action == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(8048));
+            }
+
+            stateAction = action;
+            State = state;
+            Kind = ActionKind.WithState;
+        }
+
+        private void InitContinuationAction(Action<WorkTask, object> action, object state)
+        {
+            if (action == null)
+            {
+                throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(8048));
+            }
+
+            continuationAction = action;
+            State = state;
+            Kind = ActionKind.Continuation;
+        }
+
+        private void MarkPending()
+        {
+            TrySetStatus<xgzzo>(sntnq.guuwp, null, null, null, xgzzo.sndti, true);
+        }
+
+        private void MarkScheduledAndQueue()
+        {
+            TrySetStatus<xgzzo>(sntnq.ijdvb, null, null, null, xgzzo.sndti, true);
+            ScheduleExecution();
+        }
+
+        private void AssignId()
+        {
+            // lastId starts at -1, so the first id is 0. Interlocked keeps ids unique across
+            // threads.
+            id = Interlocked.Increment(ref lastId);
+        }
+
+        public static bool WaitAll(WorkTask[] tasks, int millisecondsTimeout)
+        {
+            WorkTask all = fmekz.mvyjp(tasks);
+            return all.Wait(millisecondsTimeout);
+        }
+
+        public static void WaitAll(params WorkTask[] tasks)
+        {
+            WorkTask all = fmekz.mvyjp(tasks);
+            all.Wait();
+        }
+
+        /// <summary>
+        /// Returns the index in tasks of the finished task, or -1 on timeout.
+        /// </summary>
+        public static int WaitAny(WorkTask[] tasks, int millisecondsTimeout)
+        {
+            dpnks<WorkTask> any = fmekz.ymdxb(tasks);
+            if (!any.Wait(millisecondsTimeout))
+            {
+                return -1;
+            }
+
+            return IndexOfTask(tasks, any.rdlze);
+        }
+
+        public static int WaitAny(params WorkTask[] tasks)
+        {
+            dpnks<WorkTask> any = fmekz.ymdxb(tasks);
+            any.Wait();
+            return IndexOfTask(tasks, any.rdlze);
+        }
+
+        private static int IndexOfTask(WorkTask[] tasks, WorkTask task)
+        {
+            int index = Array.IndexOf(tasks, task);
+            if (index < 0)
+            {
+                // Thrown when the finished task is not in the array passed in.
+                throw new InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117924));
+            }
+
+            return index;
+        }
+
+        private static void Execute(object taskObject)
+        {
+            WorkTask task = taskObject as WorkTask;
+            task.MarkRunning();
+            try
+            {
+                switch (task.Kind)
+                {
+                    case ActionKind.Simple:
+                        task.simpleAction();
+                        break;
+                    case ActionKind.WithState:
+                        task.stateAction(task.State);
+                        break;
+                    case ActionKind.Continuation:
+                        // Antecedent was set by AddContinuation, so the action receives the task
+                        // it follows.
+                        task.continuationAction(task.Antecedent, task.State);
+                        break;
+                    default:
+                        throw new InvalidOperationException();
+                }
+            }
+            catch (Exception ex)
+            {
+                // A thrown action leaves the task faulted with the exception wrapped in a wcanu.
+                // The return keeps TrySetCompleted from running.
+                task.TrySetException(ex, true);
+                return;
+            }
+
+            task.TrySetCompleted(true);
+        }
+
+        private static bool IsFinalStatus(sntnq value)
+        {
+            switch (value)
+            {
+                case sntnq.xqklm:
+                case sntnq.simfi:
+                case sntnq.xwtdx:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        private static void StoreException(WorkTask task, wcanu exception)
+        {
+            task.error = exception;
+        }
+
+        static WorkTask()
+        {
+            eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+            ExceptionSetter = StoreException;
+            ExecuteCallback = Execute;
+            lastId = -1;
+        }
+
+        protected enum ActionKind
+        {
+            None,
+            Simple,
+            WithState,
+            Continuation,
+            Function,
+            FunctionWithState
+        }
+    }
+}

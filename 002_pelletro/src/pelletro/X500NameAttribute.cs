@@ -1,0 +1,378 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace pelletro
+{
+	internal class X500NameAttribute
+	{
+		private const string OidPrefix = "OID.";
+
+		private zsayt currentStringType;
+
+		private static X500NameAttribute[] knownAttributes;
+
+		private static Dictionary<string, X500NameAttribute> attributesByOid;
+
+		private static Dictionary<string, X500NameAttribute> attributesByName;
+
+		private string oid;
+
+		private string friendlyName;
+
+		private zsayt preferredStringType;
+
+		private string[] alternateNames;
+
+		public string Oid
+		{
+			get
+			{
+				return oid;
+			}
+			private set
+			{
+				oid = value;
+			}
+		}
+
+		public string FriendlyName
+		{
+			get
+			{
+				return friendlyName;
+			}
+			private set
+			{
+				friendlyName = value;
+			}
+		}
+
+		public zsayt PreferredStringType
+		{
+			get
+			{
+				return preferredStringType;
+			}
+			set
+			{
+				preferredStringType = value;
+			}
+		}
+
+		public string[] AlternateNames
+		{
+			get
+			{
+				return alternateNames;
+			}
+			private set
+			{
+				alternateNames = value;
+			}
+		}
+
+		static X500NameAttribute()
+		{
+			// The array size must equal the number of entries filled below. An unfilled slot would
+			// make the loops that follow throw NullReferenceException.
+			X500NameAttribute[] attributes = new X500NameAttribute[39];
+			attributes[0] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55424), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55444));
+			attributes[1] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55480), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(3898));
+			attributes[2] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(51706), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55498));
+			attributes[3] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55506), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55562), zsayt.mqdme, new string[0]);
+			attributes[4] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55570), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55590));
+			attributes[5] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55616), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55636));
+			attributes[6] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55680), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55700));
+			attributes[7] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55726), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55746));
+			attributes[8] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55798), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55818));
+			attributes[9] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55860), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55880), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55886));
+			attributes[10] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55908), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55928));
+			attributes[11] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55962), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55982), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55988));
+			attributes[12] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56008), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56028));
+			attributes[13] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56078), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56096));
+			attributes[14] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56102), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56122));
+			attributes[15] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56134), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56154));
+			attributes[16] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56160), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56180));
+			attributes[17] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56188), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56208));
+			attributes[18] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56264), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56284));
+			attributes[19] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56314), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56334));
+			attributes[20] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56358), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56378), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56392));
+			attributes[21] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56422), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56442));
+			attributes[22] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56492), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56512));
+			attributes[23] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56550), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56570));
+			attributes[24] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56598), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56618));
+			attributes[25] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56644), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56664));
+			attributes[26] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56682), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56700));
+			attributes[27] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56728), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56746));
+			attributes[28] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56754), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56772), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56778));
+			attributes[29] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56786), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56804));
+			attributes[30] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56820), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56840), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56854));
+			attributes[31] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56888), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56908));
+			attributes[32] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56962), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(56982));
+			attributes[33] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57008), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57028), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57034));
+			attributes[34] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57048), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57102));
+			attributes[35] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57112), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57132));
+			attributes[36] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57160), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57180));
+			attributes[37] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57208), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57228), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57252));
+			attributes[38] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(51724), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57278), zsayt.mqdme, new string[0]);
+			knownAttributes = attributes;
+			attributesByOid = new Dictionary<string, X500NameAttribute>();
+			for (int i = 0; i < knownAttributes.Length; i++)
+			{
+				attributesByOid.Add(knownAttributes[i].Oid, knownAttributes[i]);
+			}
+			attributesByName = new Dictionary<string, X500NameAttribute>();
+			for (int j = 0; j < knownAttributes.Length; j++)
+			{
+				// Friendly names and alternate names share one dictionary. Add throws on a
+				// duplicate, so every name must be unique across all 39 entries, and the same rule
+				// holds for the identifiers added above.
+				attributesByName.Add(knownAttributes[j].FriendlyName.ToLower(CultureInfo.InvariantCulture), knownAttributes[j]);
+				string[] names = knownAttributes[j].AlternateNames;
+				for (int k = 0; k < names.Length; k++)
+				{
+					string name = names[k];
+					attributesByName.Add(name.ToLower(CultureInfo.InvariantCulture), knownAttributes[j]);
+				}
+			}
+		}
+
+		public static X500NameAttribute FromOid(string oid)
+		{
+			// The prefix is matched anywhere in the string, ignoring case. The later Substring
+			// then assumes it sits at index 0, so "x OID.1" would be cut wrongly.
+			int prefixIndex = oid.IndexOf(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(53022), StringComparison.OrdinalIgnoreCase);
+			string name;
+			if (prefixIndex < 0)
+			{
+				name = eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(53022) + oid;
+			}
+			else
+			{
+				name = oid;
+				oid = oid.Substring(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(53022).Length);
+			}
+			if (attributesByOid.ContainsKey(oid))
+			{
+				return attributesByOid[oid];
+			}
+			// An unknown identifier gets a new, unregistered instance on each call. It is not
+			// added to the lookup tables, so FromName cannot find it.
+			return new X500NameAttribute(oid, name);
+		}
+
+		public static X500NameAttribute FromName(string name)
+		{
+			// Lookup is case-insensitive through invariant lower-casing, matching how keys are
+			// stored in the static constructor.
+			if (!attributesByName.TryGetValue(name.ToLower(CultureInfo.InvariantCulture), out var value))
+			{
+				string format = eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57284);
+				object[] args = new object[1];
+				args[0] = name;
+				throw new vysvl(chdaf.jbzar(format, args));
+			}
+			return value;
+		}
+
+		/// <summary>
+		/// Attributes made without an explicit type default to mqvcj as the narrowest starting
+		/// type.
+		/// </summary>
+		public X500NameAttribute(string oid, string friendlyName, params string[] alternateNames)
+			: this(oid, friendlyName, zsayt.mqvcj, alternateNames)
+		{
+		}
+
+		public X500NameAttribute(string oid, string friendlyName, zsayt preferredStringType, params string[] alternateNames)
+		{
+			Oid = oid;
+			FriendlyName = friendlyName;
+			PreferredStringType = preferredStringType;
+			string[] names = alternateNames;
+			// A null alternate-name array is replaced with an empty one, so the static constructor
+			// can loop over it without a null check.
+			if (alternateNames == null)
+			{
+				names = new string[0];
+			}
+			AlternateNames = names;
+		}
+
+		public hstaz CreateValue(string text)
+		{
+			// An empty string is rejected before text[0] is read, so Unescape always receives at
+			// least one char.
+			if (text.Length < 1)
+			{
+				throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57426));
+			}
+			// A leading '#' means the rest is hex for an already encoded value. That value is
+			// wrapped as is, with no escaping or string-type selection.
+			if (text[0] == '#')
+			{
+				if (text.Length == 1)
+				{
+					throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57622));
+				}
+				byte[] value = chdaf.gjdnw(text.Substring(1));
+				return new xeavs(value);
+			}
+			StringBuilder stringBuilder = new StringBuilder();
+			zsayt stringType = Unescape(text, stringBuilder);
+			// Only rerlp values are stored as big-endian UTF-16. Every other string type is stored
+			// as UTF-8 bytes.
+			byte[] innerValue = ((stringType == zsayt.rerlp) ? Encoding.BigEndianUnicode.GetBytes(stringBuilder.ToString()) : Encoding.UTF8.GetBytes(stringBuilder.ToString()));
+			return new wwguo(stringType, innerValue);
+		}
+
+		private zsayt Unescape(string text, StringBuilder builder)
+		{
+			// Surrounding quotes are stripped only when both the first and last char are quotes. A
+			// value that is a single quote char passes this check and becomes the empty string.
+			if (text[0] == '"' && text[text.Length - 1] == '"')
+			{
+				text = text.Substring(1, text.Length - 2);
+			}
+			// Each call starts from this attribute's preferred type and can only be widened from
+			// there. That is why the state lives in a field and is reset here, which also means
+			// one instance must not unescape on two threads at once.
+			currentStringType = PreferredStringType;
+			for (int i = 0; i < text.Length; i++)
+			{
+				// Any char at or above U+007F forces rerlp. Because of PromoteStringType, nothing
+				// later in the value can narrow it again.
+				if (text[i] >= '\u007f')
+				{
+					PromoteStringType(zsayt.rerlp);
+					builder.Append(text[i]);
+					continue;
+				}
+				if (text[i] == '\\')
+				{
+					// A backslash as the last char reads as '\0', which takes the default branch.
+					// Its length check then throws, so a trailing backslash is rejected.
+					char next = i + 1 < text.Length ? text[i + 1] : '\0';
+					switch (next)
+					{
+					case ' ':
+					case '"':
+					case '#':
+					case '+':
+					case ',':
+					case ';':
+					case '<':
+					case '=':
+					case '>':
+					case '\\':
+						// This check is never true inside this branch, because reaching one of
+						// these cases means a real next char exists. The reachable error for a
+						// dangling backslash is the one in the default branch.
+						if (i + 1 >= text.Length)
+						{
+							throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57784));
+						}
+						i++;
+						builder.Append(text[i]);
+						break;
+					default:
+						// The length check proves only that one char follows the backslash.
+						// Substring(i + 1, 2) still throws ArgumentOutOfRangeException when just
+						// one hex digit remains, as in "ab\4".
+						if (i + 1 >= text.Length)
+						{
+							throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57966));
+						}
+						PromoteStringType(zsayt.xgxuq);
+						// Two hex digits after a backslash give exactly one byte, so "\41" appends
+						// U+0041. Each byte becomes its own char, so a multi-byte UTF-8 sequence
+						// is not combined into one character.
+						builder.Append((char)chdaf.gjdnw(text.Substring(i + 1, 2))[0]);
+						// This skips both hex digits. The loop's own i++ then moves past the last
+						// of them.
+						i += 2;
+						break;
+					}
+					continue;
+				}
+				// A quote inside the value makes the following char literal. Nothing checks that a
+				// char follows, so a lone quote at the end of the text throws
+				// IndexOutOfRangeException.
+				if (text[i] == '"')
+				{
+					i++;
+					builder.Append(text[i]);
+					continue;
+				}
+				// '&' and '_' are not in the printable set, but here they force rerlp, not mqdme.
+				if (IsUnicodeOnlySymbol(text[i]))
+				{
+					PromoteStringType(zsayt.rerlp);
+				}
+				else if (!IsLetter(text[i]) && !IsDigit(text[i]) && !IsPrintableSymbol(text[i]))
+				{
+					PromoteStringType(zsayt.mqdme);
+				}
+				builder.Append(text[i]);
+			}
+			return currentStringType;
+		}
+
+		private static bool IsLetter(char c)
+		{
+			if ('a' <= c && c <= 'z')
+			{
+				return true;
+			}
+			return 'A' <= c && c <= 'Z';
+		}
+
+		private static bool IsDigit(char c)
+		{
+			return '0' <= c && c <= '9';
+		}
+
+		public static bool IsPrintableSymbol(char c)
+		{
+			return c switch
+			{
+				' ' => true, 
+				'\'' => true, 
+				'(' => true, 
+				')' => true, 
+				'+' => true, 
+				',' => true, 
+				'-' => true, 
+				'.' => true, 
+				'/' => true, 
+				':' => true, 
+				'=' => true, 
+				'?' => true, 
+				_ => false, 
+			};
+		}
+
+		public static bool IsUnicodeOnlySymbol(char c)
+		{
+			return c switch
+			{
+				'&' => true, 
+				'_' => true, 
+				_ => false, 
+			};
+		}
+
+		private void PromoteStringType(zsayt stringType)
+		{
+			// Once the type is rerlp it stays rerlp for the rest of the value. Any other promotion
+			// replaces the current type outright, so a later mqdme can overwrite an earlier xgxuq,
+			// and the last non-rerlp promotion wins.
+			if (currentStringType != zsayt.rerlp)
+			{
+				currentStringType = stringType;
+			}
+		}
+	}
+}

@@ -1,0 +1,125 @@
+using PrivateKeyInfo = Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo;
+
+namespace pelletro
+{
+    /// <summary>
+    /// Classifies a DER blob by the tags of its first few child elements, without decoding their
+    /// contents.
+    /// </summary>
+    class hhyeo : hstaz
+    {
+        private zsayt[] tags;
+        private int tagCount;
+
+        static public bool afbhp(byte[] data, int count, out PrivateKeyInfo.cidua pki, out Rebex.Security.Certificates.KeyAlgorithm algo, out string curveName)
+        {
+            hhyeo parser = new hhyeo();
+            mcuqp.ftfyq(parser, data, 0, count);
+
+            curveName = null;
+            algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
+            pki = PrivateKeyInfo.cidua.uphdz;
+            // A first child other than opnqc means a two-element form; with opnqc first, at least
+            // three children are needed to tell the formats apart.
+            if (parser.tags[0] != zsayt.opnqc)
+            {
+                if (parser.tagCount == 2)
+                {
+                    // Two children with the second being ibpfx is reported as the tovho container,
+                    // with the algorithm left unknown.
+                    if (parser.tags[1] == zsayt.ibpfx)
+                    {
+
+                        pki = PrivateKeyInfo.cidua.tovho;
+                        algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
+                        return true;
+                    }
+                    else if (parser.tags[1] == zsayt.duyym)
+                    {
+                        pki = PrivateKeyInfo.cidua.uphdz;
+                        algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
+                        return true;
+                    }
+                }
+            }
+            else if (parser.tagCount >= 3)
+            {
+                if (parser.tags[1] == zsayt.opnqc)
+                {
+
+                    // Three opnqc children in a row mark the bmecj form; the algorithm is then
+                    // inferred from how many children there are.
+                    if (parser.tags[2] != zsayt.opnqc)
+                        return false;
+
+                    curveName = "";
+                    pki = PrivateKeyInfo.cidua.bmecj;
+                    // Exactly six children is read as DSA, and nine or more as RSA; other counts
+                    // fall through and return false.
+                    if (parser.tagCount == 6)
+                    {
+                        algo = Rebex.Security.Certificates.KeyAlgorithm.DSA;
+                        return true;
+                    }
+
+                    // Only the first four tags are recorded, so this test relies on tagCount
+                    // alone.
+                    if (parser.tagCount >= 9)
+                    {
+                        algo = Rebex.Security.Certificates.KeyAlgorithm.RSA;
+                        return true;
+                    }
+
+                }
+                else if (parser.tags[2] == zsayt.ibpfx)
+                {
+                    pki = PrivateKeyInfo.cidua.mmnec;
+                    algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        {
+            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+        }
+
+
+
+        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        {
+            // tagCount tracks the highest index seen, even past the four stored tags, so that
+            // counts such as 6 or 9 can still be checked.
+            this.tagCount = index + 1;
+            if (index < 4)
+                tags[index] = tag;
+            return null;
+        }
+
+
+
+        void hstaz.opjoi(byte[] data, int offset, int count)
+        {
+
+        }
+
+        void hstaz.yoyxo()
+        {
+
+        }
+
+        public void qpxke(jwxzq writer)
+        {
+        }
+
+        public hhyeo()
+        {
+
+            // Four slots are enough because only tags[0] to tags[2] are ever inspected.
+            tags = new zsayt[4];
+        }
+    }
+}

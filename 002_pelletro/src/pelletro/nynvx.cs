@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Diagnostics.Contracts;
+
+namespace pelletro {
+	sealed partial class nynvx : IDisposable {
+		private readonly int maxCount;
+		private readonly	List< ablhq<object>> waiters;
+		private readonly	Action<object> cancelAction;
+		private readonly	Action< frhro,object> registrationDisposer;
+		private int currentCount;
+		private bool disposed;
+
+		public int qhivd {
+			get {
+				checkDisposed();
+				return currentCount;
+			}
+		}
+		public int jmtpc {
+			get {
+				checkDisposed();
+				return maxCount;
+			}
+		}
+
+		public int onliu {
+			get {
+				checkDisposed();
+				lock( waiters) {
+					return waiters.Count;
+				}
+			}
+		}
+
+		public void Dispose() {
+			if( disposed) return;
+			lock( waiters) {
+				// Every pending waiter is completed through xgtir before the object is marked
+				// disposed.
+				while( waiters.Count > 0) {
+					var xhj = waiters[0];
+					waiters.RemoveAt(0);
+					xhj.xgtir();
+				}
+			}
+			disposed = true;
+		}
+
+
+		public frhro sawfc() { return this.kkyfv( cmpye.ngljb); }
+
+		public frhro kkyfv( cmpye v) {
+			checkDisposed();
+			v.vrycn();
+			ablhq<object> p;
+			aftla q;
+			dpnks< object> t;
+			frhro a;
+			lock( waiters) {
+				// If the count is positive, decrement it
+				//  and let the caller continue without blocking.
+				if( currentCount > 0) {
+					--currentCount;
+					a = fmekz.rjuwi;
+				} else {
+					p = new ablhq<object>();
+					q = v.tlckz( cancelAction, p);
+					// Create a task representing the asynchronous wait and add it to the queue of pending waiters.
+					waiters.Add(p);
+					t = p.muejd;
+					// The cancel registration is disposed when the wait task finishes, whichever
+					// way it ends.
+					vexkv.sskco( t, registrationDisposer, q);
+					a = t;
+				}
+			}
+			return a;
+		}
+		public void wtxkp() {
+			checkDisposed();
+			lock( waiters) {
+				// If we've already reached the max limit, throw.
+				if( currentCount == maxCount)
+					throw new oyzqr();
+				// If there are async waiters, release one.  No need to change the count, as we're just handing
+				//  the slot over to the waiter.
+				if( waiters.Count > 0) {
+					var xhj = waiters[0];
+					waiters.RemoveAt(0);
+					xhj.goqva(null);
+					return;
+				}
+				// Otherwise, increment
+				++currentCount;
+			}
+		}
+
+		public override string ToString() {
+			this.checkDisposed();
+			return chdaf.jbzar( "Wait={0}, Max={1}, Waiters={2}", new object[] { this.qhivd, this.jmtpc, this.onliu });		// notranslate
+		}
+
+		private void cancelWaiter( object yj) {
+			var t = (ablhq<object>) yj;
+			try {
+				lock( this.waiters) {
+					this.waiters.Remove(t);
+				}
+			} finally {
+				// The waiter is completed even if removal throws, so it is never left pending.
+				t.xgtir();
+			}
+		}
+
+		private void checkDisposed() {
+			if( this.disposed) throw new ObjectDisposedException( "SemaphoreSlim");		// notranslate
+		}
+
+		private static void disposeRegistration( frhro a, object b) {
+			((aftla) b).Dispose();
+		}
+	}
+}

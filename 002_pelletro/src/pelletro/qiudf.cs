@@ -1,0 +1,1077 @@
+namespace pelletro
+{
+    using Rebex;
+    using Rebex.IO.Compression;
+    using System;
+
+    internal partial class qiudf : lmhch, jkkby
+    {
+        
+        private static readonly int[] BitMasks;
+
+
+        private static readonly int[] LengthBase = new int[] { 3, 4, 5, 6, 7, 8, 9, 10, 11, 13, 15, 0x11, 0x13, 0x17, 0x1b, 0x1f, 
+            0x23, 0x2b, 0x33, 0x3b, 0x43, 0x53, 0x63, 0x73, 0x83, 0xa3, 0xc3, 0xe3 };
+
+        private static readonly int[] LengthExtraBits = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2, 
+            3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5 }; 
+
+        private static readonly int[] DistanceBase = new int[] { 
+            1, 2, 3, 4, 5, 7, 9, 13, 0x11, 0x19, 0x21, 0x31, 0x41, 0x61, 0x81, 0xc1, 
+            0x101, 0x181, 0x201, 0x301, 0x401, 0x601, 0x801, 0xc01, 0x1001, 0x1801, 0x2001, 0x3001, 0x4001, 0x6001, 0x8001, 0xc001
+         };
+
+        private static readonly int[] DistanceExtraBits = new int[] { 
+            0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 
+            7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13, 14, 14
+         };
+        private byte[] inputBuffer;
+        private int inputOffset;
+        private int inputCount;
+        private int bitBuffer;
+        private int bitCount;
+        private bool isLastBlock;
+        private xzpcq state;
+        private fxoab blockState;
+        private xgvgx blockType;
+        private int blockIndex;
+        private int storedRemaining;
+        private jhgkt literalTree;
+        private jhgkt distanceTree;
+        private ay mode;
+        private tpxxj outputWindow;
+        private bool useEnhanced;
+        private bool canChangeSettings;
+        private readonly zzhrw logger;
+        private int literalCodeCount;
+        private int distanceCodeCount;
+        private int codeLengthCodeCount;
+        private int currentCode;
+        private int codeLengthIndex;
+        private int[] codeLengths;
+        private jhgkt codeLengthTree;
+        private int matchLength;
+        private int matchDistance;
+        private int extraBits;
+
+
+        static qiudf()
+        {
+            int[] numArray = new int[] { 
+                0, 1, 3, 7, 15, 0x1f, 0x3f, 0x7f, 0xff, 0x1ff, 0x3ff, 0x7ff, 0xfff, 0x1fff, 0x3fff, 0x7fff,
+                0xffff
+             };
+            BitMasks = numArray;
+        }
+
+        public qiudf()
+            : this(false, null)
+        {
+        
+        }
+
+        public qiudf(bool useEnhancedDeflate)
+            : this(useEnhancedDeflate, null)
+        {
+        
+        }
+
+        public qiudf(bool useEnhancedDeflate, zzhrw logger)
+        {
+         
+            this.state = xzpcq.qvkjh;
+            this.blockIndex = -1;
+            this.canChangeSettings = true;
+            this.useEnhanced = useEnhancedDeflate;
+            zzhrw actualLogger = logger;
+            if (logger == null)
+                actualLogger = sjfcc.tadxb;
+            this.logger = actualLogger;
+        }
+
+        /// <summary>
+        /// Pulls count bits from the low end of bitBuffer, least significant bit first as Deflate
+        /// packs them. If fewer than count bits are buffered it consumes nothing, sets state back
+        /// to qvkjh (need more input) and returns -1. Callers must treat any negative result as
+        /// "stop and wait", never as a value. Example: bitBuffer=0b10110, count=3 returns 0b110=6
+        /// and leaves 0b10 with bitCount reduced by 3.
+        /// </summary>
+        private int GetBits(int count)
+        {
+            int available = this.bitCount;
+            // Runs at most once: it is an early exit, not a refill loop. Refilling is the caller's
+            // job.
+            while (available < count)
+            {
+                this.state = xzpcq.qvkjh;
+                return -1;
+            }
+            int value = this.bitBuffer & ((1 << count) - 1);
+            this.bitBuffer = this.bitBuffer >> count;
+            this.bitCount = this.bitCount - count;
+            return value;
+        }
+
+        /// <summary>
+        /// Copies a stored (uncompressed) block. Bytes already pulled into bitBuffer must be
+        /// emitted first, because the byte-aligned refill in ayknf may have read up to 16 bits past
+        /// the LEN/NLEN header. Only then can the rest be block-copied straight from inputBuffer.
+        /// Every byte also goes into outputWindow so that later blocks can refer back to it by
+        /// distance.
+        /// </summary>
+        private void ReadStoredBlock(byte[] output, ref int offset, ref int count)
+        {
+            // bitCount is byte aligned here because the header step dropped the padding bits. So
+            // each pass removes exactly 8 bits.
+            while (((this.bitCount > 0) && (this.storedRemaining > 0)) && (count > 0))
+            {
+                byte n = (byte)this.bitBuffer;
+                this.outputWindow.joqak(n);
+                output[offset] = n;
+                offset++;
+                count--;
+                this.storedRemaining--;
+                this.bitBuffer = this.bitBuffer >> 8;
+                this.bitCount = this.bitCount - 8;
+                // A negative bitCount means the buffer held a partial byte, which cannot happen in
+                // a well-formed aligned stored block.
+                if (this.bitCount < 0)
+                {
+                    throw new InvalidOperationException(chdaf.jbzar("Incorrect Deflate encoding, illegal stream; index={0:X}", this.blockIndex));
+                }
+            }
+            // Copies no more than the block still owes, the input still holds, or the caller can
+            // take. Any of the three may be zero.
+            int copyCount = Math.Min(this.storedRemaining, Math.Min(this.inputCount, count));
+            if (copyCount > 0)
+            {
+                this.outputWindow.etgqx(this.inputBuffer, this.inputOffset, copyCount);
+                Array.Copy(this.inputBuffer, this.inputOffset, output, offset, copyCount);
+                offset = offset + copyCount;
+                count = count - copyCount;
+                this.inputOffset = this.inputOffset + copyCount;
+                this.inputCount = this.inputCount - copyCount;
+                this.storedRemaining = this.storedRemaining - copyCount;
+            }
+            // When the block ends, blockState returns to pahjd so that the next ayknf pass reads a
+            // new block header. After the last block the stream is finished (qrldg) regardless of
+            // how much input is left over.
+            if (this.storedRemaining == 0)
+            {
+                this.blockState = fxoab.pahjd;
+                if (this.isLastBlock)
+                {
+                    this.state = xzpcq.qrldg;
+                    return;
+                }
+            }
+            // Input runs dry before output does, so ask for more input. Otherwise a full output
+            // buffer makes the caller come back through ayknf with the same input.
+            if (this.inputCount == 0)
+            {
+                this.state = xzpcq.qvkjh;
+            }
+            else if (count == 0)
+            {
+                this.state = xzpcq.xdodc;
+            }
+        }
+
+        /// <summary>
+        /// Reads a dynamic block header as a resumable state machine keyed by mode. Each field is
+        /// read only when enough bits are buffered. Otherwise GetBits sets state to qvkjh, the
+        /// outer loop exits, and the next call resumes in the same mode. The order is:
+        /// literal/length count (HLIT), distance count (HDIST), code-length count (HCLEN), the
+        /// 3-bit code-length codes, then the run-length coded lengths.
+        /// </summary>
+        private void ReadDynamicHeader()
+        {
+            while (this.state == default(xzpcq))
+            {
+                // Tops the bit buffer up to at least 24 bits so that a whole field, or a
+                // code-length symbol plus its repeat bits, fits.
+                while ((this.inputCount > 0) && (this.bitCount < 0x18))
+                {
+                    this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                    this.inputOffset++;
+                    this.inputCount--;
+                    this.bitCount = this.bitCount + 8;
+                }
+                switch (this.mode)
+                {
+                    case ay.bmphh:
+                        this.currentCode = this.GetBits(5);
+                        if (this.currentCode >= 0)
+                        {
+                            // HLIT is 5 bits plus 257, giving 257..288. Anything above 286 (0x11e)
+                            // is rejected.
+                            this.literalCodeCount = this.currentCode + 0x101;
+                            if (this.literalCodeCount > 0x11e)
+                            {
+                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                            }
+                            this.mode = ay.oewoe;
+                        }
+                        break;
+
+                    case ay.oewoe:
+                        this.currentCode = this.GetBits(5);
+                        if (this.currentCode >= 0)
+                        {
+                            this.distanceCodeCount = this.currentCode + 1;
+                            // The enhanced variant allows 32 distance codes. Plain Deflate allows
+                            // 30.
+                            if (this.distanceCodeCount > (this.useEnhanced ? 0x20 : 30))
+                            {
+                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                            }
+                            this.mode = ay.ripne;
+                        }
+                        break;
+
+                    case ay.ripne:
+                        this.currentCode = this.GetBits(4);
+                        if (this.currentCode >= 0)
+                        {
+                            this.codeLengthCodeCount = this.currentCode + 4;
+                            if (this.codeLengthCodeCount > jhgkt.vmmdh.Length)
+                            {
+                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                            }
+                            // codeLengths holds 0x13e = 318 entries, enough for 288 literal/length
+                            // codes plus 30 distance codes. The buffer is reused across blocks,
+                            // and only the prefix used for code-length codes is cleared here. The
+                            // later entries are always overwritten by the run-length pass before
+                            // they are read.
+                            if (this.codeLengths == null)
+                            {
+                                this.codeLengths = new int[0x13e];
+                            }
+                            else
+                            {
+                                Array.Clear(this.codeLengths, 0, jhgkt.vmmdh.Length);
+                            }
+                            this.codeLengthIndex = 0;
+                            this.mode = ay.bmeot;
+                        }
+                        break;
+
+                    case ay.bmeot:
+                        this.currentCode = this.GetBits(3);
+                        if (this.currentCode >= 0)
+                        {
+                            // Code-length code lengths arrive in the permuted order given by
+                            // jhgkt.vmmdh, not in index order. Slots that are not sent stay zero
+                            // from the clear above.
+                            this.codeLengths[jhgkt.vmmdh[this.codeLengthIndex++]] = this.currentCode;
+                            if (this.codeLengthIndex >= this.codeLengthCodeCount)
+                            {
+                                if (this.codeLengthIndex > this.codeLengthCodeCount)
+                                {
+                                    throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                }
+                                this.codeLengthTree = new jhgkt(this.codeLengths, jhgkt.vmmdh.Length);
+                                this.codeLengthIndex = 0;
+                                this.mode = ay.snnds;
+                            }
+                        }
+                        break;
+
+                    case ay.snnds:
+                        // A negative symbol means too few bits are buffered. In that case the
+                        // decoder yields for more input and stays in this mode.
+                        this.currentCode = this.codeLengthTree.rdywm(ref this.bitBuffer, ref this.bitCount);
+                        if (this.currentCode >= 0)
+                        {
+                            this.mode = ay.rdphh;
+                        }
+                        else
+                        {
+                            this.state = xzpcq.qvkjh;
+                        }
+                        break;
+
+                    case ay.rdphh:
+                        if (this.ReadCodeLength(this.currentCode))
+                        {
+                            // Literal and distance lengths are a single run-length sequence. A
+                            // repeat may span the boundary between them, but it must not overrun
+                            // the total.
+                            if (this.codeLengthIndex >= (this.literalCodeCount + this.distanceCodeCount))
+                            {
+                                if (this.codeLengthIndex > (this.literalCodeCount + this.distanceCodeCount))
+                                {
+                                    throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                }
+                                // Both trees are built from the same array: the literal tree from
+                                // the first literalCodeCount entries, the distance tree from the
+                                // entries after it.
+                                this.literalTree = new jhgkt(this.codeLengths, 0, this.literalCodeCount);
+                                this.distanceTree = new jhgkt(this.codeLengths, this.literalCodeCount, this.distanceCodeCount);
+                                this.mode = ay.ocejj;
+                                this.blockState = fxoab.ripne;
+                                return;
+                            }
+                            this.mode = ay.snnds;
+                        }
+                        break;
+
+                    default:
+                        throw new InvalidOperationException(chdaf.jbzar("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Applies one code-length symbol. 0..15 is a literal length. 16 repeats the previous
+        /// length 3..6 times (2 extra bits). 17 writes 3..10 zeros (3 bits). 18 writes 11..138
+        /// zeros (7 bits). It returns false only when the extra bits are not yet buffered. Because
+        /// the mode stays rdphh, the same symbol is retried with currentCode intact on the next
+        /// call.
+        /// </summary>
+        private bool ReadCodeLength(int code)
+        {
+            if (code < 0x10)
+            {
+                this.codeLengths[this.codeLengthIndex++] = code;
+                return true;
+            }
+            switch (code)
+            {
+                case 0x10:
+                {
+                    int repeat = this.GetBits(2);
+                    if (repeat < 0)
+                    {
+                        return false;
+                    }
+                    repeat += 3;
+                    // Symbol 16 needs a previous length to copy, so it cannot come first.
+                    if (this.codeLengthIndex == 0)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                    }
+                    if ((this.codeLengthIndex + repeat) > this.codeLengths.Length)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                    }
+                    int previous = this.codeLengths[this.codeLengthIndex - 1];
+                    for (int i = 0; i < repeat; i++)
+                    {
+                        this.codeLengths[this.codeLengthIndex++] = previous;
+                    }
+                    return true;
+                }
+                case 0x11:
+                {
+                    int zeros = this.GetBits(3);
+                    if (zeros < 0)
+                    {
+                        return false;
+                    }
+                    zeros += 3;
+                    if ((this.codeLengthIndex + zeros) > this.codeLengths.Length)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                    }
+                    Array.Clear(this.codeLengths, this.codeLengthIndex, zeros);
+                    this.codeLengthIndex += zeros;
+                    return true;
+                }
+                case 0x12:
+                {
+                    int zeros = this.GetBits(7);
+                    if (zeros < 0)
+                    {
+                        return false;
+                    }
+                    zeros += 11;
+                    if ((this.codeLengthIndex + zeros) > this.codeLengths.Length)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                    }
+                    Array.Clear(this.codeLengths, this.codeLengthIndex, zeros);
+                    this.codeLengthIndex += zeros;
+                    return true;
+                }
+                default:
+                    throw new InvalidOperationException(chdaf.jbzar("Invalid code length state {0}; stream={1:X}", this.mode, this.blockIndex));
+            }
+        }
+
+        /// <summary>
+        /// Decoding path used when at least 5 input bytes remain. It refills without checking
+        /// inputCount, relying on the caller's margin and on the loop condition that needs 8 or
+        /// more bytes before each further symbol. It writes straight into the window at rbydb.
+        /// remaining is the space left in both the window and the caller's buffer. It returns true
+        /// only when the end-of-block symbol is seen. A match that does not fit leaves mode at
+        /// nhwuj with the leftover length.
+        /// </summary>
+        private bool DecodeFast(ref int remaining)
+        {
+            do
+            {
+                while (this.bitCount < 15)
+                {
+                    this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                    this.inputOffset++;
+                    this.inputCount--;
+                    this.bitCount = this.bitCount + 8;
+                }
+                int symbol;
+                int subIndex;
+                // Primary table lookup. A positive length in xpdsr means the code resolves
+                // directly. Zero means a longer code that needs the secondary table, indexed by
+                // the bits above ulaoq.
+                int index = this.bitBuffer & this.literalTree.rbqei;
+                int codeLength = this.literalTree.xpdsr[index];
+                if (codeLength > 0)
+                {
+                    symbol = this.literalTree.vivee[index];
+                    this.bitBuffer = this.bitBuffer >> codeLength;
+                    this.bitCount = this.bitCount - codeLength;
+                }
+                else
+                {
+                    if ((this.literalTree.zcgaf == null) || (this.literalTree.zcgaf[index] == null))
+                    {
+                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                    }
+                    subIndex = (this.bitBuffer >> this.literalTree.ulaoq) & this.literalTree.louik;
+                    codeLength = this.literalTree.zcgaf[index][subIndex];
+                    symbol = this.literalTree.oubtz[index][subIndex];
+                    if (codeLength == 0)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                    }
+                    this.bitBuffer = this.bitBuffer >> codeLength;
+                    this.bitCount = this.bitCount - codeLength;
+                }
+                if (symbol < 0x100)
+                {
+                    this.outputWindow.rzvzc[this.outputWindow.rbydb++] = (byte)symbol;
+                    remaining--;
+                    continue;
+                }
+                if (symbol == 0x100)
+                {
+                    this.blockState = fxoab.pahjd;
+                    if (this.isLastBlock)
+                    {
+                        // After the final block the remaining partial byte is discarded. This way
+                        // hyntv can return whole unused bytes.
+                        subIndex = this.bitCount & 7;
+                        this.bitBuffer = this.bitBuffer >> subIndex;
+                        this.bitCount = this.bitCount - subIndex;
+                        this.state = xzpcq.qrldg;
+                    }
+                    return true;
+                }
+                // Length symbol 285. Plain Deflate fixes it at length 258. The enhanced variant
+                // treats it as base 3 plus 16 extra bits.
+                if (symbol == 0x11d)
+                {
+                    if (this.useEnhanced)
+                    {
+                        this.matchLength = 3;
+                        this.extraBits = 0x10;
+                    }
+                    else
+                    {
+                        this.matchLength = 0x102;
+                        this.extraBits = 0;
+                    }
+                }
+                else
+                {
+                    symbol -= 0x101;
+                    if (symbol >= LengthBase.Length)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Invalid length code {0}; stream={1:X}", symbol, this.blockIndex));
+                    }
+                    this.matchLength = LengthBase[symbol];
+                    this.extraBits = LengthExtraBits[symbol];
+                }
+                if (this.extraBits > 0)
+                {
+                    while (this.bitCount < this.extraBits)
+                    {
+                        this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                        this.inputOffset++;
+                        this.inputCount--;
+                        this.bitCount = this.bitCount + 8;
+                    }
+                    this.matchLength += this.bitBuffer & BitMasks[this.extraBits];
+                    this.bitBuffer = this.bitBuffer >> this.extraBits;
+                    this.bitCount = this.bitCount - this.extraBits;
+                }
+                while (this.bitCount < 15)
+                {
+                    this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                    this.inputOffset++;
+                    this.inputCount--;
+                    this.bitCount = this.bitCount + 8;
+                }
+                index = this.bitBuffer & this.distanceTree.rbqei;
+                codeLength = this.distanceTree.xpdsr[index];
+                if (codeLength > 0)
+                {
+                    symbol = this.distanceTree.vivee[index];
+                    this.bitBuffer = this.bitBuffer >> codeLength;
+                    this.bitCount = this.bitCount - codeLength;
+                }
+                else
+                {
+                    if ((this.distanceTree.zcgaf == null) || (this.distanceTree.zcgaf[index] == null))
+                    {
+                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                    }
+                    subIndex = (this.bitBuffer >> this.distanceTree.ulaoq) & this.distanceTree.louik;
+                    codeLength = this.distanceTree.zcgaf[index][subIndex];
+                    symbol = this.distanceTree.oubtz[index][subIndex];
+                    if (codeLength == 0)
+                    {
+                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                    }
+                    this.bitBuffer = this.bitBuffer >> codeLength;
+                    this.bitCount = this.bitCount - codeLength;
+                }
+                // Distance codes 0..3 carry no extra bits. Their distance is code + 1.
+                if (symbol < 4)
+                {
+                    this.matchDistance = symbol + 1;
+                }
+                else
+                {
+                    this.matchDistance = DistanceBase[symbol];
+                    this.extraBits = DistanceExtraBits[symbol];
+                    while (this.bitCount < this.extraBits)
+                    {
+                        this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                        this.inputOffset++;
+                        this.inputCount--;
+                        this.bitCount = this.bitCount + 8;
+                    }
+                    this.matchDistance += this.bitBuffer & BitMasks[this.extraBits];
+                    this.bitBuffer = this.bitBuffer >> this.extraBits;
+                    this.bitCount = this.bitCount - this.extraBits;
+                }
+                // A distance that reaches further back than the window size is malformed. Its
+                // parts are logged before throwing.
+                if (this.matchDistance > this.outputWindow.yoqrv)
+                {
+                    wrgwi.fjtce(this.logger, LogLevel.Error, "Deflate", "Invalid distance code; distance={0}; enhanced={1}; code={2}; baseDistance={3}; offsetBits={4}; mask={5}", new object[] { this.matchDistance, this.useEnhanced, symbol, DistanceBase[symbol], DistanceExtraBits[symbol], BitMasks[this.extraBits] });
+                    throw new iiqjj(chdaf.jbzar("Invalid distance code {0}; stream={1:X}", this.matchDistance, this.blockIndex));
+                }
+                // If the match fits strictly inside the space left, it is copied whole and
+                // decoding continues. Otherwise only remaining bytes are copied, and the rest of
+                // the length is kept for the nhwuj step.
+                if (this.matchLength < remaining)
+                {
+                    this.outputWindow.csgbw(this.matchDistance, this.matchLength);
+                    remaining -= this.matchLength;
+                }
+                else
+                {
+                    if (this.matchLength > remaining)
+                    {
+                        this.mode = ay.nhwuj;
+                        this.matchLength -= remaining;
+                    }
+                    this.outputWindow.csgbw(this.matchDistance, remaining);
+                    remaining = 0;
+                    return false;
+                }
+            }
+            while ((this.inputCount >= 8) && (remaining > 0));
+            return false;
+        }
+
+        /// <summary>
+        /// Decodes a fixed or dynamic Huffman block. This is a resumable state machine over mode:
+        /// ocejj reads a literal/length symbol, joxst reads length extra bits, aaugm reads the
+        /// distance symbol, handu reads distance extra bits, and nhwuj copies the match. It returns
+        /// with state qvkjh when bits run short, xdodc when the caller's buffer is full, or
+        /// unchanged at the end of a non-final block.
+        /// </summary>
+        private void ReadHuffmanBlock(byte[] output, ref int offset, ref int count)
+        {
+            while (true)
+            {
+                while ((this.bitCount < 0x18) && (this.inputCount > 0))
+                {
+                    this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                    this.inputOffset++;
+                    this.inputCount--;
+                    this.bitCount = this.bitCount + 8;
+                }
+                switch (this.mode)
+                {
+                    case ay.ocejj:
+                    {
+                        // With fewer than 5 bytes left, symbols are decoded one at a time with
+                        // availability checks. DecodeFast would read past the input.
+                        if (this.inputCount < 5)
+                        {
+                            int symbol = this.literalTree.rdywm(ref this.bitBuffer, ref this.bitCount);
+                            if (symbol < 0)
+                            {
+                                this.state = xzpcq.qvkjh;
+                                return;
+                            }
+                            if (symbol < 0x100)
+                            {
+                                // The window is circular. Once rbydb reaches the size yoqrv,
+                                // writing wraps to the start.
+                                if (this.outputWindow.rbydb == this.outputWindow.yoqrv)
+                                {
+                                    this.outputWindow.rbydb = 0;
+                                }
+                                this.outputWindow.rzvzc[this.outputWindow.rbydb++] = (byte)symbol;
+                                output[offset] = (byte)symbol;
+                                offset++;
+                                count--;
+                                if (count != 0)
+                                {
+                                    break;
+                                }
+                                this.state = xzpcq.xdodc;
+                                return;
+                            }
+                            if (symbol == 0x100)
+                            {
+                                this.blockState = fxoab.pahjd;
+                                if (this.isLastBlock)
+                                {
+                                    int padding = this.bitCount & 7;
+                                    this.bitBuffer = this.bitBuffer >> padding;
+                                    this.bitCount = this.bitCount - padding;
+                                    this.state = xzpcq.qrldg;
+                                }
+                                return;
+                            }
+                            this.SetLength(symbol);
+                            break;
+                        }
+                        if (this.outputWindow.rbydb == this.outputWindow.yoqrv)
+                        {
+                            this.outputWindow.rbydb = 0;
+                        }
+                        // The fast path is limited by the end of the window, so its direct writes
+                        // never wrap. The produced bytes are then copied out to the caller with
+                        // eolrz.
+                        int available = Math.Min(count, this.outputWindow.yoqrv - this.outputWindow.rbydb);
+                        int remaining = available;
+                        bool blockEnded = this.DecodeFast(ref remaining);
+                        int produced = available - remaining;
+                        this.outputWindow.eolrz(output, offset, produced);
+                        offset = offset + produced;
+                        count = count - produced;
+                        if (blockEnded)
+                        {
+                            return;
+                        }
+                        if (count != 0)
+                        {
+                            continue;
+                        }
+                        this.state = xzpcq.xdodc;
+                        return;
+                    }
+                    case ay.joxst:
+                        if (this.bitCount < this.extraBits)
+                        {
+                            this.state = xzpcq.qvkjh;
+                            return;
+                        }
+                        this.matchLength += this.bitBuffer & BitMasks[this.extraBits];
+                        this.bitBuffer = this.bitBuffer >> this.extraBits;
+                        this.bitCount = this.bitCount - this.extraBits;
+                        this.mode = ay.aaugm;
+                        continue;
+
+                    case ay.aaugm:
+                    {
+                        int distanceCode = this.distanceTree.rdywm(ref this.bitBuffer, ref this.bitCount);
+                        if (distanceCode < 0)
+                        {
+                            this.state = xzpcq.qvkjh;
+                            return;
+                        }
+                        this.SetDistance(distanceCode);
+                        break;
+                    }
+                    case ay.handu:
+                        if (this.bitCount < this.extraBits)
+                        {
+                            this.state = xzpcq.qvkjh;
+                            return;
+                        }
+                        this.matchDistance += this.bitBuffer & BitMasks[this.extraBits];
+                        this.bitBuffer = this.bitBuffer >> this.extraBits;
+                        this.bitCount = this.bitCount - this.extraBits;
+                        this.mode = ay.nhwuj;
+                        // Once the distance is complete, the copy starts at once without another
+                        // refill pass.
+                        goto case ay.nhwuj;
+
+                    case ay.nhwuj:
+                        // The same split as in DecodeFast. An exactly fitting match returns to
+                        // literal mode. A longer one keeps the leftover in matchLength and resumes
+                        // in nhwuj on the next output call.
+                        if (this.matchLength < count)
+                        {
+                            this.outputWindow.bcpyg(this.matchDistance, this.matchLength, output, offset);
+                            offset = offset + this.matchLength;
+                            count = count - this.matchLength;
+                            this.mode = ay.ocejj;
+                        }
+                        else
+                        {
+                            if (this.matchLength == count)
+                            {
+                                this.mode = ay.ocejj;
+                            }
+                            else
+                            {
+                                this.matchLength -= count;
+                            }
+                            this.outputWindow.bcpyg(this.matchDistance, count, output, offset);
+                            offset = offset + count;
+                            count = 0;
+                            this.state = xzpcq.xdodc;
+                            return;
+                        }
+                        break;
+
+                    default:
+                        throw new InvalidOperationException(chdaf.jbzar("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Maps a literal/length symbol to a match length. Symbols 257..264 are lengths 3..10 with
+        /// no extra bits; for example, 0x101-0xfe=3. Symbols 265..284 use LengthBase with
+        /// (code-261)/4 extra bits; for example, 269 gives base 19 and 2 extra bits. Symbol 285
+        /// depends on useEnhanced. Anything higher is invalid.
+        /// </summary>
+        private void SetLength(int code)
+        {
+            if (code < 0x109)
+            {
+                this.matchLength = code - 0xfe;
+                this.mode = ay.aaugm;
+            }
+            else if (code < 0x11d)
+            {
+                this.matchLength = LengthBase[code - 0x101];
+                this.extraBits = (code - 0x105) >> 2;
+                this.mode = ay.joxst;
+            }
+            else if (code == 0x11d)
+            {
+                if (this.useEnhanced)
+                {
+                    this.matchLength = 3;
+                    this.extraBits = 0x10;
+                    this.mode = ay.joxst;
+                }
+                else
+                {
+                    this.matchLength = 0x102;
+                    this.mode = ay.aaugm;
+                }
+            }
+            else
+            {
+                throw new iiqjj(chdaf.jbzar("Invalid length code {0}; stream={1:X}", code, this.blockIndex));
+            }
+        }
+
+        /// <summary>
+        /// Maps a distance symbol. Codes 0..3 give distance 1..4. Higher codes use DistanceBase
+        /// with (code-2)/2 extra bits; for example, code 10 gives base 33 and 4 extra bits. Codes
+        /// 30 and 31 are accepted only in the enhanced mode.
+        /// </summary>
+        private void SetDistance(int code)
+        {
+            if (code < 4)
+            {
+                this.matchDistance = code + 1;
+                this.mode = ay.nhwuj;
+            }
+            else if ((code < 30) || (this.useEnhanced && (code < 0x20)))
+            {
+                this.matchDistance = DistanceBase[code];
+                this.extraBits = (code - 2) >> 1;
+                this.mode = ay.handu;
+            }
+            else
+            {
+                throw new iiqjj(chdaf.jbzar("Invalid distance code {0}; stream={1:X}", code, this.blockIndex));
+            }
+        }
+
+        /// <summary>
+        /// Supplies the next input chunk. It is allowed only while the decoder is waiting for input
+        /// (qvkjh), and only with sync flush. The first call creates the window: 2^16 bytes
+        /// enhanced, 2^15 plain, judging by the argument. From then on useEnhanced is locked until
+        /// hyntv resets it. The buffer is used without being copied, so the caller must keep it
+        /// unchanged until it is consumed.
+        /// </summary>
+        public void tgkca(byte[] p0, int p1, int p2, zcpky p3)
+        {
+            if (this.state != xzpcq.qvkjh)
+            {
+                throw new InvalidOperationException("Protocol error");
+            }
+            if (p3 != zcpky.uaoxb)
+            {
+                throw new ArgumentException("Only Sync flush is supported, invalid 'flush' value", "flush");
+            }
+            if (p0 == null)
+            {
+                throw new ArgumentNullException("source", "Source buffer cannot be null.");
+            }
+            if (p1 < 0)
+            {
+                throw lyfsi.pqxkm("offset", p1, "Offset must not be negative.");
+            }
+            if (p2 < 0)
+            {
+                throw lyfsi.pqxkm("count", p2, "Count must not be negative.");
+            }
+            if (p1 + p2 > p0.Length)
+            {
+                throw new ArgumentException("sum of offset and count is larger than the source buffer length");
+            }
+            if (this.outputWindow == null)
+            {
+                this.outputWindow = new tpxxj(this.useEnhanced ? 0x10 : 15, this.logger);
+            }
+            this.inputBuffer = p0;
+            this.inputOffset = p1;
+            this.inputCount = p2;
+            this.state = xzpcq.xdodc;
+            this.canChangeSettings = false;
+        }
+
+        /// <summary>
+        /// Fills the caller's output buffer and returns the number of bytes written. It is valid
+        /// only in state xdodc. The loop runs while state is default, meaning "keep working". The
+        /// helpers end it by setting qvkjh (feed more input), xdodc (output buffer full) or qrldg
+        /// (stream finished). A zero count returns immediately and leaves the state unchanged.
+        /// </summary>
+        public int ayknf(byte[] p0, int p1, int p2)
+        {
+            if (this.state != xzpcq.xdodc)
+            {
+                throw new InvalidOperationException("Protocol error");
+            }
+            if (p0 == null)
+            {
+                throw new ArgumentNullException("output", "Output buffer cannot be null.");
+            }
+            if (p1 < 0)
+            {
+                throw lyfsi.pqxkm("offset", p1, "Offset must not be negative.");
+            }
+            if (p2 < 0)
+            {
+                throw lyfsi.pqxkm("count", p2, "Count must not be negative.");
+            }
+            if (p1 + p2 > p0.Length)
+            {
+                throw new ArgumentException("sum of offset and count is larger than the output buffer length");
+            }
+            if (p2 == 0)
+            {
+                return 0;
+            }
+            int num = p2;
+            this.state = default(xzpcq);
+            while (this.state == default(xzpcq))
+            {
+                // Keeps at least 16 bits buffered so that header fields, including the 16-bit
+                // stored LEN/NLEN, can be read in one call.
+                while ((this.inputCount > 0) && (this.bitCount < 0x10))
+                {
+                    this.bitBuffer |= this.inputBuffer[this.inputOffset] << this.bitCount;
+                    this.inputOffset++;
+                    this.inputCount--;
+                    this.bitCount = this.bitCount + 8;
+                }
+                int a;
+                switch (this.blockState)
+                {
+                    case fxoab.pahjd:
+                        a = this.GetBits(1);
+                        if (a < 0)
+                        {
+                            break;
+                        }
+                        // Block index starts at -1, so the first block logs as 0.
+                        this.isLastBlock = a == 1;
+                        this.blockIndex++;
+                        this.blockState = fxoab.oftiv;
+                        wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; Last block: {1}", new object[] { this.blockIndex, this.isLastBlock });
+                        break;
+
+                    case fxoab.oftiv:
+                        a = this.GetBits(2);
+                        switch (a)
+                        {
+                            case 0:
+                            {
+                                this.blockType = xgvgx.uojsh;
+                                this.blockState = fxoab.uluyl;
+                                // Stored blocks begin on a byte boundary. The bits left in the
+                                // current byte are skipped.
+                                int bitsToPad = this.bitCount % 8;
+                                this.bitBuffer = this.bitBuffer >> bitsToPad;
+                                this.bitCount -= bitsToPad;
+                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; bitsToPad", new object[] { this.blockIndex });
+                                break;
+                            }
+                            case 1:
+                                this.blockType = xgvgx.tybkh;
+                                this.mode = ay.ocejj;
+                                this.literalTree = jhgkt.gkzyh;
+                                this.distanceTree = jhgkt.fexio;
+                                this.blockState = fxoab.ripne;
+                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; fixed block", new object[] { this.blockIndex });
+                                break;
+
+                            case 2:
+                                this.blockType = xgvgx.bhhtz;
+                                this.mode = ay.bmphh;
+                                this.blockState = fxoab.lwaua;
+                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; dynamic block", new object[] { this.blockIndex });
+                                break;
+
+                            case 3:
+                                throw new iiqjj(chdaf.jbzar("Unexpected block type 3; stream={0:X}", this.blockIndex));
+                        }
+                        break;
+
+                    case fxoab.uluyl:
+                        a = this.GetBits(0x10);
+                        if (a < 0)
+                        {
+                            break;
+                        }
+                        this.storedRemaining = a;
+                        this.blockState = fxoab.sjfmn;
+                        break;
+
+                    case fxoab.sjfmn:
+                        a = this.GetBits(0x10);
+                        if (a < 0)
+                        {
+                            break;
+                        }
+                        // NLEN must be the ones' complement of LEN. For example, LEN=0x0005 needs
+                        // NLEN=0xFFFA.
+                        if (this.storedRemaining != (~a & 0xffff))
+                        {
+                            throw new iiqjj(chdaf.jbzar("Illegal UNCOMPRESSED block stream={0:X}", this.blockIndex));
+                        }
+                        this.blockState = fxoab.ripne;
+                        goto case fxoab.ripne;
+
+                    case fxoab.lwaua:
+                        this.ReadDynamicHeader();
+                        break;
+
+                    case fxoab.ripne:
+                        switch (this.blockType)
+                        {
+                            case xgvgx.uojsh:
+                                this.ReadStoredBlock(p0, ref p1, ref p2);
+                                break;
+
+                            case xgvgx.tybkh:
+                            case xgvgx.bhhtz:
+                                this.ReadHuffmanBlock(p0, ref p1, ref p2);
+                                break;
+
+                            default:
+                                throw new InvalidOperationException(chdaf.jbzar("Unexpected block type 3; stream={0:X}", this.blockIndex));
+                        }
+                        break;
+
+                    default:
+                        throw new InvalidOperationException("Unknown state");
+                }
+            }
+            return num - p2;
+        }
+
+        /// <summary>
+        /// Finishes a completed stream and resets the decoder for reuse. It returns how many bytes
+        /// of the last input chunk were not consumed. Whole bytes still held in bitBuffer are given
+        /// back to that count, which is why the bit count must be byte aligned. Example: 16
+        /// buffered bits and 3 untouched input bytes return 5.
+        /// </summary>
+        public int hyntv()
+        {
+            if (this.state != xzpcq.qrldg)
+            {
+                throw new InvalidOperationException("Protocol error, decompression was not finished.");
+            }
+            if ((this.bitCount & 7) != 0)
+            {
+                throw new InvalidOperationException("Protocol error, incomplet last block.");
+            }
+            this.inputCount += this.bitCount >> 3;
+            this.inputBuffer = null;
+            this.outputWindow = null;
+            this.bitCount = 0;
+            this.bitBuffer = 0;
+            this.blockIndex = -1;
+            this.state = xzpcq.qvkjh;
+            this.canChangeSettings = true;
+            return this.inputCount;
+        }
+
+        /// <summary>
+        /// True between blocks, including after the final block has ended.
+        /// </summary>
+        public bool vtymw
+        {
+            get
+            {
+                return (this.blockState == fxoab.pahjd);
+            }
+        }
+
+        /// <summary>
+        /// Can be changed only before the first input call or after hyntv. The window size and code
+        /// limits depend on it.
+        /// </summary>
+        public bool ypjzt
+        {
+            get
+            {
+                return this.useEnhanced;
+            }
+            set
+            {
+                if (!this.canChangeSettings)
+                {
+                    throw new InvalidOperationException("UseEnhancedDeflate property cannot be changed after decompression has started");
+                }
+                this.useEnhanced = value;
+            }
+        }
+
+        public xzpcq xmdgm
+        {
+            get
+            {
+                return this.state;
+            }
+        }
+    }
+}
