@@ -4,7 +4,7 @@ using System.IO;
 using System.Collections.Specialized;
 using System.Xml;
 
-namespace Bootstrap
+namespace CETimeSync
 {
     /// <summary>
     /// Holds every setting as static text loaded once, the first time the type is used.
@@ -20,7 +20,7 @@ namespace Bootstrap
             if (StringTable.Check(108)) return;
             Bootstrapper.Initialize();
             // The file is looked up beside the executing assembly, not in the current directory.
-            __PATH = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            __PATH = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             __PATH += StringTable.Get(7612);
             if (!File.Exists(__PATH))
             {
@@ -158,5 +158,22 @@ namespace Bootstrap
             get { return __APPSETTINGS.Get(StringTable.Get(8116)); }
             set { __APPSETTINGS.Set(StringTable.Get(8116), value); }
         }
+
+        // Names and texts the program uses beside the settings file.
+        public const string DATExternalFile = "Eula.dat";
+        public const string DAT_FILE_SKIP = "Licence agreement accepted: ";
+        public const string DAT_FILE_TIME_END = "\r\n";
+        public const string SysDateOnlyFormat = "yyyy-MM-dd";
+        public const string DAT_Log = "CETimeSync.log";
+        public const string ErrorDateTimeSkip = "Date: ";
+        public const string ErrorTypeSkip = "Type: ";
+        public const string ErrorMessageSkip = "Message: ";
+        public const string ErrorStackTraceSkip = "Stack trace: ";
+        public const string ErrorBreak = "----------------------------------------";
+        public const string LbleWrv = "Free version: ";
+        public const string LbleWrv2 = " free synchronizations used.";
+        public const string LbleInfo = "Information";
+        public const string LbleErr = "Error";
+        public const string LbleXMLErr = "Counter file error";
     }
 }

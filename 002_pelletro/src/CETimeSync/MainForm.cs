@@ -139,12 +139,13 @@ namespace CETimeSync
                     {
                         MessageBox.Show(Settings.LbleWrv + MaxCount + Settings.LbleWrv2, Settings.LbleInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
                         Application.Exit();
+                        return;
                     }
                 }
             }
             catch (Exception ex)
             {
-                var Execpath1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                var Execpath1 = AppDomain.CurrentDomain.BaseDirectory;
                 var filepath1 = Path.Combine(Execpath1, Settings.DAT_Log);
 
                 using (StreamWriter file = new StreamWriter(filepath1, true))
@@ -316,7 +317,7 @@ namespace CETimeSync
             }
             catch (Exception ex)
             {
-                var Execpath1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                var Execpath1 = AppDomain.CurrentDomain.BaseDirectory;
                 var filepath1 = Path.Combine(Execpath1, Settings.DAT_Log);
 
                 using (StreamWriter file = new StreamWriter(filepath1, true))
@@ -357,7 +358,7 @@ namespace CETimeSync
             }
             catch (Exception ex)
             {
-                var Execpath1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                var Execpath1 = AppDomain.CurrentDomain.BaseDirectory;
                 var filepath1 = Path.Combine(Execpath1, Settings.DAT_Log);
 
                 using (StreamWriter file = new StreamWriter(filepath1, true))
@@ -472,7 +473,7 @@ namespace CETimeSync
             }
             catch (Exception ex)
             {
-                var Execpath1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                var Execpath1 = AppDomain.CurrentDomain.BaseDirectory;
                 var filepath1 = Path.Combine(Execpath1, Settings.DAT_Log);
 
                 using (StreamWriter file = new StreamWriter(filepath1, true))

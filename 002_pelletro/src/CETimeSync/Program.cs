@@ -14,9 +14,8 @@ namespace CETimeSync
         [MTAThread]
         static void Main()
         {
-            // Files are resolved next to the executable, taken from the assembly CodeBase
-            // directory.
-            var Execpath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            // Files are resolved next to the executable, in the application base directory.
+            var Execpath = AppDomain.CurrentDomain.BaseDirectory;
             var filepath = Path.Combine(Execpath, Settings.DATExternalFile);
 
             // The marker file records that the licence agreement was accepted, so the dialog only
@@ -50,7 +49,7 @@ namespace CETimeSync
                     }
                     catch (Exception evfe)
                     {
-                        var Execpath1 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                        var Execpath1 = AppDomain.CurrentDomain.BaseDirectory;
                         var filepath1 = Path.Combine(Execpath1, Settings.DAT_Log);
 
                         // The log is opened in append mode, so entries from earlier runs are kept.

@@ -52,6 +52,8 @@ namespace Rebex.Net
 		{
 			// set default version number
 			versionNumber = 3;
+			// NTP is asked over UDP
+			useTcp = false;
 		}
 
 		#endregion

@@ -823,23 +823,23 @@ namespace Rebex.Net
 		{
 			get
 			{
-				return this.eoaxz;
+				return this.useTcp;
 			}
 			set
 			{
-				this.eoaxz = value;
+				this.useTcp = value;
 			}
 		}
 
 		
-		internal override DateTime tsxob(Socket socket)
+		internal override DateTime ReceiveTime(Socket socket)
 		{
 			byte[] buffer = new byte[ResponseLength];
-			int count = this.xzdkw(socket, buffer, null);
+			int count = this.Receive(socket, buffer, null);
 			// A reply shorter than 4 bytes is rejected rather than read partly.
 			if (count < ResponseLength)
 			{
-				throw this.pwbfl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(133062), null);
+				throw this.WrapException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(133062), null);
 			}
 			uint timeSeconds = this.ReadSeconds(buffer);
 			DateTime dateTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc);

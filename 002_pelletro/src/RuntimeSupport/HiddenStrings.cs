@@ -1,0 +1,43 @@
+// The hidden-string and runtime helpers the code calls by their generated names. A hidden
+// string is never decoded: each helper returns a placeholder made from the id alone ("s" + id),
+// and a check by id returns the value under which its caller does its work.
+using System.Collections.Generic;
+
+namespace eCWcf2YQx4W78qU84W
+{
+    internal static class etHPOCsowaidXHdSp8
+    {
+        // Ids whose callers do their work when the check answers true; every other id answers
+        // false.
+        private static readonly HashSet<int> TrueChecks = new HashSet<int> { 3612 };
+
+        internal static string eS7tS8GM4(int id)
+        {
+            return StringDecryptor.Get(id);
+        }
+
+        internal static bool eWx3g6sB7(int id)
+        {
+            return TrueChecks.Contains(id);
+        }
+    }
+}
+
+namespace eC7UMYxffwgYWLHCJH
+{
+    internal static class edVKxZeMKiqSgyh97v
+    {
+        internal static void SLV0fFIsptsZtjvFft17()
+        {
+            global::RuntimeSupport.RuntimeHooks.Initialize();
+        }
+    }
+}
+
+internal static class StringDecryptor
+{
+    internal static string Get(int id)
+    {
+        return "s" + id;
+    }
+}
