@@ -9,7 +9,10 @@ namespace eCWcf2YQx4W78qU84W
     {
         // Ids whose callers do their work when the check answers true; every other id answers
         // false.
-        private static readonly HashSet<int> TrueChecks = new HashSet<int> { 3612 };
+        private static readonly HashSet<int> TrueChecks = new HashSet<int>
+        {
+            3612, // SystemClock.ApplyTime sets the clock
+        };
 
         internal static string eS7tS8GM4(int id)
         {

@@ -5,7 +5,7 @@ namespace pelletro
     /// <summary>
     /// File access helpers of the library.
     /// </summary>
-    internal static class gwytt
+    internal static partial class gwytt
     {
         internal static FileStream jvxya(string path, FileMode mode, FileAccess access, FileShare share)
         {
