@@ -1,5 +1,5 @@
 /* Stand-in for the device clock: SetSystemTime as kernel32.dll/coredll.dll export it, mapped
- * here by Mono's dllmap (CETimeSync.exe.config). The machine's clock is never changed: the UTC
+ * here by Mono's dllmap (App.config, built as CETimeSync.exe.config). The machine's clock is never changed: the UTC
  * time asked for is written to the file named by CLOCK_STUB_FILE (default system-clock.txt in
  * the current folder), one line, replacing what was there. */
 #include <stdio.h>
