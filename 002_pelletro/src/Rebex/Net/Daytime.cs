@@ -355,7 +355,7 @@ namespace Rebex.Net
 				case "A":
 					return 1;
 				case "N":
-					return 2;
+					return -1;
 			}
 			return int.MinValue;
 		}

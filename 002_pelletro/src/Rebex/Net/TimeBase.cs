@@ -69,11 +69,15 @@ namespace Rebex.Net
 			}
 		}
 
+		/// <summary>
+		/// Sends one datagram to the connected server; SendTo, as Mono's Send sends nothing for an
+		/// empty datagram.
+		/// </summary>
 		internal void Send(Socket socket, byte[] data)
 		{
 			try
 			{
-				socket.Send(data);
+				socket.SendTo(data, socket.RemoteEndPoint);
 			}
 			catch (SocketException e)
 			{
