@@ -12,6 +12,7 @@ namespace eCWcf2YQx4W78qU84W
         private static readonly HashSet<int> TrueChecks = new HashSet<int>
         {
             3612, // SystemClock.ApplyTime sets the clock
+            2300, // Rc4Transform.ResetState runs the RC4 key schedule
         };
 
         internal static string eS7tS8GM4(int id)

@@ -25,6 +25,26 @@ namespace pelletro
 
 		private bool hasHeldBlock;
 
+		/// <summary>
+		/// The block size is the IV length. A decryptor that removes PKCS7 padding holds back the
+		/// last block of each TransformBlock call until it knows whether more data follows.
+		/// </summary>
+		public BlockCipherTransform(virhz cipher, byte[] iv, CipherMode mode, PaddingMode padding, bool encrypting)
+		{
+			this.cipher = cipher;
+			this.mode = mode;
+			this.padding = padding;
+			this.encrypting = encrypting;
+			blockSize = iv.Length;
+			feedbackBlock = (byte[])iv.Clone();
+			savedBlock = new byte[blockSize];
+			if (!encrypting && padding == PaddingMode.PKCS7)
+			{
+				heldBlock = new byte[blockSize];
+				spareBlock = new byte[blockSize];
+			}
+		}
+
 		public bool CanReuseTransform => true;
 
 		public bool CanTransformMultipleBlocks => true;

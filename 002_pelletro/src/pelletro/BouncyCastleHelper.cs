@@ -15,7 +15,7 @@ namespace pelletro {
         /// Returns an empty result for null or zero-length input. A non-aligned offset or mvwjd
         /// being false falls through to a pooled copy.
         /// </summary>
-        public static aqrzd djtmf(byte[] data, int offset, int count, bool skipCopy) {
+        public static aqrzd djtmf(byte[] data, int offset, int count, bool copy) {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3324)) {
                 if (data == null || count == 0) {
                     return default(aqrzd);
@@ -34,21 +34,21 @@ namespace pelletro {
             }
             // The pooled length is count >> 3, so count should be a multiple of 8. For example, 20
             // bytes rents 2 ulongs, and copying all 20 bytes into 16 bytes of space would overrun.
-            return CopyToUlongs(data, offset, count, skipCopy);
+            return CopyToUlongs(data, offset, count, copy);
         }
-        public static mfhld ycjhv(ulong[] values, int offset, int count, bool skipCopy) {
+        public static mfhld ycjhv(ulong[] values, int offset, int count, bool copy) {
             if (values == null || count == 0) {
                 return default(mfhld);
             }
-            return CopyToBytes(values, offset, count, skipCopy);
+            return CopyToBytes(values, offset, count, copy);
         }
         /// <summary>
         /// Forwards a segment's array, offset and count unchanged.
         /// </summary>
-        public static mfhld zmsxe(lefum<ulong> segment, bool skipCopy) {
-            return ycjhv(segment.sbzvc, segment.gttla, segment.mlnhh, skipCopy);
+        public static mfhld zmsxe(lefum<ulong> segment, bool copy) {
+            return ycjhv(segment.sbzvc, segment.gttla, segment.mlnhh, copy);
         }
-        public static otzpe ykzgk(byte[] data, int offset, int count, bool skipCopy) {
+        public static otzpe ykzgk(byte[] data, int offset, int count, bool copy) {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3328)) {
                 if (data == null || count == 0) {
                     return default(otzpe);
@@ -64,14 +64,14 @@ namespace pelletro {
                     return result;
                 }
             }
-            return CopyToUints(data, offset, count, skipCopy);
+            return CopyToUints(data, offset, count, copy);
         }
-        private static aqrzd CopyToUlongs(byte[] data, int offset, int count, bool skipCopy) {
+        private static aqrzd CopyToUlongs(byte[] data, int offset, int count, bool copy) {
             // For example, 64 bytes gives 8 ulongs. The pool may hand back a longer array, and
             // callers own it until it is released.
             int length = count >> 3;
             ulong[] buffer = ulongPool.uxpjx(length);
-            if (!skipCopy) {
+            if (copy) {
                 Buffer.BlockCopy(data, offset, buffer, 0, count);
             }
             aqrzd result;
@@ -80,11 +80,11 @@ namespace pelletro {
             result.jotiw = ulongPool;
             return result;
         }
-        private static otzpe CopyToUints(byte[] data, int offset, int count, bool skipCopy) {
+        private static otzpe CopyToUints(byte[] data, int offset, int count, bool copy) {
             // For example, 64 bytes gives 16 uints.
             int length = count >> 2;
             uint[] buffer = uintPool.uxpjx(length);
-            if (!skipCopy) {
+            if (copy) {
                 Buffer.BlockCopy(data, offset, buffer, 0, count);
             }
             otzpe result;
@@ -97,13 +97,13 @@ namespace pelletro {
         /// The offset goes to Buffer.BlockCopy, which counts in bytes, so it is a byte offset into
         /// the ulong array.
         /// </summary>
-        private static mfhld CopyToBytes(ulong[] values, int offset, int count, bool skipCopy) {
+        private static mfhld CopyToBytes(ulong[] values, int offset, int count, bool copy) {
             // For example, 5 ulongs need 40 bytes.
             int length = count << 3;
             byte[] buffer = bytePool.uxpjx(length);
-            // With skipCopy the rented buffer keeps whatever the pool returned. Releasing zeroes
+            // Without copy the rented buffer keeps whatever the pool returned. Releasing zeroes
             // arrays, so reused arrays from this pool start cleared.
-            if (!skipCopy) {
+            if (copy) {
                 Buffer.BlockCopy(values, offset, buffer, 0, length);
             }
             mfhld result;

@@ -33,10 +33,10 @@ namespace pelletro
 						IntPtr hHash;
 						// 0x800c is the same id the constructor uses for SHA-256. The probe handle
 						// is destroyed straight away.
-						if (CryptoApi.CryptCreateHash(ctx, 0x800c, IntPtr.Zero, 0, out hHash) != 0)
+						if (CryptoApi.CreateHash(ctx, 0x800c, IntPtr.Zero, 0, out hHash) != 0)
 						{
 							supported = true;
-							CryptoApi.CryptDestroyHash(hHash);
+							CryptoApi.DestroyHash(hHash);
 						}
 					}
 					s_IsSupported = supported;
@@ -89,7 +89,7 @@ namespace pelletro
 			
 			// release the previous hash (it can be allocated)
 			if (m_hProv != IntPtr.Zero)
-				CryptoApi.CryptDestroyHash(m_hProv);
+				CryptoApi.DestroyHash(m_hProv);
 
 			// get the context...
 			int error;
@@ -98,7 +98,7 @@ namespace pelletro
 				throw new CryptographicException(String.Format(Strings.CryptoApiAcquireContextFailed, error));
 			
 			// ...and create the hash
-			if (CryptoApi.CryptCreateHash(ctx, m_algorithmId, IntPtr.Zero, 0, out m_hProv) == 0)
+			if (CryptoApi.CreateHash(ctx, m_algorithmId, IntPtr.Zero, 0, out m_hProv) == 0)
 				throw new CryptographicException(String.Format(Strings.CryptoApiCreateHashFailed, Marshal.GetLastWin32Error()));
 				
 			// store the hash size
@@ -123,7 +123,7 @@ namespace pelletro
 				Array.Copy(tmp, ibStart, array, 0, cbSize);
 			}
 
-			if (CryptoApi.CryptHashData(m_hProv, array, cbSize, 0) == 0)
+			if (CryptoApi.HashData(m_hProv, array, cbSize, 0) == 0)
 					throw new CryptographicException(String.Format(Strings.CryptoApiHashDataFailed, Marshal.GetLastWin32Error()));
 		}
 		
@@ -140,7 +140,7 @@ namespace pelletro
 			
 			// Parameter 2 requests the hash value. size starts at m_algorithmSize, so the buffer
 			// bounds what the provider writes.
-			if (CryptoApi.CryptGetHashParam(m_hProv, 2, array, ref size, 0) == 0)
+			if (CryptoApi.GetHashParam(m_hProv, 2, array, ref size, 0) == 0)
 				throw new CryptographicException(String.Format(Strings.CryptoApiGetHashParamFailed, Marshal.GetLastWin32Error()));
 			return array;
 		}
@@ -161,7 +161,7 @@ namespace pelletro
 				// Errors from destroying the handle are swallowed, and the handle is zeroed
 				// regardless, so this path never throws.
 				try {
-					CryptoApi.CryptDestroyHash(m_hProv);
+					CryptoApi.DestroyHash(m_hProv);
 				} catch {}
 				finally {
 					// release 

@@ -13,6 +13,12 @@ namespace pelletro
 		private readonly byte[] tagBuffer;
 		private readonly lefum<byte> computedTag;
 
+		public hzujo(byte[] key) : base(key, CipherDirection.Decrypt)
+		{
+			tagBuffer = affeo<byte>.hevhs.uxpjx(zsufv);
+			computedTag = ztwml.popcj(tagBuffer, 0, zsufv);
+		}
+
 		public void flfgw(byte[] tag, int offset, int count)
 		{
 			#region Contracts
@@ -20,7 +26,7 @@ namespace pelletro
 
 			// The tag must be exactly 16 bytes.
 			if (count != zsufv)
-				throw new ArgumentException(pelletro.xatzl.isyyq);
+				throw new ArgumentException(yaisg);
 			#endregion
 
 			expectedTag = ztwml.matqu(tag, offset, count);
@@ -44,7 +50,7 @@ namespace pelletro
 			// discard it on failure.
 			lfkel(computed);
 			if (!aidxv.ynxoo(computed, authtag))
-				throw new CryptographicException(pelletro.xatzl.isyap);
+				throw new CryptographicException(tqrbr);
 		}
 	}
 }

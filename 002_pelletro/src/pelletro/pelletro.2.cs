@@ -414,8 +414,8 @@ namespace pelletro
 			79,120,121,99,104,114,111,109,97,116,105,99,66,108,111,119,102,105,115,104,83,119,97,116,68,121,110,97,109,105,116,101
 			};
 			xtcey algorithm = new xtcey();
-			cjqno saltState = new cjqno(saltHash);
-			cjqno passwordState = new cjqno(passwordHash);
+			CyclicWordReader saltState = new CyclicWordReader(saltHash);
+			CyclicWordReader passwordState = new CyclicWordReader(passwordHash);
 			algorithm.xqnuo(saltState, passwordState);
 			// The two states are alternated 64 times, salt first and then password. Swapping this
 			// order changes every derived key.

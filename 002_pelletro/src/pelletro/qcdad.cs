@@ -1,11 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.Security.Cryptography;
+using Rebex.Security.Cryptography;
 
 namespace pelletro
 {
 	/// <summary>
-	/// Base for counter-mode authenticated encryption with a GHASH authenticator. Subclasses check
+	/// Base for ChaCha20 authenticated encryption with a Poly1305 authenticator (RFC 8439). Subclasses check
 	/// or emit the 16-byte tag in OnFinish.
 	/// </summary>
 	internal abstract class qcdad : tukgr, IDisposable
@@ -25,8 +26,8 @@ namespace pelletro
 		private readonly CipherDirection direction;
 
 		private readonly byte[] key;
-		private hpkrr ghash; // GHASH state
-		private bdjhb cipher;
+		private Poly1305Core ghash; // Poly1305 state
+		private ChaCha20Cipher cipher;
 		private byte[] additionalData; // Additional authenticated data
 		private long dataLength;
 		private byte[] iv;
@@ -39,6 +40,20 @@ namespace pelletro
 		private svatu blockBufferHandle;
 
 		private bool disposed;
+
+		/// <summary>
+		/// Keeps a copy of the key; the 32-byte block buffer (the Poly1305 key made for each IV)
+		/// comes from the shared pool and is pinned while the cipher writes it.
+		/// </summary>
+		protected qcdad(byte[] key, CipherDirection direction)
+		{
+			if (key == null) throw new ArgumentNullException("key");
+			this.key = (byte[])key.Clone();
+			this.direction = direction;
+			blockBuffer = affeo<byte>.hevhs.uxpjx(hnwql);
+			blockState = ztwml.popcj(blockBuffer, 0, hnwql);
+			blockBufferHandle = (svatu)blockState;
+		}
 
 		public bool fashe
 		{
@@ -72,7 +87,7 @@ namespace pelletro
 
 		public void lfkel(lefum<byte> tag)
 		{
-			ghash.mxmhn(tag);
+			ghash.Finish(tag);
 		}
 
 		/// <summary>
@@ -114,7 +129,7 @@ namespace pelletro
 
 			// Null additional data counts as length 0 in the final length block.
 			ulong aadLength = (ulong) (additionalData == null ? 0 : additionalData.Length);
-			ghash.ociet(aadLength, (ulong) dataLength);
+			ghash.ProcessBlock(aadLength, (ulong) dataLength);
 
 			// Runs after the lengths are absorbed, so subclasses see the finished tag state.
 			OnFinish();
@@ -156,22 +171,22 @@ namespace pelletro
 			if (!needsReset) return;
 
 			if (cipher == null)
-				cipher = bdjhb.cabjw(key, iv, 0, gakva.jpcrw);
+				cipher = ChaCha20Cipher.CreateChaCha20Cipher(key, iv, 0, ChaChaAlgorithm.Default);
 			else
-				cipher.svtyk(iv, 0);
+				cipher.SetNonce(iv, 0);
 			lefum<byte> block = blockState;
 			// The cipher output in blockState seeds the authenticator, so the cipher must be keyed
 			// with the current IV first.
-			cipher.liels(block, blockBufferHandle.ajreh());
+			cipher.ComputeHashTo(block, blockBufferHandle.ajreh());
 
 			if (ghash == null)
-				ghash = hpkrr.usoec(block);
+				ghash = Poly1305Core.Create(block);
 			else
-				ghash.ggrzq(block);
+				ghash.UpdateKey(block);
 
-			// Additional data must enter GHASH before any payload.
+			// Additional data must enter Poly1305 before any payload.
 			if (additionalData != null)
-				ghash.qhbdu(additionalData, 0, additionalData.Length, true);
+				ghash.Process(additionalData, 0, additionalData.Length, true);
 
 			needsReset = false;
 		}
@@ -196,12 +211,12 @@ namespace pelletro
 					case CipherDirection.Decrypt:
 						// Both directions authenticate the ciphertext: decryption hashes the
 						// input, and encryption hashes the output.
-						ghash.qhbdu(input, inputOffset, count, true);
-						processed = cipher.vkzyc(input, inputOffset, count, output, outputOffset);
+						ghash.Process(input, inputOffset, count, true);
+						processed = cipher.TransformBytesInternal(input, inputOffset, count, output, outputOffset);
 						break;
 					case CipherDirection.Encrypt:
-						processed = cipher.vkzyc(input, inputOffset, count, output, outputOffset);
-						ghash.qhbdu(output, outputOffset, count, true);
+						processed = cipher.TransformBytesInternal(input, inputOffset, count, output, outputOffset);
+						ghash.Process(output, outputOffset, count, true);
 						break;
 					default:
 						throw new NotSupportedException();

@@ -1,8 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
+using Rebex.Security.Cryptography;
 
 namespace pelletro {
-    internal class wmedw : bdjhb {
+    internal class wmedw : ChaCha20Cipher {
         public const int jblda = 3;
         public const int zqkec = 255;
         public const int nmpek = 8;
@@ -27,7 +28,7 @@ namespace pelletro {
 
         public wmedw(byte[] key, byte[] nonce, int counter) {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
-            bfufb(key, nonce);
+            ValidateParameters(key, nonce);
             Initialize(key, nonce, counter, true);
         }
 
@@ -49,10 +50,10 @@ namespace pelletro {
         /// </summary>
         public int fvncs(byte[] input, int inputOffset, int count, byte[] output, int outputOffset) {
             if (count % 64 > 0) {
-                throw new ArgumentException("Number of bytes must be a multiple of 64" + zbjys);
+                throw new ArgumentException("Number of bytes must be a multiple of 64.");
             }
 
-            return vkzyc(input, inputOffset, count, output, outputOffset);
+            return TransformBytesInternal(input, inputOffset, count, output, outputOffset);
         }
 
         /// <summary>
@@ -60,16 +61,16 @@ namespace pelletro {
         /// </summary>
         public byte[] akhdw(byte[] input, int inputOffset, int count) {
             byte[] result = new byte[count];
-            vkzyc(input, inputOffset, count, result, 0);
+            TransformBytesInternal(input, inputOffset, count, result, 0);
             return result;
         }
 
         /// <summary>
-        /// The call to nnzhy runs before any bytes are transformed. The return value is always
-        /// count.
+        /// The range check (TransformBytesToDestination) runs before any bytes are transformed. The
+        /// return value is always count.
         /// </summary>
-        public override int vkzyc(byte[] input, int inputOffset, int count, byte[] output, int outputOffset) {
-            nnzhy(input, inputOffset, count, output, outputOffset);
+        public override int TransformBytesInternal(byte[] input, int inputOffset, int count, byte[] output, int outputOffset) {
+            TransformBytesToDestination(input, inputOffset, count, output, outputOffset);
             ProcessBlocks(input, inputOffset, count, output, outputOffset, false);
             return count;
         }
@@ -488,7 +489,7 @@ namespace pelletro {
         /// Replaces the nonce and block counter but keeps the key words in state4..state11. Passing
         /// null as the key is fine only because setKey is false.
         /// </summary>
-        protected override void bccga(byte[] nonce, int counter) {
+        protected override void SetNonceInternal(byte[] nonce, int counter) {
             Initialize(null, nonce, counter, false);
         }
 
@@ -496,7 +497,7 @@ namespace pelletro {
         /// Produces one keystream block and writes its first 32 bytes either to address or, when
         /// address is zero, to the memory obtained from buffer.
         /// </summary>
-        protected override void jrcfo(lefum<byte> buffer, IntPtr address) {
+        protected override void ComputeHashCore(lefum<byte> buffer, IntPtr address) {
             ProcessBlocks(null, 0, 0, null, 0, true);
             if (address != IntPtr.Zero) {
                 Marshal.StructureToPtr(keystreamPrefix, address, false);
@@ -513,7 +514,7 @@ namespace pelletro {
             }
         }
 
-        protected override void kpbdj(bool disposing) {
+        protected override void Dispose(bool disposing) {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(2368)) {
                 return;
             }
@@ -540,7 +541,7 @@ namespace pelletro {
                 keystreamPrefix = default(BlockPrefix);
             }
 
-            base.kpbdj(disposing);
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -552,14 +553,14 @@ namespace pelletro {
                 return;
             }
 
-            // state0..state3 take the fixed constants viuxe, migdd, bnwds and bqnqf. The key fills
+            // state0..state3 take the fixed constants Const0 to Const3. The key fills
             // state4..state11 in little-endian word order.
             if (setKey) {
                 LittleEndianReader keyWords = new LittleEndianReader(key);
-                state0 = viuxe;
-                state1 = migdd;
-                state2 = bnwds;
-                state3 = bqnqf;
+                state0 = Const0;
+                state1 = Const1;
+                state2 = Const2;
+                state3 = Const3;
                 state4 = keyWords[0];
                 state5 = keyWords[1];
                 state6 = keyWords[2];

@@ -17,7 +17,7 @@ namespace Rebex.Security.Cryptography
 		{
 			if (!skipFipsCheck && CryptoHelper.UseFipsAlgorithmsOnly)
 			{
-				throw new CryptographicException(StringResources.Get(87638));
+				throw new CryptographicException(StringDecryptor.Get(87638));
 			}
 		}
 
@@ -49,7 +49,7 @@ namespace Rebex.Security.Cryptography
 					ModeValue = value;
 					break;
 				default:
-					throw new CryptographicException(string.Format(StringResources.Get(91542), value));
+					throw new CryptographicException(string.Format(StringDecryptor.Get(91542), value));
 				}
 			}
 		}
@@ -71,7 +71,7 @@ namespace Rebex.Security.Cryptography
 					PaddingValue = value;
 					break;
 				default:
-					throw new CryptographicException(string.Format(StringResources.Get(91592), value));
+					throw new CryptographicException(string.Format(StringDecryptor.Get(91592), value));
 				}
 			}
 		}
@@ -81,13 +81,13 @@ namespace Rebex.Security.Cryptography
 			// The key and IV are normalised against the configured sizes, mode and legal key sizes
 			// before the transform is built.
 			CryptoHelper.AdjustParams(ref rgbKey, ref rgbIV, KeySizeValue, BlockSizeValue, ModeValue, LegalKeySizesValue);
-			return new CryptoCore.CryptoTransform(new CryptoCore.BlowfishAlgorithm(rgbKey), rgbIV, ModeValue, PaddingValue, true);
+			return new pelletro.BlockCipherTransform(new pelletro.xtcey(rgbKey), rgbIV, ModeValue, PaddingValue, true);
 		}
 
 		public override ICryptoTransform CreateDecryptor(byte[] rgbKey, byte[] rgbIV)
 		{
 			CryptoHelper.AdjustParams(ref rgbKey, ref rgbIV, KeySizeValue, BlockSizeValue, ModeValue, LegalKeySizesValue);
-			return new CryptoCore.CryptoTransform(new CryptoCore.BlowfishAlgorithm(rgbKey), rgbIV, ModeValue, PaddingValue, false);
+			return new pelletro.BlockCipherTransform(new pelletro.xtcey(rgbKey), rgbIV, ModeValue, PaddingValue, false);
 		}
 	}
 }

@@ -61,11 +61,11 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		/// <param name="output">32 bytes.</param>
 		/// <param name="locked">Optional (can be <see cref="IntPtr.Zero"/>).</param>
-		public void ComputeHashTo(LockedBuffer<byte> output, IntPtr locked)
+		public void ComputeHashTo(pelletro.lefum<byte> output, IntPtr locked)
 		{
 			// The output must hold exactly 32 bytes; any other length throws before
 			// ComputeHashCore runs.
-			if (output.Count != KeySize)
+			if (output.mlnhh != KeySize)
 			{
 				throw new ArgumentException(InternalExceptionMessages.StateNot16);
 			}
@@ -95,7 +95,7 @@ namespace Rebex.Security.Cryptography
 
 		protected abstract void SetNonceInternal(byte[] nonce, int counter);
 
-		protected abstract void ComputeHashCore(LockedBuffer<byte> output, IntPtr locked);
+		protected abstract void ComputeHashCore(pelletro.lefum<byte> output, IntPtr locked);
 
 		public void Dispose()
 		{
@@ -146,7 +146,7 @@ namespace Rebex.Security.Cryptography
 			{
 				case ChaChaAlgorithm.ChaChaSoft:
 				case ChaChaAlgorithm.Default:
-					return new ChaCha20CipherSoft(key, iv, counter);
+					return new pelletro.wmedw(key, iv, counter);
 				case ChaChaAlgorithm.ChaChaIntel:
 					throw new CryptographicException(InternalExceptionMessages.Avx2NotSupported);
 				case ChaChaAlgorithm.ChaChaArm:
@@ -206,8 +206,8 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		protected static void TransformBytesToDestination(byte[] srcData, int srcOffset, int count, byte[] dstData, int dstOffset)
 		{
-			CommonUtilities.ValidateArrayRange(srcData, nameof(srcData), srcOffset, nameof(srcOffset), count, nameof(count));
-			CommonUtilities.EnsureValidArrayBlock(dstData, dstOffset, count);
+			pelletro.jagkb.bmjvd(srcData, nameof(srcData), srcOffset, nameof(srcOffset), count, nameof(count));
+			pelletro.jagkb.ewozv(dstData, dstOffset, count);
 		}
 	}
 }

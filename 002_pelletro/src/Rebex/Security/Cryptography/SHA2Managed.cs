@@ -18,13 +18,13 @@ namespace Rebex.Security.Cryptography
 		/// Set to null by Dispose, and every entry point checks it for null to detect use after
 		/// disposal.
 		/// </summary>
-		private pelletro.xzfct hash;
+		private pelletro.SmallHash hash;
 		private bool hashFinalized;
 
 		internal SHA2Managed(HashingAlgorithmId algorithm)
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
-			hash = pelletro.xzfct.mfgnw(algorithm);
+			hash = pelletro.SmallHash.Make(algorithm);
 
 			// HashSize comes from the engine, so it reports 256, 384 or 512 bits depending on the
 			// algorithm id.

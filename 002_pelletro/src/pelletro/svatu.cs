@@ -1,0 +1,40 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace pelletro
+{
+	/// <summary>
+	/// Pins the array behind a byte view so native writes can reach it: ajreh pins it (once) and
+	/// gives the address of the view's first byte, lcgyf releases the pin.
+	/// </summary>
+	internal sealed class svatu
+	{
+		private readonly byte[] array;
+		private readonly int offset;
+		private GCHandle handle;
+
+		private svatu(byte[] array, int offset)
+		{
+			this.array = array;
+			this.offset = offset;
+		}
+
+		public static explicit operator svatu(lefum<byte> view)
+		{
+			return new svatu(view.sbzvc, view.gttla);
+		}
+
+		public IntPtr ajreh()
+		{
+			if (!handle.IsAllocated)
+				handle = GCHandle.Alloc(array, GCHandleType.Pinned);
+			return Marshal.UnsafeAddrOfPinnedArrayElement(array, offset);
+		}
+
+		public void lcgyf()
+		{
+			if (handle.IsAllocated)
+				handle.Free();
+		}
+	}
+}

@@ -1,0 +1,41 @@
+namespace pelletro
+{
+	/// <summary>
+	/// An authenticated cipher transform: block sizes, the IV and the additional data, and the
+	/// data transform itself.
+	/// </summary>
+	internal interface tukgr
+	{
+		bool fashe { get; }
+
+		bool yptbw { get; }
+
+		int InputBlockSize { get; }
+
+		int woxqi { get; }
+
+		void jnuuh(byte[] iv);
+
+		void lpqsg(byte[] data);
+
+		byte[] rpaxe(byte[] input, int offset, int count);
+
+		int betyf(byte[] input, int inputOffset, int count, byte[] output, int outputOffset);
+	}
+
+	/// <summary>
+	/// The encrypting side: jacpp writes the authentication tag.
+	/// </summary>
+	internal interface orlwn : tukgr
+	{
+		int jacpp(byte[] output, int offset);
+	}
+
+	/// <summary>
+	/// The decrypting side: flfgw sets the tag the data must match.
+	/// </summary>
+	internal interface vxoin : tukgr
+	{
+		void flfgw(byte[] tag, int offset, int count);
+	}
+}
