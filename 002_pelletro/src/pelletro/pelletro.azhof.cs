@@ -76,12 +76,12 @@ namespace pelletro
 			}
 
 			/// <summary>
-			/// On little-endian hosts, each 64-bit half is written most significant byte first,
-			/// matching what the else branch does by copying memory on big-endian hosts.
+			/// The tag is written little-endian: on big-endian hosts byte by byte, least significant
+			/// first; on little-endian hosts by copying memory, which is already in that order.
 			/// </summary>
 			public void CopyTo(lefum<byte> destination)
 			{
-				if (BitConverter.IsLittleEndian)
+				if (!BitConverter.IsLittleEndian)
 				{
 					destination[0] = B7;
 					destination[1] = B6;
