@@ -6,8 +6,8 @@ using Rebex.Security.Cryptography;
 namespace pelletro
 {
 	/// <summary>
-	/// Base for ChaCha20 authenticated encryption with a Poly1305 authenticator (RFC 8439). Subclasses check
-	/// or emit the 16-byte tag in OnFinish.
+	/// Base for ChaCha20 authenticated encryption with a Poly1305 authenticator (RFC 8439).
+	/// Subclasses check or emit the 16-byte tag in OnFinish.
 	/// </summary>
 	internal abstract class qcdad : tukgr, IDisposable
 	{
@@ -47,7 +47,6 @@ namespace pelletro
 		/// </summary>
 		protected qcdad(byte[] key, CipherDirection direction)
 		{
-			if (key == null) throw new ArgumentNullException("key");
 			this.key = (byte[])key.Clone();
 			this.direction = direction;
 			blockBuffer = affeo<byte>.hevhs.uxpjx(hnwql);
