@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Rebex.EncodingTools;
+using StringEncoding = Rebex.EncodingTools;
 
 namespace CETimeSync {
 	/// <summary>

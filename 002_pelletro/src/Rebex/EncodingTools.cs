@@ -1,5 +1,6 @@
 namespace Rebex
 {
+    using System;
     using System.Text;
 
     /// <summary>
@@ -10,6 +11,26 @@ namespace Rebex
         internal static Encoding ASCII
         {
             get { return Encoding.ASCII; }
+        }
+
+        /// <summary>
+        /// The runtime's encoding of that name. A name the runtime lacks (the device has few code
+        /// pages) gets a one-byte-per-char encoding of bytes 0-255, with other chars as '?'.
+        /// </summary>
+        internal static Encoding GetEncoding(string name)
+        {
+            try
+            {
+                return Encoding.GetEncoding(name);
+            }
+            catch (ArgumentException)
+            {
+                return new pelletro.SingleByteEncoding(name, name, 28591, 255);
+            }
+            catch (NotSupportedException)
+            {
+                return new pelletro.SingleByteEncoding(name, name, 28591, 255);
+            }
         }
     }
 }

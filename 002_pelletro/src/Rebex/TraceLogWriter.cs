@@ -36,9 +36,10 @@ namespace Rebex
 
 		protected override void WriteMessage(string message)
 		{
-			// Writing after disposal throws. Otherwise the message is dropped.
+			// Writing after disposal throws. Otherwise the message goes to the trace listeners.
 			if (IsClosed)
 				throw new ObjectDisposedException(GetType().Name);
+			System.Diagnostics.Trace.WriteLine(message);
 		}
 	}
 }

@@ -12,6 +12,9 @@ namespace eCWcf2YQx4W78qU84W
         private static readonly HashSet<int> TrueChecks = new HashSet<int>
         {
             3612, // SystemClock.ApplyTime sets the clock
+            648, // vjmco.PrepareHeader builds the GZip header
+            652, // vjmco.PrepareTrailer builds the GZip trailer
+            668, // hjepm.tgkca takes the GZip input
         };
 
         internal static string eS7tS8GM4(int id)

@@ -1,7 +1,6 @@
 namespace pelletro
 {
     using Rebex;
-    using Rebex.IO.Compression;
     using System;
 
     internal partial class qiudf : lmhch, jkkby

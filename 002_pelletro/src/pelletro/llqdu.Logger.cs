@@ -1,0 +1,23 @@
+namespace pelletro
+{
+	internal partial class llqdu
+	{
+		/// <summary>
+		/// A Deflate compressor at a level from 0 (stored) to maxCompressionLevel, taking input in
+		/// blocks of blockSize bytes; with no logger it logs nowhere.
+		/// </summary>
+		public llqdu(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel, zzhrw logger)
+		{
+			if (compressionLevel < 0 || compressionLevel > maxCompressionLevel)
+			{
+				throw lyfsi.pqxkm("compressionLevel", compressionLevel, "Compression level is out of range.");
+			}
+			this.enhanced = useEnhancedDeflate;
+			this.level = compressionLevel;
+			this.blockSize = blockSize;
+			this.logger = logger ?? sjfcc.tadxb;
+			this.blockNumber = -1;
+			this.configurable = true;
+		}
+	}
+}

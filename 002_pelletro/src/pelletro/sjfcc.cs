@@ -1,0 +1,25 @@
+namespace pelletro
+{
+	using Rebex;
+
+	/// <summary>
+	/// A log that hands entries on to an ILogWriter; tadxb has no writer and drops them.
+	/// </summary>
+	internal class sjfcc : zzhrw
+	{
+		internal static readonly sjfcc tadxb = new sjfcc(null);
+
+		private readonly ILogWriter writer;
+
+		internal sjfcc(ILogWriter writer)
+		{
+			this.writer = writer;
+		}
+
+		public void Write(LogLevel level, string area, string message)
+		{
+			if (writer != null)
+				writer.Write(level, null, 0, area, message);
+		}
+	}
+}
