@@ -87,6 +87,18 @@ namespace CETimeSync.Tests
             }
         }
 
+        [Fact]
+        public void ExceptionLoggerPassesOnOnlyTheTextBetweenItsTags()
+        {
+            var inner = new MemoryStream();
+            var wrapper = new ExceptionLoggerStreamWrapper(inner, "T");
+            foreach (string part in new[] { "ab<excep", "tioT>hello</exceptioT>zz", "more" })
+                wrapper.Write(Encoding.ASCII.GetBytes(part), 0, part.Length);
+            Assert.Equal("hello", Encoding.ASCII.GetString(inner.ToArray()));
+            wrapper.Close();
+            Assert.False(inner.CanWrite);
+        }
+
         /// <summary>
         /// Runs a coder: input goes in by chunks (the last with last, the others with mode) while
         /// it needs input, output comes out in outSize pieces while it has some, until the stream
