@@ -11,5 +11,10 @@ namespace Rebex
         {
             get { return Encoding.ASCII; }
         }
+
+        internal static Encoding Default
+        {
+            get { return Encoding.Default; }
+        }
     }
 }

@@ -12,6 +12,7 @@ namespace eCWcf2YQx4W78qU84W
         private static readonly HashSet<int> TrueChecks = new HashSet<int>
         {
             3612, // SystemClock.ApplyTime sets the clock
+            896, // LocalItem.SetFileTimes sets the file times
         };
 
         internal static string eS7tS8GM4(int id)

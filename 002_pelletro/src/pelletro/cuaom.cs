@@ -258,7 +258,7 @@ namespace pelletro
             {
                 if (invalidLocalChars == null)
                 {
-                    invalidLocalChars = jagkb.axgrf();
+                    invalidLocalChars = SpecialFolders.GetInvalidFileNameChars();
                 }
 
                 return invalidLocalChars;
@@ -381,7 +381,7 @@ namespace pelletro
             }
 
             path = gwytt.ijpmv(path);
-            return jagkb.oifum(path, ihyxj, true, noovk);
+            return SpecialFolders.CombinePathTrimPath(path, ihyxj, true, noovk);
         }
 
         protected static string qehow(string path, char[] separators, char separator, bool keepTrailingSeparator)
@@ -755,8 +755,8 @@ namespace pelletro
             // distinct separators.
             if (zvnip)
             {
-                sourceSeparator = jagkb.hfxlb;
-                sourceAltSeparator = jagkb.jmcwz;
+                sourceSeparator = SpecialFolders.DirectorySeparatorChar;
+                sourceAltSeparator = SpecialFolders.AltDirectorySeparatorChar;
                 targetSeparator = this.gnnbe;
                 targetAltSeparator = this.cxqqm;
             }
@@ -764,8 +764,8 @@ namespace pelletro
             {
                 sourceSeparator = this.gnnbe;
                 sourceAltSeparator = this.cxqqm;
-                targetSeparator = jagkb.hfxlb;
-                targetAltSeparator = jagkb.jmcwz;
+                targetSeparator = SpecialFolders.DirectorySeparatorChar;
+                targetAltSeparator = SpecialFolders.AltDirectorySeparatorChar;
             }
 
             if (sourceSeparator == sourceAltSeparator)
@@ -1277,7 +1277,7 @@ namespace pelletro
                     // reported and the link is left unresolved.
                     if (zivkj)
                     {
-                        localItem = new sxklh((FileSystemItem)nauxc.wlfyj(localItem.Path, localItem.Name, 0L), localItem.Name, localItem.Path);
+                        localItem = new sxklh((FileSystemItem)FileDescriptor.CreateFile(localItem.Path, localItem.Name, 0L), localItem.Name, localItem.Path);
                     }
                     else
                     {
@@ -1793,7 +1793,7 @@ namespace pelletro
 
                             case pdfhk.cdaji:
                                 {
-                                    int? compareResult = jagkb.ekqsf(sourceItem.LastWriteTime, targetItem.LastWriteTime, rzyvk);
+                                    int? compareResult = SpecialFolders.ComparePathTimestamps(sourceItem.LastWriteTime, targetItem.LastWriteTime, rzyvk);
 
                                     if (compareResult <= 0)
                                     {
@@ -2518,7 +2518,7 @@ namespace pelletro
         {
             try
             {
-                string directoryPath = jagkb.sfquv(targetPath);
+                string directoryPath = SpecialFolders.TrimTrailingSlashes(targetPath);
                 gwytt.dgvws(directoryPath);
             }
             catch (UnauthorizedAccessException exception)

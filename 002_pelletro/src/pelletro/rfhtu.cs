@@ -23,6 +23,21 @@ namespace pelletro
     pdfhk _selectedAction;
     string _stringValue;
 
+    public TransferProblemArgs( Exception exception, TransferAction action, TransferProblemType problemType, string localPath, LocalItem localItem, string remotePath, FileSystemItem item, pdfhk selectedAction, pdfhk availableActions, char[] directorySeparators, ChecksumAlgorithm? checksumAlgorithm, object userState )
+    {
+      Exception = exception;
+      Action = action;
+      ProblemType = problemType;
+      LocalPath = localPath;
+      LocalItem = localItem;
+      RemotePath = remotePath;
+      Item = item;
+      SelectedAction = selectedAction;
+      AvailableActions = availableActions;
+      DirectorySeparators = directorySeparators;
+      ChecksumAlgorithm = checksumAlgorithm;
+      UserState = userState;
+    }
 
     public Exception Exception
     {
@@ -169,6 +184,16 @@ namespace Rebex.IO
     long _bytesTotal;
 
     object _userState;
+
+    internal TraversingEventArgs( TransferAction action, TraversingState state, FileSystemItem item, int filesTotal, long bytesTotal, object userState )
+    {
+      _action = action;
+      _state = state;
+      _item = item;
+      _filesTotal = filesTotal;
+      _bytesTotal = bytesTotal;
+      _userState = userState;
+    }
 
     /// <summary>
     /// Gets the action which caused the event to be fired.

@@ -386,7 +386,7 @@ namespace pelletro
   {
     public static void Validate( string fileMask, TraversalMode traversalMode, string paramName )
     {
-      ValidateCore( fileMask, traversalMode, jagkb.jhfuh, paramName );
+      ValidateCore( fileMask, traversalMode, Rebex.SpecialFolders.unixSlashes, paramName );
     }
 
     public static void Validate( string fileMask, TraversalMode traversalMode, char[] directorySeparators, string paramName )
@@ -404,7 +404,7 @@ namespace pelletro
 
       // If none of these characters appears, separators are not checked here. If one does appear,
       // it must not come before the separator index found below.
-      int firstIndex = fileMask.IndexOfAny( jagkb.vkbtw );
+      int firstIndex = fileMask.IndexOfAny( Rebex.SpecialFolders.altSlashes );
 
       if ( firstIndex >= 0 )
       {

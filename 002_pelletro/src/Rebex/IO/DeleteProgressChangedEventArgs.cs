@@ -15,6 +15,15 @@ namespace Rebex.IO
     int _filesProcessed;
     int _filesDeleted;
 
+    internal DeleteProgressChangedEventArgs( DeleteProgressState state, FileSystemItem item, int filesTotal, int filesProcessed, int filesDeleted )
+    {
+      _state = state;
+      _item = item;
+      _filesTotal = filesTotal;
+      _filesProcessed = filesProcessed;
+      _filesDeleted = filesDeleted;
+    }
+
     /// <summary>
     /// Gets the action which caused the event to be fired.
     /// </summary>

@@ -30,6 +30,21 @@ namespace Rebex.IO
 			Initialize(info, path, null);
 		}
 
+		// Reads the file or directory at the path; a trailing separator asks for a directory.
+		public LocalItem(string path)
+		{
+			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
+			char? separator = null;
+			string itemPath = path;
+			if (path.Length > 1 && (path.EndsWith("\\") || path.EndsWith("/")))
+			{
+				separator = path[path.Length - 1];
+				itemPath = path.Substring(0, path.Length - 1);
+			}
+			FileSystemInfo info = Directory.Exists(itemPath) ? (FileSystemInfo)new DirectoryInfo(itemPath) : new FileInfo(itemPath);
+			Initialize(info, itemPath, separator);
+		}
+
 		private void InitializeFromPath(string itemPath)
 		{
 			if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(880))
@@ -341,7 +356,7 @@ namespace Rebex.IO
 		{
 			// A negative count is passed on as 0 after the unsigned conversion, for example -1
 			// becomes 0, while 100 stays 100.
-			byte[] hash = Checksum.qbxxq(stream, algorithm, null, (ulong)(count < 0L ? 0L : count), 0U);
+			byte[] hash = Checksum.Compute(stream, algorithm, null, (ulong)(count < 0L ? 0L : count), 0U);
 			return new Checksum(algorithm, hash);
 		}
 

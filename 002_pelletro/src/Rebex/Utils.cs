@@ -1,0 +1,22 @@
+using System.Text;
+
+namespace Rebex
+{
+	/// <summary>
+	/// Conversions of binary data to text.
+	/// </summary>
+	internal static class Utils
+	{
+		/// <summary>
+		/// Lowercase hexadecimal digits, two for each byte, with no separator: { 0xAB, 0x01 } gives
+		/// "ab01".
+		/// </summary>
+		internal static string HexToString(byte[] data)
+		{
+			StringBuilder sb = new StringBuilder(data.Length * 2);
+			foreach (byte b in data)
+				sb.Append(b.ToString("x2"));
+			return sb.ToString();
+		}
+	}
+}

@@ -1,0 +1,32 @@
+namespace pelletro
+{
+    using System.IO;
+    using System.IO.Hashing;
+
+    /// <summary>
+    /// CRC-32 (the checksum of gzip and zip) of the data given, computed by System.IO.Hashing.
+    /// </summary>
+    internal sealed class pojjv
+    {
+        private readonly Crc32 crc = new Crc32();
+
+        /// <summary>
+        /// Adds the rest of the stream, from its current position to its end.
+        /// </summary>
+        internal void pjcps(Stream stream)
+        {
+            byte[] buffer = new byte[65536];
+            int read;
+            while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                crc.Append(new System.ReadOnlySpan<byte>(buffer, 0, read));
+        }
+
+        /// <summary>
+        /// The CRC of the data added so far, from 0 to 0xFFFFFFFF.
+        /// </summary>
+        internal long anviq
+        {
+            get { return crc.GetCurrentHashAsUInt32(); }
+        }
+    }
+}
