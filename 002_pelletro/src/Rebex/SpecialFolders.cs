@@ -107,7 +107,7 @@ namespace Rebex
 
 //			Regex.Escape will transform '?' and '*' to '\? and '\*', we need to change it back
 			filter = Regex.Escape(filter);
-			filter = filter.Replace(@"\?", "?").Replace(@"\*", ".*");
+			filter = filter.Replace(@"\?", ".").Replace(@"\*", ".*");
 		
 			// Without anchors the pattern matches anywhere inside the input, e.g. "a*" would match
 			// "ba".
@@ -209,10 +209,10 @@ namespace Rebex
 			assemblyName = type.AssemblyQualifiedName;
 			assemblyNameStart = assemblyName.IndexOf(", Version=");
 			if (assemblyNameStart < 0) { return new Version(0, 0); }
-			assemblyNameStart += 7;
+			assemblyNameStart += ", Version=".Length;
 
 			assemblyNameEnd = assemblyName.IndexOf(", Culture=", assemblyNameStart);
-			if (assemblyNameStart < 0) { return new Version(0, 0); }
+			if (assemblyNameEnd < 0) { return new Version(0, 0); }
 			assemblyName = assemblyName.Substring(assemblyNameStart, assemblyNameEnd - assemblyNameStart).Trim();
 
 			return new Version(assemblyName);
@@ -257,7 +257,7 @@ namespace Rebex
 //			manually determine currenty platform and version
 			switch (candidate.Platform)
 			{
-				case PlatformID.Unix:
+				case PlatformID.WinCE:
 					platformDescription = candidate.Version.Major >= 8 ? "Windows Embedded Compact" : "Windows CE";
 					break;
 
@@ -266,7 +266,7 @@ namespace Rebex
 					isWindows7 = isNT = true;
 					break;
 
-				case PlatformID.WinCE:
+				case PlatformID.Win32Windows:
 					platformDescription = "Windows 95";
 					isNT = true;
 					break;

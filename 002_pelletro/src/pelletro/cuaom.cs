@@ -750,7 +750,7 @@ namespace pelletro
             existingFilesAction = existingItemConfirmation;
             #endregion // Copy transfer request
 
-            // When zvnip is set, the source side uses jagkb's separators and the target side uses
+            // When zvnip is set, the source side uses the local separators and the target side uses
             // gnnbe and cxqqm, and the reverse otherwise. pdrxu and cvrhf hold each side's
             // distinct separators.
             if (zvnip)

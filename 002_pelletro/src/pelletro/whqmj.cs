@@ -412,7 +412,7 @@ namespace pelletro
 
         if ( firstIndex < lastSeparatorIndex )
         {
-          throw new ArgumentException( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", paramName );
+          throw new ArgumentException( chdaf.jbzar( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", new object[] { fileMask } ), paramName );
         }
       }
 
@@ -467,7 +467,7 @@ namespace pelletro
 
         if ( invalid )
         {
-          throw new ArgumentException( "Directory name limitation does not allow FileMask '{0}'.", paramName );
+          throw new ArgumentException( chdaf.jbzar( "Directory name limitation does not allow FileMask '{0}'.", new object[] { fileMask } ), paramName );
         }
       }
     }
