@@ -32,5 +32,10 @@ namespace Rebex
                 return new pelletro.SingleByteEncoding(name, name, 28591, 255);
             }
         }
+
+        internal static Encoding Default
+        {
+            get { return Encoding.Default; }
+        }
     }
 }

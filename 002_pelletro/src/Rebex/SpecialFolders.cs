@@ -107,7 +107,7 @@ namespace Rebex
 
 //			Regex.Escape will transform '?' and '*' to '\? and '\*', we need to change it back
 			filter = Regex.Escape(filter);
-			filter = filter.Replace(@"\?", "?").Replace(@"\*", ".*");
+			filter = filter.Replace(@"\?", ".").Replace(@"\*", ".*");
 		
 			// Without anchors the pattern matches anywhere inside the input, e.g. "a*" would match
 			// "ba".
@@ -146,7 +146,7 @@ namespace Rebex
 		{
 			// Port 0 is rejected; the upper limit is IPEndPoint.MaxPort, 65535.
 			if (value < 1 || value > IPEndPoint.MaxPort)
-				throw RebexTools.CreateArgumentOutOfRangeException(paramName, value, R._Common.InvalidPort);
+				throw pelletro.lyfsi.pqxkm(paramName, value, R._Common.InvalidPort);
 		}
 
 		/// <summary>
@@ -170,15 +170,15 @@ namespace Rebex
 
 			// Offset may equal buffer.Length so that a zero-length slice at the end is accepted.
 			if (offset < 0 || offset > buffer.Length)
-				throw RebexTools.CreateArgumentOutOfRangeException(offsetName, offset, R._Common.OutOfArrayBounds);
+				throw pelletro.lyfsi.pqxkm(offsetName, offset, R._Common.OutOfArrayBounds);
 
-			if (count < 0) throw RebexTools.CreateArgumentOutOfRangeException(countName, count, R._Common.OutOfArrayBounds);
+			if (count < 0) throw pelletro.lyfsi.pqxkm(countName, count, R._Common.OutOfArrayBounds);
 
 			// The sum is checked for going negative because offset + count can overflow int; a
 			// wrapped value is rejected the same as one past the end.
 			int totalLength = offset + count;
 			if ((totalLength < 0 || totalLength > buffer.Length))
-				throw RebexTools.CreateArgumentOutOfRangeException(countName, count, R._Common.OutOfArrayBounds);
+				throw pelletro.lyfsi.pqxkm(countName, count, R._Common.OutOfArrayBounds);
 		}
 
 		#endregion
@@ -209,10 +209,10 @@ namespace Rebex
 			assemblyName = type.AssemblyQualifiedName;
 			assemblyNameStart = assemblyName.IndexOf(", Version=");
 			if (assemblyNameStart < 0) { return new Version(0, 0); }
-			assemblyNameStart += 7;
+			assemblyNameStart += ", Version=".Length;
 
 			assemblyNameEnd = assemblyName.IndexOf(", Culture=", assemblyNameStart);
-			if (assemblyNameStart < 0) { return new Version(0, 0); }
+			if (assemblyNameEnd < 0) { return new Version(0, 0); }
 			assemblyName = assemblyName.Substring(assemblyNameStart, assemblyNameEnd - assemblyNameStart).Trim();
 
 			return new Version(assemblyName);
@@ -257,7 +257,7 @@ namespace Rebex
 //			manually determine currenty platform and version
 			switch (candidate.Platform)
 			{
-				case PlatformID.Unix:
+				case PlatformID.WinCE:
 					platformDescription = candidate.Version.Major >= 8 ? "Windows Embedded Compact" : "Windows CE";
 					break;
 
@@ -266,7 +266,7 @@ namespace Rebex
 					isWindows7 = isNT = true;
 					break;
 
-				case PlatformID.WinCE:
+				case PlatformID.Win32Windows:
 					platformDescription = "Windows 95";
 					isNT = true;
 					break;
@@ -525,7 +525,7 @@ namespace Rebex
 						break;
 
 					default:
-						throw RebexTools.CreateArgumentOutOfRangeException("granularity", granularity, R._Common.InvalidTimestampCompareGranularity);
+						throw pelletro.lyfsi.pqxkm("granularity", granularity, R._Common.InvalidTimestampCompareGranularity);
 				}
 
 				return left.CompareTo(right);

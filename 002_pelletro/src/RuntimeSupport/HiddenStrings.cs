@@ -16,6 +16,7 @@ namespace eCWcf2YQx4W78qU84W
             648, // vjmco.PrepareHeader builds the GZip header
             652, // vjmco.PrepareTrailer builds the GZip trailer
             668, // hjepm.tgkca takes the GZip input
+            896, // LocalItem.SetFileTimes sets the file times
         };
 
         internal static string eS7tS8GM4(int id)

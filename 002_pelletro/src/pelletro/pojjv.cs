@@ -1,42 +1,43 @@
 namespace pelletro
 {
-	/// <summary>
-	/// CRC-32 (polynomial 0xEDB88320, as GZip and ZIP use it) over the bytes processed since the
-	/// last Reset; anviq is the value so far.
-	/// </summary>
-	internal class pojjv
-	{
-		private static readonly uint[] Table = CreateTable();
+    using System.IO;
+    using System.IO.Hashing;
 
-		private uint crc = 0xFFFFFFFFu;
+    /// <summary>
+    /// CRC-32 (the checksum of gzip and zip) of the data given since the last Reset, computed by
+    /// System.IO.Hashing.
+    /// </summary>
+    internal sealed class pojjv
+    {
+        private readonly Crc32 crc = new Crc32();
 
-		private static uint[] CreateTable()
-		{
-			uint[] table = new uint[256];
-			for (uint n = 0; n < 256; n++)
-			{
-				uint c = n;
-				for (int k = 0; k < 8; k++)
-					c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-				table[n] = c;
-			}
-			return table;
-		}
+        internal void Process(byte[] buffer, int offset, int count)
+        {
+            crc.Append(new System.ReadOnlySpan<byte>(buffer, offset, count));
+        }
 
-		public uint anviq
-		{
-			get { return ~crc; }
-		}
+        /// <summary>
+        /// Adds the rest of the stream, from its current position to its end.
+        /// </summary>
+        internal void pjcps(Stream stream)
+        {
+            byte[] buffer = new byte[65536];
+            int read;
+            while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                Process(buffer, 0, read);
+        }
 
-		public void Process(byte[] buffer, int offset, int count)
-		{
-			for (int i = offset; i < offset + count; i++)
-				crc = Table[(crc ^ buffer[i]) & 0xFF] ^ (crc >> 8);
-		}
+        internal void Reset()
+        {
+            crc.Reset();
+        }
 
-		public void Reset()
-		{
-			crc = 0xFFFFFFFFu;
-		}
-	}
+        /// <summary>
+        /// The CRC of the data added so far, from 0 to 0xFFFFFFFF.
+        /// </summary>
+        internal uint anviq
+        {
+            get { return crc.GetCurrentHashAsUInt32(); }
+        }
+    }
 }

@@ -386,7 +386,7 @@ namespace pelletro
   {
     public static void Validate( string fileMask, TraversalMode traversalMode, string paramName )
     {
-      ValidateCore( fileMask, traversalMode, jagkb.jhfuh, paramName );
+      ValidateCore( fileMask, traversalMode, Rebex.SpecialFolders.unixSlashes, paramName );
     }
 
     public static void Validate( string fileMask, TraversalMode traversalMode, char[] directorySeparators, string paramName )
@@ -404,7 +404,7 @@ namespace pelletro
 
       // If none of these characters appears, separators are not checked here. If one does appear,
       // it must not come before the separator index found below.
-      int firstIndex = fileMask.IndexOfAny( jagkb.vkbtw );
+      int firstIndex = fileMask.IndexOfAny( Rebex.SpecialFolders.altSlashes );
 
       if ( firstIndex >= 0 )
       {
@@ -412,7 +412,7 @@ namespace pelletro
 
         if ( firstIndex < lastSeparatorIndex )
         {
-          throw new ArgumentException( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", paramName );
+          throw new ArgumentException( chdaf.jbzar( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", new object[] { fileMask } ), paramName );
         }
       }
 
@@ -467,7 +467,7 @@ namespace pelletro
 
         if ( invalid )
         {
-          throw new ArgumentException( "Directory name limitation does not allow FileMask '{0}'.", paramName );
+          throw new ArgumentException( chdaf.jbzar( "Directory name limitation does not allow FileMask '{0}'.", new object[] { fileMask } ), paramName );
         }
       }
     }
