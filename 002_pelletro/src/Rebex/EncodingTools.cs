@@ -37,5 +37,10 @@ namespace Rebex
         {
             get { return Encoding.Default; }
         }
+
+        internal static Encoding UTF8
+        {
+            get { return Encoding.UTF8; }
+        }
     }
 }

@@ -1,0 +1,39 @@
+namespace pelletro
+{
+	using System.Security.Cryptography.X509Certificates;
+	using Rebex.Security.Certificates;
+
+	/// <summary>
+	/// A parsed X.509 certificate; the framework's X509Certificate2 reads it.
+	/// </summary>
+	internal class ylenb
+	{
+		private readonly X509Certificate2 certificate;
+		private readonly CertificateExtensionCollection extensions;
+
+		/// <summary>
+		/// Parses the DER encoded certificate.
+		/// </summary>
+		public ylenb(byte[] rawData)
+		{
+			certificate = new X509Certificate2(rawData);
+			extensions = new CertificateExtensionCollection(certificate.Extensions);
+		}
+
+		/// <summary>
+		/// The extensions, found by object identifier.
+		/// </summary>
+		public CertificateExtensionCollection zhvwb
+		{
+			get { return extensions; }
+		}
+
+		/// <summary>
+		/// The encoded version field: 0 for v1, 2 for v3 (the only one with extensions).
+		/// </summary>
+		public int tmwfe()
+		{
+			return certificate.Version - 1;
+		}
+	}
+}
