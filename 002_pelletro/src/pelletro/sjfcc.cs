@@ -5,7 +5,7 @@ namespace pelletro
 	/// <summary>
 	/// A log that hands entries on to an ILogWriter; tadxb has no writer and drops them.
 	/// </summary>
-	internal class sjfcc : zzhrw
+	internal partial class sjfcc : zzhrw
 	{
 		internal static readonly sjfcc tadxb = new sjfcc(null);
 

@@ -5,7 +5,7 @@ namespace pelletro
 	/// <summary>
 	/// Writes formatted entries to a library log.
 	/// </summary>
-	internal static class wrgwi
+	internal static partial class wrgwi
 	{
 		internal static void fjtce(zzhrw logger, LogLevel level, string area, string format, object[] args)
 		{

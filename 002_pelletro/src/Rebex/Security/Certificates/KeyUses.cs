@@ -1,0 +1,13 @@
+namespace Rebex.Security.Certificates
+{
+    using System;
+
+    /// <summary>
+    /// Key usage bits of a certificate (the KeyUsage extension, as the native API numbers them).
+    /// </summary>
+    [Flags]
+    public enum KeyUses
+    {
+        KeyCertSign = 0x4,
+    }
+}
