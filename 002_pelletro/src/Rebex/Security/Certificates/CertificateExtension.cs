@@ -57,6 +57,11 @@ namespace Rebex.Security.Certificates
 				extensions.Add(new CertificateExtension(extension.Oid.Value, extension.Critical, extension.RawData));
 		}
 
+		internal CertificateExtensionCollection(IEnumerable<CertificateExtension> source)
+		{
+			extensions.AddRange(source);
+		}
+
 		/// <summary>
 		/// The extension with the given object identifier, or null when there is none.
 		/// </summary>

@@ -8,6 +8,7 @@ namespace Rebex.Security.Certificates
     [Flags]
     public enum KeyUses
     {
+        CrlSign = 0x2,
         KeyCertSign = 0x4,
     }
 }

@@ -1,0 +1,49 @@
+namespace pelletro
+{
+	using Org.BouncyCastle.Asn1;
+	using Org.BouncyCastle.Asn1.Ocsp;
+	using Org.BouncyCastle.Security;
+	using Rebex.Security.Cryptography;
+
+	/// <summary>
+	/// The identifier of a certificate in OCSP (CertID): its serial number and hashes of its
+	/// issuer's name and key.
+	/// </summary>
+	internal class igfon
+	{
+		private readonly DerObjectIdentifier hashAlgorithm;
+
+		/// <summary>
+		/// The serial number (the content octets of the INTEGER).
+		/// </summary>
+		public readonly byte[] zimac;
+
+		/// <summary>
+		/// The hash of the issuer's name.
+		/// </summary>
+		public readonly byte[] tdntd;
+
+		private readonly byte[] issuerKeyHash;
+
+		public igfon(byte[] serialNumber, byte[] issuerNameHash, byte[] issuerKeyHash, HashingAlgorithmId hashAlgorithm)
+		{
+			this.zimac = serialNumber;
+			this.tdntd = issuerNameHash;
+			this.issuerKeyHash = issuerKeyHash;
+			this.hashAlgorithm = DigestUtilities.GetObjectIdentifier(hashAlgorithm.ToString());
+		}
+
+		internal igfon(CertID id)
+		{
+			zimac = id.SerialNumber.Value.ToByteArray();
+			tdntd = id.IssuerNameHash.GetOctets();
+			issuerKeyHash = id.IssuerKeyHash.GetOctets();
+			hashAlgorithm = id.HashAlgorithm.Algorithm;
+		}
+
+		internal CertID ToAsn1()
+		{
+			return new CertID(new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(hashAlgorithm, DerNull.Instance), new DerOctetString(tdntd), new DerOctetString(issuerKeyHash), new DerInteger(new Org.BouncyCastle.Math.BigInteger(1, zimac)));
+		}
+	}
+}
