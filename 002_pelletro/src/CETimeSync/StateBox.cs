@@ -1,4 +1,5 @@
 using System;
+using SymeVo.Phoenix.Core.Options;
 
 namespace CETimeSync
 {

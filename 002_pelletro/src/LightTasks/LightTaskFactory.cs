@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using pelletro;
 
 namespace LightTasks
 {
@@ -170,7 +171,7 @@ namespace LightTasks
 			cancellationToken.Register(s_cancelCallback, completion);
 			if (millisecondsDelay > 0)
 			{
-				IDisposable timer = OneShotTimer.Start(s_elapsedCallback, completion, millisecondsDelay);
+				IDisposable timer = TimerScheduler.Schedule(s_elapsedCallback, completion, millisecondsDelay);
 				// The timer is disposed once the task finishes, whether it elapsed or was
 				// canceled.
 				return LightTaskExtensions.ContinueWith(completion.Task, s_disposeCallback, timer);

@@ -11,20 +11,20 @@ namespace pelletro
     /// </summary>
     internal class CancellationSource : IDisposable
     {
-        private static readonly List<aftla> CanceledSentinel;
-        private List<aftla> registrations;
+        private static readonly List<CancellationRegistration> CanceledSentinel;
+        private List<CancellationRegistration> registrations;
         /// <summary>
         /// Volatile so RegisterCore on another thread sees a Cancel without taking a lock.
         /// </summary>
         private volatile bool cancellationRequested;
         private bool disposed;
-        private IEnumerable<aftla> linkedRegistrations;
+        private IEnumerable<CancellationRegistration> linkedRegistrations;
 
         public CancellationSource()
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             disposed = false;
-            linkedRegistrations = Enumerable.Empty<aftla>();
+            linkedRegistrations = Enumerable.Empty<CancellationRegistration>();
         }
 
         public bool IsCancellationRequested
@@ -69,14 +69,14 @@ namespace pelletro
                     return;
                 }
 
-                IEnumerable<aftla> linked = linkedRegistrations;
-                linkedRegistrations = Enumerable.Empty<aftla>();
-                foreach (aftla registration in linked)
+                IEnumerable<CancellationRegistration> linked = linkedRegistrations;
+                linkedRegistrations = Enumerable.Empty<CancellationRegistration>();
+                foreach (CancellationRegistration registration in linked)
                 {
                     registration.Dispose();
                 }
 
-                List<aftla> list = registrations;
+                List<CancellationRegistration> list = registrations;
                 // The sentinel is static and shared by every source, so it is never locked or
                 // cleared here.
                 if (list != null && !object.ReferenceEquals(list, CanceledSentinel))
@@ -112,21 +112,21 @@ namespace pelletro
             return linked;
         }
 
-        internal aftla Register(Action callback)
+        internal CancellationRegistration Register(Action callback)
         {
             return RegisterCore(callback, null, null);
         }
 
-        internal aftla Register(Action<object> callback, object state)
+        internal CancellationRegistration Register(Action<object> callback, object state)
         {
             return RegisterCore(null, callback, state);
         }
 
-        internal void Unregister(aftla registration)
+        internal void Unregister(CancellationRegistration registration)
         {
             // CompareExchange with null as both value and comparand is an atomic read that never
             // changes the field.
-            List<aftla> list = Interlocked.CompareExchange<List<aftla>>(ref registrations, null, null);
+            List<CancellationRegistration> list = Interlocked.CompareExchange<List<CancellationRegistration>>(ref registrations, null, null);
             if (list != null && !object.ReferenceEquals(list, CanceledSentinel))
             {
                 lock (list)
@@ -136,31 +136,31 @@ namespace pelletro
             }
         }
 
-        private aftla RegisterCore(Action callback, Action<object> stateCallback, object state)
+        private CancellationRegistration RegisterCore(Action callback, Action<object> stateCallback, object state)
         {
             if (cancellationRequested)
             {
                 InvokeCallback(callback, stateCallback, state);
                 // A default registration means the callback already ran inline and there is
                 // nothing to unregister.
-                return default(aftla);
+                return default(CancellationRegistration);
             }
 
             if (registrations == null)
             {
                 // CompareExchange lets only one of two racing threads install a list. The read
                 // below picks up whichever won.
-                Interlocked.CompareExchange<List<aftla>>(ref registrations, new List<aftla>(), null);
+                Interlocked.CompareExchange<List<CancellationRegistration>>(ref registrations, new List<CancellationRegistration>(), null);
             }
 
-            List<aftla> list = Interlocked.CompareExchange<List<aftla>>(ref registrations, null, null);
+            List<CancellationRegistration> list = Interlocked.CompareExchange<List<CancellationRegistration>>(ref registrations, null, null);
             if (object.ReferenceEquals(list, CanceledSentinel))
             {
                 InvokeCallback(callback, stateCallback, state);
-                return default(aftla);
+                return default(CancellationRegistration);
             }
 
-            aftla registration = callback != null ? new aftla(callback, this) : new aftla(stateCallback, state, this);
+            CancellationRegistration registration = callback != null ? new CancellationRegistration(callback, this) : new CancellationRegistration(stateCallback, state, this);
             lock (list)
             {
                 list.Add(registration);
@@ -186,7 +186,7 @@ namespace pelletro
                 {
                     registration.Dispose();
                     InvokeCallback(callback, stateCallback, state);
-                    return default(aftla);
+                    return default(CancellationRegistration);
                 }
             }
 
@@ -208,8 +208,8 @@ namespace pelletro
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3028))
             {
-                List<aftla> current = registrations;
-                List<aftla> previous;
+                List<CancellationRegistration> current = registrations;
+                List<CancellationRegistration> previous;
                 do
                 {
                     previous = current;
@@ -217,7 +217,7 @@ namespace pelletro
                     // thread changed the field meanwhile. Afterwards RegisterCore runs new
                     // callbacks inline and Unregister ignores the field, so the old list is only
                     // reachable through previous.
-                    current = Interlocked.CompareExchange<List<aftla>>(ref registrations, CanceledSentinel, previous);
+                    current = Interlocked.CompareExchange<List<CancellationRegistration>>(ref registrations, CanceledSentinel, previous);
                 }
                 while (!object.ReferenceEquals(current, previous));
 
@@ -228,7 +228,7 @@ namespace pelletro
                     return;
                 }
 
-                aftla[] pending;
+                CancellationRegistration[] pending;
                 lock (previous)
                 {
                     if (previous.Count == 0)
@@ -243,11 +243,11 @@ namespace pelletro
                 }
 
                 List<Exception> errors = null;
-                foreach (aftla registration in pending)
+                foreach (CancellationRegistration registration in pending)
                 {
                     try
                     {
-                        registration.qvwqq();
+                        registration.Invoke();
                     }
                     catch (Exception ex)
                     {
@@ -292,7 +292,7 @@ namespace pelletro
         static CancellationSource()
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
-            CanceledSentinel = new List<aftla>();
+            CanceledSentinel = new List<CancellationRegistration>();
         }
     }
 
@@ -300,6 +300,7 @@ namespace pelletro
     /// Work item with a forward-only status and continuations that are queued when it reaches a
     /// final status. The work runs on the background pool.
     /// </summary>
+    [System.Runtime.CompilerServices.AsyncMethodBuilder(typeof(gleor))]
     internal class WorkTask : IAsyncResult
     {
         private static readonly Action<WorkTask, wcanu> ExceptionSetter;
@@ -348,6 +349,12 @@ namespace pelletro
             SyncRoot = new object();
             AssignId();
             this.status = status;
+        }
+
+        internal WorkTask(object state, sntnq status)
+            : this(status)
+        {
+            this.state = state;
         }
 
         public object State

@@ -10,7 +10,7 @@ namespace pelletro
     {
         private static int nextId;
         [vxpoz]
-        private bsqiw source;
+        private CancellationSource source;
         [vxpoz]
         private object state;
         [vxpoz]
@@ -20,7 +20,7 @@ namespace pelletro
         [vxpoz]
         private int id;
 
-        internal CancellationRegistration(Action action, bsqiw cts)
+        internal CancellationRegistration(Action action, CancellationSource cts)
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             this.stateAction = (Action<object>)null;
@@ -32,7 +32,7 @@ namespace pelletro
             this.source = cts;
         }
 
-        internal CancellationRegistration(Action<object> stateAction, object state, bsqiw cts)
+        internal CancellationRegistration(Action<object> stateAction, object state, CancellationSource cts)
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             this.action = (Action)null;
@@ -57,7 +57,7 @@ namespace pelletro
             // A default instance has no source, so disposing it does nothing.
             if (this.source == null)
                 return;
-            this.source.jyizc(this);
+            this.source.Unregister(this);
         }
 
         public bool Equals(CancellationRegistration other)

@@ -18,11 +18,11 @@ namespace pelletro {
 			if( a == null)
 				throw new ArgumentNullException( "asyncResult"); 		// notranslate
 			var task = a as iazeb;
-			var dAB = task == null ? (frhro) a : task.sdhba;
+			var dAB = task == null ? (WorkTask) a : task.sdhba;
 			vexkv.csxcx( dAB);
 		}
 
-		public static IAsyncResult vkcxs( AsyncCallback callback,object yi,frhro dAB) {
+		public static IAsyncResult vkcxs( AsyncCallback callback,object yi,WorkTask dAB) {
 			AsyncCallback glx = callback;
 			// The wrapper is used only when a state object is given, so AsyncState reports that
 			// state; otherwise the task itself is returned.
@@ -35,9 +35,9 @@ namespace pelletro {
 
 	class iazeb : IAsyncResult {
 		private readonly IAsyncResult inner;
-		private readonly frhro task;
+		private readonly WorkTask task;
 		private readonly object state;
-		public iazeb( frhro task, object state) {
+		public iazeb( WorkTask task, object state) {
 			if( task == null)
 				throw new ArgumentNullException( "task"); 		// notranslate
 			this.task = task;
@@ -48,6 +48,6 @@ namespace pelletro {
 		public System.Threading.WaitHandle AsyncWaitHandle { get { return inner.AsyncWaitHandle; } }
 		public object AsyncState { get { return state; } }
 		public bool CompletedSynchronously { get { return inner.CompletedSynchronously; } }
-		public frhro sdhba { get { return task; } }
+		public WorkTask sdhba { get { return task; } }
 	}
 }

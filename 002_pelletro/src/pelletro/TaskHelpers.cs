@@ -7,19 +7,19 @@ namespace pelletro {
 
 	internal static class TaskHelpers {
 		public static TaskAwaiter GetAwaiter(this Task task) {
-			return new TaskAwaiter(task, true);
+			return task.GetAwaiter();
 		}
 
 		public static TaskAwaiter<TResult> GetAwaiter<TResult>(this Task<TResult> task) {
-			return new TaskAwaiter<TResult>(task, true);
+			return task.GetAwaiter();
 		}
 
 		public static ConfiguredTaskAwaitable ConfigureAwait(this Task task, bool continueOnCapturedContext) {
-			return new ConfiguredTaskAwaitable(task, continueOnCapturedContext);
+			return task.ConfigureAwait(continueOnCapturedContext);
 		}
 
 		public static ConfiguredTaskAwaitable<TResult> ConfigureAwait<TResult>(this Task<TResult> task, bool continueOnCapturedContext) {
-			return new ConfiguredTaskAwaitable<TResult>(task, continueOnCapturedContext);
+			return task.ConfigureAwait(continueOnCapturedContext);
 		}
 
 		public static TResult WaitAndUnwrapResult<TResult>(this Task<TResult> task) {
@@ -118,7 +118,7 @@ namespace pelletro {
 		}
 
 		public static Task<TValue> ToCompletedTask<TValue>(this TValue value) {
-			return TaskEx.FromResult(value);
+			return Task.FromResult(value);
 		}
 
 		public static Task AsTask(this Task task) {
@@ -294,7 +294,7 @@ namespace pelletro {
 			// The registration is disposed once either task wins, so a token cancelled later no
 			// longer touches this source; TrySetCanceled tolerates a second attempt.
 			using (token.Register(CancellationCallback<T>.Callback, cancellationSource)) {
-				Task<T> completedTask = await TaskEx.WhenAny(task, cancellationSource.Task).ConfigureAwait(false);
+				Task<T> completedTask = await Task.WhenAny(task, cancellationSource.Task).ConfigureAwait(false);
 				// Awaiting the winner passes on the task's own result or exception, or an
 				// OperationCanceledException when the token fired first; the original task keeps
 				// running either way.
@@ -303,9 +303,9 @@ namespace pelletro {
 		}
 
 		private static async Task WithCancellationCore(Task task, CancellationToken token) {
-			TaskCompletionSource<VoidTaskResult> cancellationSource = new TaskCompletionSource<VoidTaskResult>();
-			using (token.Register(CancellationCallback<VoidTaskResult>.Callback, cancellationSource)) {
-				Task completedTask = await TaskEx.WhenAny(task, cancellationSource.Task).ConfigureAwait(false);
+			TaskCompletionSource<xgzzo> cancellationSource = new TaskCompletionSource<xgzzo>();
+			using (token.Register(CancellationCallback<xgzzo>.Callback, cancellationSource)) {
+				Task completedTask = await Task.WhenAny(task, cancellationSource.Task).ConfigureAwait(false);
 				await completedTask.ConfigureAwait(false);
 			}
 		}
@@ -314,8 +314,8 @@ namespace pelletro {
 			using (CancellationTokenSource delayCancellation = new CancellationTokenSource()) {
 				// A negative timeout other than -1 has already been rejected by the int overloads;
 				// -1 gives an infinite delay, so only the task can finish first.
-				Task delayTask = TaskEx.Delay((int)timeout.TotalMilliseconds, delayCancellation.Token);
-				Task completedTask = await TaskEx.WhenAny(task, delayTask).ConfigureAwait(false);
+				Task delayTask = Task.Delay((int)timeout.TotalMilliseconds, delayCancellation.Token);
+				Task completedTask = await Task.WhenAny(task, delayTask).ConfigureAwait(false);
 				if (completedTask == delayTask) {
 					throw new TimeoutException();
 				}
@@ -328,8 +328,8 @@ namespace pelletro {
 
 		private static async Task<T> WithTimeoutCore<T>(Task<T> task, TimeSpan timeout) {
 			using (CancellationTokenSource delayCancellation = new CancellationTokenSource()) {
-				Task delayTask = TaskEx.Delay((int)timeout.TotalMilliseconds, delayCancellation.Token);
-				Task completedTask = await TaskEx.WhenAny(task, delayTask).ConfigureAwait(false);
+				Task delayTask = Task.Delay((int)timeout.TotalMilliseconds, delayCancellation.Token);
+				Task completedTask = await Task.WhenAny(task, delayTask).ConfigureAwait(false);
 				if (completedTask == delayTask) {
 					throw new TimeoutException();
 				}

@@ -75,7 +75,7 @@ namespace pelletro
     private static readonly System.Action<object> cancelCallback;
     private cmpye cancellationToken;
     private System.Action continuation;
-    private aftla cancellationRegistration;
+    private CancellationRegistration cancellationRegistration;
     private readonly System.Collections.Generic.Queue<T0> items;
     private bool disposed;
     private System.Exception pendingException;
@@ -124,7 +124,7 @@ namespace pelletro
     /// <summary>
     /// The item is added synchronously before returning. The value returned is always fmekz.rjuwi.
     /// </summary>
-    public frhro pgxlo(T0 p0)
+    public WorkTask pgxlo(T0 p0)
     {
       xzjyg();
       Add(p0);

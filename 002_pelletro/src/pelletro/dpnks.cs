@@ -7,7 +7,7 @@ using System.Threading;
 namespace pelletro
 {
 	// Represents an asynchronous operation that produces a result at some time in the future.
-	internal class dpnks<T0> : frhro
+	internal class dpnks<T0> : WorkTask
 	{
 		// Static delegate cached for creating instances of this task. Using a static delegate avoids
 		// implicit creation of a delegate object that otherwise needs to be created at each call site.
@@ -15,7 +15,7 @@ namespace pelletro
 
 		// Static delegate cached for creating instances of this task.  Using a static delegate avoids
 		// implicit creation of a delegate object that otherwise would need to be created at each call site.
-		private static readonly Action<frhro, T0> s_storeResult = StoreResult;
+		private static readonly Action<WorkTask, T0> s_storeResult = StoreResult;
 
 		// This field is set by TaskCompletionSource{TResult} and Task{TResult}.
 		private T0 m_result;
@@ -31,7 +31,7 @@ namespace pelletro
 			{
 				// Reading the value first waits for completion, so a caller never sees m_result
 				// before it has been stored.
-				howrk();
+				Wait();
 				return m_result;
 			}
 		}
@@ -42,22 +42,22 @@ namespace pelletro
 		private static void InvokeSelector(Object a)
 		{
 			// The pool passes this task as the state object, so the cast never yields null here;
-			// ghapr runs before the selector so the task is marked as started first.
+			// MarkRunning runs before the selector so the task is marked as started first.
 			var task = a as dpnks<T0>;
-			task.ghapr();
+			task.MarkRunning();
 
 			T0 result = default(T0);
 			try
 			{
-				// The kind flag decides which selector runs: ctopp means the parameterless one,
-				// anything else the state one with cxgpf as its argument.
-				if (task.zxgzh == frhro.ndhld.ctopp) result = task.m_valueSelector();
-				else result = task.m_stateSelector(task.cxgpf);
+				// The kind flag decides which selector runs: Function means the parameterless one,
+				// anything else the state one with State as its argument.
+				if (task.Kind == WorkTask.ActionKind.Function) result = task.m_valueSelector();
+				else result = task.m_stateSelector(task.State);
 			}
 			catch (Exception ex)
 			{
 				// Store the exception in the task instead of crashing the process.
-				task.csuyy(ex, true);
+				task.TrySetException(ex, true);
 				// Returning here keeps a faulted task from also being completed with the default
 				// value below.
 				return;
@@ -68,7 +68,7 @@ namespace pelletro
 			task.mehyv(result, true);
 		}
 
-		private static void StoreResult(frhro task, T0 result)
+		private static void StoreResult(WorkTask task, T0 result)
 		{
 			((dpnks<T0>)task).m_result = result;
 		}
@@ -100,47 +100,47 @@ namespace pelletro
 		// Continuation Methods
 
 		/// <summary>
-		/// Creates a continuation that executes when the target <see cref="frhro">Task</see> completes.
+		/// Creates a continuation that executes when the target <see cref="WorkTask">Task</see> completes.
 		/// </summary>
 		/// <param name="continuationAction">
-		/// An action to run when the <see cref="frhro">Task</see> completes. When run, the delegate will be
+		/// An action to run when the <see cref="WorkTask">Task</see> completes. When run, the delegate will be
 		/// passed the completed task as an argument.
 		/// </param>
-		/// <returns>A new continuation <see cref="frhro">Task</see>.</returns>
+		/// <returns>A new continuation <see cref="WorkTask">Task</see>.</returns>
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="continuationAction"/> argument is null.
 		/// </exception>
-		public frhro whwxy(Action<dpnks<T0>> continuationAction)
+		public WorkTask whwxy(Action<dpnks<T0>> continuationAction)
 		{
 			if (continuationAction == null)
 			{
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
 			}
 			// The continuation captures this task, so the action sees the finished task itself;
-			// aojqw ties its start to this task's completion.
-			var continuation = new frhro(() => continuationAction(this));
-			aojqw(continuation);
+			// AddContinuation ties its start to this task's completion.
+			var continuation = new WorkTask(() => continuationAction(this));
+			AddContinuation(continuation);
 			return continuation;
 		}
 
 		/// <summary>
-		/// Creates a continuation that executes when the target <see cref="frhro">Task</see> completes.
+		/// Creates a continuation that executes when the target <see cref="WorkTask">Task</see> completes.
 		/// </summary>
 		/// <param name="continuationAction">
-		/// An action to run when the <see cref="frhro">Task</see> completes.  When run, the delegate will be
+		/// An action to run when the <see cref="WorkTask">Task</see> completes.  When run, the delegate will be
 		/// passed the completed task as an argument.
 		/// </param>
 		/// <param name="scheduler">
 		/// A scheduler that must not be null.
 		/// </param>
-		/// <returns>A new continuation <see cref="frhro">Task</see>.</returns>
+		/// <returns>A new continuation <see cref="WorkTask">Task</see>.</returns>
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="continuationAction"/> argument is null.
 		/// </exception>
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="scheduler"/> argument is null.
 		/// </exception>
-		public frhro ojfue(Action<dpnks<T0>> continuationAction, exexc scheduler)
+		public WorkTask ojfue(Action<dpnks<T0>> continuationAction, exexc scheduler)
 		{
 			if (scheduler == null)
 			{
@@ -156,7 +156,7 @@ namespace pelletro
 		/// Creates a continuation <see cref="dpnks{TNewResult}">Task{TNewResult}</see> that executes when the target <see cref="dpnks{TNewResult}">Task{TNewResult}</see> completes.
 		/// </summary>
 		/// <param name="continuationFunction">
-		/// A function to run when the <see cref="frhro">Task</see> completes. When run, the delegate will be
+		/// A function to run when the <see cref="WorkTask">Task</see> completes. When run, the delegate will be
 		/// passed the completed task as an argument.
 		/// </param>
 		/// <returns>A new continuation <see cref="dpnks{TNewResult}">Task{TNewResult}</see>.</returns>
@@ -172,7 +172,7 @@ namespace pelletro
 			// The continuation's result is whatever the function returns when handed this
 			// completed task.
 			var continuation = new dpnks<TNewResult>(() => continuationFunction(this));
-			aojqw(continuation);
+			AddContinuation(continuation);
 			return continuation;
 		}
 
@@ -180,7 +180,7 @@ namespace pelletro
 		/// Creates a continuation <see cref="dpnks{TNewResult}">Task</see> that executes when the target <see cref="dpnks{TNewResult}">Task{TNewResult}</see> completes.
 		/// </summary>
 		/// <param name="continuationFunction">
-		/// A function to run when the <see cref="frhro">Task</see> completes. When run, the delegate will be
+		/// A function to run when the <see cref="WorkTask">Task</see> completes. When run, the delegate will be
 		/// passed the completed task as an argument.
 		/// </param>
 		/// <param name="scheduler">
@@ -211,10 +211,10 @@ namespace pelletro
 			// The cached delegate writes the value into m_result only if the transition to the
 			// completed state succeeds; with p1 false a losing caller gets false back instead of
 			// an exception.
-			return wrvjj(sntnq.xqklm, s_storeResult, null, null, p0, p1);
+			return TrySetStatus(sntnq.xqklm, s_storeResult, null, null, p0, p1);
 		}
 
-		protected override void jycub()
+		protected override void ScheduleExecution()
 		{
 			// Tasks built only from a status, as flkks builds them, have no selector and are never
 			// queued; they finish only when completed by hand.
@@ -234,8 +234,8 @@ namespace pelletro
 			m_valueSelector = a;
 			// A parameterless selector takes no state, so any stored state is cleared to keep the
 			// kind flag and the state consistent.
-			cxgpf = null;
-			zxgzh = frhro.ndhld.ctopp;
+			State = null;
+			Kind = WorkTask.ActionKind.Function;
 		}
 
 		private void SetStateSelector(Func<object, T0> a, object b)
@@ -246,8 +246,8 @@ namespace pelletro
 			}
 
 			m_stateSelector = a;
-			cxgpf = b;
-			zxgzh = frhro.ndhld.xrxrv;
+			State = b;
+			Kind = WorkTask.ActionKind.FunctionWithState;
 		}
 		#endregion
 	}
@@ -256,11 +256,11 @@ namespace pelletro
 	// This type is intended for compiler use only.
 	internal struct quppx : kuojv
 	{
-		private readonly frhro m_task;
+		private readonly WorkTask m_task;
 		private readonly bool m_continueOnCapturedContext;
 
 
-		internal quppx(frhro task, bool continueOnCapturedContext)
+		internal quppx(WorkTask task, bool continueOnCapturedContext)
 		{
 			if (task == null)
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(12690));
@@ -305,7 +305,7 @@ namespace pelletro
 	{
 		quppx m_awaitable;
 
-		internal jjukb(frhro task, bool continueOnCapturedContext)
+		internal jjukb(WorkTask task, bool continueOnCapturedContext)
 		{
 			m_awaitable = new quppx(task, continueOnCapturedContext);
 		}
@@ -344,7 +344,7 @@ namespace pelletro
             fmekz.psaey();
 		}
 
-		internal static void vvmpg(frhro p0, Action p1, bool p2)
+		internal static void vvmpg(WorkTask p0, Action p1, bool p2)
 		{
             // When this check holds the continuation is never registered, so p1 is not called.
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3036)) return;
@@ -363,6 +363,8 @@ namespace pelletro
 	[Serializable]
 	internal class pgfiv : yqulg
 	{
+		public pgfiv() { }
+
 		public pgfiv(string message)
 				: base(message) { }
 
@@ -395,17 +397,17 @@ namespace pelletro
 		public void otymt()
 		{
 			// Cancels the task; a second completion of any kind throws.
-			m_task.mmiut(true);
+			m_task.TrySetCanceled(true);
 		}
 
 		public bool rxdis()
 		{
-			return m_task.mmiut(false);
+			return m_task.TrySetCanceled(false);
 		}
 
 		public void ctunr(Exception p0)
 		{
-			m_task.csuyy(p0, true);
+			m_task.TrySetException(p0, true);
 		}
 
 		/// <summary>
@@ -413,17 +415,17 @@ namespace pelletro
 		/// </summary>
 		public void yfhnl(IEnumerable<Exception> p0)
 		{
-			m_task.gkggo(p0, true);
+			m_task.TrySetExceptions(p0, true);
 		}
 
 		public bool qhhgr(Exception p0)
 		{
-			return m_task.csuyy(p0, false);
+			return m_task.TrySetException(p0, false);
 		}
 
 		public bool ysiqd(IEnumerable<Exception> p0)
 		{
-			return m_task.gkggo(p0, false);
+			return m_task.TrySetExceptions(p0, false);
 		}
 
 		/// <summary>

@@ -12,8 +12,8 @@ namespace pelletro
     /// <summary>
     /// Starts as fmekz.rjuwi, so the first acquire has something to wait on.
     /// </summary>
-    private frhro lastRelease;
-    private readonly bsqiw cancellationSource;
+    private WorkTask lastRelease;
+    private readonly CancellationSource cancellationSource;
 
     /// <summary>
     /// The caller must call sdbte on the returned flkks. Until it does, the next caller stays
@@ -33,12 +33,12 @@ namespace pelletro
     }
 
     /// <summary>
-    /// When yjjgw is set, release.otymt is called before vrycn on the token, so the release is
+    /// When IsCancellationRequested is set, release.otymt is called before vrycn on the token, so the release is
     /// handled even if vrycn throws.
     /// </summary>
     private void CheckCanceled(flkks<object> release)
     {
-      bool flag = cancellationSource.yjjgw;
+      bool flag = cancellationSource.IsCancellationRequested;
       while (true)
       {
         if (!flag)
@@ -47,7 +47,7 @@ namespace pelletro
         }
 
         release.otymt();
-        cmpye token = cancellationSource.sguwo;
+        cmpye token = cancellationSource.Token;
         while (true)
         {
           token.vrycn();
@@ -62,7 +62,7 @@ namespace pelletro
     /// the next operation. A null p1 is skipped.
     /// </summary>
     [pieju(typeof(gujxt.RunStateMachine))]
-    public frhro pfdqg(System.Func<frhro> p0, System.Action<frhro> p1 = null)
+    public WorkTask pfdqg(System.Func<WorkTask> p0, System.Action<WorkTask> p1 = null)
     {
       gujxt.RunStateMachine stateMachine = default(gujxt.RunStateMachine);
       stateMachine.owner = this;
@@ -96,13 +96,13 @@ namespace pelletro
 
     public void Dispose()
     {
-      cancellationSource.dvhqi();
+      cancellationSource.Cancel();
     }
 
     public gujxt()
     {
       lastRelease = fmekz.rjuwi;
-      cancellationSource = new bsqiw();
+      cancellationSource = new CancellationSource();
     }
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
@@ -112,7 +112,7 @@ namespace pelletro
       public zlxum<flkks<object>> builder;
       public gujxt owner;
       public flkks<object> release;
-      public frhro previous;
+      public WorkTask previous;
       private jjukb previousAwaiter;
       private object box;
       void mhlsr.ayajy()
@@ -124,11 +124,11 @@ namespace pelletro
           {
             // Runs before the new release is swapped in. An acquire that throws here leaves the
             // chain unchanged.
-            owner.cancellationSource.sguwo.vrycn();
+            owner.cancellationSource.Token.vrycn();
             release = new flkks<object>();
             // The exchange is atomic. With concurrent callers, each one gets a distinct
             // predecessor, so no two operations wait on the same release.
-            previous = System.Threading.Interlocked.Exchange<frhro>(ref owner.lastRelease, (frhro)release.nbmcb);
+            previous = System.Threading.Interlocked.Exchange<WorkTask>(ref owner.lastRelease, (WorkTask)release.nbmcb);
           }
           // Any exception from waiting on the previous release is swallowed, so one failed
           // operation does not block the ones after it.
@@ -190,10 +190,10 @@ namespace pelletro
       public int state;
       public gleor builder;
       public gujxt owner;
-      public System.Func<frhro> action;
-      public System.Action<frhro> completed;
+      public System.Func<WorkTask> action;
+      public System.Action<WorkTask> completed;
       public flkks<object> release;
-      public frhro task;
+      public WorkTask task;
       private ihyld<flkks<object>> acquireAwaiter;
       private object box;
       private jjukb taskAwaiter;

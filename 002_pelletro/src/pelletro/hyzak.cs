@@ -30,12 +30,12 @@ namespace pelletro {
 
 		public dpnks< IDisposable> jbwal() { return kveuq( cmpye.ngljb); }
 
-		private static void throwIfFailed( frhro a) {
-			if( a.ivady || a.niict) 
-				throw new gxymf( jejti,a.chkon);
+		private static void throwIfFailed( WorkTask a) {
+			if( a.IsFaulted || a.IsCanceled) 
+				throw new gxymf( jejti,a.Error);
 		}
 
-		private IDisposable toReleaser( frhro a) {
+		private IDisposable toReleaser( WorkTask a) {
 			throwIfFailed(a);
 			return new Releaser( this.semaphore, presence:false);
 		}

@@ -52,7 +52,7 @@ namespace pelletro
         /// </summary>
         /// <param name="byteCount">需要的字节数。</param>
         /// <returns>任务。</returns>
-        public async frhro vqslx (int byteCount)
+        public async WorkTask vqslx (int byteCount)
         {
             // Rejects a count above diyzu.vtiyw before any waiting starts. Counts at or below it
             // go on to the loop.
@@ -123,7 +123,7 @@ namespace pelletro
         {
             // espbs is passed to ctzah as the continuation of vqslx(byteCount), the wait for
             // byteCount bytes.
-            return vqslx(byteCount).ctzah<T>(completed => espbs(byteCount, converter));
+            return vqslx(byteCount).ContinueWith<T>(completed => espbs(byteCount, converter));
         }
 
         /// <summary>
@@ -154,7 +154,7 @@ namespace pelletro
         /// <returns>任务对象，可通过相关方法取得新创建的数组。</returns>
         public dpnks<byte[]> cvjqb (int byteCount)
         {
-            return vqslx(byteCount).ctzah<byte[]>(completed => kzahf(byteCount));
+            return vqslx(byteCount).ContinueWith<byte[]>(completed => kzahf(byteCount));
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace pelletro
             var type = Enum.GetUnderlyingType(typeof(T));
             if (type == typeof(byte))
             {
-                return vqslx(1).ctzah<T>(completed => lrwhy<T>());
+                return vqslx(1).ContinueWith<T>(completed => lrwhy<T>());
             }
             else
             {
@@ -223,7 +223,7 @@ namespace pelletro
         /// <returns>任务对象，可通过相关方法取得解释后的 ushort 类型的值。</returns>
         public dpnks<ushort> jfmyz ()
         {
-            return vqslx(2).ctzah<ushort>(completed => imnzy());
+            return vqslx(2).ContinueWith<ushort>(completed => imnzy());
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace pelletro
         /// <returns>任务对象，可通过相关方法取得解释后的 byte 类型的值。</returns>
         public dpnks<byte> xcnho ()
         {
-            return vqslx(1).ctzah<byte>(completed => qgeit());
+            return vqslx(1).ContinueWith<byte>(completed => qgeit());
         }
 
         /// <summary>

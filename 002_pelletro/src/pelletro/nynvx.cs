@@ -6,9 +6,9 @@ using System.Diagnostics.Contracts;
 namespace pelletro {
 	sealed partial class nynvx : IDisposable {
 		private readonly int maxCount;
-		private readonly	List< ablhq<object>> waiters;
+		private readonly	List< flkks<object>> waiters;
 		private readonly	Action<object> cancelAction;
-		private readonly	Action< frhro,object> registrationDisposer;
+		private readonly	Action< WorkTask,object> registrationDisposer;
 		private int currentCount;
 		private bool disposed;
 
@@ -37,27 +37,27 @@ namespace pelletro {
 		public void Dispose() {
 			if( disposed) return;
 			lock( waiters) {
-				// Every pending waiter is completed through xgtir before the object is marked
+				// Every pending waiter is completed through rxdis before the object is marked
 				// disposed.
 				while( waiters.Count > 0) {
 					var xhj = waiters[0];
 					waiters.RemoveAt(0);
-					xhj.xgtir();
+					xhj.rxdis();
 				}
 			}
 			disposed = true;
 		}
 
 
-		public frhro sawfc() { return this.kkyfv( cmpye.ngljb); }
+		public WorkTask sawfc() { return this.kkyfv( cmpye.ngljb); }
 
-		public frhro kkyfv( cmpye v) {
+		public WorkTask kkyfv( cmpye v) {
 			checkDisposed();
 			v.vrycn();
-			ablhq<object> p;
-			aftla q;
+			flkks<object> p;
+			CancellationRegistration q;
 			dpnks< object> t;
-			frhro a;
+			WorkTask a;
 			lock( waiters) {
 				// If the count is positive, decrement it
 				//  and let the caller continue without blocking.
@@ -65,11 +65,11 @@ namespace pelletro {
 					--currentCount;
 					a = fmekz.rjuwi;
 				} else {
-					p = new ablhq<object>();
+					p = new flkks<object>();
 					q = v.tlckz( cancelAction, p);
 					// Create a task representing the asynchronous wait and add it to the queue of pending waiters.
 					waiters.Add(p);
-					t = p.muejd;
+					t = p.nbmcb;
 					// The cancel registration is disposed when the wait task finishes, whichever
 					// way it ends.
 					vexkv.sskco( t, registrationDisposer, q);
@@ -83,13 +83,13 @@ namespace pelletro {
 			lock( waiters) {
 				// If we've already reached the max limit, throw.
 				if( currentCount == maxCount)
-					throw new oyzqr();
+					throw new SemaphoreFullException();
 				// If there are async waiters, release one.  No need to change the count, as we're just handing
 				//  the slot over to the waiter.
 				if( waiters.Count > 0) {
 					var xhj = waiters[0];
 					waiters.RemoveAt(0);
-					xhj.goqva(null);
+					xhj.gipuf(null);
 					return;
 				}
 				// Otherwise, increment
@@ -103,14 +103,14 @@ namespace pelletro {
 		}
 
 		private void cancelWaiter( object yj) {
-			var t = (ablhq<object>) yj;
+			var t = (flkks<object>) yj;
 			try {
 				lock( this.waiters) {
 					this.waiters.Remove(t);
 				}
 			} finally {
 				// The waiter is completed even if removal throws, so it is never left pending.
-				t.xgtir();
+				t.rxdis();
 			}
 		}
 
@@ -118,8 +118,8 @@ namespace pelletro {
 			if( this.disposed) throw new ObjectDisposedException( "SemaphoreSlim");		// notranslate
 		}
 
-		private static void disposeRegistration( frhro a, object b) {
-			((aftla) b).Dispose();
+		private static void disposeRegistration( WorkTask a, object b) {
+			((CancellationRegistration) b).Dispose();
 		}
 	}
 }

@@ -5,6 +5,7 @@ using System.Runtime;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.CompilerServices;
+using pelletro;
 
 
 namespace CETimeSync.Channels
@@ -398,7 +399,7 @@ namespace CETimeSync.Channels
                 return ((IClosableChannel)lazyChannel.Value).CloseAsync();
             }
             // Closing a channel that was never created completes immediately without creating it.
-            return TaskAsyncHelper.Empty;
+            return Task.CompletedTask;
         }
 
         /// <summary>
@@ -421,7 +422,7 @@ namespace CETimeSync.Channels
             // no-op and does not force creation.
             if (!lazyChannel.IsValueCreated)
             {
-                return TaskAsyncHelper.Completed;
+                return Task.CompletedTask;
             }
             return ((IWritableChannel)lazyChannel.Value).FlushAsync();
         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
+using SymeVo.Phoenix.Core.Options;
 
 namespace CETimeSync.Controller
 {
@@ -13,7 +14,7 @@ namespace CETimeSync.Controller
         /// Shared delegate returning an already-completed task, for use where nothing needs to be
         /// done.
         /// </summary>
-        public static readonly Func<Task> noop = () => TaskHelper.CompletedTask;
+        public static readonly Func<Task> noop = () => Task.CompletedTask;
 
         /// <summary>
         /// Calls f, and only if it returns null tries each of fs in order. The first non-null
@@ -188,7 +189,7 @@ namespace CETimeSync.Controller
         }
 
         // Functor map for 5-argument Func
-        public static Func<TA2, TA3, TA4, TA5, TR> map<TA1, TA2, TA3, TA4, TA5, TR>(this funcify.Func<TA1, TA2, TA3, TA4, TA5, TR> @this, TA1 value)
+        public static Func<TA2, TA3, TA4, TA5, TR> map<TA1, TA2, TA3, TA4, TA5, TR>(this Func<TA1, TA2, TA3, TA4, TA5, TR> @this, TA1 value)
         {
             if (@this == null)
                 throw new ArgumentNullException("f");
@@ -375,7 +376,7 @@ namespace CETimeSync.Controller
         static Task<TR> defaultTaskCatch<TR>(Exception ex)
         {
             defaultOnException(ex);
-            return TaskHelper.FromResult<TR>(default(TR));
+            return Task.FromResult<TR>(default(TR));
         }
 
         /// <summary>
@@ -588,7 +589,7 @@ namespace CETimeSync.Controller
             return f.comap(value, ex =>
             {
                 defaultOnException(ex);
-                return TaskHelper.CompletedTask;
+                return Task.CompletedTask;
             });
         }
 
@@ -600,7 +601,7 @@ namespace CETimeSync.Controller
             return f.comap(value, value2, ex =>
             {
                 defaultOnException(ex);
-                return TaskHelper.CompletedTask;
+                return Task.CompletedTask;
             });
         }
 
@@ -610,7 +611,7 @@ namespace CETimeSync.Controller
             return f.finallyWith(ex =>
             {
                 defaultOnException(ex);
-                return TaskHelper.CompletedTask;
+                return Task.CompletedTask;
             });
         }
 

@@ -11,6 +11,8 @@ namespace SymeVo.Phoenix.Core.Options
 
         public static readonly Unit Instance = new Unit();
 
+        public static readonly Unit Default = Instance;
+
         public override int GetHashCode() {
             return 0;
         }

@@ -1,0 +1,32 @@
+using System;
+using pelletro;
+
+namespace LightTasks
+{
+	/// <summary>
+	/// The cancellation token the LightTask factory takes: a pelletro.cmpye. The default token can
+	/// never be canceled.
+	/// </summary>
+	internal struct LightCancellationToken
+	{
+		private readonly cmpye token;
+
+		public LightCancellationToken(cmpye token)
+		{
+			this.token = token;
+		}
+
+		public bool IsCancellationRequested
+		{
+			get { return token.expzw; }
+		}
+
+		/// <summary>
+		/// The callback runs on cancellation, or at once when the token is already canceled.
+		/// </summary>
+		public CancellationRegistration Register(Action<object> callback, object state)
+		{
+			return token.tlckz(callback, state);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+namespace pelletro
+{
+    using System;
+
+    /// <summary>
+    /// A channel that a binary transceiver (ijott) reads from.
+    /// </summary>
+    internal interface fbcvb
+    {
+    }
+
+    /// <summary>
+    /// A channel whose bytes are read with bgsld.
+    /// </summary>
+    internal interface tmpuy : fbcvb
+    {
+        /// <summary>
+        /// Reads up to the segment's count of bytes into it and gives the number read.
+        /// </summary>
+        dpnks<int> bgsld(ArraySegment<byte> p0);
+    }
+}

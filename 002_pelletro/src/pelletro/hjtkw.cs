@@ -1,0 +1,20 @@
+namespace pelletro
+{
+    using System;
+
+    /// <summary>
+    /// A value made on first use by the given factory, once, even when several threads ask at once.
+    /// </summary>
+    internal class hjtkw<T> : Lazy<T>
+    {
+        public hjtkw(Func<T> valueFactory)
+            : base(valueFactory)
+        {
+        }
+
+        public T rvqzd
+        {
+            get { return Value; }
+        }
+    }
+}
