@@ -27,5 +27,22 @@ namespace pelletro
 					yield return resultSelector(firstEnumerator.Current, secondEnumerator.Current);
 			}
 		}
+
+		/// <summary>
+		/// The sequence with first put in front of it.
+		/// </summary>
+		public static IEnumerable<T> tnukt<T>(this IEnumerable<T> source, T first)
+		{
+			if (source == null)
+				throw new ArgumentNullException("source");
+			return PrependCore(source, first);
+		}
+
+		private static IEnumerable<T> PrependCore<T>(IEnumerable<T> source, T first)
+		{
+			yield return first;
+			foreach (T item in source)
+				yield return item;
+		}
 	}
 }
