@@ -12,6 +12,8 @@ namespace eCWcf2YQx4W78qU84W
         private static readonly HashSet<int> TrueChecks = new HashSet<int>
         {
             3612, // SystemClock.ApplyTime sets the clock
+            3024, // CancellationSource.Dispose releases its registrations
+            3028, // CancellationSource.Cancel runs the registered callbacks
         };
 
         internal static string eS7tS8GM4(int id)

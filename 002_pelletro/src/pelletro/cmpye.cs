@@ -42,11 +42,6 @@ namespace pelletro
         /// </summary>
         public CancellationRegistration tlckz(Action<object> callback, object state)
         {
-            if (callback == null)
-            {
-                throw new ArgumentNullException("callback");
-            }
-
             return source == null ? default(CancellationRegistration) : source.Register(callback, state);
         }
 
