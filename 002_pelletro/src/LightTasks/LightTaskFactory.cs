@@ -303,9 +303,9 @@ namespace LightTasks
 			int remaining = pending.Count;
 			if (remaining == 0)
 			{
-				// This passes the caller's sequence, so it is enumerated a second time; the
-				// deferred path uses the copied list instead.
-				CompleteWhenAll<TResult>(completion, tasks);
+				// The copied list is used, as on the deferred path, so the caller's sequence is
+				// enumerated only once.
+				CompleteWhenAll<TResult>(completion, all);
 			}
 			else
 			{
