@@ -98,8 +98,8 @@ namespace CETimeSync.Tests
         {
             var fired = new ManualResetEvent(false);
             bool disposedRan = false;
-            IDisposable disposed = TimerScheduler.Schedule(state => disposedRan = true, null, 30);
-            TimerScheduler.Schedule(state => ((ManualResetEvent)state).Set(), fired, 60);
+            IDisposable disposed = TimerScheduler.Schedule(state => disposedRan = true, null, 200);
+            TimerScheduler.Schedule(state => ((ManualResetEvent)state).Set(), fired, 300);
             disposed.Dispose();
             Assert.True(fired.WaitOne(5000));
             Thread.Sleep(50);
@@ -153,11 +153,13 @@ namespace CETimeSync.Tests
             Assert.Same(task, seen);
             Assert.Throws<InvalidOperationException>(() => task.Start());
 
-            var slow = new WorkTask(() => Thread.Sleep(300));
+            var gate = new ManualResetEvent(false);
+            var slow = new WorkTask(() => gate.WaitOne());
             var quick = new WorkTask(() => { });
             slow.Start();
             quick.Start();
             Assert.Equal(1, WorkTask.WaitAny(new[] { slow, quick }, 5000));
+            gate.Set();
             Assert.True(WorkTask.WaitAll(new[] { slow, quick }, 5000));
         }
 
