@@ -17,6 +17,8 @@ namespace eCWcf2YQx4W78qU84W
             652, // vjmco.PrepareTrailer builds the GZip trailer
             668, // hjepm.tgkca takes the GZip input
             896, // LocalItem.SetFileTimes sets the file times
+            3024, // CancellationSource.Dispose releases its registrations
+            3028, // CancellationSource.Cancel runs the registered callbacks
         };
 
         internal static string eS7tS8GM4(int id)

@@ -1,9 +1,9 @@
 namespace pelletro
 {
-	/// <summary>
-	/// A sequence of items viewed in place (implemented by lefum).
-	/// </summary>
-	internal interface xswbq<T>
-	{
-	}
+    /// <summary>
+    /// A view of items held in one or more arrays (lefum).
+    /// </summary>
+    internal interface xswbq<T>
+    {
+    }
 }
