@@ -11,5 +11,14 @@ namespace Rebex
         {
             get { return Encoding.ASCII; }
         }
+
+        /// <summary>
+        /// ISO-8859-1: each byte is the character of the same code, so no byte is lost or
+        /// replaced.
+        /// </summary>
+        internal static Encoding bgugh
+        {
+            get { return Encoding.GetEncoding(28591); }
+        }
     }
 }

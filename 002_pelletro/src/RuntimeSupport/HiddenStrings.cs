@@ -12,6 +12,12 @@ namespace eCWcf2YQx4W78qU84W
         private static readonly HashSet<int> TrueChecks = new HashSet<int>
         {
             3612, // SystemClock.ApplyTime sets the clock
+            1624, // CspPrivateKey.DeleteKeyContainer deletes the container
+            3448, // durnz.unjcb writes the words
+            3452, // durnz.vwkwi parses the hex text
+            3468, // durnz.eymfn writes the words (BigInteger.GetBytes)
+            3476, // tqqnp.nqmgl adds
+            3488, // knusi.DivideByWords divides (BigInteger division)
         };
 
         internal static string eS7tS8GM4(int id)

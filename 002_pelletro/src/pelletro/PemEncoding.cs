@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
-using Rebex.EncodingTools;
+using static Rebex.EncodingTools;
 
 namespace pelletro
 {

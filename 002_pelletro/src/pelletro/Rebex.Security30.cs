@@ -1,3 +1,4 @@
+using ydeon = pelletro.BigInteger;
 using System;
 using System.Security.Cryptography;
 using Rebex.Security.Cryptography;
@@ -72,7 +73,7 @@ namespace pelletro
 
         PublicKeyInfo prcau.vhrka()
         {
-            return new PublicKeyInfo(AlgorithmIdentifier.kdflt((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), cuprq);
+            return new PublicKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), cuprq);
         }
 
         PrivateKeyInfo prcau.kdsmw(bool exportable)
@@ -80,7 +81,7 @@ namespace pelletro
             if (bur == null)
                 throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80260));
 
-            return new PrivateKeyInfo(AlgorithmIdentifier.kdflt((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), aidxv.tpcvr(bur, cuprq), cuprq, AsymmetricKeyAlgorithmId.EdDsa);
+            return new PrivateKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), aidxv.tpcvr(bur, cuprq), cuprq, AsymmetricKeyAlgorithmId.EdDsa);
         }
 
         /// <summary>
@@ -120,7 +121,7 @@ namespace pelletro
             Buffer.BlockCopy(data, 0, buffer, 64, data.Length);
             ydeon k = HashToScalar(buffer);
             // s = (r + k·a) mod L, where L is GroupOrder.
-            ydeon s = (r + k * scalar).blyju(GroupOrder);
+            ydeon s = (r + k * scalar).Mod(GroupOrder);
 
             // The array starts zeroed, so any high bytes of s that jchmk does not write stay zero.
             byte[] signature = new byte[64];
@@ -230,14 +231,14 @@ namespace pelletro
 
         private static ydeon Mod(ydeon value)
         {
-            return value.blyju(FieldPrime);
+            return value.Mod(FieldPrime);
         }
 
         private static ydeon Inverse(ydeon value)
         {
             // Raising to p−2 modulo the prime p gives the inverse of any nonzero value. Zero maps
             // to zero, so callers must not pass a zero Z.
-            return value.vtbeq(FieldPrime - (ydeon)2, FieldPrime);
+            return value.ModPow(FieldPrime - (ydeon)2, FieldPrime);
         }
 
         private static byte[] Sha512(byte[] data)
@@ -275,7 +276,7 @@ namespace pelletro
                 adjust(bytes);
             }
 
-            return ydeon.rdumy(bytes, offset, count, 1);
+            return ydeon.FromByteArray(bytes, offset, count, 1);
         }
 
         /// <summary>
@@ -283,7 +284,7 @@ namespace pelletro
         /// </summary>
         private static ydeon HashToScalar(byte[] data)
         {
-            return ToInteger(Sha512(data)).blyju(GroupOrder);
+            return ToInteger(Sha512(data)).Mod(GroupOrder);
         }
 
         /// <summary>
@@ -370,7 +371,7 @@ namespace pelletro
 
             // Candidate root xx^((p+3)/8). If its square is −xx rather than xx, multiplying by √−1
             // corrects it.
-            ydeon candidate = xx.vtbeq((FieldPrime + (ydeon)3) / (ydeon)8, FieldPrime);
+            ydeon candidate = xx.ModPow((FieldPrime + (ydeon)3) / (ydeon)8, FieldPrime);
             if (Mod(candidate * candidate - xx) != 0)
             {
                 candidate = Mod(candidate * SqrtMinusOne);
@@ -457,10 +458,10 @@ namespace pelletro
         /// </summary>
         static vlzog()
         {
-            FieldPrime = ydeon.fdyxn.llqna((ydeon)255) - (ydeon)19;
+            FieldPrime = ydeon.Two.llqna((ydeon)255) - (ydeon)19;
             CurveD = Mod((ydeon)(-121665) * Inverse((ydeon)121666));
-            GroupOrder = ydeon.fdyxn.llqna((ydeon)252) + obrnp.gtbgl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80670));
-            SqrtMinusOne = ydeon.fdyxn.vtbeq((FieldPrime - (ydeon)1) / (ydeon)4, FieldPrime);
+            GroupOrder = ydeon.Two.llqna((ydeon)252) + obrnp.gtbgl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80670));
+            SqrtMinusOne = ydeon.Two.ModPow((FieldPrime - (ydeon)1) / (ydeon)4, FieldPrime);
             // The base point has y = 4/5 mod p and the even x.
             BaseY = Mod((ydeon)4 * Inverse((ydeon)5));
             BaseX = RecoverX(BaseY, false);
@@ -628,7 +629,7 @@ namespace pelletro
 
         public static bool wbsaw(this ydeon value)
         {
-            return !value.iywep;
+            return !value.IsEven;
         }
 
         public static void zfudt(this ydeon value, byte[] buffer)
@@ -637,12 +638,12 @@ namespace pelletro
         }
 
         /// <summary>
-        /// Writes the bytes of mpbzp in reverse order starting at offset. The caller must leave
+        /// Writes the bytes of ToByteArray in reverse order starting at offset. The caller must leave
         /// room for all of them.
         /// </summary>
         public static void jchmk(this ydeon value, byte[] buffer, int offset)
         {
-            byte[] bytes = value.mpbzp(false);
+            byte[] bytes = value.ToByteArray(false);
             int source = bytes.Length - 1;
             int target = offset;
             while (source >= 0)
@@ -695,11 +696,11 @@ namespace pelletro
             var builder = new System.Text.StringBuilder();
             bool negative = value < (ydeon)0;
             if (negative)
-                value = value.ferpy();
+                value = value.Negate();
             while (value > (ydeon)0)
             {
                 ydeon digit;
-                ydeon.hfmgp(value, (ydeon)10, out value, out digit);
+                ydeon.DivideWithRemainder(value, (ydeon)10, out value, out digit);
                 builder.Insert(0, digit.ToString());
             }
 

@@ -17,7 +17,7 @@ namespace pelletro
     /// <summary>
     /// Formats messages with the invariant culture.
     /// </summary>
-    internal static class chdaf
+    internal static partial class chdaf
     {
         internal static string jbzar(string format, params object[] args)
         {

@@ -29,7 +29,7 @@ namespace pelletro
                 if ((algorithm != null))
                 {
                     if (algorithmCopy == null)
-                        algorithmCopy = algorithm.ajolm();
+                        algorithmCopy = algorithm.Duplicate();
 
 
                     return algorithmCopy;
@@ -79,7 +79,7 @@ namespace pelletro
                     parameters = pbes2Parameters.vcgzv.Parameters;
                     // For PBES2 the cipher comes from the encryption identifier, and its own key
                     // size replaces the default.
-                    symmetricKey = pbes2Parameters.ummog.dbyyl();
+                    symmetricKey = pbes2Parameters.ummog.GetSymmetricKeyAlgorithm();
                     // Padding is turned off so that ovhlm handles padding, using the block size
                     // passed in.
                     symmetricKey.Padding = System.Security.Cryptography.PaddingMode.None;

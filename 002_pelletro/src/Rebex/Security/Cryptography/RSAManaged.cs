@@ -64,5 +64,53 @@ namespace Rebex.Security.Cryptography
             }
             return result;
         }
+
+        /// <summary>
+        /// Returns the key factory for an RSA algorithm name ("rsa" or "rsa-bits"), else null.
+        /// </summary>
+        internal static pelletro.qywvs mgmnz(string algorithmName)
+        {
+            AsymmetricKeyAlgorithmId algorithm;
+            int keySize;
+            if (!pelletro.efkux.pzqxr(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.RSA)
+                return null;
+            return new KeyFactory(keySize == 0 ? 2048 : keySize);
+        }
+
+        private sealed class KeyFactory : pelletro.qywvs
+        {
+            private readonly int keySize;
+
+            public KeyFactory(int keySize)
+            {
+                this.keySize = keySize;
+            }
+
+            public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
+            {
+                pelletro.cadpf key = new pelletro.cadpf();
+                pelletro.mcuqp.wrglr(key, privateKey.nndfi());
+                return CreateKey(key.tmdru());
+            }
+
+            public pelletro.iwkqy stzwi(Pkcs.PublicKeyInfo publicKey)
+            {
+                return CreateKey(publicKey.GetRSAParameters());
+            }
+
+            public pelletro.iwkqy lgnze()
+            {
+                using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(keySize))
+                {
+                    return CreateKey(rsa.ExportParameters(true));
+                }
+            }
+
+            private static pelletro.iwkqy CreateKey(RSAParameters parameters)
+            {
+                int bits = pelletro.BigInteger.FromUnsignedBytes(parameters.Modulus).GetBitLength();
+                return new pelletro.ManagedKey(AsymmetricKeyAlgorithmId.RSA, bits, null, parameters);
+            }
+        }
     }
 }

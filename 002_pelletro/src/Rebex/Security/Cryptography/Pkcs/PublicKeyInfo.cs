@@ -31,6 +31,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 			publicKey = new pelletro.xuply(pelletro.jwxzq.ihnrw(rsaPublicKey), 0);
 		}
 
+		public PublicKeyInfo(System.Security.Cryptography.RSAParameters parameters)
+			: this(new pelletro.cbhav(parameters))
+		{
+		}
+
 		public PublicKeyInfo(System.Security.Cryptography.DSAParameters parameters)
 		{
 			publicKey = new pelletro.xuply();
@@ -56,7 +61,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			byte[] publicKeyQ = pelletro.qwqca.oknzw(parameters, curveName);
 
-			algorithm = AlgorithmIdentifier.kdflt((ObjectIdentifier)OID.ECPublicKey, (ObjectIdentifier)curveName);
+			algorithm = AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)OID.ECPublicKey, (ObjectIdentifier)curveName);
 			publicKey = new pelletro.xuply(publicKeyQ, 0);
 		}
 
@@ -94,7 +99,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				{
 					// Computed once and reused until Load clears the cache.
 					if (algorithmCached == null)
-						algorithmCached = algorithm.ajolm();
+						algorithmCached = algorithm.Duplicate();
 
 					return algorithmCached;
 				}
@@ -146,7 +151,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			// P, Q and G come from the algorithm parameters. Y comes from the key bits and must be
 			// set before the parameters are passed on.
-			parameters = algorithm.qhjpg();
+			parameters = algorithm.GetDsaParameters();
 
 			pelletro.rejcn publicKeyDer = new pelletro.rejcn();
 			pelletro.mcuqp.wrglr(publicKeyDer, publicKey.wttkf);
@@ -180,7 +185,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			CheckMembers();
 
-			switch (algorithm.udljw())
+			switch (algorithm.GetAsymmetricKeyAlgorithmId())
 			{
 				case AsymmetricKeyAlgorithmId.ECDsa:
 				case AsymmetricKeyAlgorithmId.ECDH:					
@@ -217,14 +222,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				rsaParam = GetRSAParameters();
 				key = rsaParam.Modulus;
-				return pelletro.ydeon.ackbu(key).jshbw();
+				return pelletro.BigInteger.FromUnsignedBytes(key).GetBitLength();
 			}
 
 			if (algorithm.Oid.Value == OID.dsaWithSHA1)
 			{
 				dsaParam = GetDSAParameters();
 				key = dsaParam.P;
-				return pelletro.ydeon.ackbu(key).jshbw();
+				return pelletro.BigInteger.FromUnsignedBytes(key).GetBitLength();
 			}
 
 			//ECC key
@@ -241,26 +246,26 @@ namespace Rebex.Security.Cryptography.Pkcs
 		public Rebex.Security.Certificates.KeyAlgorithm GetKeyAlgorithm()
 		{
 			CheckMembers();
-			return algorithm.mnvat();
+			return algorithm.GetKeyAlgorithm();
 		}
 
 		internal string GetKeyAlgorithmName()
 		{
 			CheckMembers();
 
-			AsymmetricKeyAlgorithmId algo = algorithm.udljw();
+			AsymmetricKeyAlgorithmId algo = algorithm.GetAsymmetricKeyAlgorithmId();
 			int keySize;
 
 			switch (algo)
 			{
 				case AsymmetricKeyAlgorithmId.RSA:
 					byte[] mod = GetRSAParameters().Modulus;
-					keySize = pelletro.ydeon.ackbu(mod).jshbw();
+					keySize = pelletro.BigInteger.FromUnsignedBytes(mod).GetBitLength();
 					return pelletro.efkux.izikw(algo, null, keySize, true);
 
 				case AsymmetricKeyAlgorithmId.DSA:
 					byte[] p = GetDSAParameters().P;
-					int p_len = pelletro.ydeon.ackbu(p).jshbw();
+					int p_len = pelletro.BigInteger.FromUnsignedBytes(p).GetBitLength();
 					return pelletro.efkux.izikw(algo, null, p_len, true);
 
 				case AsymmetricKeyAlgorithmId.ECDsa:
@@ -467,7 +472,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			// fix the object (required for subsequent re-save)
 			if (loadedObj.algorithm.Oid.Value == OID.rsaEncryption)
-				algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), (byte[])null);
+				algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.ishpm().thsbg());
 			else
 				algorithm = loadedObj.algorithm;
 

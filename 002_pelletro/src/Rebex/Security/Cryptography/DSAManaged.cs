@@ -1,0 +1,74 @@
+namespace Rebex.Security.Cryptography
+{
+    using System;
+    using System.Security.Cryptography;
+
+    /// <summary>
+    /// DSA keys held in managed code.
+    /// </summary>
+    public class DSAManaged
+    {
+        /// <summary>
+        /// Pads G and Y to the length of P, as DSA parameters require.
+        /// </summary>
+        internal static DSAParameters uzrxz(DSAParameters parameters)
+        {
+            int length = parameters.P.Length;
+            if (parameters.G != null)
+                parameters.G = pelletro.rejcn.vkqgo(parameters.G, length, parameters.G.Length);
+            if (parameters.Y != null)
+                parameters.Y = pelletro.rejcn.vkqgo(parameters.Y, length, parameters.Y.Length);
+            return parameters;
+        }
+
+        /// <summary>
+        /// Returns the key factory for a DSA algorithm name ("dsa" or "dsa-bits"), else null.
+        /// </summary>
+        internal static pelletro.qywvs jjmsd(string algorithmName)
+        {
+            AsymmetricKeyAlgorithmId algorithm;
+            int keySize;
+            if (!pelletro.efkux.pzqxr(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.DSA)
+                return null;
+            return new KeyFactory(keySize == 0 ? 1024 : keySize);
+        }
+
+        private sealed class KeyFactory : pelletro.qywvs
+        {
+            private readonly int keySize;
+
+            public KeyFactory(int keySize)
+            {
+                this.keySize = keySize;
+            }
+
+            public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
+            {
+                DSAParameters parameters = pelletro.bfzzk.njtzz(privateKey.KeyAlgorithm.Parameters);
+                pelletro.rejcn x = new pelletro.rejcn();
+                pelletro.mcuqp.wrglr(x, privateKey.nndfi());
+                parameters.X = pelletro.rejcn.kzhxf(x.vbmxb);
+                return CreateKey(parameters);
+            }
+
+            public pelletro.iwkqy stzwi(Pkcs.PublicKeyInfo publicKey)
+            {
+                return CreateKey(publicKey.GetDSAParameters());
+            }
+
+            public pelletro.iwkqy lgnze()
+            {
+                using (DSACryptoServiceProvider dsa = new DSACryptoServiceProvider(keySize))
+                {
+                    return CreateKey(dsa.ExportParameters(true));
+                }
+            }
+
+            private static pelletro.iwkqy CreateKey(DSAParameters parameters)
+            {
+                int bits = pelletro.BigInteger.FromUnsignedBytes(parameters.P).GetBitLength();
+                return new pelletro.ManagedKey(AsymmetricKeyAlgorithmId.DSA, bits, null, parameters);
+            }
+        }
+    }
+}

@@ -1,0 +1,196 @@
+namespace Rebex.Security.Cryptography.Pkcs
+{
+    using System;
+    using System.Security.Cryptography;
+    using pelletro;
+    using KeyAlgorithmKind = Rebex.Security.Certificates.KeyAlgorithm;
+
+    /// <summary>
+    /// A private key with its algorithm identifier (PKCS #8) and, where known, its public key.
+    /// </summary>
+    public class PrivateKeyInfo : PkcsBase
+    {
+        /// <summary>
+        /// Forms of DER key data.
+        /// </summary>
+        internal enum cidua
+        {
+            /// <summary>SubjectPublicKeyInfo.</summary>
+            uphdz,
+            /// <summary>PKCS #1 RSAPublicKey.</summary>
+            bhnur,
+            /// <summary>PKCS #8 EncryptedPrivateKeyInfo.</summary>
+            tovho,
+            /// <summary>PKCS #8 PrivateKeyInfo.</summary>
+            mmnec,
+            /// <summary>A bare RSA or DSA private key (PKCS #1 or OpenSSL form).</summary>
+            bmecj,
+        }
+
+        private readonly AlgorithmIdentifier algorithm;
+        private readonly byte[] privateKey;
+        private readonly byte[] publicKey;
+        private readonly AsymmetricKeyAlgorithmId algorithmId;
+
+        internal PrivateKeyInfo(AlgorithmIdentifier algorithm, byte[] privateKey, byte[] publicKey, AsymmetricKeyAlgorithmId algorithmId)
+        {
+            this.algorithm = algorithm;
+            this.privateKey = privateKey;
+            this.publicKey = publicKey;
+            this.algorithmId = algorithmId;
+        }
+
+        /// <summary>
+        /// The key algorithm.
+        /// </summary>
+        public AlgorithmIdentifier KeyAlgorithm
+        {
+            get { return algorithm; }
+        }
+
+        /// <summary>
+        /// The private key octets as PKCS #8 holds them.
+        /// </summary>
+        internal byte[] nndfi()
+        {
+            return privateKey;
+        }
+
+        /// <summary>
+        /// The raw private key: the octets inside an Ed25519 CurvePrivateKey or an EC
+        /// ECPrivateKey, else the private key octets.
+        /// </summary>
+        internal byte[] zixbv()
+        {
+            switch (algorithmId)
+            {
+                case AsymmetricKeyAlgorithmId.EdDsa:
+                    if (privateKey.Length > 2 && privateKey[0] == (byte)zsayt.ibpfx && privateKey[1] == privateKey.Length - 2)
+                        return xeavs.gzbwh(privateKey).vbmxb;
+                    return privateKey;
+                case AsymmetricKeyAlgorithmId.ECDsa:
+                case AsymmetricKeyAlgorithmId.ECDH:
+                    EcPrivateKey key = new EcPrivateKey();
+                    mcuqp.wrglr(key, privateKey);
+                    return key.Value.vbmxb;
+                default:
+                    return privateKey;
+            }
+        }
+
+        /// <summary>
+        /// The public key, or null when not known.
+        /// </summary>
+        internal byte[] bnhjs()
+        {
+            return publicKey;
+        }
+
+        /// <summary>
+        /// Decodes PEM key data and tells its form (by the PEM label, or by the structure when the
+        /// label does not tell).
+        /// </summary>
+        internal static byte[] jtgms(byte[] data, int count, out cidua format, out KeyAlgorithmKind keyType, out string curveName)
+        {
+            string label;
+            byte[] der = PemEncoding.DecodePem(data, count, out label);
+            curveName = null;
+            keyType = KeyAlgorithmKind.Unsupported;
+            switch (label)
+            {
+                case "PUBLIC KEY":
+                    format = cidua.uphdz;
+                    break;
+                case "RSA PUBLIC KEY":
+                    format = cidua.bhnur;
+                    keyType = KeyAlgorithmKind.RSA;
+                    break;
+                case "PRIVATE KEY":
+                    format = cidua.mmnec;
+                    break;
+                case "ENCRYPTED PRIVATE KEY":
+                    format = cidua.tovho;
+                    break;
+                case "RSA PRIVATE KEY":
+                    format = cidua.bmecj;
+                    keyType = KeyAlgorithmKind.RSA;
+                    break;
+                case "DSA PRIVATE KEY":
+                    format = cidua.bmecj;
+                    keyType = KeyAlgorithmKind.DSA;
+                    break;
+                default:
+                    if (!hhyeo.afbhp(der, der.Length, out format, out keyType, out curveName))
+                        throw new CryptographicException("Unknown key format.");
+                    break;
+            }
+            return der;
+        }
+
+        /// <summary>
+        /// Removes PKCS #7 padding from the first length bytes; a block size of one byte (a
+        /// stream cipher) has no padding.
+        /// </summary>
+        internal static byte[] ovhlm(byte[] data, int length, int blockSize)
+        {
+            int padding = 0;
+            if (blockSize > 1)
+            {
+                padding = length == 0 ? 0 : data[length - 1];
+                if (padding < 1 || padding > blockSize || padding > length)
+                    throw new CryptographicException("Invalid padding.");
+                for (int i = length - padding; i < length; i++)
+                {
+                    if (data[i] != padding)
+                        throw new CryptographicException("Invalid padding.");
+                }
+            }
+            byte[] result = new byte[length - padding];
+            Buffer.BlockCopy(data, 0, result, 0, result.Length);
+            return result;
+        }
+
+        /// <summary>
+        /// ECPrivateKey (RFC 5915): version and the private key octets; the rest is not read.
+        /// </summary>
+        private sealed class EcPrivateKey : hstaz
+        {
+            public readonly xeavs Value = new xeavs();
+            private bool hasValue;
+
+            void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+            {
+                mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            }
+
+            hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+            {
+                switch (index)
+                {
+                    case 0:
+                        return new rejcn();
+                    case 1:
+                        hasValue = true;
+                        return Value;
+                    default:
+                        return null;
+                }
+            }
+
+            void hstaz.opjoi(byte[] data, int offset, int count)
+            {
+            }
+
+            void hstaz.yoyxo()
+            {
+                if (!hasValue)
+                    throw new CryptographicException("ECPrivateKey is not valid.");
+            }
+
+            void hstaz.qpxke(jwxzq writer)
+            {
+                writer.uehbr(new hstaz[] { new rejcn(1), Value });
+            }
+        }
+    }
+}

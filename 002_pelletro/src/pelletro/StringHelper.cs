@@ -1,0 +1,16 @@
+namespace pelletro
+{
+    /// <summary>
+    /// Text helpers.
+    /// </summary>
+    internal static class StringHelper
+    {
+        /// <summary>
+        /// Returns hexadecimal digits padded with a leading zero to whole bytes.
+        /// </summary>
+        public static string FormatHex(string hex)
+        {
+            return hex.Length % 2 == 0 ? hex : "0" + hex;
+        }
+    }
+}

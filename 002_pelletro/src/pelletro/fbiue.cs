@@ -1,0 +1,68 @@
+namespace pelletro
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Windows CryptoAPI calls (crypt32.dll, advapi32.dll) on certificate keys.
+    /// </summary>
+    internal static partial class fbiue
+    {
+        /// <summary>
+        /// CRYPT_KEY_PROV_INFO.
+        /// </summary>
+        [StructLayout(LayoutKind.Sequential)]
+        internal struct drpxe
+        {
+            /// <summary>pwszContainerName.</summary>
+            public IntPtr qdhxy;
+            /// <summary>pwszProvName.</summary>
+            public IntPtr xrdji;
+            /// <summary>dwProvType.</summary>
+            public int fynby;
+            /// <summary>dwFlags.</summary>
+            public uint djqfl;
+            public uint cProvParam;
+            public IntPtr rgProvParam;
+            /// <summary>dwKeySpec.</summary>
+            public int vfpsu;
+        }
+
+        [DllImport("crypt32.dll", SetLastError = true)]
+        internal static extern bool CertGetCertificateContextProperty(IntPtr pCertContext, uint dwPropId, IntPtr pvData, out int pcbData);
+
+        [DllImport("crypt32.dll", SetLastError = true)]
+        internal static extern bool CertSetCertificateContextProperty(IntPtr pCertContext, uint dwPropId, uint dwFlags, ref drpxe pvData);
+
+        [DllImport("crypt32.dll", SetLastError = true)]
+        internal static extern bool CryptAcquireCertificatePrivateKey(IntPtr pCert, uint dwFlags, IntPtr pvReserved, out IntPtr phCryptProv, out int pdwKeySpec, out int pfCallerFreeProv);
+
+        /// <summary>CryptAcquireContext.</summary>
+        [DllImport("advapi32.dll", EntryPoint = "CryptAcquireContextW", CharSet = CharSet.Unicode, SetLastError = true)]
+        internal static extern bool nghhl(out IntPtr phProv, string pszContainer, string pszProvider, int dwProvType, uint dwFlags);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptReleaseContext(IntPtr hProv, int dwFlags);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptCreateHash(IntPtr hProv, int algid, IntPtr hKey, int dwFlags, out IntPtr phHash);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptSetHashParam(IntPtr hHash, int dwParam, byte[] pbData, int dwFlags);
+
+        [DllImport("advapi32.dll", EntryPoint = "CryptSignHashW", SetLastError = true)]
+        internal static extern bool CryptSignHash(IntPtr hHash, int dwKeySpec, IntPtr sDescription, int dwFlags, byte[] pbSignature, ref int pdwSigLen);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptDestroyHash(IntPtr hHash);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptGetUserKey(IntPtr hProv, int dwKeySpec, out IntPtr phUserKey);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptDecrypt(IntPtr hKey, IntPtr hHash, bool final, int dwFlags, byte[] pbData, ref int pdwDataLen);
+
+        [DllImport("advapi32.dll", SetLastError = true)]
+        internal static extern bool CryptDestroyKey(IntPtr hKey);
+    }
+}

@@ -1,0 +1,23 @@
+namespace pelletro
+{
+    using System.IO;
+
+    internal static partial class gwytt
+    {
+        /// <summary>
+        /// Creates (or overwrites) a file for writing.
+        /// </summary>
+        internal static Stream iqpge(string path)
+        {
+            return jvxya(path, FileMode.Create, FileAccess.Write, FileShare.None);
+        }
+
+        /// <summary>
+        /// Opens an existing file for reading.
+        /// </summary>
+        internal static Stream nwzea(string path)
+        {
+            return jvxya(path, FileMode.Open, FileAccess.Read, FileShare.Read);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace pelletro
+{
+    /// <summary>
+    /// Encodes elliptic curve private keys.
+    /// </summary>
+    internal static class lbupu
+    {
+        /// <summary>
+        /// Wraps a raw private key as an ECPrivateKey structure (RFC 5915), naming the curve of
+        /// the key algorithm when it is a known one.
+        /// </summary>
+        public static byte[] sqjhq(byte[] privateKey, string algorithmName)
+        {
+            string curve = efkux.wjxnt(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1));
+            jwxzq writer = new jwxzq();
+            if (curve == null)
+                writer.uehbr(new hstaz[] { new rejcn(1), new xeavs(privateKey) });
+            else
+                writer.uehbr(new hstaz[] { new rejcn(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve)) });
+            return writer.ToArray();
+        }
+    }
+}

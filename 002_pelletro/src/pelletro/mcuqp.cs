@@ -1,0 +1,121 @@
+namespace pelletro
+{
+    using System;
+    using System.Security.Cryptography;
+
+    /// <summary>
+    /// Decodes DER data into <see cref="hstaz"/> values.
+    /// </summary>
+    internal static class mcuqp
+    {
+        /// <summary>
+        /// Decodes the whole buffer, which must hold exactly one element, into target.
+        /// </summary>
+        public static void wrglr(hstaz target, byte[] data)
+        {
+            if (data == null)
+                throw new ArgumentNullException("data");
+            ftfyq(target, data, 0, data.Length);
+        }
+
+        /// <summary>
+        /// Decodes the count bytes from offset, which must hold exactly one element, into target.
+        /// </summary>
+        public static void ftfyq(hstaz target, byte[] data, int offset, int count)
+        {
+            int end = Decode(target, data, offset, offset + count);
+            if (end != offset + count)
+                throw new CryptographicException("Invalid ASN.1 data: unexpected data after the element.");
+        }
+
+        /// <summary>
+        /// Throws unless the tag is the expected one in its proper form (constructed for a
+        /// SEQUENCE, primitive for the other universal types).
+        /// </summary>
+        public static void vcwsj(zsayt expected, zsayt tag, bool constructed)
+        {
+            if (tag != expected || constructed != (expected == zsayt.yckxh))
+                throw new CryptographicException("Invalid ASN.1 data: unexpected tag " + tag + ".");
+        }
+
+        private static int Decode(hstaz target, byte[] data, int offset, int end)
+        {
+            zsayt tag;
+            bool constructed;
+            int contentOffset, length;
+            ReadHeader(data, offset, end, out tag, out constructed, out contentOffset, out length);
+            int contentEnd = contentOffset + length;
+
+            // A raw value keeps the whole element as it was encoded.
+            pzkdo raw = target as pzkdo;
+            if (raw != null)
+            {
+                byte[] element = new byte[contentEnd - offset];
+                Buffer.BlockCopy(data, offset, element, 0, element.Length);
+                raw.rifap = element;
+                return contentEnd;
+            }
+
+            target.bxtxk(tag, constructed, length);
+            if (constructed)
+            {
+                int position = contentOffset;
+                for (int index = 0; position < contentEnd; index++)
+                {
+                    zsayt childTag;
+                    bool childConstructed;
+                    int childOffset, childLength;
+                    ReadHeader(data, position, contentEnd, out childTag, out childConstructed, out childOffset, out childLength);
+                    hstaz child = target.eymtp(childTag, childConstructed, index);
+                    if (child != null)
+                        position = Decode(child, data, position, contentEnd);
+                    else
+                        position = childOffset + childLength;
+                }
+            }
+            else
+            {
+                target.opjoi(data, contentOffset, length);
+            }
+            target.yoyxo();
+            return contentEnd;
+        }
+
+        private static void ReadHeader(byte[] data, int offset, int end, out zsayt tag, out bool constructed, out int contentOffset, out int length)
+        {
+            if (offset + 2 > end)
+                throw new CryptographicException("Invalid ASN.1 data: the element is truncated.");
+
+            int identifier = data[offset];
+            if ((identifier & 0x1F) == 0x1F)
+                throw new CryptographicException("Invalid ASN.1 data: high tag numbers are not supported.");
+            tag = (zsayt)(identifier & ~0x20);
+            constructed = (identifier & 0x20) != 0;
+
+            int position = offset + 1;
+            int first = data[position++];
+            if (first < 0x80)
+            {
+                length = first;
+            }
+            else
+            {
+                // The long form gives the number of length octets in the low bits; 0x80 alone is
+                // the indefinite form, which DER does not allow.
+                int octets = first & 0x7F;
+                if (octets == 0 || octets > 4 || position + octets > end)
+                    throw new CryptographicException("Invalid ASN.1 data: bad length.");
+                long value = 0;
+                for (int i = 0; i < octets; i++)
+                    value = (value << 8) | data[position++];
+                if (value > int.MaxValue)
+                    throw new CryptographicException("Invalid ASN.1 data: bad length.");
+                length = (int)value;
+            }
+
+            if (length > end - position)
+                throw new CryptographicException("Invalid ASN.1 data: the element is truncated.");
+            contentOffset = position;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace pelletro
+{
+    /// <summary>
+    /// Which providers clxsw.qhynv consults.
+    /// </summary>
+    internal enum wozaq
+    {
+        /// <summary>All of them, custom handlers first.</summary>
+        naqnt = 0,
+        /// <summary>The RSA and DSA providers only.</summary>
+        kcjru = 1,
+    }
+}

@@ -1,0 +1,33 @@
+namespace pelletro
+{
+    using System.IO;
+
+    /// <summary>
+    /// A stream that finishes its work once when it is closed.
+    /// </summary>
+    internal abstract class xjaqn : Stream
+    {
+        private bool closed;
+
+        /// <summary>
+        /// Finishes the work; called once, on the first Close or Dispose.
+        /// </summary>
+        protected abstract void acqbt();
+
+        protected override void Dispose(bool disposing)
+        {
+            try
+            {
+                if (disposing && !closed)
+                {
+                    closed = true;
+                    acqbt();
+                }
+            }
+            finally
+            {
+                base.Dispose(disposing);
+            }
+        }
+    }
+}
