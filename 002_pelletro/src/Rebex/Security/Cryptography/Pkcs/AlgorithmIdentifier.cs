@@ -851,7 +851,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		void pelletro.hstaz.yoyxo()
 		{
-			if (identifier == null)
+			if (identifier == null || identifier.otieq == null)
 			{
 				throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(100118));
 			}
