@@ -1023,7 +1023,7 @@ namespace pelletro
 			uint[] modulus = mod.PadDWords(modDw);
 			// result starts as plain 1 while square is in Montgomery form. Each x*y/R step then
 			// keeps result in ordinary form, so no final conversion is needed.
-			uint[] result = One.PadDWords(modDw);
+			uint[] result = (uint[])One.PadDWords(modDw).Clone();
 			uint[] square = power.PadDWords(modDw);
 
 			for (int i = 0; i < exp.data.Length; i++)

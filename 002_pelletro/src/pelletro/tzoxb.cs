@@ -93,7 +93,7 @@ namespace pelletro
                     pbe = PasswordBasedScheme.Pbes1;
                     break;
 
-                case "1.2.840.113549.1.5.4":
+                case "1.2.840.113549.1.5.6":
                     hashAlgorithm = Rebex.Security.Cryptography.HashingAlgorithmId.MD5;
                     symmetricAlgorithmName = "RC2";
                     pbe = PasswordBasedScheme.Pbes1;
@@ -131,13 +131,13 @@ namespace pelletro
                     break;
 
                 case "1.2.840.113549.1.12.1.3":
-                    symmetricAlgorithmName = "RC2";
+                    symmetricAlgorithmName = "TripleDES";
 
                     keySize = 192;
                     break;
 
                 case "1.2.840.113549.1.12.1.4":
-                    symmetricAlgorithmName = "RC2";
+                    symmetricAlgorithmName = "TripleDES";
 
                     keySize = 128;
                     break;

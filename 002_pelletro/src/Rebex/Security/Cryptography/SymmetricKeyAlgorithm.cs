@@ -16,7 +16,7 @@ namespace Rebex.Security.Cryptography
     }
 
     /// <summary>
-    /// A symmetric cipher chosen by name ("DES", "RC2", "RC4") or by the OID of its CBC mode,
+    /// A symmetric cipher chosen by name ("DES", "TripleDES", "RC2", "RC4", "AES") or by the OID of its CBC mode,
     /// with its key, IV and settings.
     /// </summary>
     public class SymmetricKeyAlgorithm
@@ -35,6 +35,7 @@ namespace Rebex.Security.Cryptography
                     algorithm = SymmetricKeyAlgorithmId.DES;
                     cipher = DES.Create();
                     break;
+                case "TripleDES":
                 case "1.2.840.113549.3.7":
                     algorithm = SymmetricKeyAlgorithmId.TripleDES;
                     cipher = TripleDES.Create();
