@@ -5,12 +5,11 @@ namespace pelletro
     /// <summary>
     /// DSA domain parameters: p, q and g.
     /// </summary>
-    internal class bfzzk : hstaz
+    internal class bfzzk : Asn1Sequence
     {
         private readonly rejcn p;
         private readonly rejcn q;
         private readonly rejcn g;
-        private bool hasG;
 
         public bfzzk()
             : this(new rejcn(), new rejcn(), new rejcn())
@@ -18,6 +17,7 @@ namespace pelletro
         }
 
         public bfzzk(rejcn p, rejcn q, rejcn g)
+            : base(3, p, q, g)
         {
             this.p = p;
             this.q = q;
@@ -36,42 +36,6 @@ namespace pelletro
             result.Q = rejcn.kzhxf(parameters.q.vbmxb);
             result.G = rejcn.kzhxf(parameters.g.vbmxb);
             return result;
-        }
-
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
-        {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
-        }
-
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
-        {
-            switch (index)
-            {
-                case 0:
-                    return p;
-                case 1:
-                    return q;
-                case 2:
-                    hasG = true;
-                    return g;
-                default:
-                    return null;
-            }
-        }
-
-        void hstaz.opjoi(byte[] data, int offset, int count)
-        {
-        }
-
-        void hstaz.yoyxo()
-        {
-            if (!hasG)
-                throw new CryptographicException("DSA parameters are not valid.");
-        }
-
-        void hstaz.qpxke(jwxzq writer)
-        {
-            writer.uehbr(new hstaz[] { p, q, g });
         }
     }
 }

@@ -14,12 +14,13 @@ namespace pelletro
         /// </summary>
         public static byte[] aligm(byte[] signature, int size)
         {
-            Pair pair = new Pair(new rejcn(), new rejcn());
-            mcuqp.wrglr(pair, signature);
+            rejcn r = new rejcn();
+            rejcn s = new rejcn();
+            mcuqp.wrglr(new Asn1Sequence(2, r, s), signature);
             int half = size / 2;
             byte[] result = new byte[size];
-            Buffer.BlockCopy(rejcn.vkqgo(pair.R.vbmxb, half, half + 1), 0, result, 0, half);
-            Buffer.BlockCopy(rejcn.vkqgo(pair.S.vbmxb, half, half + 1), 0, result, half, half);
+            Buffer.BlockCopy(rejcn.vkqgo(r.vbmxb, half, half + 1), 0, result, 0, half);
+            Buffer.BlockCopy(rejcn.vkqgo(s.vbmxb, half, half + 1), 0, result, half, half);
             return result;
         }
 
@@ -35,47 +36,7 @@ namespace pelletro
             byte[] s = new byte[half];
             Buffer.BlockCopy(signature, 0, r, 0, half);
             Buffer.BlockCopy(signature, half, s, 0, half);
-            return jwxzq.ihnrw(new Pair(new rejcn(r, false), new rejcn(s, false)));
-        }
-
-        private sealed class Pair : hstaz
-        {
-            public readonly rejcn R;
-            public readonly rejcn S;
-            private bool hasS;
-
-            public Pair(rejcn r, rejcn s)
-            {
-                R = r;
-                S = s;
-            }
-
-            void hstaz.bxtxk(zsayt tag, bool constructed, int length)
-            {
-                mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
-            }
-
-            hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
-            {
-                if (index == 1)
-                    hasS = true;
-                return index == 0 ? R : index == 1 ? S : null;
-            }
-
-            void hstaz.opjoi(byte[] data, int offset, int count)
-            {
-            }
-
-            void hstaz.yoyxo()
-            {
-                if (!hasS)
-                    throw new CryptographicException("Invalid signature.");
-            }
-
-            void hstaz.qpxke(jwxzq writer)
-            {
-                writer.uehbr(new hstaz[] { R, S });
-            }
+            return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(r, false), new rejcn(s, false)));
         }
     }
 }

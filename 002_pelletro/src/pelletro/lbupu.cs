@@ -12,12 +12,9 @@ namespace pelletro
         public static byte[] sqjhq(byte[] privateKey, string algorithmName)
         {
             string curve = efkux.wjxnt(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1));
-            jwxzq writer = new jwxzq();
             if (curve == null)
-                writer.uehbr(new hstaz[] { new rejcn(1), new xeavs(privateKey) });
-            else
-                writer.uehbr(new hstaz[] { new rejcn(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve)) });
-            return writer.ToArray();
+                return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(1), new xeavs(privateKey)));
+            return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve))));
         }
     }
 }

@@ -24,6 +24,5 @@ namespace pelletro
         /// <summary>BMPString.</summary>
         rerlp = 0x1E,
         ContextSpecific0 = 0x80,
-        ContextSpecific1 = 0x81,
     }
 }

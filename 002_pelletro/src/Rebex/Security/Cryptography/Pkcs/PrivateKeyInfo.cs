@@ -70,9 +70,10 @@ namespace Rebex.Security.Cryptography.Pkcs
                     return privateKey;
                 case AsymmetricKeyAlgorithmId.ECDsa:
                 case AsymmetricKeyAlgorithmId.ECDH:
-                    EcPrivateKey key = new EcPrivateKey();
-                    mcuqp.wrglr(key, privateKey);
-                    return key.Value.vbmxb;
+                    // ECPrivateKey (RFC 5915): version, the private key octets and optional fields.
+                    xeavs key = new xeavs();
+                    mcuqp.wrglr(new Asn1Sequence(2, new rejcn(), key), privateKey);
+                    return key.vbmxb;
                 default:
                     return privateKey;
             }
@@ -148,49 +149,6 @@ namespace Rebex.Security.Cryptography.Pkcs
             byte[] result = new byte[length - padding];
             Buffer.BlockCopy(data, 0, result, 0, result.Length);
             return result;
-        }
-
-        /// <summary>
-        /// ECPrivateKey (RFC 5915): version and the private key octets; the rest is not read.
-        /// </summary>
-        private sealed class EcPrivateKey : hstaz
-        {
-            public readonly xeavs Value = new xeavs();
-            private bool hasValue;
-
-            void hstaz.bxtxk(zsayt tag, bool constructed, int length)
-            {
-                mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
-            }
-
-            hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
-            {
-                switch (index)
-                {
-                    case 0:
-                        return new rejcn();
-                    case 1:
-                        hasValue = true;
-                        return Value;
-                    default:
-                        return null;
-                }
-            }
-
-            void hstaz.opjoi(byte[] data, int offset, int count)
-            {
-            }
-
-            void hstaz.yoyxo()
-            {
-                if (!hasValue)
-                    throw new CryptographicException("ECPrivateKey is not valid.");
-            }
-
-            void hstaz.qpxke(jwxzq writer)
-            {
-                writer.uehbr(new hstaz[] { new rejcn(1), Value });
-            }
         }
     }
 }
