@@ -170,9 +170,8 @@ namespace CETimeSync.Tests
                 Assert.Equal("1.2.840.10045.2.1", key.KeyAlgorithm.Oid.Value);
                 Assert.Equal("1.2.840.10045.3.1.7", ObjectIdentifier.Parse(key.KeyAlgorithm.Parameters).Value);
                 Assert.Equal(256, key.GetKeySize());
-                fjddw point = qwqca.vrdfw(key.ToBytes());
-                Assert.Equal(Hex("c1574ad1eded2b286c3e1ac37f07e9f10dae48a1f7c847421589a070d5104619"), point.X);
-                Assert.Equal(Hex("2528b73ab5106bb8ba3c20711cf63783a13eecebbecabcbc31de3d38b679a98a"), point.Y);
+                // The public point, uncompressed: 04 || X || Y.
+                Assert.Equal(Hex("04c1574ad1eded2b286c3e1ac37f07e9f10dae48a1f7c847421589a070d5104619" + "2528b73ab5106bb8ba3c20711cf63783a13eecebbecabcbc31de3d38b679a98a"), key.ToBytes());
                 Assert.Equal(der, key.Encode());
                 Throws<CryptographicException>("Public key is not of RSA type.", () => key.GetRSAParameters());
             }
