@@ -94,7 +94,7 @@ namespace pelletro
 
     internal interface ICloseable
     {
-        frhro CloseAsync();
+        WorkTask CloseAsync();
     }
 
     internal delegate int SegmentWriter<T>(ArraySegment<T> segment);
@@ -291,7 +291,7 @@ namespace pelletro
     internal interface IAsyncChannel : jhraq, IDisposable, ICloseable
     {
         dpnks<int> ReadAsync(ArraySegment<byte> buffer);
-        frhro FlushAsync();
+        WorkTask FlushAsync();
     }
 
     internal interface IHashAlgorithmInfo
@@ -528,7 +528,7 @@ namespace pelletro
     internal interface IAsyncQueue<T> : IDisposable
     {
         void Enqueue(T item);
-        frhro EnqueueAsync(T item);
+        WorkTask EnqueueAsync(T item);
         dpnks<T> DequeueAsync(cmpye cancellation);
         T[] ToArray();
     }

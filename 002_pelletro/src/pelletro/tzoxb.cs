@@ -29,7 +29,7 @@ namespace pelletro
                 if ((algorithm != null))
                 {
                     if (algorithmCopy == null)
-                        algorithmCopy = algorithm.ajolm();
+                        algorithmCopy = algorithm.Duplicate();
 
 
                     return algorithmCopy;
@@ -79,7 +79,7 @@ namespace pelletro
                     parameters = pbes2Parameters.vcgzv.Parameters;
                     // For PBES2 the cipher comes from the encryption identifier, and its own key
                     // size replaces the default.
-                    symmetricKey = pbes2Parameters.ummog.dbyyl();
+                    symmetricKey = pbes2Parameters.ummog.GetSymmetricKeyAlgorithm();
                     // Padding is turned off so that ovhlm handles padding, using the block size
                     // passed in.
                     symmetricKey.Padding = System.Security.Cryptography.PaddingMode.None;
@@ -93,7 +93,7 @@ namespace pelletro
                     pbe = PasswordBasedScheme.Pbes1;
                     break;
 
-                case "1.2.840.113549.1.5.4":
+                case "1.2.840.113549.1.5.6":
                     hashAlgorithm = Rebex.Security.Cryptography.HashingAlgorithmId.MD5;
                     symmetricAlgorithmName = "RC2";
                     pbe = PasswordBasedScheme.Pbes1;
@@ -131,13 +131,13 @@ namespace pelletro
                     break;
 
                 case "1.2.840.113549.1.12.1.3":
-                    symmetricAlgorithmName = "RC2";
+                    symmetricAlgorithmName = "TripleDES";
 
                     keySize = 192;
                     break;
 
                 case "1.2.840.113549.1.12.1.4":
-                    symmetricAlgorithmName = "RC2";
+                    symmetricAlgorithmName = "TripleDES";
 
                     keySize = 128;
                     break;

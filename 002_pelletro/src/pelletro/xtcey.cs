@@ -196,8 +196,8 @@ namespace pelletro
 		private static uint[] ComputePiWords(int count)
 		{
 			int bits = count * 32 + 64;
-			BigInteger one = BigInteger.One << bits;
-			BigInteger pi = 16 * ArcTan(one, 5) - 4 * ArcTan(one, 239);
+			System.Numerics.BigInteger one = System.Numerics.BigInteger.One << bits;
+			System.Numerics.BigInteger pi = 16 * ArcTan(one, 5) - 4 * ArcTan(one, 239);
 			byte[] fraction = ((pi - 3 * one) >> 64).ToByteArray();
 
 			uint[] words = new uint[count];
@@ -213,10 +213,10 @@ namespace pelletro
 			return words;
 		}
 
-		private static BigInteger ArcTan(BigInteger one, int x)
+		private static System.Numerics.BigInteger ArcTan(System.Numerics.BigInteger one, int x)
 		{
-			BigInteger sum = BigInteger.Zero;
-			BigInteger term = one / x;
+			System.Numerics.BigInteger sum = System.Numerics.BigInteger.Zero;
+			System.Numerics.BigInteger term = one / x;
 			for (int k = 0; !term.IsZero; k++)
 			{
 				sum += (k % 2 == 0 ? term : -term) / (2 * k + 1);

@@ -1,0 +1,42 @@
+namespace pelletro
+{
+    using System;
+    using System.Security.Cryptography;
+
+    /// <summary>
+    /// Converts DSA and ECDSA signatures between the DER form SEQUENCE { r, s } and the fixed
+    /// form r || s.
+    /// </summary>
+    internal static class espbl
+    {
+        /// <summary>
+        /// Returns the DER signature as r || s in size bytes, each half size / 2 bytes.
+        /// </summary>
+        public static byte[] aligm(byte[] signature, int size)
+        {
+            rejcn r = new rejcn();
+            rejcn s = new rejcn();
+            mcuqp.wrglr(new Asn1Sequence(2, r, s), signature);
+            int half = size / 2;
+            byte[] result = new byte[size];
+            Buffer.BlockCopy(rejcn.vkqgo(r.vbmxb, half, half + 1), 0, result, 0, half);
+            Buffer.BlockCopy(rejcn.vkqgo(s.vbmxb, half, half + 1), 0, result, half, half);
+            return result;
+        }
+
+        /// <summary>
+        /// Returns the DER form of the size-byte signature r || s.
+        /// </summary>
+        public static byte[] drsxe(byte[] signature, int size)
+        {
+            if (signature.Length != size)
+                throw new CryptographicException("Invalid signature length.");
+            int half = size / 2;
+            byte[] r = new byte[half];
+            byte[] s = new byte[half];
+            Buffer.BlockCopy(signature, 0, r, 0, half);
+            Buffer.BlockCopy(signature, half, s, 0, half);
+            return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(r, false), new rejcn(s, false)));
+        }
+    }
+}
