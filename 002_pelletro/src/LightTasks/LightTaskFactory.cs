@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using pelletro;
 
 namespace LightTasks
 {
@@ -170,7 +171,7 @@ namespace LightTasks
 			cancellationToken.Register(s_cancelCallback, completion);
 			if (millisecondsDelay > 0)
 			{
-				IDisposable timer = OneShotTimer.Start(s_elapsedCallback, completion, millisecondsDelay);
+				IDisposable timer = TimerScheduler.Schedule(s_elapsedCallback, completion, millisecondsDelay);
 				// The timer is disposed once the task finishes, whether it elapsed or was
 				// canceled.
 				return LightTaskExtensions.ContinueWith(completion.Task, s_disposeCallback, timer);
@@ -302,9 +303,9 @@ namespace LightTasks
 			int remaining = pending.Count;
 			if (remaining == 0)
 			{
-				// This passes the caller's sequence, so it is enumerated a second time; the
-				// deferred path uses the copied list instead.
-				CompleteWhenAll<TResult>(completion, tasks);
+				// The copied list is used, as on the deferred path, so the caller's sequence is
+				// enumerated only once.
+				CompleteWhenAll<TResult>(completion, all);
 			}
 			else
 			{

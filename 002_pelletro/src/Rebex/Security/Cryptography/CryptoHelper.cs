@@ -16,6 +16,19 @@ namespace Rebex.Security.Cryptography
 			get { return CryptoConfig.AllowOnlyFipsAlgorithms; }
 		}
 
+		internal static RandomNumberGenerator CreateRandomNumberGenerator()
+		{
+			return RandomNumberGenerator.Create();
+		}
+
+		/// <summary>
+		/// Returns count random bytes.
+		/// </summary>
+		internal static byte[] ayxfh(int count)
+		{
+			return GetRandomBytes(count);
+		}
+
 		public static byte[] GetRandomBytes(int count)
 		{
 			byte[] bytes = new byte[count];
