@@ -247,7 +247,7 @@ namespace pelletro
         public static ValidationStatus ValidateTimestamper(xlfht tsp, Certificate tsCert, sjfcc log)
         {
             // MD5 signatures are refused before any certificate is examined.
-            HashingAlgorithmId hashAlgorithm = tsp.sclck.sgnmb.oamny(false);
+            HashingAlgorithmId hashAlgorithm = tsp.sclck.sgnmb.GetHashingAlgorithmId(false);
             if (hashAlgorithm == HashingAlgorithmId.MD5)
             {
                 return ValidationStatus.UnsupportedSignatureAlgorithm;
@@ -262,13 +262,13 @@ namespace pelletro
 				var extKeyUsage = timestamperCert.GetEnhancedUsage();
 				if (extKeyUsage == null || Array.IndexOf(extKeyUsage, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(65436)) < 0)
 				{
-					log.rtxvq(Rebex.LogLevel.Debug, "ntp-request",
+					log.Write(Rebex.LogLevel.Debug, "ntp-request",
 						"Timestamper certificate does not specify proper enhanced key usage.");
 				}
 				// the timestamper certificate must be issued by the trusted certificate
 				else if (!timestamperCert.GetIssuer().Equals(tsCert.GetSubject()))
 				{
-					log.rtxvq(Rebex.LogLevel.Debug, "ntp-request",
+					log.Write(Rebex.LogLevel.Debug, "ntp-request",
 						"Timestamper certificate should not be self-signed. Ignoring it.");
 				}
 				else
@@ -282,7 +282,7 @@ namespace pelletro
 						chainValid = timestamperCert.txude(tsCert);
 						if (!chainValid)
 						{
-							log.rtxvq(Rebex.LogLevel.Debug, "ntp-request",
+							log.Write(Rebex.LogLevel.Debug, "ntp-request",
 								"Timestamper's certificate chain does not match given trusted certificate. Ignoring it.");
 						}
 					}
@@ -307,7 +307,7 @@ namespace pelletro
 						bool hasExtension = tsExts.Any(ext => ext.Oid == eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(66618));
 						if (hasExtension)
 						{
-							log.rtxvq(Rebex.LogLevel.Debug, "ntp-request",
+							log.Write(Rebex.LogLevel.Debug, "ntp-request",
 								"Timestamper certificate doesn't specify NotAfter, which is required.");
 						}
 						else
@@ -329,7 +329,7 @@ namespace pelletro
 						{
 							return ValidationStatus.Ok;
 						}
-						log.rtxvq(Rebex.LogLevel.Debug, "ntp-request",
+						log.Write(Rebex.LogLevel.Debug, "ntp-request",
 							"Cannot check timestamper's certificate revocation");
 					}
 				}

@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     /// Decodes DER data into <see cref="hstaz"/> values.
     /// </summary>
-    internal static class mcuqp
+    internal partial class mcuqp
     {
         /// <summary>
         /// Decodes the whole buffer, which must hold exactly one element, into target.

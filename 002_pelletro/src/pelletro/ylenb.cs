@@ -1,6 +1,9 @@
 namespace pelletro
 {
+	using System;
 	using System.Security.Cryptography.X509Certificates;
+	using Org.BouncyCastle.Security;
+	using Org.BouncyCastle.X509;
 	using Rebex.Security.Certificates;
 
 	/// <summary>
@@ -34,6 +37,28 @@ namespace pelletro
 		public int tmwfe()
 		{
 			return certificate.Version - 1;
+		}
+
+		/// <summary>
+		/// True when the issuer's public key verifies the certificate's signature (BouncyCastle
+		/// checks it).
+		/// </summary>
+		public bool kimyc(Certificate issuer)
+		{
+			X509CertificateParser parser = new X509CertificateParser();
+			try
+			{
+				parser.ReadCertificate(certificate.RawData).Verify(parser.ReadCertificate(issuer.GetRawCertData()).GetPublicKey());
+				return true;
+			}
+			catch (GeneralSecurityException)
+			{
+				return false;
+			}
+			catch (InvalidOperationException)
+			{
+				return false;
+			}
 		}
 	}
 }

@@ -249,7 +249,7 @@ namespace pelletro
       Rebex.Security.Certificates.Certificate[] rootStoreCertificates = new CertificateStore(CertificateStoreName.Root).FindCertificates(this.rootCertificate.GetIssuer(), CertificateFindOptions.None);
       for (int index = 0; index < rootStoreCertificates.Length; ++index)
       {
-        if (rejcn.coazy(rootStoreCertificates[index].GetRawCertData(), rawCertData))
+        if (aidxv.mrxlx(rootStoreCertificates[index].GetRawCertData(), rawCertData))
         {
           this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59074));
           // This flag is read later by CheckSignature, which may skip verifying the root's
@@ -265,7 +265,7 @@ namespace pelletro
         Rebex.Security.Certificates.Certificate[] customStoreCertificates = this.customRootStore.FindCertificates(this.rootCertificate.GetIssuer(), CertificateFindOptions.None);
         for (int index = 0; index < customStoreCertificates.Length; ++index)
         {
-          if (rejcn.coazy(customStoreCertificates[index].GetRawCertData(), rawCertData))
+          if (aidxv.mrxlx(customStoreCertificates[index].GetRawCertData(), rawCertData))
           {
             this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59180));
             this.rootInStore = true;
@@ -289,7 +289,7 @@ namespace pelletro
       Rebex.Security.Certificates.Certificate[] disallowedCertificates = new CertificateStore(CertificateStoreName.Disallowed).FindCertificates(certificate.GetIssuer(), CertificateFindOptions.None);
       for (int index = 0; index < disallowedCertificates.Length; ++index)
       {
-        if (rejcn.coazy(disallowedCertificates[index].GetRawCertData(), rawCertData))
+        if (aidxv.mrxlx(disallowedCertificates[index].GetRawCertData(), rawCertData))
         {
           // Distrust of the root also sets RootNotTrusted, so a caller sees it the same way as an
           // unknown root.
@@ -404,19 +404,19 @@ namespace pelletro
         // A fresh 16-byte nonce is sent with each request, so a live reply can be tied to this
         // request. A cached reply cannot carry the nonce, so the nonce check is skipped for it.
         byte[] nonce = CryptoHelper.GetRandomBytes(16);
-        yohjd request = upzeg.knoiw(serialNumber, issuer, HashingAlgorithmId.SHA1, nonce);
+        yohjd request = TimestampUtil.CreateRequestInfo(serialNumber, issuer, HashingAlgorithmId.SHA1, nonce);
         bool cached;
-        xlfht response = upzeg.ingsz(this.ocspContext, location.hiags, request, cacheOnly, this.logger, out cached);
+        xlfht response = TimestampUtil.RequestTimestamp(this.ocspContext, location.hiags, request, cacheOnly, this.logger, out cached);
         // A reply that failed, or that lacks its body or its inner data, is treated like no reply,
         // and the next responder is tried.
         if (response == null || response.xbyzk != 0 || response.vmuau == null || response.vmuau.syesc == null)
           continue;
-        if (!cached && !upzeg.obrgs(response, nonce))
+        if (!cached && !TimestampUtil.CheckSessionId(response, nonce))
         {
           this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59810), certificate.GetSubject(), location.hiags);
           continue;
         }
-        pbasm singleResponse = upzeg.dsbyg(response, serialNumber);
+        pbasm singleResponse = TimestampUtil.FindSignerInfo(response, serialNumber);
         if (singleResponse == null)
         {
           this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59942), certificate.GetSubject(), location.hiags);
@@ -425,7 +425,7 @@ namespace pelletro
         this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60114), certificate.GetSubject(), location.hiags);
         // The status returned here covers the reply's own checks, such as its signature against
         // the issuer. The certificate's state is then added to it.
-        ValidationStatus status = upzeg.mqgau(response, issuer, this.logger);
+        ValidationStatus status = TimestampUtil.ValidateTimestamper(response, issuer, this.logger);
         this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60196), certificate.GetSubject(), location.hiags, status);
         switch (this.GetOcspStatus(singleResponse))
         {
@@ -741,7 +741,7 @@ namespace pelletro
       // either identifier is absent.
       if (authorityKeyIdentifier != null && subjectKeyIdentifier != null)
       {
-        if (!rejcn.coazy(authorityKeyIdentifier, subjectKeyIdentifier))
+        if (!aidxv.mrxlx(authorityKeyIdentifier, subjectKeyIdentifier))
           return this.Stop(ValidationStatus.InvalidChain);
         return 0;
       }

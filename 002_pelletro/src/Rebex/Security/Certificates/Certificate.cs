@@ -8,7 +8,7 @@ namespace Rebex.Security.Certificates
     /// <summary>
     /// An X.509 certificate; the framework's X509Certificate2 parses it.
     /// </summary>
-    public class Certificate
+    public partial class Certificate
     {
         private readonly X509Certificate2 certificate;
 

@@ -98,7 +98,7 @@ namespace Rebex.Security.Certificates
             X509Extension extension = certificate.Extensions["2.5.29.37"];
             if (extension == null)
                 return null;
-            OidCollection usages = new X509EnhancedKeyUsageExtension(extension, extension.Critical).EnhancedKeyUsages;
+            System.Security.Cryptography.OidCollection usages = new X509EnhancedKeyUsageExtension(extension, extension.Critical).EnhancedKeyUsages;
             string[] result = new string[usages.Count];
             for (int i = 0; i < result.Length; i++)
                 result[i] = usages[i].Value;
