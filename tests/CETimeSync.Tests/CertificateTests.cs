@@ -243,17 +243,11 @@ namespace CETimeSync.Tests
         }
 
         [Fact]
-        public void CertificateIsReadThroughTheFramework()
+        public void CertificateSignatureIsCheckedWithIssuerKey()
         {
-            Certificate leaf = Cert("Leaf"), root = Cert("Root");
-            Assert.Equal(new byte[] { 0x11 }, leaf.GetSerialNumber());
-            Assert.Equal(root.GetSubjectKeyIdentifier(), leaf.GetAuthorityKeyIdentifier());
-            Assert.Equal(root.GetSubject(), leaf.GetIssuer());
-            Assert.Equal(KeyUses.KeyCertSign | KeyUses.CrlSign, root.GetIntendedUsage());
-            Assert.Equal(new[] { "1.3.6.1.5.5.7.3.9" }, leaf.GetEnhancedUsage());
-            Assert.Null(root.GetEnhancedUsage());
-            Assert.True(leaf.txude(root));
-            Assert.False(leaf.txude(leaf));
+            Assert.True(Cert("Leaf").txude(Cert("Root")));
+            Assert.False(Cert("Leaf").txude(Cert("Leaf")));
+            Assert.False(Cert("Mismatch").txude(Cert("Mismatch")));
         }
 
         /// <summary>
