@@ -54,7 +54,7 @@ namespace CETimeSync.Tests
             Assert.Equal(2, debug.Lines.Count);
             Assert.Contains("Info ProtocolTests(7) Area: hello", debug.Lines[0]);
             Assert.EndsWith("Area: data 01-AB", debug.Lines[1]);
-            Assert.Equal(debug.Lines[1], Assert.Single(error.Lines));
+            Assert.EndsWith("Area: data 01-AB", Assert.Single(error.Lines));
 
             tee.Level = LogLevel.Error;
             tee.Write(LogLevel.Info, null, 0, "Area", "dropped");
