@@ -6,6 +6,11 @@
 set -eu
 here=$(cd "$(dirname "$0")" && pwd)
 mkdir -p /Windows/Keys
-pgrep -x chronyd >/dev/null || chronyd -x -f "$here/chrony/chrony.conf"
+# A chronyd that the package itself started would hold port 123 without serving clients.
+cpid=/tmp/cetimesync-chronyd.pid
+if ! { [ -s "$cpid" ] && kill -0 "$(cat "$cpid")" 2>/dev/null; }; then
+  pkill -x chronyd && sleep 1 || true
+  chronyd -x -f "$here/chrony/chrony.conf"
+fi
 xpid=/tmp/cetimesync-xinetd.pid
 { [ -s "$xpid" ] && kill -0 "$(cat "$xpid")" 2>/dev/null; } || xinetd -f "$here/xinetd/xinetd.conf" -pidfile "$xpid"
