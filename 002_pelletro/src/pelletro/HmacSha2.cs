@@ -6,8 +6,8 @@ namespace pelletro
 {
 	/// <summary>
 	/// HMAC (RFC 2104) with SHA-256, SHA-384 or SHA-512, chosen by the output size in bytes (32,
-	/// 48 or 64). The running MAC is a State: MakeHMAC keys it, Compute adds data, SafeGet writes
-	/// the MAC.
+	/// 48 or 64), computed by HMAC over SmallHash. The running MAC is a State: MakeHMAC keys it,
+	/// Compute adds data, SafeGet writes the MAC.
 	/// </summary>
 	internal static class HmacSha2
 	{
@@ -18,9 +18,7 @@ namespace pelletro
 
 		internal struct State
 		{
-			internal HashingAlgorithmId Algorithm;
-			internal SmallHash Inner;
-			internal byte[] OuterPad;
+			internal Rebex.Security.Cryptography.HMAC Mac;
 			internal int Size;
 
 			/// <summary>
@@ -28,63 +26,39 @@ namespace pelletro
 			/// </summary>
 			public void Clear()
 			{
-				if (Inner != null)
-					Inner.Dispose();
-				if (OuterPad != null)
-					Array.Clear(OuterPad, 0, OuterPad.Length);
+				if (Mac != null)
+					Mac.Clear();
 				this = default(State);
 			}
 		}
 
 		public static State MakeHMAC(lefum<byte> key, int size)
 		{
-			State state = new State();
+			HashingAlgorithmId algorithm;
 			switch (size)
 			{
 				case 32:
-					state.Algorithm = HashingAlgorithmId.SHA256;
+					algorithm = HashingAlgorithmId.SHA256;
 					break;
 				case 48:
-					state.Algorithm = HashingAlgorithmId.SHA384;
+					algorithm = HashingAlgorithmId.SHA384;
 					break;
 				case 64:
-					state.Algorithm = HashingAlgorithmId.SHA512;
+					algorithm = HashingAlgorithmId.SHA512;
 					break;
 				default:
 					throw new CryptographicException(Strings.CryptoObjectInitFail);
 			}
+			State state = new State();
 			state.Size = size;
-
-			int blockSize = size > 32 ? 128 : 64;
-			byte[] keyBytes = key.whqjl();
-			// A key longer than the block is replaced by its hash.
-			if (keyBytes.Length > blockSize)
-			{
-				SmallHash keyHash = SmallHash.Make(state.Algorithm);
-				keyHash.Process(keyBytes, 0, keyBytes.Length);
-				keyBytes = keyHash.GetHash();
-			}
-
-			byte[] innerPad = new byte[blockSize];
-			state.OuterPad = new byte[blockSize];
-			Array.Copy(keyBytes, innerPad, keyBytes.Length);
-			Array.Copy(keyBytes, state.OuterPad, keyBytes.Length);
-			for (int i = 0; i < blockSize; i++)
-			{
-				innerPad[i] ^= 0x36;
-				state.OuterPad[i] ^= 0x5c;
-			}
-
-			state.Inner = SmallHash.Make(state.Algorithm);
-			state.Inner.Process(innerPad, 0, blockSize);
-			Array.Clear(innerPad, 0, blockSize);
+			state.Mac = new Rebex.Security.Cryptography.HMAC(SmallHash.Make(algorithm), key.whqjl());
 			return state;
 		}
 
 		public static void Compute(ref State state, lefum<byte> data)
 		{
 			if (data.ngytd > 0)
-				state.Inner.Process(data.sbzvc, data.gttla, data.ngytd);
+				state.Mac.TransformBlock(data.sbzvc, data.gttla, data.ngytd, null, 0);
 		}
 
 		/// <summary>
@@ -95,12 +69,8 @@ namespace pelletro
 			if (output.ngytd < state.Size)
 				throw new ArgumentException(InternalExceptionMessages.StateNot16, "output");
 
-			byte[] inner = state.Inner.GetHash();
-			SmallHash outer = SmallHash.Make(state.Algorithm);
-			outer.Process(state.OuterPad, 0, state.OuterPad.Length);
-			outer.Process(inner, 0, inner.Length);
-			((lefum<byte>)outer.GetHash()).ovgqd(output);
-			outer.Dispose();
+			state.Mac.TransformFinalBlock(DefaultKey, 0, 0);
+			((lefum<byte>)state.Mac.Hash).ovgqd(output);
 		}
 	}
 }
