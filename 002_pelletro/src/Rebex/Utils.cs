@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace Rebex
 {
 	/// <summary>
@@ -13,10 +11,7 @@ namespace Rebex
 		/// </summary>
 		internal static string HexToString(byte[] data)
 		{
-			StringBuilder sb = new StringBuilder(data.Length * 2);
-			foreach (byte b in data)
-				sb.Append(b.ToString("x2"));
-			return sb.ToString();
+			return pelletro.chdaf.xmuzx(data);
 		}
 	}
 }
