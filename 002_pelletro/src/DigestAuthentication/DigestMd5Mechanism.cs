@@ -13,12 +13,7 @@ namespace DigestAuthentication
             this.serviceName = service;
             this.directives = new System.Collections.Generic.Dictionary<string, string>();
             this.hashAlgorithm = new Rebex.Security.Cryptography.HashingAlgorithm(Rebex.Security.Cryptography.HashingAlgorithmId.MD5);
-            byte[] nonce = new byte[16];
-            using (var random = System.Security.Cryptography.RandomNumberGenerator.Create())
-            {
-                random.GetBytes(nonce);
-            }
-            this.clientNonce = ToHex(nonce);
+            this.clientNonce = ToHex(Rebex.Security.Cryptography.CryptoHelper.GetRandomBytes(16));
             ParseChallenge();
         }
     }
