@@ -12,5 +12,13 @@ namespace pelletro
         {
             return hex.Length % 2 == 0 ? hex : "0" + hex;
         }
+
+        /// <summary>
+        /// Formats with the invariant culture.
+        /// </summary>
+        public static string Format(string format, object[] args)
+        {
+            return chdaf.jbzar(format, args);
+        }
     }
 }

@@ -47,5 +47,76 @@ namespace pelletro
             Buffer.BlockCopy(second, 0, result, first.Length, second.Length);
             return result;
         }
+
+        /// <summary>
+        /// True when both views hold the same bytes. Every byte is compared, so the time taken does
+        /// not tell where a tag differs.
+        /// </summary>
+        public static bool ynxoo(lefum<byte> left, lefum<byte> right)
+        {
+            if (left.ngytd != right.ngytd)
+                return false;
+            int difference = 0;
+            for (int i = 0; i < left.ngytd; i++)
+            {
+                difference |= left[i] ^ right[i];
+            }
+            return difference == 0;
+        }
+
+        /// <summary>
+        /// Writes value big-endian into the four bytes at offset.
+        /// </summary>
+        public static void jlnva(byte[] buffer, int offset, int value)
+        {
+            buffer[offset] = (byte)(value >> 24);
+            buffer[offset + 1] = (byte)(value >> 16);
+            buffer[offset + 2] = (byte)(value >> 8);
+            buffer[offset + 3] = (byte)value;
+        }
+
+        /// <summary>
+        /// A copy of the array, or null for null.
+        /// </summary>
+        public static byte[] iyeij(byte[] data)
+        {
+            return data == null ? null : (byte[])data.Clone();
+        }
+
+        /// <summary>
+        /// True when both arrays are null or hold the same bytes.
+        /// </summary>
+        public static bool mrxlx(byte[] left, byte[] right)
+        {
+            if (left == null || right == null)
+                return left == right;
+            if (left.Length != right.Length)
+                return false;
+            for (int i = 0; i < left.Length; i++)
+            {
+                if (left[i] != right[i])
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The unsigned 16-bit number in the two bytes at offset, most significant byte first.
+        /// </summary>
+        public static ushort aawkz(byte[] buffer, int offset)
+        {
+            return (ushort)((buffer[offset] << 8) | buffer[offset + 1]);
+        }
+
+        /// <summary>
+        /// Writes the exclusive or of count bytes of a and b into destination.
+        /// </summary>
+        public static void qvcnu(byte[] a, int aOffset, byte[] b, int bOffset, byte[] destination, int destinationOffset, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                destination[destinationOffset + i] = (byte)(a[aOffset + i] ^ b[bOffset + i]);
+            }
+        }
     }
 }

@@ -3,9 +3,10 @@ namespace pelletro
     using System;
     using System.Globalization;
     using System.Security.Cryptography;
-    using Rebex.Security.Cryptography;
     using AlgorithmIdentifier = Rebex.Security.Cryptography.Pkcs.AlgorithmIdentifier;
     using OID = Rebex.Security.Cryptography.Pkcs.OID;
+    using Rebex.IO;
+    using Rebex.Security.Cryptography;
 
     /// <summary>
     /// Names of key algorithms, curves and hashes. A key algorithm name is "rsa-2048",
@@ -238,6 +239,15 @@ namespace pelletro
                     string oid = algorithm == AsymmetricKeyAlgorithmId.ECDH ? EcdhOid : OID.ECPublicKey;
                     return new AlgorithmIdentifier(new ObjectIdentifier(oid), new ObjectIdentifier(curve).ToArray(true));
             }
+        }
+
+        /// <summary>
+        /// Throws when the value is not one of the declared checksum algorithms.
+        /// </summary>
+        internal static void qyymo(ChecksumAlgorithm algorithm, string argName)
+        {
+            if (!algorithm.IsDefined())
+                throw lyfsi.pqxkm(argName, algorithm, "Unsupported checksum algorithm.");
         }
     }
 }

@@ -64,5 +64,11 @@ namespace pelletro
 
         [DllImport("advapi32.dll", SetLastError = true)]
         internal static extern bool CryptDestroyKey(IntPtr hKey);
+
+        /// <summary>
+        /// Frees a certificate context (crypt32.dll).
+        /// </summary>
+        [DllImport("crypt32.dll", SetLastError = true)]
+        internal static extern bool CertFreeCertificateContext(IntPtr pCertContext);
     }
 }

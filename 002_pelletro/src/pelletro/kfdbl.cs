@@ -1,5 +1,6 @@
 namespace pelletro
 {
+    using System.Globalization;
     using System.Text;
 
     /// <summary>
@@ -13,6 +14,14 @@ namespace pelletro
         internal static StringBuilder uscok(StringBuilder builder, string text, string fallback)
         {
             return builder.Append(text ?? fallback);
+        }
+
+        /// <summary>
+        /// Appends the number in the invariant culture.
+        /// </summary>
+        internal static StringBuilder llmjo(StringBuilder builder, int value)
+        {
+            return builder.Append(value.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

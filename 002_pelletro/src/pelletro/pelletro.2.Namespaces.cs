@@ -1,5 +1,5 @@
 // Namespaces that pelletro.2.cs and Pkcs12KeyGenerator.cs import. The types those files use from
-// them live in pelletro (zsumj, lkydd, xtcey) and in the G5 files, so they hold no types here.
+// them live in pelletro (zsumj, lkydd, xtcey) and in the certificate classes, so they hold no types here.
 namespace jcVmr3cUED73J4x0 { }
 namespace jExxQ8LF { }
 namespace jo7c5c { }

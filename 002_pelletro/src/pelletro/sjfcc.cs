@@ -1,5 +1,6 @@
 namespace pelletro
 {
+	using System;
 	using Rebex;
 
 	/// <summary>
@@ -20,6 +21,15 @@ namespace pelletro
 		{
 			if (writer != null)
 				writer.Write(level, null, 0, area, message);
+		}
+
+		/// <summary>
+		/// Writes the message followed by the bytes in hexadecimal.
+		/// </summary>
+		public void ukygj(LogLevel level, string area, string message, byte[] data, int offset, int count)
+		{
+			if (writer != null)
+				Write(level, area, message + BitConverter.ToString(data, offset, count));
 		}
 	}
 }

@@ -1,5 +1,6 @@
 namespace pelletro
 {
+	using System;
 	using Rebex;
 
 	/// <summary>
@@ -11,6 +12,15 @@ namespace pelletro
 		{
 			if (logger != null)
 				logger.Write(level, area, chdaf.jbzar(format, args));
+		}
+
+		/// <summary>
+		/// Writes the entry that message makes; message runs only when there is a logger.
+		/// </summary>
+		internal static void ytzsz(zzhrw logger, LogLevel level, string area, Func<string> message)
+		{
+			if (logger != null)
+				logger.Write(level, area, message());
 		}
 	}
 }

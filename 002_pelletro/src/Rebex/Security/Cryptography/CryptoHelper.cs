@@ -73,5 +73,13 @@ namespace Rebex.Security.Cryptography
 			key = (byte[])key.Clone();
 			iv = (byte[])iv.Clone();
 		}
+
+		/// <summary>
+		/// True when the system allows only FIPS-validated algorithms.
+		/// </summary>
+		internal static bool FipsMode
+		{
+			get { return System.Security.Cryptography.CryptoConfig.AllowOnlyFipsAlgorithms; }
+		}
 	}
 }
