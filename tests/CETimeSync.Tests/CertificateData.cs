@@ -11,7 +11,7 @@ namespace CETimeSync.Tests
     /// </summary>
     internal static class Certificates
     {
-        // CN=G5 Root, self-signed, serial 0x10, 2024-2124, basicConstraints CA:TRUE, keyUsage keyCertSign and cRLSign, subject key id.
+        // Root: self-signed, serial 0x10, 2024-2124, basicConstraints CA:TRUE, keyUsage keyCertSign and cRLSign, subject key id.
         internal static readonly byte[] Root = Convert.FromBase64String(
             "MIIB2DCCAUGgAwIBAgIBEDANBgkqhkiG9w0BAQsFADASMRAwDgYDVQQDDAdHNSBSb290MCAXDTI0MDEwMTAwMDAwMFoYDzIxMjQw" +
             "MTAxMDAwMDAwWjASMRAwDgYDVQQDDAdHNSBSb290MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQC5bULWtMCAw7aQii99IInj" +
@@ -21,7 +21,7 @@ namespace CETimeSync.Tests
             "21iEddiKcRna2h6EKddQFLf6jsJnD8rLLZBGz6ypfshYDIOyMs1y4OOV+f+BVopbUreVXyJOFJcuUnsYGZCoFtfTxBsElzeapEmC" +
             "ZV1467XACp+1lZmxkOaWZuZVhyDJme9k+/E=");
 
-        // CN=G5 Leaf, issued by Root, serial 0x11, 2024-2124, CA:FALSE, key ids, extended key usage OCSPSigning.
+        // Leaf: issued by Root, serial 0x11, 2024-2124, CA:FALSE, key ids, extended key usage OCSPSigning.
         internal static readonly byte[] Leaf = Convert.FromBase64String(
             "MIIB/jCCAWegAwIBAgIBETANBgkqhkiG9w0BAQsFADASMRAwDgYDVQQDDAdHNSBSb290MCAXDTI0MDEwMTAwMDAwMFoYDzIxMjQw" +
             "MTAxMDAwMDAwWjASMRAwDgYDVQQDDAdHNSBMZWFmMIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCrtFDONHURWO9NZUBD3tMd" +
@@ -31,7 +31,7 @@ namespace CETimeSync.Tests
             "9w0BAQsFAAOBgQA6I48XSf6A8OMGzLQpSz49BP3KgOmc7p2XBjfd+VzFwKZ/s3zTK2g2TMEo4Qu//lEtd7mZbEEKhagiAMsPUfz8" +
             "ugQiIxen5uAnVjtu9H7q2RdrNNmX6g6skuIA2+aVZJ8gltUUtlmEQTKrwyn6H3i9EzEPsKPgmVZY7CvjtyxqGA==");
 
-        // CN=G5 Expired, self-signed (leaf key), serial 0x13, 2020-2021, extensions as Root.
+        // Expired: self-signed (leaf key), serial 0x13, 2020-2021, extensions as Root.
         internal static readonly byte[] Expired = Convert.FromBase64String(
             "MIIB3DCCAUWgAwIBAgIBEzANBgkqhkiG9w0BAQsFADAVMRMwEQYDVQQDDApHNSBFeHBpcmVkMB4XDTIwMDEwMTAwMDAwMFoXDTIx" +
             "MDEwMTAwMDAwMFowFTETMBEGA1UEAwwKRzUgRXhwaXJlZDCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAq7RQzjR1EVjvTWVA" +
@@ -41,7 +41,7 @@ namespace CETimeSync.Tests
             "rkjhgvcS6HG5UpWpfkcshTGI/0ykcmcMtNTWdbbUcU7mdg/dMp96cZ/kdvCWwr3Av3jeTHMOmXXKZ9X0qXGCyJ876eUIk1Oy+/aX" +
             "kWJ0MbmLQjnMinzmQtnz9bZiAXhNkHEQtvB1mDgr");
 
-        // CN=G5 Odd, self-signed (leaf key), serial 0x14, 2024-2124, only keyUsage digitalSignature, critical.
+        // Odd: self-signed (leaf key), serial 0x14, 2024-2124, only keyUsage digitalSignature, critical.
         internal static readonly byte[] Odd = Convert.FromBase64String(
             "MIIByzCCATSgAwIBAgIBFDANBgkqhkiG9w0BAQsFADARMQ8wDQYDVQQDDAZHNSBPZGQwIBcNMjQwMTAxMDAwMDAwWhgPMjEyNDAx" +
             "MDEwMDAwMDBaMBExDzANBgNVBAMMBkc1IE9kZDCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAq7RQzjR1EVjvTWVAQ97THbdc" +
@@ -51,7 +51,7 @@ namespace CETimeSync.Tests
             "ixko3ncLJ26rLEmFlbVfeYNX/sYbEQG2o2tq0gPAM7I45XUNx602Sv+oANgPYHWPGp21rCda30zr0MV+XcCiCTTUqVDuRusxx89O" +
             "3RpfFKWDxc/AwIW3Nw==");
 
-        // CN=G5 Root again, issued by Root to the leaf key, serial 0x12, CA:TRUE, no key usage; its authority key id is Root's.
+        // Mismatch: Root's subject again, issued by Root to the leaf key, serial 0x12, CA:TRUE, no key usage; its authority key id is Root's.
         internal static readonly byte[] Mismatch = Convert.FromBase64String(
             "MIIB7DCCAVWgAwIBAgIBEjANBgkqhkiG9w0BAQsFADASMRAwDgYDVQQDDAdHNSBSb290MCAXDTI0MDEwMTAwMDAwMFoYDzIxMjQw" +
             "MTAxMDAwMDAwWjASMRAwDgYDVQQDDAdHNSBSb290MIGfMA0GCSqGSIb3DQEBAQUAA4GNADCBiQKBgQCrtFDONHURWO9NZUBD3tMd" +
