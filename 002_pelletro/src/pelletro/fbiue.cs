@@ -41,30 +41,6 @@ namespace pelletro
         [DllImport("advapi32.dll", EntryPoint = "CryptAcquireContextW", CharSet = CharSet.Unicode, SetLastError = true)]
         internal static extern bool nghhl(out IntPtr phProv, string pszContainer, string pszProvider, int dwProvType, uint dwFlags);
 
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptReleaseContext(IntPtr hProv, int dwFlags);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptCreateHash(IntPtr hProv, int algid, IntPtr hKey, int dwFlags, out IntPtr phHash);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptSetHashParam(IntPtr hHash, int dwParam, byte[] pbData, int dwFlags);
-
-        [DllImport("advapi32.dll", EntryPoint = "CryptSignHashW", SetLastError = true)]
-        internal static extern bool CryptSignHash(IntPtr hHash, int dwKeySpec, IntPtr sDescription, int dwFlags, byte[] pbSignature, ref int pdwSigLen);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptDestroyHash(IntPtr hHash);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptGetUserKey(IntPtr hProv, int dwKeySpec, out IntPtr phUserKey);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptDecrypt(IntPtr hKey, IntPtr hHash, bool final, int dwFlags, byte[] pbData, ref int pdwDataLen);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        internal static extern bool CryptDestroyKey(IntPtr hKey);
-
         /// <summary>
         /// Frees a certificate context (crypt32.dll).
         /// </summary>

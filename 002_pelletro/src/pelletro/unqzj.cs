@@ -47,24 +47,24 @@ namespace pelletro
         {
             CheckNotDisposed();
             IntPtr hash;
-            if (!fbiue.CryptCreateHash(provider, GetAlgId(algorithm.tbklz), IntPtr.Zero, 0, out hash))
+            if (CryptoApi.CreateHash(provider, GetAlgId(algorithm.tbklz), IntPtr.Zero, 0, out hash) == 0)
                 throw new CryptographicException(Marshal.GetLastWin32Error());
             try
             {
-                if (!fbiue.CryptSetHashParam(hash, HP_HASHVAL, data, 0))
+                if (CryptoApi.SetHashParam(hash, HP_HASHVAL, data, 0) == 0)
                     throw new CryptographicException(Marshal.GetLastWin32Error());
                 int length = 0;
-                if (!fbiue.CryptSignHash(hash, keySpec, IntPtr.Zero, 0, null, ref length))
+                if (CryptoApi.SignHash(hash, keySpec, IntPtr.Zero, 0, null, ref length) == 0)
                     throw new CryptographicException(Marshal.GetLastWin32Error());
                 byte[] signature = new byte[length];
-                if (!fbiue.CryptSignHash(hash, keySpec, IntPtr.Zero, 0, signature, ref length))
+                if (CryptoApi.SignHash(hash, keySpec, IntPtr.Zero, 0, signature, ref length) == 0)
                     throw new CryptographicException(Marshal.GetLastWin32Error());
                 Array.Reverse(signature, 0, length);
                 return signature;
             }
             finally
             {
-                fbiue.CryptDestroyHash(hash);
+                CryptoApi.DestroyHash(hash);
             }
         }
 
@@ -80,14 +80,14 @@ namespace pelletro
         {
             CheckNotDisposed();
             IntPtr key;
-            if (!fbiue.CryptGetUserKey(provider, keySpec, out key))
+            if (CryptoApi.GetUserKey(provider, (uint)keySpec, out key) == 0)
                 throw new CryptographicException(Marshal.GetLastWin32Error());
             try
             {
                 byte[] buffer = (byte[])data.Clone();
                 Array.Reverse(buffer);
                 int length = buffer.Length;
-                if (!fbiue.CryptDecrypt(key, IntPtr.Zero, true, 0, buffer, ref length))
+                if (CryptoApi.Decrypt(key, IntPtr.Zero, 1, 0, buffer, ref length) == 0)
                     throw new CryptographicException(Marshal.GetLastWin32Error());
                 byte[] result = new byte[length];
                 Buffer.BlockCopy(buffer, 0, result, 0, length);
@@ -95,14 +95,14 @@ namespace pelletro
             }
             finally
             {
-                fbiue.CryptDestroyKey(key);
+                CryptoApi.DestroyKey(key);
             }
         }
 
         protected override void ReleaseKey()
         {
             if (callerFree)
-                fbiue.CryptReleaseContext(provider, 0);
+                CryptoApi.ReleaseContext(provider, 0);
         }
 
         /// <summary>
@@ -113,15 +113,15 @@ namespace pelletro
             switch (hashAlgorithm)
             {
                 case SignatureHashAlgorithm.MD5:
-                    return 0x8003;
+                    return CryptoApi.CalgMd5;
                 case SignatureHashAlgorithm.SHA1:
-                    return 0x8004;
+                    return CryptoApi.CalgSha1;
                 case SignatureHashAlgorithm.SHA256:
-                    return 0x800C;
+                    return CryptoApi.CalgSha256;
                 case SignatureHashAlgorithm.SHA384:
-                    return 0x800D;
+                    return CryptoApi.CalgSha384;
                 case SignatureHashAlgorithm.SHA512:
-                    return 0x800E;
+                    return CryptoApi.CalgSha512;
                 default:
                     throw new CryptographicException("Unsupported hash algorithm.");
             }
