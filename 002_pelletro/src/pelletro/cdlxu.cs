@@ -1,6 +1,7 @@
 namespace pelletro
 {
 	using System;
+	using System.Linq;
 
 	/// <summary>
 	/// The Deflate compressor's match finder. It turns data into symbols for llqdu: a literal is
@@ -13,18 +14,14 @@ namespace pelletro
 		private const int MinMatch = 3;
 
 		/// <summary>
-		/// Extra bits of the length symbols 257-285.
+		/// Extra bits of the length symbols 257-285: the decoder's for 257-284 and 0 for 285.
 		/// </summary>
-		internal static readonly int[] rizqt = new int[] { 0, 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5, 0 };
+		internal static readonly int[] rizqt = qiudf.LengthExtraBits.Concat(new int[] { 0 }).ToArray();
 
 		/// <summary>
 		/// Extra bits of the distance codes 0-31 (30 and 31 are the enhanced variant's).
 		/// </summary>
-		internal static readonly int[] pihxq = new int[] { 0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13, 14, 14 };
-
-		private static readonly int[] LengthBase = new int[] { 3, 4, 5, 6, 7, 8, 9, 10, 11, 13, 15, 17, 19, 23, 27, 31, 35, 43, 51, 59, 67, 83, 99, 115, 131, 163, 195, 227 };
-
-		private static readonly int[] DistanceBase = new int[] { 1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537, 2049, 3073, 4097, 6145, 8193, 12289, 16385, 24577, 32769, 49153 };
+		internal static readonly int[] pihxq = qiudf.DistanceExtraBits;
 
 		// How many earlier positions a search tries, by level 1-9.
 		private static readonly int[] ChainLengths = new int[] { 4, 8, 16, 32, 64, 128, 256, 1024, 4096 };
@@ -100,16 +97,16 @@ namespace pelletro
 				}
 				else
 				{
-					code = Find(LengthBase, 28, matchLength);
-					extra = matchLength - LengthBase[code];
+					code = Find(qiudf.LengthBase, 28, matchLength);
+					extra = matchLength - qiudf.LengthBase[code];
 				}
 				symbols[index++] = 257 + code;
 				symbols[index++] = extra;
 				literalFrequencies[257 + code]++;
 				extraBits += code == 28 && enhanced ? 16 : rizqt[code];
-				int distanceCode = Find(DistanceBase, DistanceBase.Length, distance);
+				int distanceCode = Find(qiudf.DistanceBase, qiudf.DistanceBase.Length, distance);
 				symbols[index++] = distanceCode;
-				symbols[index++] = distance - DistanceBase[distanceCode];
+				symbols[index++] = distance - qiudf.DistanceBase[distanceCode];
 				distanceFrequencies[distanceCode]++;
 				extraBits += pihxq[distanceCode];
 				for (int end = position + matchLength; position < end; position++)
