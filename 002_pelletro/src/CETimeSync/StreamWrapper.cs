@@ -1,19 +1,13 @@
-using System.IO;
+using pelletro;
 
 namespace CETimeSync {
 	/// <summary>
-	/// A stream over another one: Close and Dispose run CloseCore once, where a wrapper lets go
-	/// of what it holds.
+	/// A stream over another one: Close and Dispose run CloseCore once (xjaqn sees to that), where
+	/// a wrapper lets go of what it holds.
 	/// </summary>
-	internal abstract class StreamWrapper : Stream {
-		bool closed;
-
-		protected override void Dispose(bool disposing) {
-			if (disposing && !closed) {
-				closed = true;
-				CloseCore();
-			}
-			base.Dispose(disposing);
+	internal abstract class StreamWrapper : xjaqn {
+		protected override void acqbt() {
+			CloseCore();
 		}
 
 		protected virtual void CloseCore() {
