@@ -144,7 +144,7 @@ namespace pelletro
 		{
 			try
 			{
-				return response.Verify(new X509CertificateParser().ReadCertificate(certificate.GetRawCertData()).GetPublicKey());
+				return response.Verify(certificate.GetBouncyCastleKey());
 			}
 			catch (OcspException)
 			{

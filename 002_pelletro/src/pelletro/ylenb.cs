@@ -45,10 +45,9 @@ namespace pelletro
 		/// </summary>
 		public bool kimyc(Certificate issuer)
 		{
-			X509CertificateParser parser = new X509CertificateParser();
 			try
 			{
-				parser.ReadCertificate(certificate.RawData).Verify(parser.ReadCertificate(issuer.GetRawCertData()).GetPublicKey());
+				new X509CertificateParser().ReadCertificate(certificate.RawData).Verify(issuer.GetBouncyCastleKey());
 				return true;
 			}
 			catch (GeneralSecurityException)

@@ -36,13 +36,7 @@ namespace Rebex.Security.Certificates
         /// </summary>
         public KeyAlgorithm KeyAlgorithm
         {
-            get
-            {
-                PublicKey key = certificate.PublicKey;
-                byte[] parameters = key.EncodedParameters.RawData;
-                AlgorithmIdentifier algorithm = new AlgorithmIdentifier(new ObjectIdentifier(key.Oid.Value), parameters != null && parameters.Length > 0 ? parameters : null);
-                return new PublicKeyInfo(algorithm, key.EncodedKeyValue.RawData).GetKeyAlgorithm();
-            }
+            get { return GetPublicKeyInfo().GetKeyAlgorithm(); }
         }
 
         /// <summary>
@@ -169,6 +163,14 @@ namespace Rebex.Security.Certificates
         private PublicKeyInfo GetPublicKeyInfo()
         {
             return new PublicKeyInfo(sadlv(), certificate.PublicKey.EncodedKeyValue.RawData);
+        }
+
+        /// <summary>
+        /// The public key as BouncyCastle reads it, for its signature checks.
+        /// </summary>
+        internal Org.BouncyCastle.Crypto.AsymmetricKeyParameter GetBouncyCastleKey()
+        {
+            return new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(certificate.RawData).GetPublicKey();
         }
 
         /// <summary>

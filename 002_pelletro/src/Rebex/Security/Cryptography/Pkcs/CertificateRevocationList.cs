@@ -159,7 +159,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 			try
 			{
-				crl.Verify(new X509CertificateParser().ReadCertificate(issuer.GetRawCertData()).GetPublicKey());
+				crl.Verify(issuer.GetBouncyCastleKey());
 			}
 			catch (Exception ex)
 			{
