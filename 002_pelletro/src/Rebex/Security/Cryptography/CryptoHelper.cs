@@ -75,11 +75,11 @@ namespace Rebex.Security.Cryptography
 		}
 
 		/// <summary>
-		/// True when the system allows only FIPS-validated algorithms.
+		/// The same as UseFipsAlgorithmsOnly.
 		/// </summary>
 		internal static bool FipsMode
 		{
-			get { return System.Security.Cryptography.CryptoConfig.AllowOnlyFipsAlgorithms; }
+			get { return UseFipsAlgorithmsOnly; }
 		}
 	}
 }
