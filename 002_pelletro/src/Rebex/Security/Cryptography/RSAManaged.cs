@@ -1,7 +1,6 @@
 namespace Rebex.Security.Cryptography
 {
     using System;
-    using System.Numerics;
     using System.Security.Cryptography;
 
     /// <summary>
@@ -34,19 +33,11 @@ namespace Rebex.Security.Cryptography
         /// </summary>
         public override byte[] EncryptValue(byte[] rgb)
         {
-            BigInteger modulus = ToInteger(ExportParameters(false).Modulus);
-            if (modulus.IsZero)
+            pelletro.BigInteger modulus = pelletro.BigInteger.FromUnsignedBytes(ExportParameters(false).Modulus);
+            if (modulus == 0)
                 throw new CryptographicException("The key modulus is zero.");
-            BigInteger result = BigInteger.ModPow(ToInteger(rgb), ToInteger(parameters.Exponent), modulus);
-            return owgea(result.ToByteArray(), parameters.Modulus.Length, false);
-        }
-
-        private static BigInteger ToInteger(byte[] bigEndian)
-        {
-            byte[] little = new byte[bigEndian.Length + 1];
-            for (int i = 0; i < bigEndian.Length; i++)
-                little[i] = bigEndian[bigEndian.Length - 1 - i];
-            return new BigInteger(little);
+            pelletro.BigInteger result = pelletro.BigInteger.FromUnsignedBytes(rgb).ModPow(pelletro.BigInteger.FromUnsignedBytes(parameters.Exponent), modulus);
+            return pelletro.rejcn.vkqgo(result.ToByteArray(false), parameters.Modulus.Length, parameters.Modulus.Length + 1);
         }
 
         /// <summary>
