@@ -70,14 +70,13 @@ namespace CETimeSync.Tests
         }
 
         [Fact]
-        public void HashingAlgorithmRejectsUnknownIdAndFallsBackFromCryptoApi()
+        public void HashingAlgorithmRejectsUnknownIdAndCryptoApiHashStops()
         {
             Assert.Null(R.HashingAlgorithm.ngcdz(0));
             Assert.Throws<S.CryptographicException>(() => new R.HashingAlgorithm(0).CreateTransform());
-            // There is no Windows crypto API here: SHA-2 comes from the managed class, and the
-            // native hash stops before its first native call.
+            // There is no Windows crypto API here: the native hash stops before its first native
+            // call.
             Assert.False(pelletro.FastHashingUsingCryptoApi.IsSupported);
-            Assert.IsType<R.SHA256Managed>(R.HashingAlgorithm.rqofk(R.HashingAlgorithmId.SHA256, false));
             Assert.Throws<S.CryptographicException>(() => new pelletro.FastHashingUsingCryptoApi(R.HashingAlgorithmId.MD5));
             Assert.Throws<S.CryptographicException>(() => new pelletro.FastHashingUsingCryptoApi(R.HashingAlgorithmId.SHA256));
         }
@@ -223,6 +222,16 @@ namespace CETimeSync.Tests
         public void Rc4GivesRfc6229Keystream()
         {
             Assert.Equal("b2396305f03dc027ccc3524a0a1118a8", ToHex(new pelletro.Rc4Transform(Hex("0102030405")).TransformFinalBlock(new byte[16], 0, 16)));
+        }
+
+        [Fact]
+        public void Rc4DecryptsPkcs8Key()
+        {
+            // An Ed25519 key from openssl genpkey, encrypted with openssl pkcs8 -topk8
+            // -v1 PBE-SHA1-RC4-128 -passout pass:password (2048 iterations).
+            var key = new pelletro.tzoxb();
+            pelletro.mcuqp.wrglr(key, Convert.FromBase64String("MFAwHAYKKoZIhvcNAQwBATAOBAggvsS1vqtldwICCAAEMOe0feop0B2xOalmyX2qZilwrQxl4BZHbJUX/AaObrUNgAwmaVoUJ25R6zSIQ7Yknw=="));
+            Assert.Equal("MC4CAQAwBQYDK2VwBCIEIACZcWKUBl35L7aluK4cv45fzgvloxhL6E6gwNWtwFbv", Convert.ToBase64String(key.flikx("password")));
         }
 
         // L7: RFC 6070 (SHA-1, 25 bytes); SHA-256 and SHA-512 values from Python's

@@ -46,9 +46,9 @@ namespace Rebex.Security.Cryptography
                     cipher = RC2.Create();
                     break;
                 case "RC4":
-                    // The framework has no RC4; such a cipher is named but cannot transform.
                     algorithm = SymmetricKeyAlgorithmId.ArcFour;
-                    return;
+                    cipher = new Rc4Cipher();
+                    break;
                 case "2.16.840.1.101.3.4.1.2":
                     keySize = 128;
                     goto case "AES";
@@ -149,6 +149,41 @@ namespace Rebex.Security.Cryptography
                 if (cipher == null)
                     throw new CryptographicException("Symmetric algorithm " + algorithm + " is not available.");
                 return cipher;
+            }
+        }
+
+        /// <summary>
+        /// RC4 done by Rc4Transform. It is a stream cipher, so its block is one byte and the IV is
+        /// not used; keys are 8 to 2048 bits in whole bytes, 128 bits by default.
+        /// </summary>
+        private class Rc4Cipher : SymmetricAlgorithm
+        {
+            public Rc4Cipher()
+            {
+                KeySizeValue = 128;
+                BlockSizeValue = 8;
+                LegalKeySizesValue = new KeySizes[] { new KeySizes(8, 2048, 8) };
+                LegalBlockSizesValue = new KeySizes[] { new KeySizes(8, 8, 0) };
+            }
+
+            public override ICryptoTransform CreateDecryptor(byte[] rgbKey, byte[] rgbIV)
+            {
+                return new pelletro.Rc4Transform(rgbKey);
+            }
+
+            public override ICryptoTransform CreateEncryptor(byte[] rgbKey, byte[] rgbIV)
+            {
+                return new pelletro.Rc4Transform(rgbKey);
+            }
+
+            public override void GenerateIV()
+            {
+                IVValue = new byte[1];
+            }
+
+            public override void GenerateKey()
+            {
+                KeyValue = CryptoHelper.GetRandomBytes(KeySizeValue >> 3);
             }
         }
     }
