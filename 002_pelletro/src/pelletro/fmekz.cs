@@ -19,6 +19,7 @@ namespace pelletro
         /// </summary>
         public static void psaey()
         {
+            GC.KeepAlive(rjuwi);
         }
 
         public static dpnks<T> azici<T>(T result)
