@@ -114,8 +114,7 @@ namespace Rebex.Security.Cryptography
 		}
 
 		/// <summary>
-		/// Creates a HashAlgorithm for the id. SHA-2 goes to the Windows crypto API where it can
-		/// hash, and to the managed classes elsewhere.
+		/// Creates a HashAlgorithm for the id.
 		/// </summary>
 		public static HashAlgorithm rqofk(HashingAlgorithmId id, bool skipFipsCheck)
 		{
@@ -127,12 +126,6 @@ namespace Rebex.Security.Cryptography
 					return new MD5Managed(skipFipsCheck);
 				case HashingAlgorithmId.SHA1:
 					return SHA1.Create();
-				case HashingAlgorithmId.SHA256:
-					return FastHashingUsingCryptoApi.IsSupported ? new FastHashingUsingCryptoApi(id) : (HashAlgorithm)new SHA256Managed();
-				case HashingAlgorithmId.SHA384:
-					return FastHashingUsingCryptoApi.IsSupported ? new FastHashingUsingCryptoApi(id) : (HashAlgorithm)new SHA384Managed();
-				case HashingAlgorithmId.SHA512:
-					return FastHashingUsingCryptoApi.IsSupported ? new FastHashingUsingCryptoApi(id) : (HashAlgorithm)new SHA512Managed();
 				default:
 					throw new CryptographicException(Strings.CryptoObjectInitFail);
 			}
