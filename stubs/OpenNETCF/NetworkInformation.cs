@@ -50,11 +50,6 @@ namespace OpenNETCF.Net.NetworkInformation
             this.address = address;
         }
 
-        public byte[] GetAddressBytes()
-        {
-            return (byte[])address.Clone();
-        }
-
         public override string ToString()
         {
             return string.Join("-", address.Select(b => b.ToString("X2")).ToArray());

@@ -18,8 +18,8 @@ namespace CETimeSync.Tests
     /// <summary>
     /// Job L10 (ValidationResult) and the certificate code under it: chain validation (zzuyh) on
     /// the openssl-made certificates of CertificateData.cs, CRL and OCSP fetching and parsing
-    /// (kchad, TimestampUtil) against a local HTTP server, the CRL/OCSP caches, the native
-    /// certificate context and the SSPI memory blocks (up to their native calls).
+    /// (kchad, TimestampUtil) against a local HTTP server, the CRL/OCSP caches and the SSPI
+    /// memory blocks (up to their native calls).
     /// The hidden strings shape the statuses: the OID lookups find no algorithm, so every
     /// certificate gets UnsupportedSignatureAlgorithm and the walk stops after the first one, and
     /// every critical extension is unknown.
@@ -117,30 +117,6 @@ namespace CETimeSync.Tests
             {
                 Assert.NotNull(mapping.GetValue(key));
                 mapping.DeleteValue(key);
-            }
-        }
-
-        [Fact]
-        public void NativeCertificateCopiesEncodedDataFromContext()
-        {
-            Assert.Throws<ArgumentException>(() => new NativeCertificate(IntPtr.Zero));
-            using (ckpub data = ckpub.vzoes(Certificates.Root))
-            using (ckpub context = new ckpub(5 * IntPtr.Size))
-            {
-                // CERT_CONTEXT: encoding type, pointer to the encoded certificate, its length.
-                context.ymymi(0, 1);
-                context.aozug(IntPtr.Size, data.lbbqb());
-                context.ymymi(2 * IntPtr.Size, Certificates.Root.Length);
-                NativeCertificate certificate = new NativeCertificate(context.lbbqb());
-                byte[] raw = certificate.GetRawCertData();
-                Assert.Equal(Certificates.Root, raw);
-                raw[0] = 0;
-                Assert.Equal(Certificates.Root, certificate.GetRawCertData());
-                Assert.Equal(2, certificate.PublicKey.tmwfe());
-                Assert.Equal(context.lbbqb(), certificate.GetHandle());
-                // Freeing the context is the crypt32 call; the handle is dropped all the same.
-                Assert.Throws<DllNotFoundException>(() => certificate.Dispose());
-                Assert.Equal(IntPtr.Zero, certificate.GetHandle());
             }
         }
 

@@ -61,15 +61,9 @@ namespace CETimeSync
     }
 
     /// <summary>
-    /// The value a function run under a lock gives back.
+    /// What a function run under a lock gives back.
     /// </summary>
     internal sealed class Result<T>
     {
-        public Result(T value)
-        {
-            Value = value;
-        }
-
-        public T Value { get; private set; }
     }
 }

@@ -11,11 +11,6 @@ namespace LightTasks
 	{
 		private readonly cmpye token;
 
-		public LightCancellationToken(cmpye token)
-		{
-			this.token = token;
-		}
-
 		public bool IsCancellationRequested
 		{
 			get { return token.expzw; }

@@ -28,16 +28,6 @@ namespace pelletro
         public ylenb PublicKey => publicKey;
 
 		/// <summary>
-		/// Takes over a native certificate context and copies its encoded certificate.
-		/// </summary>
-		internal NativeCertificate(IntPtr certContext)
-		{
-			this.rawData = ReadEncodedData(certContext);
-			this.publicKey = new ylenb(rawData);
-			this.certContext = certContext;
-		}
-
-		/// <summary>
         /// Returns the certificate as an array of bytes.
         /// </summary>
         /// <returns>

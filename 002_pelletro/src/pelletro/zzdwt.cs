@@ -27,14 +27,6 @@ namespace pelletro
         /// <summary>Set when the source path may name a file.</summary>
         public bool gzsug;
 
-        public zzdwt(string sourcePath, string fileMask, TraversalMode traversalMode, FileSetOptions options)
-        {
-            this.wecdn = sourcePath;
-            this.fileMask = fileMask;
-            this.traversalMode = traversalMode;
-            this.options = options;
-        }
-
         public FileSetOptions mklws
         {
             get { return options; }

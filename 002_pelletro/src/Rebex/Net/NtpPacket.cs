@@ -51,11 +51,6 @@ namespace Rebex.Net
 			get { return (NtpMode)(buffer[0] & 7); }
 		}
 
-		public int VersionNumber
-		{
-			get { return (buffer[0] >> 3) & 7; }
-		}
-
 		public int Stratum
 		{
 			get { return buffer[1]; }

@@ -32,16 +32,6 @@ namespace Rebex.Net
 			this.serverPort = serverPort;
 		}
 
-		public string ServerName
-		{
-			get { return serverName; }
-		}
-
-		public int ServerPort
-		{
-			get { return serverPort; }
-		}
-
 		/// <summary>
 		/// Connects a socket to the server: TCP when useTcp is set, else UDP.
 		/// </summary>

@@ -12,10 +12,5 @@ namespace Rebex.Security.Cryptography
 			LegalKeySizesValue = new KeySizes[] { new KeySizes(32, 448, 8) };
 			LegalBlockSizesValue = new KeySizes[] { new KeySizes(64, 64, 0) };
 		}
-
-		public static Blowfish Create()
-		{
-			return new BlowfishManaged();
-		}
 	}
 }
