@@ -151,6 +151,16 @@ namespace CETimeSync.Tests
             Assert.Throws<InvalidOperationException>(() => missing.Length);
             Assert.Throws<InvalidOperationException>(() => missing.SetLastWriteTime(DateTime.Now));
 
+            // Each setter changes only its own time on disk; Linux keeps no creation time to set.
+            DateTime accessed = File.GetLastAccessTime(path);
+            file.SetLastWriteTime(new DateTime(2021, 2, 3, 4, 5, 6));
+            Assert.Equal(new DateTime(2021, 2, 3, 4, 5, 6), File.GetLastWriteTime(path));
+            Assert.Equal(accessed, File.GetLastAccessTime(path));
+            file.SetLastAccessTime(new DateTime(2019, 1, 2, 3, 4, 5));
+            Assert.Equal(new DateTime(2019, 1, 2, 3, 4, 5), File.GetLastAccessTime(path));
+            Assert.Equal(new DateTime(2021, 2, 3, 4, 5, 6), File.GetLastWriteTime(path));
+            Assert.Throws<IOException>(() => file.SetCreationTime(DateTime.Now));
+
             file.Delete();
             Assert.False(File.Exists(path));
         }
