@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Runtime;
@@ -24,6 +25,10 @@ namespace CETimeSync.Channels
                 // The offset is Count minus remaining. For example, with Count 10 and a first read
                 // of 4, remaining becomes 6 and the next read starts at offset 4.
                 int read = await p0.ReadAsync((ArraySegment<byte>)p1.Slice(p1.Count - remaining)).ConfigureAwait(false);
+                if (read == 0)
+                {
+                    throw new EndOfStreamException();
+                }
                 remaining -= read;
             }
         }
