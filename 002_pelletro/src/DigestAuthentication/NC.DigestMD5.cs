@@ -239,7 +239,7 @@ namespace DigestAuthentication
         /// <summary>
         /// If the text survives a Latin-1 round trip unchanged, it is returned as one char per
         /// Latin-1 byte. Otherwise it is only accepted when the server announced a charset, and it
-        /// is then returned unconverted.
+        /// is then returned as one char per UTF-8 byte.
         /// </summary>
         private string ToLatinOne(string text)
         {
@@ -254,7 +254,7 @@ namespace DigestAuthentication
             string charset = GetDirective(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(82908));
             if (charset.Length > 0)
             {
-                return text;
+                return ToCharString(System.Text.Encoding.UTF8.GetBytes(text));
             }
 
             throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83408));
