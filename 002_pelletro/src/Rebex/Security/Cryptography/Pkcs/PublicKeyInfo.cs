@@ -352,7 +352,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			byte[] data = pelletro.jwxzq.ihnrw(this);
 
 			System.Text.StringBuilder pemEncoded = new System.Text.StringBuilder();
-			pelletro.kfdbl.uscok(pemEncoded, "-----BEGIN KEY-----\r\n", "-----BEGIN KEY-----\r\n");
+			pelletro.kfdbl.uscok(pemEncoded, "-----BEGIN PUBLIC KEY-----\r\n", "-----BEGIN PUBLIC KEY-----\r\n");
 
 			int line = 0;
 			while (line < data.Length)
@@ -364,7 +364,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				line += 48;
 			}
 
-			pelletro.kfdbl.uscok(pemEncoded, "\r\n-----END KEY-----\r\n", "\r\n-----END KEY-----\r\n");
+			pelletro.kfdbl.uscok(pemEncoded, "\r\n-----END PUBLIC KEY-----\r\n", "\r\n-----END PUBLIC KEY-----\r\n");
 
 			data = EncodingTools.ASCII.GetBytes(pemEncoded.ToString());
 
@@ -409,10 +409,13 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (frozen)
 				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105814 ^ 0x1A1EA));
 
-			// The buffer holds 64 * 511 = 32704 bytes and is filled by this single Read call. The
+			// The buffer holds 64 * 511 = 32704 bytes and is filled by repeated Read calls. The
 			// caller's stream is closed here, so it cannot be used after Load.
 			byte[] derEncoded = new byte[64 * 511];
-			int buffLength = input.Read(derEncoded, 0, derEncoded.Length);
+			int buffLength = 0;
+			int read;
+			while (buffLength < derEncoded.Length && (read = input.Read(derEncoded, buffLength, derEncoded.Length - buffLength)) > 0)
+				buffLength += read;
 			input.Close();
 
 			//it wouldn't fit --> it's not a key
