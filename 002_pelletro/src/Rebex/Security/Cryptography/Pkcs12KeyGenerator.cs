@@ -169,16 +169,16 @@ namespace Rebex.Security.Cryptography
 				byte[] toCopy = GenerateHash();
 				
 				cbRemaining = cb - resultPos;
-				// Each generated block contributes 20 bytes. The unused tail of the last block is
+				// Each generated block contributes one whole digest. The unused tail of the last block is
 				// kept for the next call.
-				if (cbRemaining > 20) {
-					System.Array.Copy(toCopy, 0, result, resultPos, 20);
-					resultPos += 20;
+				if (cbRemaining > toCopy.Length) {
+					System.Array.Copy(toCopy, 0, result, resultPos, toCopy.Length);
+					resultPos += toCopy.Length;
 				} else {
 					System.Array.Copy(toCopy, 0, result, resultPos, cbRemaining);
 					resultPos += cbRemaining;
-					System.Array.Copy(toCopy, cbRemaining, m_hashResult, m_hashResultOffset, 20 - cbRemaining);
-					m_hashResultOccupiedBytes += 20 - cbRemaining;
+					System.Array.Copy(toCopy, cbRemaining, m_hashResult, m_hashResultOffset, toCopy.Length - cbRemaining);
+					m_hashResultOccupiedBytes += toCopy.Length - cbRemaining;
 				}
 			}
 			return result;
