@@ -244,8 +244,8 @@ namespace pelletro
             sum = 0;
             length = array.ngytd;
 
-            // The loop starts at gttla and runs while index is below ngytd.
-            for (index = array.gttla; index < length; index++)
+            // The loop starts at 0 and runs while index is below ngytd.
+            for (index = 0; index < length; index++)
             {
                 // checked throws OverflowException instead of wrapping. For example, int.MaxValue
                 // plus 1 throws.
@@ -276,7 +276,7 @@ namespace pelletro
             sum = 0L;
             length = array.ngytd;
 
-            for (index = array.gttla; index < length; index++)
+            for (index = 0; index < length; index++)
             {
                 // The long sum is checked in the same way, so it throws rather than wrapping past
                 // Int64 limits.
