@@ -64,7 +64,7 @@ namespace pelletro
                 // happened.
                 actualValue = Interlocked.CompareExchange(ref this.value, newValue, comparand);
             }
-            while (!Equals(actualValue, comparand));
+            while (!ReferenceEquals(actualValue, comparand));
 
             // After a successful exchange actualValue equals the comparand, so this is the value
             // that was replaced.
@@ -92,7 +92,7 @@ namespace pelletro
             comparand = this.value;
             actualValue = Interlocked.CompareExchange(ref this.value, newValue, comparand);
 
-            return Equals(comparand, actualValue);
+            return ReferenceEquals(comparand, actualValue);
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace pelletro
             actualValue = Interlocked.CompareExchange(ref this.value, newValue, comparand);
 
             // True only when the slot still held the snapshot that the condition approved.
-            return Equals(comparand, actualValue);
+            return ReferenceEquals(comparand, actualValue);
         }
 
         /// <summary>
