@@ -283,6 +283,7 @@ namespace pelletro
 				Array.Copy(heldBlock, 0, array3, 0, blockSize);
 				Array.Copy(input, inputOffset, array3, blockSize, count);
 				count += blockSize;
+				hasHeldBlock = false;
 			}
 			ProcessBlocks(array3, 0, count);
 			if (padding != PaddingMode.PKCS7)
