@@ -61,10 +61,12 @@ namespace pelletro {
                         // restores continuity.
                         long current = epochStartMs + TickMs;
                         long drift = wallClock - current;
-                        // A reading more than epochDeltaMs ahead of the wall clock cannot be
-                        // reached by adding epochs, so it is rejected.
-                        if (drift < -epochDeltaMs) {
-                            throw new InvalidOperationException();
+                        // A reading more than epochDeltaMs ahead of the wall clock, or one that
+                        // adding an epoch would overshoot, cannot be reached by adding epochs, so
+                        // the epoch is re-anchored to the wall clock.
+                        if (drift < -epochDeltaMs || (drift >= epochDeltaMs && drift - epochLengthMs < -epochDeltaMs)) {
+                            epochStartMs += drift;
+                            return wallClock;
                         }
 
                         // Within plus or minus epochDeltaMs of the wall clock (60000 ms by
