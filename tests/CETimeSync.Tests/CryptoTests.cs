@@ -81,18 +81,18 @@ namespace CETimeSync.Tests
             Assert.Throws<S.CryptographicException>(() => new pelletro.FastHashingUsingCryptoApi(R.HashingAlgorithmId.SHA256));
         }
 
-        // L5: RFC 4231 test cases 1 and 6 (a 131-byte key, hashed first); a null key is the empty
-        // key (value from Python's hmac module).
+        // L5: RFC 4231 test cases 1 and 6 (a 131-byte key, hashed first) and the empty key (value
+        // from Python's hmac module).
         [Theory]
         [InlineData(256, "0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b", "Hi There", "b0344c61d8db38535ca8afceaf0bf12b881dc200c9833da726e9376c2e32cff7")]
         [InlineData(384, "0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b", "Hi There", "afd03944d84895626b0825f4ab46907f15f9dadbe4101ec682aa034c7cebc59cfaea9ea9076ede7f4af152e8b2fa9cb6")]
         [InlineData(512, "0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b", "Hi There", "87aa7cdea5ef619d4ff0b4241a1d6cb02379f4e2ce4ec2787ad0b30545e17cdedaa833b7d6b8a702038b274eaea3f4e4be9d914eeb61f1702e696c203a126854")]
         [InlineData(256, "aa*131", "Test Using Larger Than Block-Size Key - Hash Key First", "60e431591ee0b67f0d8a26aacbf5b77f8e0bc6213728c5140546040f0ee37f54")]
         [InlineData(384, "aa*131", "Test Using Larger Than Block-Size Key - Hash Key First", "4ece084485813e9088d2c63a041bc5b44f9ef1012a2b588f3cd11f05033ac4c60c2ef6ab4030fe8296248df163f44952")]
-        [InlineData(256, null, "abc", "fd7adb152c05ef80dccf50a1fa4c05d5a3ec6da95575fc312ae7c5d091836351")]
+        [InlineData(256, "", "abc", "fd7adb152c05ef80dccf50a1fa4c05d5a3ec6da95575fc312ae7c5d091836351")]
         public void HmacSha2GivesRfc4231Value(int bits, string keySpec, string data, string expected)
         {
-            byte[] key = keySpec == null ? null : keySpec == "aa*131" ? Enumerable.Repeat((byte)0xaa, 131).ToArray() : Hex(keySpec);
+            byte[] key = keySpec == "aa*131" ? Enumerable.Repeat((byte)0xaa, 131).ToArray() : Hex(keySpec);
             R.KeyedHashAlgorithm mac = bits == 256 ? new pelletro.HMACSHA256(key)
                 : bits == 384 ? (R.KeyedHashAlgorithm)new pelletro.HMACSHA384(key) : new pelletro.HMACSHA512(key);
             Assert.Equal(expected, ToHex(mac.ComputeHash(Ascii(data))));

@@ -25,8 +25,10 @@ namespace pelletro
 		
 		public HMACSHA512 (byte[] key)
 		{
-			// A null key falls back to HmacSha2.DefaultKey instead of failing.
-			this.keydata = key == null ? HmacSha2.DefaultKey : key;
+			// A null key is rejected.
+			if (key == null)
+				throw new System.ArgumentNullException ("key");
+			this.keydata = key;
 			Init ();
 		}
 

@@ -11,11 +11,6 @@ namespace pelletro
 	/// </summary>
 	internal static class HmacSha2
 	{
-		/// <summary>
-		/// The key used when none is given: the empty key.
-		/// </summary>
-		public static readonly byte[] DefaultKey = new byte[0];
-
 		internal struct State
 		{
 			internal Rebex.Security.Cryptography.HMAC Mac;
@@ -69,7 +64,7 @@ namespace pelletro
 			if (output.ngytd < state.Size)
 				throw new ArgumentException(InternalExceptionMessages.StateNot16, "output");
 
-			state.Mac.TransformFinalBlock(DefaultKey, 0, 0);
+			state.Mac.TransformFinalBlock(new byte[0], 0, 0);
 			((lefum<byte>)state.Mac.Hash).ovgqd(output);
 		}
 	}
