@@ -51,7 +51,7 @@ internal abstract class MDTransformBase : IHashTransform
         }
 
         // The counter is in bits: 100 bytes add 800.
-        bitCount += count << 3;
+        bitCount += (long)count << 3;
 
         // Leftover bytes are topped up to a full 64-byte block before any direct block processing.
         if (blockLength > 0)
