@@ -98,7 +98,7 @@ namespace pelletro
 
             // Look for the end of the BEGIN line within 64 characters after the 11-character
             // "-----BEGIN " prefix. A longer label is rejected.
-            int c = text.IndexOf('\n', 11, 64);
+            int c = text.Length > 11 ? text.IndexOf('\n', 11, Math.Min(64, text.Length - 11)) : -1;
 
             if (c < 8)
             {
