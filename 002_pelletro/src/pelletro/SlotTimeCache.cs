@@ -238,9 +238,17 @@ namespace pelletro
         {
             // Only the current generation is listed. Entries waiting in `previous` are left out
             // until a lookup promotes them.
-            foreach (KeyValuePair<T0, SlotTimeCache<T0, T1>.Entry> pair in this.current)
+            List<KeyValuePair<T0, T1>> snapshot = new List<KeyValuePair<T0, T1>>();
+            lock (this.syncRoot)
             {
-                yield return new KeyValuePair<T0, T1>(pair.Key, pair.Value.Value);
+                foreach (KeyValuePair<T0, SlotTimeCache<T0, T1>.Entry> pair in this.current)
+                {
+                    snapshot.Add(new KeyValuePair<T0, T1>(pair.Key, pair.Value.Value));
+                }
+            }
+            foreach (KeyValuePair<T0, T1> item in snapshot)
+            {
+                yield return item;
             }
         }
         
