@@ -287,12 +287,19 @@ namespace pelletro
 						}
 						PromoteStringType(zsayt.xgxuq);
 						// Two hex digits after a backslash give exactly one byte, so "\41" appends
-						// U+0041. Each byte becomes its own char, so a multi-byte UTF-8 sequence
-						// is not combined into one character.
-						builder.Append((char)chdaf.gjdnw(text.Substring(i + 1, 2))[0]);
+						// U+0041. Consecutive escaped bytes are decoded together as UTF-8, so a
+						// multi-byte sequence becomes one character.
+						List<byte> escapedBytes = new List<byte>();
+						escapedBytes.Add(chdaf.gjdnw(text.Substring(i + 1, 2))[0]);
 						// This skips both hex digits. The loop's own i++ then moves past the last
 						// of them.
 						i += 2;
+						while (i + 3 < text.Length && text[i + 1] == '\\' && Uri.IsHexDigit(text[i + 2]) && Uri.IsHexDigit(text[i + 3]))
+						{
+							escapedBytes.Add(chdaf.gjdnw(text.Substring(i + 2, 2))[0]);
+							i += 3;
+						}
+						AppendEscapedBytes(escapedBytes.ToArray(), builder);
 						break;
 					}
 					continue;
@@ -332,6 +339,21 @@ namespace pelletro
 		private static bool IsDigit(char c)
 		{
 			return '0' <= c && c <= '9';
+		}
+
+		private static void AppendEscapedBytes(byte[] bytes, StringBuilder builder)
+		{
+			try
+			{
+				builder.Append(new UTF8Encoding(false, true).GetString(bytes));
+			}
+			catch (DecoderFallbackException)
+			{
+				for (int i = 0; i < bytes.Length; i++)
+				{
+					builder.Append((char)bytes[i]);
+				}
+			}
 		}
 
 		public static bool IsPrintableSymbol(char c)
