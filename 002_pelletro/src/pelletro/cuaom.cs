@@ -667,20 +667,21 @@ namespace pelletro
             {
                 bczcn item = uzzjq[currentIndex];
 
+                if (!IsInDirectory(item.yntht, directoryPath))
+                {
+                    break;
+                }
+
                 if (item.Item.IsFile)
                 {
                     plzlj.xaoad += 1;
                     plzlj.qrear += item.Item.Length;
                 }
-                else if (!IsInDirectory(item.yntht, directoryPath))
-                {
-                    break;
-                }
 
                 currentIndex--;
             }
 
-            // The loop stops either at index -1 or on the first directory outside directoryPath.
+            // The loop stops either at index -1 or on the first entry outside directoryPath.
             // The increment undoes that last step, so the caller's own decrement lands on that
             // first unskipped entry.
             currentIndex++;
