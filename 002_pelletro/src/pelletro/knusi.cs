@@ -186,7 +186,7 @@ namespace pelletro
                             for (int index = 0; index < divisorLength; index++)
                             {
                                 borrow += (ulong)divisor[index] + (ulong)dividend[position + index];
-                                dividend[quotientLength + index] = (uint)borrow;
+                                dividend[position + index] = (uint)borrow;
                                 borrow >>= 32;
                             }
                         }
