@@ -569,7 +569,7 @@ namespace pelletro
     {
       if (this.xuvvn)
       {
-        return chdaf.jbzar("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.gttla, this.ngytd });
+        return chdaf.jbzar("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.chain.Length, this.gttla, this.ngytd });
       }
       else
       {
@@ -1217,12 +1217,16 @@ namespace pelletro
 
           if (svInnerIndex != startChunkIndex)
           {
-            if (sav.gttla != outsideBufferOffset.Value)
+            if (cwNewOffset.Value != outsideBufferOffset.Value)
             {
               values = null;
               valuesOffset = default(int?);
               return false;
             }
+          }
+          else
+          {
+            outsideBufferOffset = valuesOffset = cwNewOffset;
           }
 
           outsideBuffer = cvValues;
