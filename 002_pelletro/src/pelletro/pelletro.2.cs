@@ -394,7 +394,7 @@ namespace pelletro
 					// count puts its k-th byte at k * stride + (count - 1). For length 40, block 1
 					// fills even positions and block 2 fills odd positions.
 					int destination = (written * stride) + (count - 1);
-					if (destination > length)
+					if (destination >= length)
 					{
 						break;
 					}
