@@ -129,6 +129,7 @@ namespace pelletro
 			// Null additional data counts as length 0 in the final length block.
 			ulong aadLength = (ulong) (additionalData == null ? 0 : additionalData.Length);
 			ghash.ProcessBlock(aadLength, (ulong) dataLength);
+			tujjk();
 
 			// Runs after the lengths are absorbed, so subclasses see the finished tag state.
 			OnFinish();
