@@ -24,7 +24,7 @@ namespace pelletro
             {
                 Array.Clear(words, mask.Length, words.Length - mask.Length);
             }
-            for (int index = 0; index < mask.Length; index++)
+            for (int index = 0; index < Math.Min(words.Length, mask.Length); index++)
             {
                 words[index] &= mask[index];
             }
