@@ -93,6 +93,11 @@ namespace pelletro
                 // disposed is set before waking, so Run exits after this wake-up.
                 disposed = true;
                 awake.Set();
+                if (forceAbort && worker != Thread.CurrentThread)
+                {
+                    worker.Abort();
+                }
+
                 break;
             }
 
