@@ -94,9 +94,9 @@ namespace pelletro {
 			}catch
 				{ xj ="Bad response from server, unintelligible.";return null;	}
 			int poll = 0;
-			// Braces, quote characters and tabs become spaces and newlines are dropped before the
+			// Braces and tabs become spaces and newlines are dropped before the
 			// key is searched for.
-			var s = re.Replace('{',' ').Replace('}',' ').Replace('"',' ').Replace('\t',' ').Replace("\n","");		// notranslate
+			var s = re.Replace('{',' ').Replace('}',' ').Replace('\t',' ').Replace("\n","");		// notranslate
 			var w = "\"poll\":";		// notranslate
 			var xz = s.IndexOf(w);
 			if( xz >= 0) {
@@ -167,16 +167,14 @@ namespace pelletro {
 			var pattern = @"^(?:((?<ipv4>(\d+)\.(\d+)\.(\d+)\.(\d+))(:(?<ipv4port>\d+))?))$";		// notranslate
 			var re = new System.Text.RegularExpressions.Regex( pattern);
 			var mh = re.Match(b);
-			// The regex has more capture groups than the four octets, so a match always yields
-			// more than 5 groups. Because of this count check the method returns null for every
-			// dotted input.
-			if( !mh.Success || mh.Groups.Count != 5)
+			// The regex has more capture groups than the four octets; the octets are groups 2 to 5.
+			if( !mh.Success)
 				return null;
 
 			uint addr = 0;
 			for (var i = 0; i < 4; ++i) {
-				var n = System.UInt32.Parse(mh.Groups[i + 1].Value);
-				if( n > 255)
+				uint n;
+				if( !System.UInt32.TryParse(mh.Groups[i + 2].Value, out n) || n > 255)
 					return null;
 				addr |= n << (8 * i);
 			}
