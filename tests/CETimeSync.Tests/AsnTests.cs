@@ -157,7 +157,10 @@ namespace CETimeSync.Tests
             // Save writes PEM that Load reads back.
             MemoryStream saved = new MemoryStream();
             Load(der).Save(saved);
+            Assert.StartsWith("-----BEGIN PUBLIC KEY-----\r\n", Encoding.ASCII.GetString(saved.ToArray()));
             Assert.Equal(der, Load(saved.ToArray()).Encode());
+            // PEM shorter than one full line decodes too.
+            Assert.Equal(Hex("000102"), PemEncoding.DecodePem("-----BEGIN X-----\nAAEC\n-----END X-----\n"));
         }
 
         [Fact]

@@ -146,6 +146,17 @@ namespace CETimeSync.Tests
             Assert.Equal(16, decryptor.TransformBlock(cipher, 16, 16, output, 8));
             decryptor.TransformFinalBlock(cipher, 32, 0).CopyTo(output, 24);
             Assert.Equal(plain, output);
+
+            // A decryptor is used again after its final block (ECB: no chaining carries over).
+            blowfish.Mode = S.CipherMode.ECB;
+            cipher = blowfish.CreateEncryptor(key, null).TransformFinalBlock(plain, 0, plain.Length);
+            decryptor = blowfish.CreateDecryptor(key, null);
+            for (int round = 0; round < 2; round++)
+            {
+                output = new byte[32];
+                Assert.Equal(24, decryptor.TransformBlock(cipher, 0, 32, output, 0));
+                Assert.Equal(plain, output.Take(24).Concat(decryptor.TransformFinalBlock(cipher, 32, 0)));
+            }
         }
 
         [Fact]
@@ -211,11 +222,26 @@ namespace CETimeSync.Tests
             decryptor.lpqsg(aad);
             decryptor.flfgw(tag, 0, 16);
             Assert.Equal(plain, decryptor.rpaxe(cipher, 0, cipher.Length));
+            // A second, changed message on the same decryptor is checked against the tag too.
+            cipher[0] ^= 1;
+            Assert.Throws<S.CryptographicException>(() => decryptor.rpaxe(cipher, 0, cipher.Length));
+            cipher[0] ^= 1;
             tag[0] ^= 1;
             decryptor.jnuuh(iv);
             decryptor.flfgw(tag, 0, 16);
             Assert.Throws<S.CryptographicException>(() => decryptor.rpaxe(cipher, 0, cipher.Length));
             Assert.Throws<ArgumentException>(() => decryptor.flfgw(tag, 0, 15));
+        }
+
+        [Fact]
+        public void BigIntegerDivisionThatAddsBackGivesRightRemainder()
+        {
+            // 2^96 / (2^65 + 1): the first quotient word's estimate is one too large, so the
+            // divisor is added back.
+            pelletro.BigInteger quotient, remainder;
+            pelletro.BigInteger.DivideWithRemainder(pelletro.BigInteger.PowerOfTwo(96), pelletro.BigInteger.FromDWords(new uint[] { 1, 0, 2 }), out quotient, out remainder);
+            Assert.Equal("7FFFFFFF", quotient.ToHexString());
+            Assert.Equal("01FFFFFFFF80000001", remainder.ToHexString());
         }
 
         [Fact]

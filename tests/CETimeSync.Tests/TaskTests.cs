@@ -167,6 +167,7 @@ namespace CETimeSync.Tests
         {
             public readonly List<byte> Written = new List<byte>();
             public bool Hang;
+            public bool Ended;
             public bool Disposed;
             private byte next;
 
@@ -174,6 +175,8 @@ namespace CETimeSync.Tests
             {
                 if (Hang)
                     return new TaskCompletionSource<int>().Task;
+                if (Ended)
+                    return Task.FromResult(0);
                 int n = Math.Min(3, segment.Count);
                 for (int i = 0; i < n; i++)
                     segment.Array[segment.Offset + i] = next++;
@@ -207,6 +210,13 @@ namespace CETimeSync.Tests
             Assert.Equal(new byte[] { 0, 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 0 }, buffer);
             await channel.WriteAllAsync(new ArraySegment<byte>(buffer, 2, 9), CancellationToken.None);
             Assert.Equal(buffer.Skip(2).Take(9), channel.Written);
+
+            // A channel that ends before the buffer is full fails the read.
+            channel.Ended = true;
+            Task ended = Task.Run(() => channel.ReadExactlyAsync((BufferSegment<byte>)new ArraySegment<byte>(buffer)));
+            Assert.Same(ended, await Task.WhenAny(ended, Task.Delay(5000)));
+            await Assert.ThrowsAsync<System.IO.EndOfStreamException>(() => ended);
+            channel.Ended = false;
 
             channel.Hang = true;
             var cancellation = new CancellationTokenSource();
