@@ -11,7 +11,7 @@ using Xunit;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// Jobs L8 (ObjectIdentifier, AlgorithmIdentifier) and L9 (PublicKeyInfo) on DER made by
+    /// ObjectIdentifier, AlgorithmIdentifier and PublicKeyInfo on DER made by
     /// Debian's openssl 3.0:
     ///   openssl genpkey -algorithm RSA -pkeyopt rsa_keygen_bits:1024 -out rsa.pem
     ///   openssl genpkey -algorithm EC -pkeyopt ec_paramgen_curve:P-256 -out ec.pem

@@ -16,7 +16,7 @@ using O = Rebex.Security.Certificates.ValidationOptions;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// Job L10 (ValidationResult) and the certificate code under it: chain validation (zzuyh) on
+    /// ValidationResult and the certificate code under it: chain validation (zzuyh) on
     /// the openssl-made certificates of CertificateData.cs, CRL and OCSP fetching and parsing
     /// (kchad, TimestampUtil) against a local HTTP server, the CRL/OCSP caches and the SSPI
     /// memory blocks (up to their native calls).
@@ -51,7 +51,6 @@ namespace CETimeSync.Tests
             return new MemoryStream(Encoding.UTF8.GetBytes(text));
         }
 
-        // L10
         [Fact]
         public void ValidationResultIsValidOnlyForOk()
         {

@@ -8,7 +8,7 @@ using S = System.Security.Cryptography;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// Jobs L5-L7: hashes, MACs, ciphers and key derivation against published values. Where no
+    /// Hashes, MACs, ciphers and key derivation against published values. Where no
     /// published value fits, the expected value was computed with Python's hashlib / hmac /
     /// cryptography packages, as each row says.
     /// </summary>
@@ -33,7 +33,7 @@ namespace CETimeSync.Tests
             return Encoding.ASCII.GetBytes(text);
         }
 
-        // L5: RFC 1320 (MD4), RFC 1321 (MD5) and FIPS 180-2 (SHA-2) examples; MD5SHA1 is the MD5
+        // RFC 1320 (MD4), RFC 1321 (MD5) and FIPS 180-2 (SHA-2) examples; MD5SHA1 is the MD5
         // digest followed by the SHA-1 digest. Each is computed in one call, then again fed in
         // pieces of 1, 2, 3, ... bytes.
         [Theory]
@@ -81,7 +81,7 @@ namespace CETimeSync.Tests
             Assert.Throws<S.CryptographicException>(() => new pelletro.FastHashingUsingCryptoApi(R.HashingAlgorithmId.SHA256));
         }
 
-        // L5: RFC 4231 test cases 1 and 6 (a 131-byte key, hashed first) and the empty key (value
+        // RFC 4231 test cases 1 and 6 (a 131-byte key, hashed first) and the empty key (value
         // from Python's hmac module).
         [Theory]
         [InlineData(256, "0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b0b", "Hi There", "b0344c61d8db38535ca8afceaf0bf12b881dc200c9833da726e9376c2e32cff7")]
@@ -102,7 +102,7 @@ namespace CETimeSync.Tests
             Assert.Throws<S.CryptographicException>(() => mac.Key = new byte[4]);
         }
 
-        // L6: Blowfish from Eric Young's ECB set, Twofish from the Twofish ECB_TBL set (I=1 for
+        // Blowfish from Eric Young's ECB set, Twofish from the Twofish ECB_TBL set (I=1 for
         // each key size, I=3 for 128 bits); each encrypted and decrypted.
         [Theory]
         [InlineData("Blowfish", "0000000000000000", "0000000000000000", "4ef997456198dd78")]
@@ -260,7 +260,7 @@ namespace CETimeSync.Tests
             Assert.Equal("MC4CAQAwBQYDK2VwBCIEIACZcWKUBl35L7aluK4cv45fzgvloxhL6E6gwNWtwFbv", Convert.ToBase64String(key.flikx("password")));
         }
 
-        // L7: RFC 6070 (SHA-1, 25 bytes); SHA-256 and SHA-512 values from Python's
+        // RFC 6070 (SHA-1, 25 bytes); SHA-256 and SHA-512 values from Python's
         // hashlib.pbkdf2_hmac.
         [Theory]
         [InlineData(R.HashingAlgorithmId.SHA1, "passwordPASSWORDpassword", "saltSALTsaltSALTsaltSALTsaltSALTsalt", 4096, "3d2eec4fe41c849b80c8d83662c0e44a8b291a964cf2f07038")]
@@ -296,7 +296,7 @@ namespace CETimeSync.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => new R.Rfc2898DeriveBytes("pw", new byte[8]).GetBytes(0));
         }
 
-        // L7: RFC 7292 appendix B with SHA-1; expected values from a short Python script of
+        // RFC 7292 appendix B with SHA-1; expected values from a short Python script of
         // appendix B.2 using hashlib (the first row is also BouncyCastle's PKCS#12 test vector).
         [Theory]
         [InlineData("smeg", "0a58cf64530d823f", 1, "8aaae6297b6cb04642ab5b077851284eb7128f1a2a7fbca3", "79993dfe048d3b76", "9ba6ef317b8cb9f4760ab2fa2e51c066f0dce645")]

@@ -10,7 +10,7 @@ using Xunit;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// Jobs L11 (Checksum of streams and files) and L12 (LocalItem, LocalItemCollection), on files
+    /// Checksum of streams and files, LocalItem and LocalItemCollection, on files
     /// made in a temporary folder.
     /// </summary>
     public class FileTests : IDisposable

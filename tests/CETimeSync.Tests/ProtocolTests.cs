@@ -15,7 +15,7 @@ using Xunit;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// L13 log writers, and the protocol code under the library: Deflate (llqdu, qiudf), the
+    /// The log writers, and the protocol code under the library: Deflate (llqdu, qiudf), the
     /// GZip coders in HttpRequestWorker.cs (vjmco, hjepm), the encodings and Digest-MD5.
     /// </summary>
     public class ProtocolTests

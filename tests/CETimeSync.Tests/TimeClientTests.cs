@@ -11,7 +11,7 @@ using Xunit;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// Jobs L1-L4: the NTP, Daytime and Time clients against chrony (123) and xinetd's internal
+    /// The NTP, Daytime and Time clients against chrony (123) and xinetd's internal
     /// daytime (13) and time (37) services on 127.0.0.1 (stubs/start-servers.sh), and
     /// SystemClock through the device-clock stand-in.
     /// </summary>
@@ -37,8 +37,6 @@ namespace CETimeSync.Tests
             Assert.InRange(actualUtc, expectedUtc - Near, expectedUtc + Near);
         }
 
-        // L2
-
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -60,8 +58,6 @@ namespace CETimeSync.Tests
             Assert.Equal(new DateTime(2024, 5, 17, 13, 0, 0), Daytime.Parse("Friday, May 17, 24 12:00:00-N").ToUniversalTime());
             Assert.Throws<TimeException>(() => Daytime.Parse("no time here\r\n"));
         }
-
-        // L3
 
         [Theory]
         [InlineData(true)]
@@ -89,8 +85,6 @@ namespace CETimeSync.Tests
             Assert.Equal("s133062", e.Message);
             Assert.False(File.Exists(Clock));
         }
-
-        // L1
 
         [Fact]
         public void Ntp_GetTime_SyncAndAsync_GiveOffsetAndStratum()
@@ -124,8 +118,6 @@ namespace CETimeSync.Tests
                 port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
             Assert.Throws<NtpException>(() => new Ntp("127.0.0.1", port).GetTime());
         }
-
-        // L4
 
         [Fact]
         public void SystemClock_SetClockAndAdjustClock_ReachStandInInUtc()
