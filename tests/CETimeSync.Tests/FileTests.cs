@@ -56,10 +56,10 @@ namespace CETimeSync.Tests
             foreach (ChecksumAlgorithm algorithm in Enum.GetValues(typeof(ChecksumAlgorithm)))
             {
                 // Whole stream (count -1), and a count that ends inside the data.
-                Checksum whole = LocalItem.ytpom(new MemoryStream(data), algorithm, -1);
+                Checksum whole = LocalItem.ComputeChecksum(new MemoryStream(data), algorithm, -1);
                 Assert.Equal(algorithm, whole.Algorithm);
                 Assert.Equal(Hash(algorithm, data, 0, data.Length), whole.GetBytes());
-                Assert.Equal(Hash(algorithm, data, 0, 70000), LocalItem.ytpom(new MemoryStream(data), algorithm, 70000).GetBytes());
+                Assert.Equal(Hash(algorithm, data, 0, 70000), LocalItem.ComputeChecksum(new MemoryStream(data), algorithm, 70000).GetBytes());
 
                 Assert.Equal(whole, LocalItem.GetChecksum(path, algorithm));
                 Assert.Equal(Hash(algorithm, data, 1000, 5000), LocalItem.GetChecksum(path, algorithm, 1000, 5000).GetBytes());

@@ -15,8 +15,8 @@ using Xunit;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// The log writers, and the protocol code under the library: Deflate (llqdu, qiudf), the
-    /// GZip coders in HttpRequestWorker.cs (vjmco, hjepm), the encodings and Digest-MD5.
+    /// The log writers, and the protocol code under the library: Deflate (DeflateCompressor, DeflateDecompressor), the
+    /// GZip coders in HttpRequestWorker.cs (GZipCompressor, GZipDecompressor), the encodings and Digest-MD5.
     /// </summary>
     public class ProtocolTests
     {
@@ -104,19 +104,19 @@ namespace CETimeSync.Tests
         /// it needs input, output comes out in outSize pieces while it has some, until the stream
         /// ends or the input is used up.
         /// </summary>
-        private static byte[] Pump(jkkby coder, byte[] input, int chunk, zcpky mode, zcpky last, int outSize, List<xzpcq> states = null)
+        private static byte[] Pump(IStepwiseCoder coder, byte[] input, int chunk, FlushMode mode, FlushMode last, int outSize, List<CoderState> states = null)
         {
             var output = new MemoryStream();
             var buffer = new byte[outSize];
             int offset = 0;
             bool fed = false;
-            while (coder.xmdgm != xzpcq.qrldg)
+            while (coder.State != CoderState.Finished)
             {
-                if (states != null && (states.Count == 0 || states[states.Count - 1] != coder.xmdgm))
-                    states.Add(coder.xmdgm);
-                if (coder.xmdgm == xzpcq.xdodc)
+                if (states != null && (states.Count == 0 || states[states.Count - 1] != coder.State))
+                    states.Add(coder.State);
+                if (coder.State == CoderState.OutputReady)
                 {
-                    int n = coder.ayknf(buffer, 0, buffer.Length);
+                    int n = coder.ReadOutput(buffer, 0, buffer.Length);
                     output.Write(buffer, 0, n);
                     continue;
                 }
@@ -124,10 +124,10 @@ namespace CETimeSync.Tests
                     break;
                 fed = true;
                 int count = Math.Min(chunk, input.Length - offset);
-                coder.tgkca(input, offset, count, offset + count == input.Length ? last : mode);
+                coder.SetInput(input, offset, count, offset + count == input.Length ? last : mode);
                 offset += count;
             }
-            states?.Add(coder.xmdgm);
+            states?.Add(coder.State);
             return output.ToArray();
         }
 
@@ -171,31 +171,31 @@ namespace CETimeSync.Tests
             byte[] sample = Sample();
             foreach (int level in new[] { 0, 1, 6, 9 })
             {
-                byte[] packed = Pump(new llqdu(level), sample, 30000, 0, zcpky.osfng, 777);
+                byte[] packed = Pump(new DeflateCompressor(level), sample, 30000, 0, FlushMode.Finish, 777);
                 Assert.Equal(sample, Inflate(packed));
                 if (level == 6)
                     Assert.True(packed.Length < sample.Length / 2);
             }
             // A block of 64 bytes or less takes fixed codes; empty input still ends the stream.
             byte[] small = Encoding.ASCII.GetBytes("abcabcabcabc hello hello");
-            Assert.Equal(small, Inflate(Pump(new llqdu(), small, 100, 0, zcpky.osfng, 3)));
-            Assert.Empty(Inflate(Pump(new llqdu(), new byte[0], 1, 0, zcpky.osfng, 16)));
+            Assert.Equal(small, Inflate(Pump(new DeflateCompressor(), small, 100, 0, FlushMode.Finish, 3)));
+            Assert.Empty(Inflate(Pump(new DeflateCompressor(), new byte[0], 1, 0, FlushMode.Finish, 16)));
         }
 
         [Fact]
         public void DeflateSyncFlushEndsOnAByteBoundaryReadableSoFar()
         {
-            var deflater = new llqdu();
+            var deflater = new DeflateCompressor();
             byte[] part = Encoding.ASCII.GetBytes("first part, first part");
-            byte[] flushed = Pump(deflater, part, 100, 0, zcpky.rrfre, 5);
-            Assert.Equal(xzpcq.qvkjh, deflater.xmdgm);
-            var inflater = new qiudf();
-            inflater.tgkca(flushed, 0, flushed.Length, zcpky.uaoxb);
+            byte[] flushed = Pump(deflater, part, 100, 0, FlushMode.SyncFlush, 5);
+            Assert.Equal(CoderState.NeedsInput, deflater.State);
+            var inflater = new DeflateDecompressor();
+            inflater.SetInput(flushed, 0, flushed.Length, FlushMode.uaoxb);
             byte[] output = new byte[100];
-            Assert.Equal(part.Length, inflater.ayknf(output, 0, output.Length));
-            Assert.Equal(xzpcq.qvkjh, inflater.xmdgm);
+            Assert.Equal(part.Length, inflater.ReadOutput(output, 0, output.Length));
+            Assert.Equal(CoderState.NeedsInput, inflater.State);
 
-            byte[] rest = Pump(deflater, part, 100, 0, zcpky.osfng, 5);
+            byte[] rest = Pump(deflater, part, 100, 0, FlushMode.Finish, 5);
             Assert.Equal(part.Concat(part).ToArray(), Inflate(flushed.Concat(rest).ToArray()));
         }
 
@@ -204,23 +204,23 @@ namespace CETimeSync.Tests
         {
             byte[] sample = Sample();
             byte[] packed = Deflate(sample).Concat(new byte[] { 1, 2, 3 }).ToArray();
-            var inflater = new qiudf();
-            Assert.Equal(sample, Pump(inflater, packed, 4096, zcpky.uaoxb, zcpky.uaoxb, 1000));
-            Assert.Equal(3, inflater.hyntv());
-            Assert.Equal(xzpcq.qvkjh, inflater.xmdgm);
+            var inflater = new DeflateDecompressor();
+            Assert.Equal(sample, Pump(inflater, packed, 4096, FlushMode.uaoxb, FlushMode.uaoxb, 1000));
+            Assert.Equal(3, inflater.EndStream());
+            Assert.Equal(CoderState.NeedsInput, inflater.State);
 
-            Assert.Throws<ArgumentException>(() => inflater.tgkca(packed, 0, 1, zcpky.osfng));
+            Assert.Throws<ArgumentException>(() => inflater.SetInput(packed, 0, 1, FlushMode.Finish));
             // Block type 3 does not exist.
-            inflater.tgkca(new byte[] { 0x07, 0 }, 0, 2, zcpky.uaoxb);
-            Assert.Throws<iiqjj>(() => inflater.ayknf(new byte[10], 0, 10));
+            inflater.SetInput(new byte[] { 0x07, 0 }, 0, 2, FlushMode.uaoxb);
+            Assert.Throws<InvalidCompressedDataException>(() => inflater.ReadOutput(new byte[10], 0, 10));
         }
 
         [Fact]
         public void EnhancedDeflateRoundTripsLongMatches()
         {
             byte[] sample = Sample();
-            byte[] packed = Pump(new llqdu(true, 9, llqdu.yyqfc, llqdu.mnwhj), sample, 50000, 0, zcpky.osfng, 4096);
-            Assert.Equal(sample, Pump(new qiudf(true), packed, 999, zcpky.uaoxb, zcpky.uaoxb, 1234));
+            byte[] packed = Pump(new DeflateCompressor(true, 9, DeflateCompressor.DefaultBlockSize, DeflateCompressor.MaxCompressionLevel), sample, 50000, 0, FlushMode.Finish, 4096);
+            Assert.Equal(sample, Pump(new DeflateDecompressor(true), packed, 999, FlushMode.uaoxb, FlushMode.uaoxb, 1234));
         }
 
         [Fact]
@@ -228,11 +228,11 @@ namespace CETimeSync.Tests
         {
             byte[] sample = Sample();
             var time = new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc);
-            var gzip = new vjmco { swear = "name.txt", hzvyh = "note", nejol = time, jyjsr = true };
-            var states = new List<xzpcq>();
-            byte[] packed = Pump(gzip, sample, sample.Length, 0, zcpky.osfng, 5, states);
-            Assert.Equal(new[] { xzpcq.qvkjh, xzpcq.xdodc, xzpcq.qrldg }, states.ToArray());
-            Assert.Throws<InvalidOperationException>(() => gzip.swear = "late");
+            var gzip = new GZipCompressor { FileName = "name.txt", Comment = "note", ModificationTime = time, IncludeHeaderCrc = true };
+            var states = new List<CoderState>();
+            byte[] packed = Pump(gzip, sample, sample.Length, 0, FlushMode.Finish, 5, states);
+            Assert.Equal(new[] { CoderState.NeedsInput, CoderState.OutputReady, CoderState.Finished }, states.ToArray());
+            Assert.Throws<InvalidOperationException>(() => gzip.FileName = "late");
 
             // Header: magic, method, flags FHCRC|FNAME|FCOMMENT, time, XFL 3 for level 6, OS.
             Assert.Equal(new byte[] { 31, 139, 8, 26, 0xA5, 0x5D, 0x0D, 0x5E, 3, 255 }, packed.Take(10).ToArray());
@@ -241,18 +241,18 @@ namespace CETimeSync.Tests
                 reader.CopyTo(output);
             Assert.Equal(sample, output.ToArray());
 
-            var gunzip = new hjepm();
-            Assert.Equal(sample, Pump(gunzip, packed, 7000, zcpky.wficm, zcpky.wficm, 3000));
-            Assert.Equal("name.txt", gunzip.dsvmo);
-            Assert.Equal("note", gunzip.gffok);
-            Assert.Equal(time, gunzip.egzhy.Value.ToUniversalTime());
+            var gunzip = new GZipDecompressor();
+            Assert.Equal(sample, Pump(gunzip, packed, 7000, FlushMode.wficm, FlushMode.wficm, 3000));
+            Assert.Equal("name.txt", gunzip.FileName);
+            Assert.Equal("note", gunzip.Comment);
+            Assert.Equal(time, gunzip.ModificationTime.Value.ToUniversalTime());
 
-            // The next member starts after hyntv, with a fresh header.
-            Assert.Equal(0, gzip.hyntv());
-            Assert.Equal(xzpcq.qvkjh, gzip.xmdgm);
-            byte[] second = Pump(gzip, new byte[] { 1, 2, 3 }, 10, 0, zcpky.osfng, 64);
+            // The next member starts after EndStream, with a fresh header.
+            Assert.Equal(0, gzip.EndStream());
+            Assert.Equal(CoderState.NeedsInput, gzip.State);
+            byte[] second = Pump(gzip, new byte[] { 1, 2, 3 }, 10, 0, FlushMode.Finish, 64);
             Assert.Equal(packed.Take(26), second.Take(26));
-            Assert.Equal(new byte[] { 1, 2, 3 }, Pump(new hjepm(), second, 100, zcpky.wficm, zcpky.wficm, 64));
+            Assert.Equal(new byte[] { 1, 2, 3 }, Pump(new GZipDecompressor(), second, 100, FlushMode.wficm, FlushMode.wficm, 64));
         }
 
         [Fact]
@@ -265,19 +265,19 @@ namespace CETimeSync.Tests
             byte[] member = packed.ToArray();
             byte[] two = member.Concat(member).ToArray();
 
-            var gunzip = new hjepm();
+            var gunzip = new GZipDecompressor();
             // The first chunk holds the first member and 100 bytes of the next.
-            Assert.Equal(sample, Pump(gunzip, two, member.Length + 100, zcpky.wficm, zcpky.wficm, 2048));
-            Assert.Null(gunzip.dsvmo);
-            Assert.True(gunzip.odnzp);
-            // cbuat starts the next member from the bytes that followed the trailer.
-            Assert.True(gunzip.cbuat(new MemoryStream(new byte[0]), new byte[16]));
-            Assert.Equal(xzpcq.xdodc, gunzip.xmdgm);
+            Assert.Equal(sample, Pump(gunzip, two, member.Length + 100, FlushMode.wficm, FlushMode.wficm, 2048));
+            Assert.Null(gunzip.FileName);
+            Assert.True(gunzip.IsAtMemberBoundary);
+            // ReadNextHeader starts the next member from the bytes that followed the trailer.
+            Assert.True(gunzip.ReadNextHeader(new MemoryStream(new byte[0]), new byte[16]));
+            Assert.Equal(CoderState.OutputReady, gunzip.State);
 
             byte[] bad = (byte[])member.Clone();
             bad[bad.Length - 8] ^= 1;
-            Assert.Throws<iiqjj>(() => Pump(new hjepm(), bad, 5000, zcpky.wficm, zcpky.wficm, 2048));
-            Assert.Throws<iiqjj>(() => new hjepm().tgkca(new byte[] { 80, 75, 3, 4, 0, 0, 0, 0, 0, 0 }, 0, 10, zcpky.wficm));
+            Assert.Throws<InvalidCompressedDataException>(() => Pump(new GZipDecompressor(), bad, 5000, FlushMode.wficm, FlushMode.wficm, 2048));
+            Assert.Throws<InvalidCompressedDataException>(() => new GZipDecompressor().SetInput(new byte[] { 80, 75, 3, 4, 0, 0, 0, 0, 0, 0 }, 0, 10, FlushMode.wficm));
         }
 
         [Fact]

@@ -361,7 +361,7 @@ namespace DigestAuthentication
 
             if (text[beg] != '"')
             {
-                throw new System.InvalidOperationException(pelletro.chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83652), new object[] { beg }));
+                throw new System.InvalidOperationException(pelletro.TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83652), new object[] { beg }));
             }
             int valueStart = beg + 1;
             if (valueStart >= text.Length)

@@ -47,7 +47,7 @@ namespace Rebex
 		/// ISO-8859-1: each byte is the character of the same code, so no byte is lost or
 		/// replaced.
 		/// </summary>
-		internal static Encoding bgugh
+		internal static Encoding Latin1
 		{
 			get { return Encoding.GetEncoding(28591); }
 		}

@@ -146,7 +146,7 @@ namespace Rebex
 		{
 			// Port 0 is rejected; the upper limit is IPEndPoint.MaxPort, 65535.
 			if (value < 1 || value > IPEndPoint.MaxPort)
-				throw pelletro.lyfsi.pqxkm(paramName, value, R._Common.InvalidPort);
+				throw pelletro.ArgumentErrors.OutOfRange(paramName, value, R._Common.InvalidPort);
 		}
 
 		/// <summary>
@@ -170,15 +170,15 @@ namespace Rebex
 
 			// Offset may equal buffer.Length so that a zero-length slice at the end is accepted.
 			if (offset < 0 || offset > buffer.Length)
-				throw pelletro.lyfsi.pqxkm(offsetName, offset, R._Common.OutOfArrayBounds);
+				throw pelletro.ArgumentErrors.OutOfRange(offsetName, offset, R._Common.OutOfArrayBounds);
 
-			if (count < 0) throw pelletro.lyfsi.pqxkm(countName, count, R._Common.OutOfArrayBounds);
+			if (count < 0) throw pelletro.ArgumentErrors.OutOfRange(countName, count, R._Common.OutOfArrayBounds);
 
 			// The sum is checked for going negative because offset + count can overflow int; a
 			// wrapped value is rejected the same as one past the end.
 			int totalLength = offset + count;
 			if ((totalLength < 0 || totalLength > buffer.Length))
-				throw pelletro.lyfsi.pqxkm(countName, count, R._Common.OutOfArrayBounds);
+				throw pelletro.ArgumentErrors.OutOfRange(countName, count, R._Common.OutOfArrayBounds);
 		}
 
 		#endregion
@@ -525,7 +525,7 @@ namespace Rebex
 						break;
 
 					default:
-						throw pelletro.lyfsi.pqxkm("granularity", granularity, R._Common.InvalidTimestampCompareGranularity);
+						throw pelletro.ArgumentErrors.OutOfRange("granularity", granularity, R._Common.InvalidTimestampCompareGranularity);
 				}
 
 				return left.CompareTo(right);

@@ -11,7 +11,7 @@ namespace Rebex
 		/// </summary>
 		internal static string HexToString(byte[] data)
 		{
-			return pelletro.chdaf.xmuzx(data);
+			return pelletro.TextHelper.BytesToHex(data);
 		}
 	}
 }

@@ -13,9 +13,9 @@ namespace eCWcf2YQx4W78qU84W
         {
             3612, // SystemClock.ApplyTime sets the clock
             2300, // Rc4Transform.ResetState runs the RC4 key schedule
-            648, // vjmco.PrepareHeader builds the GZip header
-            652, // vjmco.PrepareTrailer builds the GZip trailer
-            668, // hjepm.tgkca takes the GZip input
+            648, // GZipCompressor.PrepareHeader builds the GZip header
+            652, // GZipCompressor.PrepareTrailer builds the GZip trailer
+            668, // GZipDecompressor.SetInput takes the GZip input
             896, // LocalItem.SetFileTimes sets the file times
             3024, // CancellationSource.Dispose releases its registrations
             3028, // CancellationSource.Cancel runs the registered callbacks

@@ -282,8 +282,8 @@ namespace pelletro
 
     internal interface IPacketReader
     {
-        xzpcq State { get; }
-        void BeginRead(byte[] buffer, int offset, int count, zcpky callback);
+        CoderState State { get; }
+        void BeginRead(byte[] buffer, int offset, int count, FlushMode callback);
         int Read(byte[] buffer, int offset, int count);
         int ReadByte();
     }

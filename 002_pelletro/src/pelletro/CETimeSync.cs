@@ -657,7 +657,7 @@ namespace pelletro
                 {
                     if (throwOnInvalidTransition)
                     {
-                        throw new InvalidOperationException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117836), new object[] { current, newStatus }));
+                        throw new InvalidOperationException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117836), new object[] { current, newStatus }));
                     }
 
                     return false;

@@ -332,7 +332,7 @@ namespace pelletro
 			{
 				// This value is only meaningful because the imports declare SetLastError = true.
 				int lastWin32Error = Marshal.GetLastWin32Error();
-				throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83750), new object[] { lastWin32Error, context }));
+				throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83750), new object[] { lastWin32Error, context }));
 			}
 		}
 
@@ -344,7 +344,7 @@ namespace pelletro
 		{
 			if (error != 0)
 			{
-				throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83816), new object[] { error }));
+				throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(83816), new object[] { error }));
 			}
 		}
 

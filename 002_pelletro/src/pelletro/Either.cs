@@ -235,12 +235,12 @@ namespace pelletro
         {
             // Formats the stored Left field rather than the parameter. Both are the same value
             // when called from ToString through Match.
-            return chdaf.jbzar(LeftFormat, new object[] { this.Left });
+            return TextHelper.Format(LeftFormat, new object[] { this.Left });
         }
 
         string FormatRight(T1 value)
         {
-            return chdaf.jbzar(RightFormat, new object[] { this.Right });
+            return TextHelper.Format(RightFormat, new object[] { this.Right });
         }
 
         #endregion Private Methods (2) 

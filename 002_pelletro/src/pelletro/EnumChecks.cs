@@ -35,7 +35,7 @@ namespace pelletro
 				case Rebex.TimeComparisonGranularity.Days:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -52,7 +52,7 @@ namespace pelletro
 				case Rebex.IO.TraversalMode.MatchFilesDeep:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace pelletro
 				case Rebex.IO.TransferMethod.Move:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -82,7 +82,7 @@ namespace pelletro
 				case Rebex.IO.ActionOnExistingFiles.OverwriteDifferentChecksum:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace pelletro
 				case Rebex.IO.LinkProcessingMode.ThrowExceptionOnLinks:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -107,7 +107,7 @@ namespace pelletro
 				case Rebex.IO.LinkType.Hard:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace pelletro
 				case Rebex.IO.MoveMode.FilesOnly:
 					return;
 				default:
-					throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+					throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 			}
 		}
 
@@ -130,7 +130,7 @@ namespace pelletro
 		public static void CheckItemDateTimes(Rebex.IO.ItemDateTimes value, string argName)
 		{
 			if ((value & ~(Rebex.IO.ItemDateTimes.Creation | Rebex.IO.ItemDateTimes.LastAccess | Rebex.IO.ItemDateTimes.LastWrite)) != 0)
-				throw lyfsi.pqxkm(argName, value, "Invalid enum value.");
+				throw ArgumentErrors.OutOfRange(argName, value, "Invalid enum value.");
 		}
 	}
 }

@@ -2,28 +2,28 @@ using System;
 using System.IO;
 namespace pelletro
 {
-	internal class iiqjj : System.Exception
+	internal class InvalidCompressedDataException : System.Exception
 	{
-		protected iiqjj() : base((string) null)
+		protected InvalidCompressedDataException() : base((string) null)
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
 		}
 
-		internal iiqjj(string message) : base(message)
+		internal InvalidCompressedDataException(string message) : base(message)
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
 		}
 	}
 
-	internal partial class vjmco : jkkby
+	internal partial class GZipCompressor : IStepwiseCoder
 	{
-		private readonly llqdu deflater;
+		private readonly DeflateCompressor deflater;
 
-		private readonly pojjv crc;
+		private readonly Crc32Checksum crc;
 
-		private pxopq.ddvcz headerState;
+		private GZipFormat.GZipHeaderState headerState;
 
-		private xzpcq state;
+		private CoderState state;
 
 		private uint inputLength;
 
@@ -43,7 +43,7 @@ namespace pelletro
 
 		private bool includeHeaderCrc;
 
-		internal bool jyjsr
+		internal bool IncludeHeaderCrc
 		{
 			get
 			{
@@ -55,7 +55,7 @@ namespace pelletro
 			}
 		}
 
-		public vjmco() : this(6)
+		public GZipCompressor() : this(6)
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
 		}
@@ -70,7 +70,7 @@ namespace pelletro
 				byte[] nameBytes = null;
 				if (fileName != null)
 				{
-					nameBytes = pxopq.thvxn.GetBytes(fileName);
+					nameBytes = GZipFormat.HeaderEncoding.GetBytes(fileName);
 					// The extra byte is the zero terminator. The buffer is always freshly
 					// allocated or large enough, and positions after each copy are skipped,
 					// relying on a fresh array's zero.
@@ -79,7 +79,7 @@ namespace pelletro
 				uint time = 0u;
 				if (modificationTime.HasValue)
 				{
-					TimeSpan value = modificationTime.Value.ToUniversalTime() - pxopq.gkwck;
+					TimeSpan value = modificationTime.Value.ToUniversalTime() - GZipFormat.UnixEpoch;
 					// Whole seconds since the 1970 UTC epoch, kept to 32 bits. For example, 2
 					// minutes after the epoch gives 120. The setter rejects times before the
 					// epoch, so the difference is never negative.
@@ -88,7 +88,7 @@ namespace pelletro
 				byte[] bytes = null;
 				if (comment != null)
 				{
-					bytes = pxopq.thvxn.GetBytes(comment.Replace(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(6640), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30386)).Replace('\r', '\n'));
+					bytes = GZipFormat.HeaderEncoding.GetBytes(comment.Replace(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(6640), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30386)).Replace('\r', '\n'));
 					length += bytes.Length + 1;
 				}
 				if (buffer == null || buffer.Length < length)
@@ -99,7 +99,7 @@ namespace pelletro
 				buffer[1] = 139;
 				buffer[2] = 8;
 				buffer[3] = 0;
-				if (jyjsr)
+				if (IncludeHeaderCrc)
 				{
 					buffer[3] |= 2;
 				}
@@ -119,7 +119,7 @@ namespace pelletro
 				buffer[7] = (byte)(time >> 24);
 				// The extra-flags byte follows the deflater's level: 9 gives 2, levels 0 and 1
 				// give 4, and anything else gives 3.
-				switch (deflater.octwg)
+				switch (deflater.CompressionLevel)
 				{
 					case 0:
 					case 1:
@@ -144,14 +144,14 @@ namespace pelletro
 					System.Array.Copy(bytes, 0, buffer, position, bytes.Length);
 					position += bytes.Length + 1;
 				}
-				if (jyjsr)
+				if (IncludeHeaderCrc)
 				{
 					// The header checksum covers every header byte written so far, and only its
 					// low 16 bits are stored. Reset follows, so the data checksum starts from
 					// zero.
 					crc.Process(buffer, 0, position);
-					buffer[position++] = (byte)crc.anviq;
-					buffer[position++] = (byte)(crc.anviq >> 8);
+					buffer[position++] = (byte)crc.Value;
+					buffer[position++] = (byte)(crc.Value >> 8);
 				}
 				// This runs whether or not the header checksum was computed, so the data checksum
 				// in the trailer never includes header bytes.
@@ -168,7 +168,7 @@ namespace pelletro
 			{
 				// The trailer reuses the header buffer. Its length is at least 12, so the 8 bytes
 				// always fit.
-				int checksum = (int)crc.anviq;
+				int checksum = (int)crc.Value;
 				buffer[0] = (byte)checksum;
 				buffer[1] = (byte)(checksum >> 8);
 				buffer[2] = (byte)(checksum >> 16);
@@ -199,7 +199,7 @@ namespace pelletro
 			return copied;
 		}
 
-		public string swear
+		public string FileName
 		{
 			get
 			{
@@ -219,7 +219,7 @@ namespace pelletro
 			}
 		}
 
-		public System.Nullable<System.DateTime> nejol
+		public System.Nullable<System.DateTime> ModificationTime
 		{
 			get
 			{
@@ -231,7 +231,7 @@ namespace pelletro
 				{
 					throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30482));
 				}
-				if (value.HasValue && value.Value.ToUniversalTime() < pxopq.gkwck)
+				if (value.HasValue && value.Value.ToUniversalTime() < GZipFormat.UnixEpoch)
 				{
 					throw new System.ArgumentException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30180), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(2450));
 				}
@@ -239,7 +239,7 @@ namespace pelletro
 			}
 		}
 
-		public string hzvyh
+		public string Comment
 		{
 			get
 			{
@@ -259,15 +259,15 @@ namespace pelletro
 			}
 		}
 
-		public xzpcq xmdgm => state;
+		public CoderState State => state;
 
-		public void tgkca(byte[] p0, int p1, int p2, zcpky p3)
+		public void SetInput(byte[] p0, int p1, int p2, FlushMode p3)
 		{
 			if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(656))
 			{
 				return;
 			}
-			if (state != xzpcq.qvkjh)
+			if (state != CoderState.NeedsInput)
 			{
 				throw new InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26698));
 			}
@@ -277,11 +277,11 @@ namespace pelletro
 			}
 			if (p1 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 			}
 			if (p2 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 			}
 			if (p1 + p2 > p0.Length)
 			{
@@ -295,11 +295,11 @@ namespace pelletro
 			// every byte handed in.
 			inputLength += (uint)p2;
 			crc.Process(p0, p1, p2);
-			deflater.tgkca(p0, p1, p2, p3);
-			state = deflater.xmdgm;
+			deflater.SetInput(p0, p1, p2, p3);
+			state = deflater.State;
 		}
 
-		public int ayknf(byte[] p0, int p1, int p2)
+		public int ReadOutput(byte[] p0, int p1, int p2)
 		{
 			int total = 0;
 			int read = 0;
@@ -316,11 +316,11 @@ namespace pelletro
 				}
 				if (p1 < 0)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 				}
 				if (p2 < 0)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 				}
 				if (p1 + p2 > p0.Length)
 				{
@@ -336,16 +336,16 @@ namespace pelletro
 				{
 					afterRead = false;
 					total += read;
-					if (deflater.xmdgm == xzpcq.qrldg)
+					if (deflater.State == CoderState.Finished)
 					{
 						p1 += read;
 						p2 -= read;
 						PrepareTrailer();
-						headerState = pxopq.ddvcz.mhdpg;
+						headerState = GZipFormat.GZipHeaderState.Trailer;
 					}
 					else
 					{
-						state = deflater.xmdgm;
+						state = deflater.State;
 						return total;
 					}
 				}
@@ -355,24 +355,24 @@ namespace pelletro
 				}
 				switch (headerState)
 				{
-				case pxopq.ddvcz.usdsh:
+				case GZipFormat.GZipHeaderState.Header:
 					total += CopyFromBuffer(p0, ref p1, ref p2);
 					if (bufferCount == 0)
 					{
-						headerState = pxopq.ddvcz.pxbqv;
+						headerState = GZipFormat.GZipHeaderState.Data;
 					}
 					break;
-				case pxopq.ddvcz.pxbqv:
-					read = deflater.ayknf(p0, p1, p2);
+				case GZipFormat.GZipHeaderState.Data:
+					read = deflater.ReadOutput(p0, p1, p2);
 					afterRead = true;
 					break;
 				// Returns after one trailer copy even when bytes remain. The stream is only marked
 				// done once all 8 bytes have gone out.
-				case pxopq.ddvcz.mhdpg:
+				case GZipFormat.GZipHeaderState.Trailer:
 					total += CopyFromBuffer(p0, ref p1, ref p2);
 					if (bufferCount == 0)
 					{
-						state = xzpcq.qrldg;
+						state = CoderState.Finished;
 					}
 					return total;
 				default:
@@ -381,9 +381,9 @@ namespace pelletro
 			}
 		}
 
-		public int hyntv()
+		public int EndStream()
 		{
-			if (state != xzpcq.qrldg)
+			if (state != CoderState.Finished)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27624));
 			}
@@ -392,19 +392,19 @@ namespace pelletro
 			buffer = null;
 			crc.Reset();
 			inputLength = 0U;
-			headerState = pxopq.ddvcz.usdsh;
-			state = xzpcq.qvkjh;
+			headerState = GZipFormat.GZipHeaderState.Header;
+			state = CoderState.NeedsInput;
 			headerPrepared = false;
-			return deflater.hyntv();
+			return deflater.EndStream();
 		}
 
 		/// <summary>
 		/// Writes the prepared header straight to the stream. This is allowed only before any
 		/// header bytes have been read out.
 		/// </summary>
-		public void zdurq(System.IO.Stream p0)
+		public void WriteHeaderTo(System.IO.Stream p0)
 		{
-			if (headerState != pxopq.ddvcz.usdsh)
+			if (headerState != GZipFormat.GZipHeaderState.Header)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30670));
 			}
@@ -414,15 +414,15 @@ namespace pelletro
 			}
 			p0.Write(buffer, bufferOffset, bufferCount);
 			bufferCount = 0;
-			headerState = pxopq.ddvcz.pxbqv;
+			headerState = GZipFormat.GZipHeaderState.Data;
 		}
 	}
 
-	internal class hjepm : lmhch, jkkby
+	internal class GZipDecompressor : IDecompressor, IStepwiseCoder
 	{
-		private readonly qiudf inflater;
+		private readonly DeflateDecompressor inflater;
 
-		private readonly pojjv crc;
+		private readonly Crc32Checksum crc;
 
 		private byte[] pendingBuffer;
 
@@ -430,9 +430,9 @@ namespace pelletro
 
 		private int pendingCount;
 
-		private pxopq.ddvcz headerState;
+		private GZipFormat.GZipHeaderState headerState;
 
-		private xzpcq state;
+		private CoderState state;
 
 		private uint outputLength;
 
@@ -440,7 +440,7 @@ namespace pelletro
 
 		private int bytesNeeded;
 
-		private pxopq.dmbtp flags;
+		private GZipFormat.GZipFlags flags;
 
 		private string fileName;
 
@@ -448,14 +448,14 @@ namespace pelletro
 
 		private string comment;
 
-		public hjepm()
+		public GZipDecompressor()
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
-			crc = new pojjv();
+			crc = new Crc32Checksum();
 			bytesNeeded = 10;
-			inflater = new qiudf();
-			state = xzpcq.qvkjh;
-			headerState = pxopq.ddvcz.usdsh;
+			inflater = new DeflateDecompressor();
+			state = CoderState.NeedsInput;
+			headerState = GZipFormat.GZipHeaderState.Header;
 		}
 
 		/// <summary>
@@ -482,36 +482,36 @@ namespace pelletro
 			{
 				return;
 			}
-			if (headerState < pxopq.ddvcz.eechv && (flags & pxopq.dmbtp.wewkh) != 0)
+			if (headerState < GZipFormat.GZipHeaderState.ExtraLength && (flags & GZipFormat.GZipFlags.Extra) != 0)
 			{
 				bytesNeeded = 2;
-				headerState = pxopq.ddvcz.eechv;
+				headerState = GZipFormat.GZipHeaderState.ExtraLength;
 				return;
 			}
-			if (headerState < pxopq.ddvcz.mpiqp && (flags & pxopq.dmbtp.xxppc) != 0)
+			if (headerState < GZipFormat.GZipHeaderState.FileName && (flags & GZipFormat.GZipFlags.FileName) != 0)
 			{
 				// Records where the zero-terminated text begins in headerStream, so that it can be
 				// decoded once its terminator arrives.
 				pendingOffset = (int)headerStream.Position;
-				headerState = pxopq.ddvcz.mpiqp;
+				headerState = GZipFormat.GZipHeaderState.FileName;
 				return;
 			}
-			if (headerState < pxopq.ddvcz.bbbqo && (flags & pxopq.dmbtp.zgamv) != 0)
+			if (headerState < GZipFormat.GZipHeaderState.Comment && (flags & GZipFormat.GZipFlags.Comment) != 0)
 			{
 				pendingOffset = (int)headerStream.Position;
-				headerState = pxopq.ddvcz.bbbqo;
+				headerState = GZipFormat.GZipHeaderState.Comment;
 				return;
 			}
-			if (headerState >= pxopq.ddvcz.baodx || (flags & pxopq.dmbtp.qjxut) == 0)
+			if (headerState >= GZipFormat.GZipHeaderState.HeaderCrc || (flags & GZipFormat.GZipFlags.HeaderCrc) == 0)
 			{
-				headerState = pxopq.ddvcz.pxbqv;
+				headerState = GZipFormat.GZipHeaderState.Data;
 				return;
 			}
 			bytesNeeded = 2;
-			headerState = pxopq.ddvcz.baodx;
+			headerState = GZipFormat.GZipHeaderState.HeaderCrc;
 		}
 
-		public string dsvmo
+		public string FileName
 		{
 			get
 			{
@@ -519,7 +519,7 @@ namespace pelletro
 			}
 		}
 
-		public System.Nullable<System.DateTime> egzhy
+		public System.Nullable<System.DateTime> ModificationTime
 		{
 			get
 			{
@@ -527,7 +527,7 @@ namespace pelletro
 			}
 		}
 
-		public string gffok
+		public string Comment
 		{
 			get
 			{
@@ -535,27 +535,27 @@ namespace pelletro
 			}
 		}
 
-		public bool vtymw
+		public bool IsAtBlockBoundary
 		{
 			get
 			{
-				return inflater.vtymw;
+				return inflater.IsAtBlockBoundary;
 			}
 		}
 
-		public xzpcq xmdgm => state;
+		public CoderState State => state;
 
-		public void tgkca(byte[] p0, int p1, int p2, zcpky p3)
+		public void SetInput(byte[] p0, int p1, int p2, FlushMode p3)
 		{
 			if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(668))
 			{
 				return;
 			}
-			if (state != xzpcq.qvkjh)
+			if (state != CoderState.NeedsInput)
 			{
 				throw new InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26698));
 			}
-			if (p3 != zcpky.wficm)
+			if (p3 != FlushMode.wficm)
 			{
 				throw new ArgumentException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27898), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27978));
 			}
@@ -565,11 +565,11 @@ namespace pelletro
 			}
 			if (p1 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 			}
 			if (p2 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 			}
 			if (p1 + p2 > p0.Length)
 			{
@@ -579,7 +579,7 @@ namespace pelletro
 			{
 				switch (headerState)
 				{
-				case pxopq.ddvcz.usdsh:
+				case GZipFormat.GZipHeaderState.Header:
 				{
 					if (headerStream == null)
 					{
@@ -596,21 +596,21 @@ namespace pelletro
 					{
 						if (header[0] == 80 && header[1] == 75)
 						{
-							throw new iiqjj(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30822));
+							throw new InvalidCompressedDataException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30822));
 						}
-						throw new iiqjj(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30974));
+						throw new InvalidCompressedDataException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(30974));
 					}
-					flags = (pxopq.dmbtp)header[3];
+					flags = (GZipFormat.GZipFlags)header[3];
 					uint time = System.BitConverter.ToUInt32(header, 4);
 					// A zero timestamp means none was stored, so modificationTime stays null.
 					if (time != 0u)
 					{
-						modificationTime = new System.Nullable<System.DateTime>(pxopq.gkwck.AddSeconds((double)time));
+						modificationTime = new System.Nullable<System.DateTime>(GZipFormat.UnixEpoch.AddSeconds((double)time));
 					}
 					AdvanceHeaderState();
 					break;
 				}
-				case pxopq.ddvcz.eechv:
+				case GZipFormat.GZipHeaderState.ExtraLength:
 					if (!FillHeader(p0, ref p1, ref p2))
 					{
 						break;
@@ -618,16 +618,16 @@ namespace pelletro
 					// The little-endian extra-field length at offset 10 is the next number of
 					// bytes to skip.
 					bytesNeeded = System.BitConverter.ToUInt16(headerStream.GetBuffer(), 10);
-					headerState = pxopq.ddvcz.jpuzo;
+					headerState = GZipFormat.GZipHeaderState.Extra;
 					break;
-				case pxopq.ddvcz.jpuzo:
+				case GZipFormat.GZipHeaderState.Extra:
 					if (!FillHeader(p0, ref p1, ref p2))
 					{
 						break;
 					}
 					AdvanceHeaderState();
 					break;
-				case pxopq.ddvcz.mpiqp:
+				case GZipFormat.GZipHeaderState.FileName:
 				{
 					int terminator = System.Array.IndexOf<byte>(p0, (byte)0, p1, p2);
 					if (terminator < 0)
@@ -641,11 +641,11 @@ namespace pelletro
 					// terminator, which is why it subtracts 1.
 					bytesNeeded = terminator + 1 - p1;
 					FillHeader(p0, ref p1, ref p2);
-					fileName = pxopq.thvxn.GetString(headerStream.GetBuffer(), pendingOffset, (int)headerStream.Position - 1 - pendingOffset);
+					fileName = GZipFormat.HeaderEncoding.GetString(headerStream.GetBuffer(), pendingOffset, (int)headerStream.Position - 1 - pendingOffset);
 					AdvanceHeaderState();
 					break;
 				}
-				case pxopq.ddvcz.bbbqo:
+				case GZipFormat.GZipHeaderState.Comment:
 				{
 					int terminator = System.Array.IndexOf<byte>(p0, (byte)0, p1, p2);
 					if (terminator < 0)
@@ -655,11 +655,11 @@ namespace pelletro
 					}
 					bytesNeeded = terminator + 1 - p1;
 					FillHeader(p0, ref p1, ref p2);
-					comment = pxopq.thvxn.GetString(headerStream.GetBuffer(), pendingOffset, (int)headerStream.Position - 1 - pendingOffset);
+					comment = GZipFormat.HeaderEncoding.GetString(headerStream.GetBuffer(), pendingOffset, (int)headerStream.Position - 1 - pendingOffset);
 					AdvanceHeaderState();
 					break;
 				}
-				case pxopq.ddvcz.baodx:
+				case GZipFormat.GZipHeaderState.HeaderCrc:
 				{
 					if (!FillHeader(p0, ref p1, ref p2))
 					{
@@ -669,42 +669,42 @@ namespace pelletro
 					// over the preceding header bytes are compared.
 					int headerLength = (int)headerStream.Position - 2;
 					crc.Process(headerStream.GetBuffer(), 0, headerLength);
-					short headerCrc = (short)crc.anviq;
+					short headerCrc = (short)crc.Value;
 					if (System.BitConverter.ToInt16(headerStream.GetBuffer(), headerLength) != headerCrc)
 					{
-						throw new iiqjj(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31030));
+						throw new InvalidCompressedDataException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31030));
 					}
 					crc.Reset();
-					headerState = pxopq.ddvcz.pxbqv;
+					headerState = GZipFormat.GZipHeaderState.Data;
 					break;
 				}
-				case pxopq.ddvcz.pxbqv:
+				case GZipFormat.GZipHeaderState.Data:
 					// The input is kept so that bytes the inflater did not consume can be fed to
 					// the trailer parser after the data ends.
 					pendingBuffer = p0;
 					pendingOffset = p1;
 					pendingCount = p2;
-					inflater.tgkca(p0, p1, p2, p3);
-					state = inflater.xmdgm;
+					inflater.SetInput(p0, p1, p2, p3);
+					state = inflater.State;
 					return;
-				case pxopq.ddvcz.mhdpg:
+				case GZipFormat.GZipHeaderState.Trailer:
 				{
 					if (!FillHeader(p0, ref p1, ref p2))
 					{
 						return;
 					}
 					// The trailer holds the CRC and then the output length modulo 2^32, both
-					// little-endian. A mismatch in either raises iiqjj.
-					int checksum = (int)crc.anviq;
+					// little-endian. A mismatch in either raises InvalidCompressedDataException.
+					int checksum = (int)crc.Value;
 					if (System.BitConverter.ToInt32(headerStream.GetBuffer(), 0) != checksum)
 					{
-						throw new iiqjj(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31092));
+						throw new InvalidCompressedDataException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31092));
 					}
 					if (System.BitConverter.ToUInt32(headerStream.GetBuffer(), 4) != outputLength)
 					{
-						throw new iiqjj(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31134));
+						throw new InvalidCompressedDataException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31134));
 					}
-					state = xzpcq.qrldg;
+					state = CoderState.Finished;
 					pendingOffset = p1;
 					pendingCount = p2;
 					return;
@@ -715,7 +715,7 @@ namespace pelletro
 			}
 		}
 
-		public int ayknf(byte[] p0, int p1, int p2)
+		public int ReadOutput(byte[] p0, int p1, int p2)
 		{
 			int result = 0;
 			if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(672))
@@ -730,39 +730,39 @@ namespace pelletro
 				}
 				if (p1 < 0)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 				}
 				if (p2 < 0)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 				}
 				if (p1 + p2 > p0.Length)
 				{
 					throw new System.ArgumentException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25988));
 				}
-				result = inflater.ayknf(p0, p1, p2);
-				state = inflater.xmdgm;
+				result = inflater.ReadOutput(p0, p1, p2);
+				state = inflater.State;
 				crc.Process(p0, p1, result);
 				outputLength += (uint)result;
 			}
-			if (state == xzpcq.qrldg)
+			if (state == CoderState.Finished)
 			{
 				// headerStream is reused for the 8-byte trailer. The inflater reports how many
 				// input bytes it did not use, and those are counted back from the end of the
 				// pending chunk.
 				headerStream.Position = 0L;
 				bytesNeeded = 8;
-				headerState = pxopq.ddvcz.mhdpg;
-				state = xzpcq.qvkjh;
-				int remaining = inflater.hyntv();
-				tgkca(pendingBuffer, pendingOffset + pendingCount - remaining, remaining, zcpky.wficm);
+				headerState = GZipFormat.GZipHeaderState.Trailer;
+				state = CoderState.NeedsInput;
+				int remaining = inflater.EndStream();
+				SetInput(pendingBuffer, pendingOffset + pendingCount - remaining, remaining, FlushMode.wficm);
 			}
 			return result;
 		}
 
-		public int hyntv()
+		public int EndStream()
 		{
-			if (state != xzpcq.qrldg)
+			if (state != CoderState.Finished)
 			{
 				throw new InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27624));
 			}
@@ -775,18 +775,18 @@ namespace pelletro
 			crc.Reset();
 			outputLength = 0U;
 			bytesNeeded = 10;
-			state = xzpcq.qvkjh;
-			headerState = pxopq.ddvcz.usdsh;
+			state = CoderState.NeedsInput;
+			headerState = GZipFormat.GZipHeaderState.Header;
 			// Returns how many input bytes follow the trailer, so a caller can start the next
 			// member from them.
 			return pendingCount;
 		}
 
-		public bool odnzp
+		public bool IsAtMemberBoundary
 		{
 			get
 			{
-				return state == xzpcq.qrldg || headerState == pxopq.ddvcz.usdsh;
+				return state == CoderState.Finished || headerState == GZipFormat.GZipHeaderState.Header;
 			}
 		}
 
@@ -794,75 +794,75 @@ namespace pelletro
 		/// Reads from the stream until the next member's header is fully parsed. It returns false
 		/// if the stream ends first, and any leftover input from a finished member is parsed first.
 		/// </summary>
-		public bool cbuat(System.IO.Stream p0, byte[] p1)
+		public bool ReadNextHeader(System.IO.Stream p0, byte[] p1)
 		{
 			if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(676))
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31326));
 			}
-			if (state == xzpcq.qrldg)
+			if (state == CoderState.Finished)
 			{
 				byte[] array = pendingBuffer;
 				int end = pendingOffset + pendingCount;
-				int remaining = hyntv();
-				tgkca(array, end - remaining, remaining, zcpky.wficm);
+				int remaining = EndStream();
+				SetInput(array, end - remaining, remaining, FlushMode.wficm);
 			}
-			else if (headerState != pxopq.ddvcz.usdsh)
+			else if (headerState != GZipFormat.GZipHeaderState.Header)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(31326));
 			}
-			while (headerState != pxopq.ddvcz.pxbqv)
+			while (headerState != GZipFormat.GZipHeaderState.Data)
 			{
 				int read = p0.Read(p1, 0, p1.Length);
 				if (read <= 0)
 				{
 					return false;
 				}
-				tgkca(p1, 0, read, zcpky.wficm);
+				SetInput(p1, 0, read, FlushMode.wficm);
 			}
 			return true;
 		}
 	}
 
-	internal class pxopq
+	internal class GZipFormat
 	{
-		public pxopq()
+		public GZipFormat()
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
 		}
 
-		static pxopq()
+		static GZipFormat()
 		{
 			eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
-			pxopq.gkwck = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-			pxopq.thvxn = Rebex.EncodingTools.GetEncoding(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(15692));
+			GZipFormat.UnixEpoch = new System.DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
+			GZipFormat.HeaderEncoding = Rebex.EncodingTools.GetEncoding(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(15692));
 		}
 
-		internal static readonly System.DateTime gkwck;
+		internal static readonly System.DateTime UnixEpoch;
 
-		internal static readonly System.Text.Encoding thvxn;
+		internal static readonly System.Text.Encoding HeaderEncoding;
 
-		internal enum ddvcz
+		internal enum GZipHeaderState
 		{
-			usdsh,
-			eechv,
-			jpuzo,
-			mpiqp,
-			bbbqo,
-			baodx,
-			pxbqv,
-			mhdpg
+			Header,
+			ExtraLength,
+			Extra,
+			FileName,
+			Comment,
+			HeaderCrc,
+			Data,
+			Trailer
 		}
 
 		[Flags]
-		internal enum dmbtp
+		internal enum GZipFlags
 		{
-			ynykw = 0,
-			iqydh = 1,
-			qjxut = 2,
-			wewkh = 4,
-			xxppc = 8,
-			zgamv = 16
+			None = 0,
+			Text = 1,
+			HeaderCrc = 2,
+			Extra = 4,
+			FileName = 8,
+			Comment = 16
 		}
 
 		internal enum mevri

@@ -51,7 +51,7 @@ namespace pelletro
         public static byte[] DecodePem(byte[] data, int count, out string type)
         {
             string headers;
-            string text = bgugh.GetString(data, 0, count);
+            string text = Latin1.GetString(data, 0, count);
             return PemEncoding.ParsePem(text, out type, out headers);
         }
 
@@ -142,7 +142,7 @@ namespace pelletro
                 if (ch < 32 || ch > 127)
                 {
                     throw new FormatException(
-                        chdaf.jbzar(
+                        TextHelper.Format(
                             "Invalid PEM: Non-ASCII or special character 0x{0:x2} found at offset {1}.",
                             new object[] { ch, j }));
                 }

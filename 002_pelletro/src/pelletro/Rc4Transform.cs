@@ -68,7 +68,7 @@ namespace pelletro
 				}
 				if (inputOffset < 0)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(94088), inputOffset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(93990));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(94088), inputOffset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(93990));
 				}
 				if (count < 0 || inputOffset + count > input.Length)
 				{
@@ -123,7 +123,7 @@ namespace pelletro
 			}
 			if (inputOffset < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(94088), inputOffset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(93990));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(94088), inputOffset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(93990));
 			}
 			if (count < 0 || inputOffset + count > input.Length)
 			{

@@ -40,15 +40,15 @@ namespace pelletro {
                 }
 
                 if (charIndex < 0 || charIndex > chars.Length) {
-                    throw lyfsi.pqxkm("charIndex", charIndex, "Invalid char index");
+                    throw ArgumentErrors.OutOfRange("charIndex", charIndex, "Invalid char index");
                 }
 
                 if (charCount < 0 || charIndex + charCount > chars.Length) {
-                    throw lyfsi.pqxkm("charCount", charCount, "Invalid char count");
+                    throw ArgumentErrors.OutOfRange("charCount", charCount, "Invalid char count");
                 }
 
                 if (byteIndex < 0 || byteIndex > bytes.Length) {
-                    throw lyfsi.pqxkm("byteIndex", byteIndex, "Invalid byte index");
+                    throw ArgumentErrors.OutOfRange("byteIndex", byteIndex, "Invalid byte index");
                 }
 
                 // Needs exactly one byte per char, so the output needs charCount free bytes after
@@ -84,15 +84,15 @@ namespace pelletro {
                 }
 
                 if (byteIndex < 0 || byteIndex > bytes.Length) {
-                    throw lyfsi.pqxkm("byteIndex", byteIndex, "Invalid byte index");
+                    throw ArgumentErrors.OutOfRange("byteIndex", byteIndex, "Invalid byte index");
                 }
 
                 if (byteCount < 0 || byteIndex + byteCount > bytes.Length) {
-                    throw lyfsi.pqxkm("byteCount", byteCount, "Invalid byte count");
+                    throw ArgumentErrors.OutOfRange("byteCount", byteCount, "Invalid byte count");
                 }
 
                 if (charIndex < 0 || charIndex > chars.Length) {
-                    throw lyfsi.pqxkm("charIndex", charIndex, "Invalid char index");
+                    throw ArgumentErrors.OutOfRange("charIndex", charIndex, "Invalid char index");
                 }
 
                 // Needs exactly one char per byte, so the output needs byteCount free slots after

@@ -18,7 +18,7 @@ namespace pelletro
         /// </summary>
         public static string Format(string format, object[] args)
         {
-            return chdaf.jbzar(format, args);
+            return TextHelper.Format(format, args);
         }
     }
 }

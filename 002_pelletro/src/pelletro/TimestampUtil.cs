@@ -93,8 +93,8 @@ namespace pelletro
             igfon request = tspInfo.eoggu[0].nivmc;
             // The key joins server, hash algorithm and base64 of the hashed value, so the same
             // value sent to another server or hashed another way never hits this entry.
-            string cacheKey = chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(64090),
-                new object[] { server, chdaf.xmuzx(request.zimac), Convert.ToBase64String(request.tdntd) });
+            string cacheKey = TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(64090),
+                new object[] { server, TextHelper.BytesToHex(request.zimac), Convert.ToBase64String(request.tdntd) });
 			using (Stream cacheStream = client.xdtkd(cacheKey, log))
 			{
                 if (cacheStream != null)

@@ -172,7 +172,7 @@ namespace pelletro
 				string format = eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57284);
 				object[] args = new object[1];
 				args[0] = name;
-				throw new vysvl(chdaf.jbzar(format, args));
+				throw new vysvl(TextHelper.Format(format, args));
 			}
 			return value;
 		}
@@ -217,7 +217,7 @@ namespace pelletro
 				{
 					throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57622));
 				}
-				byte[] value = chdaf.gjdnw(text.Substring(1));
+				byte[] value = TextHelper.HexToBytes(text.Substring(1));
 				return new xeavs(value);
 			}
 			StringBuilder stringBuilder = new StringBuilder();
@@ -290,13 +290,13 @@ namespace pelletro
 						// U+0041. Consecutive escaped bytes are decoded together as UTF-8, so a
 						// multi-byte sequence becomes one character.
 						List<byte> escapedBytes = new List<byte>();
-						escapedBytes.Add(chdaf.gjdnw(text.Substring(i + 1, 2))[0]);
+						escapedBytes.Add(TextHelper.HexToBytes(text.Substring(i + 1, 2))[0]);
 						// This skips both hex digits. The loop's own i++ then moves past the last
 						// of them.
 						i += 2;
 						while (i + 3 < text.Length && text[i + 1] == '\\' && Uri.IsHexDigit(text[i + 2]) && Uri.IsHexDigit(text[i + 3]))
 						{
-							escapedBytes.Add(chdaf.gjdnw(text.Substring(i + 2, 2))[0]);
+							escapedBytes.Add(TextHelper.HexToBytes(text.Substring(i + 2, 2))[0]);
 							i += 3;
 						}
 						AppendEscapedBytes(escapedBytes.ToArray(), builder);

@@ -324,7 +324,7 @@ namespace pelletro
 
             // Provider methods are optional; a missing one is reported with its name.
             if (method == null)
-                throw new NotSupportedException(chdaf.jbzar("CustomKeyProvider: method '{0}' is not available.", methodName));
+                throw new NotSupportedException(TextHelper.Format("CustomKeyProvider: method '{0}' is not available.", methodName));
 
             return provider.zvxya(instance, method, args);
         }

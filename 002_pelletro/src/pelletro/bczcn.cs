@@ -6,36 +6,36 @@ namespace pelletro
     /// One entry of a transfer's traversal: an item, the request it belongs to and, below a
     /// followed link, the path through that link.
     /// </summary>
-    internal class bczcn
+    internal class TraversalEntry
     {
-        private sxklh item;
-        private readonly zzdwt request;
+        private TransferItem item;
+        private readonly TransferSource request;
         private readonly string linkPath;
 
         /// <summary>Target path of the item.</summary>
-        public string tqude;
+        public string TargetPath;
         /// <summary>Set once the entry was prepared; its second visit ends it.</summary>
-        public bool cyvsj;
+        public bool Prepared;
         /// <summary>Set for a directory whose content is not traversed.</summary>
-        public bool bemlw;
+        public bool ContentSkipped;
         /// <summary>Set for an entry left out of the transfer.</summary>
-        public bool wiilg;
+        public bool Excluded;
         /// <summary>Count of the transfer list when the entry was prepared.</summary>
         public int cidfs;
 
-        public bczcn(sxklh item, zzdwt request, string linkPath)
+        public TraversalEntry(TransferItem item, TransferSource request, string linkPath)
         {
             this.item = item;
             this.request = request;
             this.linkPath = linkPath;
         }
 
-        public sxklh Item
+        public TransferItem Item
         {
             get { return item; }
         }
 
-        public zzdwt vlhjo
+        public TransferSource Source
         {
             get { return request; }
         }
@@ -43,7 +43,7 @@ namespace pelletro
         /// <summary>
         /// The path through the followed link, or null when no link lies above the item.
         /// </summary>
-        public string qnvcs
+        public string LinkPath
         {
             get { return linkPath; }
         }
@@ -52,7 +52,7 @@ namespace pelletro
         /// The source path of the entry: the path through a link when there is one, else the
         /// item's own path.
         /// </summary>
-        public string yntht
+        public string SourcePath
         {
             get { return linkPath ?? item.Path; }
         }
@@ -60,30 +60,30 @@ namespace pelletro
         /// <summary>
         /// Replaces the item, for one read again or a link's target.
         /// </summary>
-        public void btcvc(sxklh newItem)
+        public void ReplaceItem(TransferItem newItem)
         {
             item = newItem;
         }
 
-        public bool bbpgx(char[] separators, FileSetMatchMode mode)
+        public bool Matches(char[] separators, FileSetMatchMode mode)
         {
-            return request.bsyqr(yntht, separators, mode);
+            return request.Matches(SourcePath, separators, mode);
         }
 
         /// <summary>
         /// Records on the request that the link of this entry is followed at its path.
         /// </summary>
-        public void cbgrg(char[] separators)
+        public void RecordFollowedLink(char[] separators)
         {
-            request.RecordFollowedLink(item.Path, yntht, separators);
+            request.RecordFollowedLink(item.Path, SourcePath, separators);
         }
 
         /// <summary>
         /// True when the link of this entry is reached again inside what it was followed to.
         /// </summary>
-        public bool enabq(char[] separators)
+        public bool IsFollowedAbove(char[] separators)
         {
-            return request.IsFollowedAbove(item.Path, yntht, separators);
+            return request.IsFollowedAbove(item.Path, SourcePath, separators);
         }
     }
 }

@@ -4,24 +4,24 @@ namespace pelletro
 	using System.Linq;
 
 	/// <summary>
-	/// The Deflate compressor's match finder. It turns data into symbols for llqdu: a literal is
+	/// The Deflate compressor's match finder. It turns data into symbols for DeflateCompressor: a literal is
 	/// one entry (the byte), a match four (length symbol 257-285, length extra value, distance
 	/// code, distance extra value). The bytes of earlier calls stay in a window, so matches may
 	/// reach back into them.
 	/// </summary>
-	internal class cdlxu
+	internal class DeflateMatchFinder
 	{
 		private const int MinMatch = 3;
 
 		/// <summary>
 		/// Extra bits of the length symbols 257-285: the decoder's for 257-284 and 0 for 285.
 		/// </summary>
-		internal static readonly int[] rizqt = qiudf.LengthExtraBits.Concat(new int[] { 0 }).ToArray();
+		internal static readonly int[] LengthExtraBits = DeflateDecompressor.LengthExtraBits.Concat(new int[] { 0 }).ToArray();
 
 		/// <summary>
 		/// Extra bits of the distance codes 0-31 (30 and 31 are the enhanced variant's).
 		/// </summary>
-		internal static readonly int[] pihxq = qiudf.DistanceExtraBits;
+		internal static readonly int[] DistanceExtraBits = DeflateDecompressor.DistanceExtraBits;
 
 		// How many earlier positions a search tries, by level 1-9.
 		private static readonly int[] ChainLengths = new int[] { 4, 8, 16, 32, 64, 128, 256, 1024, 4096 };
@@ -38,7 +38,7 @@ namespace pelletro
 		private int[] head;
 		private int[] previous = new int[0];
 
-		public cdlxu(bool enhanced, int hashBits, int windowBits, int level)
+		public DeflateMatchFinder(bool enhanced, int hashBits, int windowBits, int level)
 		{
 			this.enhanced = enhanced;
 			this.hashBits = hashBits;
@@ -49,13 +49,13 @@ namespace pelletro
 				head[i] = -1;
 		}
 
-		public int liliy
+		public int Level
 		{
 			get { return level; }
 			set { level = value; }
 		}
 
-		public bool uanan
+		public bool UseEnhancedDeflate
 		{
 			get { return enhanced; }
 			set { enhanced = value; }
@@ -65,7 +65,7 @@ namespace pelletro
 		/// Matches count bytes of source, adding their symbols at symbols[index], counting them in
 		/// the frequencies and their extra bits in extraBits. Returns how many entries it added.
 		/// </summary>
-		public int dnwil(byte[] source, int offset, int count, int[] symbols, int index, int[] literalFrequencies, int[] distanceFrequencies, ref int extraBits)
+		public int FindMatches(byte[] source, int offset, int count, int[] symbols, int index, int[] literalFrequencies, int[] distanceFrequencies, ref int extraBits)
 		{
 			int first = index;
 			Append(source, offset, count);
@@ -97,18 +97,18 @@ namespace pelletro
 				}
 				else
 				{
-					code = Find(qiudf.LengthBase, 28, matchLength);
-					extra = matchLength - qiudf.LengthBase[code];
+					code = Find(DeflateDecompressor.LengthBase, 28, matchLength);
+					extra = matchLength - DeflateDecompressor.LengthBase[code];
 				}
 				symbols[index++] = 257 + code;
 				symbols[index++] = extra;
 				literalFrequencies[257 + code]++;
-				extraBits += code == 28 && enhanced ? 16 : rizqt[code];
-				int distanceCode = Find(qiudf.DistanceBase, qiudf.DistanceBase.Length, distance);
+				extraBits += code == 28 && enhanced ? 16 : LengthExtraBits[code];
+				int distanceCode = Find(DeflateDecompressor.DistanceBase, DeflateDecompressor.DistanceBase.Length, distance);
 				symbols[index++] = distanceCode;
-				symbols[index++] = distance - qiudf.DistanceBase[distanceCode];
+				symbols[index++] = distance - DeflateDecompressor.DistanceBase[distanceCode];
 				distanceFrequencies[distanceCode]++;
-				extraBits += pihxq[distanceCode];
+				extraBits += DistanceExtraBits[distanceCode];
 				for (int end = position + matchLength; position < end; position++)
 					Hash(position);
 			}

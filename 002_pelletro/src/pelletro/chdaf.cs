@@ -4,12 +4,12 @@ namespace pelletro
     using System.Globalization;
     using System.Text;
 
-    internal static partial class chdaf
+    internal static partial class TextHelper
     {
         /// <summary>
         /// Decodes hexadecimal text (two digits a byte).
         /// </summary>
-        internal static byte[] gjdnw(string hex)
+        internal static byte[] HexToBytes(string hex)
         {
             if (hex.Length % 2 != 0)
                 throw new FormatException("Hexadecimal text must have an even number of digits.");
@@ -22,7 +22,7 @@ namespace pelletro
         /// <summary>
         /// The bytes as lower-case hexadecimal digits, two for each byte.
         /// </summary>
-        internal static string xmuzx(byte[] data)
+        internal static string BytesToHex(byte[] data)
         {
             StringBuilder text = new StringBuilder(data.Length * 2);
             foreach (byte b in data)
@@ -33,7 +33,7 @@ namespace pelletro
         /// <summary>
         /// Index of the last of the separators in the path, or -1 when it has none.
         /// </summary>
-        internal static int nniqu(string path, char[] separators)
+        internal static int LastSeparatorIndex(string path, char[] separators)
         {
             return path.LastIndexOfAny(separators);
         }

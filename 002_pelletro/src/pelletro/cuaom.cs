@@ -7,19 +7,19 @@ namespace pelletro
     /// <summary>
     /// Abstract base class of all transfer operations.
     /// </summary>
-    abstract class cuaom
+    abstract class TransferOperation
     {
         #region Fields
 
-        protected System.Collections.Generic.List<bczcn> oykzo;
-        protected System.Collections.Generic.List<bczcn> uzzjq;
-        protected mrnzp plzlj;
+        protected System.Collections.Generic.List<TraversalEntry> oykzo;
+        protected System.Collections.Generic.List<TraversalEntry> uzzjq;
+        protected TransferOperationInfo transferReport;
         protected char[] pdrxu;
         protected char[] cvrhf;
 
         #region == Copy of TransferRequest ==
 
-        private hocvl transferRequests;
+        private TransferSourceCollection transferRequests;
         private string targetDirectory;
         private TransferMethod transferMethod;
         private MoveMode transferMoveMode;
@@ -37,10 +37,10 @@ namespace pelletro
 
         #endregion // Fields
 
-        protected cuaom()
+        protected TransferOperation()
         {
-            oykzo = new System.Collections.Generic.List<bczcn>();
-            uzzjq = new System.Collections.Generic.List<bczcn>();
+            oykzo = new System.Collections.Generic.List<TraversalEntry>();
+            uzzjq = new System.Collections.Generic.List<TraversalEntry>();
         }
 
         #region Abstract members
@@ -67,11 +67,11 @@ namespace pelletro
 
         protected abstract string hfewr(string path);
 
-        protected abstract sxklh zgvmn(string path, bool includingPermissions, sxklh sourceItem);
+        protected abstract TransferItem zgvmn(string path, bool includingPermissions, TransferItem sourceItem);
 
-        protected abstract sxklh absvr(string path, sxklh itemForAttributes);
+        protected abstract TransferItem absvr(string path, TransferItem itemForAttributes);
 
-        protected abstract int fywml(bczcn request, bool addItems);
+        protected abstract int fywml(TraversalEntry request, bool addItems);
 
         protected abstract bool dfgdl();
 
@@ -81,19 +81,19 @@ namespace pelletro
 
         protected abstract void erbpf(string path);
 
-        protected abstract long vfaoa(sxklh sourceItem, sxklh targetItem, string sourcePath, string targetPath, bool canResume);
+        protected abstract long vfaoa(TransferItem sourceItem, TransferItem targetItem, string sourcePath, string targetPath, bool canResume);
 
-        protected abstract long hnkis(sxklh sourceItem, sxklh targetItem, string sourcePath, string targetPath, long offset, long amount);
-        protected abstract long edmyg(sxklh sourceItem, sxklh targetItem, string sourcePath, string targetPath, bool canResume);
-        protected abstract long qmljv(sxklh sourceItem, sxklh targetItem, string sourcePath, string targetPath, long offset, long amount);
+        protected abstract long hnkis(TransferItem sourceItem, TransferItem targetItem, string sourcePath, string targetPath, long offset, long amount);
+        protected abstract long edmyg(TransferItem sourceItem, TransferItem targetItem, string sourcePath, string targetPath, bool canResume);
+        protected abstract long qmljv(TransferItem sourceItem, TransferItem targetItem, string sourcePath, string targetPath, long offset, long amount);
 
-        protected abstract void ioatb(sxklh itemToDelete, string itemPath);
+        protected abstract void ioatb(TransferItem itemToDelete, string itemPath);
 
         protected abstract void eobcj();
 
         protected abstract System.Exception durgd(System.Exception exception);
 
-        protected abstract void igcmi(vquih eventArgs, sxklh sourceItem, sxklh targetItem);
+        protected abstract void igcmi(TransferOperationProblemArgs eventArgs, TransferItem sourceItem, TransferItem targetItem);
 
         protected abstract object vldbk
         {
@@ -115,11 +115,11 @@ namespace pelletro
             get;
         }
 
-        protected abstract void jhifm(object buffer);
+        protected abstract void RaiseTraversing(object buffer);
 
-        protected abstract void czcgr(object buffer);
+        protected abstract void RaiseTransferProgressChanged(object buffer);
 
-        protected abstract void xiant(object buffer);
+        protected abstract void RaiseDeleteProgressChanged(object buffer);
 
         #endregion // Abstract members
 
@@ -143,7 +143,7 @@ namespace pelletro
         {
             get
             {
-                return plzlj.ipucq;
+                return transferReport.ipucq;
             }
         }
 
@@ -151,7 +151,7 @@ namespace pelletro
         {
             get
             {
-                return plzlj.adecy;
+                return transferReport.adecy;
             }
         }
 
@@ -167,7 +167,7 @@ namespace pelletro
         {
             get
             {
-                return plzlj.ijbjr;
+                return transferReport.ijbjr;
             }
         }
 
@@ -175,7 +175,7 @@ namespace pelletro
         {
             get
             {
-                return plzlj.hthec;
+                return transferReport.hthec;
             }
         }
 
@@ -270,29 +270,29 @@ namespace pelletro
             switch (action)
             {
                 case ActionOnExistingFiles.SkipAll:
-                    return pdfhk.cpymr;
+                    return pdfhk.Skip;
                 case ActionOnExistingFiles.OverwriteAll:
-                    return pdfhk.cokby;
+                    return pdfhk.Overwrite;
                 case ActionOnExistingFiles.OverwriteOlder:
-                    return pdfhk.cdaji;
+                    return pdfhk.OverwriteOlder;
                 case ActionOnExistingFiles.OverwriteDifferentSize:
-                    return pdfhk.ofimg;
+                    return pdfhk.OverwriteDifferentSize;
                 case ActionOnExistingFiles.OverwriteDifferentChecksum:
-                    return pdfhk.ummab;
+                    return pdfhk.OverwriteDifferentChecksum;
                 case ActionOnExistingFiles.ResumeIfPossible:
                     // If the existing target is not a file, resuming makes no sense, so the result
-                    // is pshgz. If the target is a file that cannot be resumed, the result is
-                    // cpymr.
+                    // is ThrowException. If the target is a file that cannot be resumed, the result is
+                    // Skip.
                     if (!targetIsFile)
                     {
-                        return pdfhk.pshgz;
+                        return pdfhk.ThrowException;
                     }
 
-                    return canResume ? pdfhk.renbc : pdfhk.cpymr;
+                    return canResume ? pdfhk.Resume : pdfhk.Skip;
                 case ActionOnExistingFiles.Rename:
-                    return pdfhk.gmxkt;
+                    return pdfhk.Rename;
                 case ActionOnExistingFiles.ThrowException:
-                    return pdfhk.pshgz;
+                    return pdfhk.ThrowException;
                 default:
                     throw new ArgumentException("Unknown action on existing files.", "action");
             }
@@ -303,11 +303,11 @@ namespace pelletro
             switch (mode)
             {
                 case LinkProcessingMode.FollowLinks:
-                    return pdfhk.qauyk;
+                    return pdfhk.FollowLink;
                 case LinkProcessingMode.SkipLinks:
-                    return pdfhk.cpymr;
+                    return pdfhk.Skip;
                 case LinkProcessingMode.ThrowExceptionOnLinks:
-                    return pdfhk.pshgz;
+                    return pdfhk.ThrowException;
                 default:
                     throw new ArgumentException("Unknown link processing mode.", "mode");
             }
@@ -343,29 +343,29 @@ namespace pelletro
             return jomgj(path, translatedPath);
         }
 
-        protected sxklh poyoe(sxklh item, sxklh otherItem)
+        protected TransferItem poyoe(TransferItem item, TransferItem otherItem)
         {
             return fojva(item, otherItem);
         }
 
-        protected sxklh kyqzm(sxklh item, sxklh otherItem)
+        protected TransferItem kyqzm(TransferItem item, TransferItem otherItem)
         {
             return jomgj(item, otherItem);
         }
 
         protected virtual void rlnkt()
         {
-            ydvvg("Transfer prepared.");
+            Log("Transfer prepared.");
         }
 
         protected virtual void kjafn()
         {
-            if (plzlj.wblmk != TransferAction.Listing)
+            if (transferReport.wblmk != TransferAction.Listing)
             {
-                jmkqw(zwsaj.qawae);
+                RaiseStatus(TransferStatus.Completed);
             }
 
-            ydvvg("Transfer finished.");
+            Log("Transfer finished.");
         }
 
         private string NormalizePath(string path, bool isSource)
@@ -389,7 +389,7 @@ namespace pelletro
             string trimmed = path.TrimEnd(separators);
             bool hadTrailingSeparator = path.Length > trimmed.Length;
 
-            int index = chdaf.nniqu(trimmed, separators);
+            int index = TextHelper.LastSeparatorIndex(trimmed, separators);
             string name = (index < 0) ? trimmed : trimmed.Substring(index + 1);
 
             if ((keepTrailingSeparator || trimmed.Length == 0) && hadTrailingSeparator)
@@ -404,7 +404,7 @@ namespace pelletro
         {
             path = path.TrimEnd(separators);
 
-            int index = chdaf.nniqu(path, separators);
+            int index = TextHelper.LastSeparatorIndex(path, separators);
             if (index >= 0)
             {
                 return path.Substring(0, index + 1) + newName;
@@ -413,17 +413,17 @@ namespace pelletro
             return newName;
         }
 
-        private string GetTargetPath(bczcn item)
+        private string GetTargetPath(TraversalEntry item)
         {
-            string path = item.yntht;
-            zzdwt request = item.vlhjo;
+            string path = item.SourcePath;
+            TransferSource request = item.Source;
             string relativePath;
 
-            if (request.mklws.Flatten)
+            if (request.Options.Flatten)
             {
                 if (item.Item.IsDirectory)
                 {
-                    return request.cszcu;
+                    return request.TargetPath;
                 }
 
                 relativePath = qehow(path, pdrxu, targetSeparator, false);
@@ -432,22 +432,22 @@ namespace pelletro
             {
                 // The root of a request maps directly to the target directory. A path outside the
                 // root throws, because the relative part cannot be taken.
-                if (path.Length <= request.wecdn.Length)
+                if (path.Length <= request.SourcePath.Length)
                 {
-                    return request.cszcu;
+                    return request.TargetPath;
                 }
 
-                if (!path.StartsWith(request.wecdn, StringComparison.OrdinalIgnoreCase))
+                if (!path.StartsWith(request.SourcePath, StringComparison.OrdinalIgnoreCase))
                 {
-                    throw new InvalidOperationException(string.Format("Path '{0}' is not within '{1}'.", path, request.wecdn));
+                    throw new InvalidOperationException(string.Format("Path '{0}' is not within '{1}'.", path, request.SourcePath));
                 }
 
-                relativePath = path.Substring(request.wecdn.Length);
+                relativePath = path.Substring(request.SourcePath.Length);
             }
 
             if (relativePath.Length == 0)
             {
-                return request.cszcu;
+                return request.TargetPath;
             }
 
             bool startsWithSourceSeparator = relativePath[0] == sourceSeparator || relativePath[0] == sourceAltSeparator;
@@ -458,13 +458,13 @@ namespace pelletro
             // separators instead.
             if (startsWithTargetSeparator && !startsWithSourceSeparator)
             {
-                return request.cszcu.TrimEnd(cvrhf) + targetSeparator + ConvertSeparators(relativePath);
+                return request.TargetPath.TrimEnd(cvrhf) + targetSeparator + ConvertSeparators(relativePath);
             }
 
             // Example with '/' as the source separator and '\' as the target: root "/src", path
             // "/src/a/b.txt" and target "C:\dst" give the relative "/a/b.txt", converted to
             // "\a\b.txt", and the result "C:\dst\a\b.txt".
-            return ilahz(request.cszcu, ConvertSeparators(relativePath), false);
+            return ilahz(request.TargetPath, ConvertSeparators(relativePath), false);
         }
 
         private string ConvertSeparators(string path)
@@ -528,7 +528,7 @@ namespace pelletro
             return false;
         }
 
-        protected string ccwzh(sxklh item, string path)
+        protected string ccwzh(TransferItem item, string path)
         {
             if (path.IndexOfAny(tkrue) < 0)
             {
@@ -567,11 +567,11 @@ namespace pelletro
             fullPath = ilahz(basePath, relativePath, true);
         }
 
-        protected void yhajk(bczcn parent, sxklh item)
+        protected void yhajk(TraversalEntry parent, TransferItem item)
         {
             // A child of a followed link keeps a path built from the link's path rather than the
             // resolved one. A new link starts its own link path.
-            string linkPath = parent.qnvcs;
+            string linkPath = parent.LinkPath;
 
             if (linkPath != null)
             {
@@ -582,46 +582,46 @@ namespace pelletro
                 linkPath = item.Path;
             }
 
-            oykzo.Add(new bczcn(item, parent.vlhjo, linkPath));
+            oykzo.Add(new TraversalEntry(item, parent.Source, linkPath));
         }
 
-        private void AddSourceItems(sxklh targetItem)
+        private void AddSourceItems(TransferItem targetItem)
         {
-            foreach (zzdwt request in transferRequests)
+            foreach (TransferSource request in transferRequests)
             {
-                ydvvg("Normalizing source path '{0}'", request.wecdn);
-                request.wecdn = NormalizePath(request.wecdn, true);
-                ydvvg("Source path normalized to '{0}'", request.wecdn);
+                Log("Normalizing source path '{0}'", request.SourcePath);
+                request.SourcePath = NormalizePath(request.SourcePath, true);
+                Log("Source path normalized to '{0}'", request.SourcePath);
 
                 // A source equal to houev cannot be transferred onto itself.
-                if (zvnip && houev != null && houev.Equals(request.wecdn, StringComparison.OrdinalIgnoreCase))
+                if (zvnip && houev != null && houev.Equals(request.SourcePath, StringComparison.OrdinalIgnoreCase))
                 {
-                    throw new InvalidOperationException(qsooq(request.wecdn));
+                    throw new InvalidOperationException(qsooq(request.SourcePath));
                 }
 
-                sxklh item = GetItem(request.wecdn, true, false, targetItem);
+                TransferItem item = GetItem(request.SourcePath, true, false, targetItem);
 
                 if (item == null)
                 {
-                    throw vjlai(string.Format("Source item '{0}' was not found.", request.wecdn));
+                    throw vjlai(string.Format("Source item '{0}' was not found.", request.SourcePath));
                 }
 
                 // A source that is neither a directory, a link nor something quife accepts as a
                 // file is rejected before traversal starts.
                 if (!item.IsDirectory && !item.IsLink && !quife(item.Item, true))
                 {
-                    throw lcnpi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.wecdn));
+                    throw lcnpi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.SourcePath));
                 }
 
-                oykzo.Add(new bczcn(item, request, item.IsLink ? request.wecdn : null));
+                oykzo.Add(new TraversalEntry(item, request, item.IsLink ? request.SourcePath : null));
             }
         }
 
         private void CheckTargetDirectory()
         {
-            ydvvg("Normalizing target path '{0}'", targetDirectory);
+            Log("Normalizing target path '{0}'", targetDirectory);
             targetDirectory = NormalizePath(targetDirectory, false);
-            ydvvg("Target path normalized to '{0}'", targetDirectory);
+            Log("Target path normalized to '{0}'", targetDirectory);
 
             string trimmedPath = targetDirectory.TrimEnd(cvrhf);
             // The root cannot be checked as an item, so it is accepted as is.
@@ -630,7 +630,7 @@ namespace pelletro
                 return;
             }
 
-            sxklh item = GetItem(targetDirectory, false, true);
+            TransferItem item = GetItem(targetDirectory, false, true);
 
             if (item == null)
             {
@@ -653,29 +653,29 @@ namespace pelletro
         /// <summary>
         /// uzzjq is processed from its end towards index 0. A directory's content sits at lower
         /// indices than the directory itself, so this walks down from the current directory and
-        /// consumes its content. Skipped files still count towards xaoad and qrear, which keeps the
+        /// consumes its content. Skipped files still count towards ProcessedFiles and ProcessedBytes, which keeps the
         /// progress totals consistent.
         /// </summary>
         private void SkipDirectoryContent()
         {
-            string directoryPath = uzzjq[currentIndex].yntht;
+            string directoryPath = uzzjq[currentIndex].SourcePath;
 
-            ydvvg("Skipping content of directory '{0}'", directoryPath);
+            Log("Skipping content of directory '{0}'", directoryPath);
 
             currentIndex--;
             while (currentIndex >= 0)
             {
-                bczcn item = uzzjq[currentIndex];
+                TraversalEntry item = uzzjq[currentIndex];
 
-                if (!IsInDirectory(item.yntht, directoryPath))
+                if (!IsInDirectory(item.SourcePath, directoryPath))
                 {
                     break;
                 }
 
                 if (item.Item.IsFile)
                 {
-                    plzlj.xaoad += 1;
-                    plzlj.qrear += item.Item.Length;
+                    transferReport.ProcessedFiles += 1;
+                    transferReport.ProcessedBytes += item.Item.Length;
                 }
 
                 currentIndex--;
@@ -692,7 +692,7 @@ namespace pelletro
             return path.StartsWith(directoryPath, StringComparison.OrdinalIgnoreCase);
         }
 
-        protected bczcn zlgym()
+        protected TraversalEntry zlgym()
         {
             if (currentIndex == 0)
             {
@@ -706,11 +706,11 @@ namespace pelletro
         {
             for (int index = 0; index < uzzjq.Count; index++)
             {
-                sxklh item = uzzjq[index].Item;
+                TransferItem item = uzzjq[index].Item;
 
-                // Only items flagged pdmgi are fetched again. A missing item ends the listing with
+                // Only items flagged NeedsDetails are fetched again. A missing item ends the listing with
                 // an error.
-                if (item.pdmgi)
+                if (item.NeedsDetails)
                 {
                     item = absvr(uzzjq[index].Item.Path, null);
                 }
@@ -720,7 +720,7 @@ namespace pelletro
                     throw lcnpi(string.Format("Cannot find item '{0}'{1}.", uzzjq[index].Item.Path, uzzjq[index].Item.IsFile ? " (file)" : " (directory)"));
                 }
 
-                uzzjq[index].btcvc(item);
+                uzzjq[index].ReplaceItem(item);
             }
         }
 
@@ -732,15 +732,15 @@ namespace pelletro
         /// Core transfer operation method that expects all of its parameters to be valid
         /// and implements the transfer operation itself.
         /// </summary>
-        protected void vumgb(TransferAction action, hocvl requests, string itemSystemPath, TransferMethod method, MoveMode moveMode, LinkProcessingMode linkProcessingMode, ActionOnExistingFiles existingItemConfirmation, sxklh targetItem)
+        protected void vumgb(TransferAction action, TransferSourceCollection requests, string itemSystemPath, TransferMethod method, MoveMode moveMode, LinkProcessingMode linkProcessingMode, ActionOnExistingFiles existingItemConfirmation, TransferItem targetItem)
         {
-            ydvvg("A transfer {0} with {1}, '{2}', {3}, {4}, {5}, {6} has been requested.", action, requests.Count == 1 ? string.Format("a source path '{0}'", requests[0].wecdn) : string.Format("{0} source paths", requests.Count), itemSystemPath, method, moveMode, linkProcessingMode, existingItemConfirmation);
+            Log("A transfer {0} with {1}, '{2}', {3}, {4}, {5}, {6} has been requested.", action, requests.Count == 1 ? string.Format("a source path '{0}'", requests[0].SourcePath) : string.Format("{0} source paths", requests.Count), itemSystemPath, method, moveMode, linkProcessingMode, existingItemConfirmation);
 
             #region Initialization
 
             // A new report is created for every call. All counters and paths below live in it.
-            plzlj = new mrnzp(action, false, false);
-            plzlj.ppwxe = vldbk;
+            transferReport = new TransferOperationInfo(action, false, false);
+            transferReport.ppwxe = vldbk;
 
             #region Copy transfer request
             transferRequests = requests;
@@ -803,7 +803,7 @@ namespace pelletro
                     AddSourceItems(targetItem);
                 }
 
-                foreach (zzdwt request in transferRequests)
+                foreach (TransferSource request in transferRequests)
                 {
                     #region Translate path
 
@@ -812,20 +812,20 @@ namespace pelletro
                     // joined with a plain separator instead of through ilahz.
                     if (request.vdksp)
                     {
-                        string trailedRemotePath = qehow(request.wecdn, pdrxu, targetSeparator, true);
+                        string trailedRemotePath = qehow(request.SourcePath, pdrxu, targetSeparator, true);
 
                         if (!qwbcu(trailedRemotePath))
                         {
-                            request.cszcu = targetDirectory + targetSeparator + trailedRemotePath;
+                            request.TargetPath = targetDirectory + targetSeparator + trailedRemotePath;
                         }
                         else
                         {
-                            request.cszcu = ilahz(targetDirectory, trailedRemotePath, false);
+                            request.TargetPath = ilahz(targetDirectory, trailedRemotePath, false);
                         }
                     }
                     else
                     {
-                        request.cszcu = targetDirectory;
+                        request.TargetPath = targetDirectory;
                     }
 
                     #endregion // Translate path
@@ -878,19 +878,19 @@ namespace pelletro
                 return;
             }
 
-            plzlj.njygs(oykzo[0].Item.Item, vzngd(transferRequests[0].wecdn, transferRequests[0].cszcu), golgg(transferRequests[0].wecdn, transferRequests[0].cszcu));
+            transferReport.njygs(oykzo[0].Item.Item, vzngd(transferRequests[0].SourcePath, transferRequests[0].TargetPath), golgg(transferRequests[0].SourcePath, transferRequests[0].TargetPath));
 
-            mrnzp transfer_report = plzlj.qcyyy();
-            jmkqw(zwsaj.gders);
+            TransferOperationInfo transfer_report = transferReport.qcyyy();
+            RaiseStatus(TransferStatus.TraversalStarted);
 
-            zwsaj status = zwsaj.eeigc;
+            TransferStatus status = TransferStatus.TraversalFailed;
 
             try
             {
                 #region Traverse queue
 
                 // oykzo is used as a stack, and every entry is visited twice. The first visit
-                // (cyvsj false) prepares the entry, and for a directory PrepareItem pushes its
+                // (Prepared false) prepares the entry, and for a directory PrepareItem pushes its
                 // children above it. The second visit comes after all children are done. It may
                 // then add the directory to uzzjq, so a directory always follows its content in
                 // uzzjq.
@@ -898,19 +898,19 @@ namespace pelletro
                 {
                     eobcj();
 
-                    bczcn item = oykzo[oykzo.Count - 1];
+                    TraversalEntry item = oykzo[oykzo.Count - 1];
 
-                    if (item.cyvsj)
+                    if (item.Prepared)
                     {
                         #region Traversed item
 
-                        if (item.Item.IsDirectory && !item.wiilg)
+                        if (item.Item.IsDirectory && !item.Excluded)
                         {
-                            if (!item.bemlw)
+                            if (!item.ContentSkipped)
                             {
-                                plzlj.njygs(item.Item.Item, vzngd(item.yntht, item.tqude), golgg(item.yntht, item.tqude));
+                                transferReport.njygs(item.Item.Item, vzngd(item.SourcePath, item.TargetPath), golgg(item.SourcePath, item.TargetPath));
 
-                                jmkqw(zwsaj.rbnpi);
+                                RaiseStatus(TransferStatus.DirectoryTraversed);
                             }
 
                             if (IsDirectoryIncluded(item))
@@ -927,7 +927,7 @@ namespace pelletro
                     {
                         #region Initialize item for traversing
 
-                        item.cyvsj = true;
+                        item.Prepared = true;
                         // cidfs records the size of uzzjq before this entry's children are added.
                         // IsDirectoryIncluded compares it with the current count to tell whether
                         // the directory gained any content.
@@ -935,14 +935,14 @@ namespace pelletro
 
                         if (etosz)
                         {
-                            item.tqude = GetTargetPath(item);
+                            item.TargetPath = GetTargetPath(item);
                         }
 
                         if (!item.Item.IsLink)
                         {
-                            if (!item.Item.IsFile && item.Item.IsDirectory && !item.bbpgx(pdrxu, FileSetMatchMode.TraverseDirectory))
+                            if (!item.Item.IsFile && item.Item.IsDirectory && !item.Matches(pdrxu, FileSetMatchMode.TraverseDirectory))
                             {
-                                item.bemlw = true;
+                                item.ContentSkipped = true;
                                 continue;
                             }
                         }
@@ -950,15 +950,15 @@ namespace pelletro
                         {
                             if (item.Item.IsDirectory)
                             {
-                                if (!item.bbpgx(pdrxu, FileSetMatchMode.TraverseDirectory) && !IsDirectoryIncluded(item))
+                                if (!item.Matches(pdrxu, FileSetMatchMode.TraverseDirectory) && !IsDirectoryIncluded(item))
                                 {
-                                    item.wiilg = true;
+                                    item.Excluded = true;
                                     continue;
                                 }
                             }
-                            else if (!item.bbpgx(pdrxu, FileSetMatchMode.MatchFile) && !item.bbpgx(pdrxu, FileSetMatchMode.TraverseDirectory) && !IsDirectoryIncluded(item))
+                            else if (!item.Matches(pdrxu, FileSetMatchMode.MatchFile) && !item.Matches(pdrxu, FileSetMatchMode.TraverseDirectory) && !IsDirectoryIncluded(item))
                             {
-                                item.wiilg = true;
+                                item.Excluded = true;
                                 continue;
                             }
                         }
@@ -971,51 +971,51 @@ namespace pelletro
 
                 #endregion
 
-                status = zwsaj.qxnxt;
+                status = TransferStatus.TraversalFinished;
             }
             finally
             {
                 // Restores the report's item and paths captured before traversal, even when
                 // traversal throws, so later events refer to the first request again.
-                plzlj.njygs(transfer_report.Item, transfer_report.dnfha, transfer_report.xpiwr);
-                jmkqw(status);
+                transferReport.njygs(transfer_report.Item, transfer_report.dnfha, transfer_report.xpiwr);
+                RaiseStatus(status);
             }
         }
 
         /// <summary>
         /// Determines whether the specified directory is to be included into the transferred items.
         /// </summary>
-        private bool IsDirectoryIncluded(bczcn request)
+        private bool IsDirectoryIncluded(TraversalEntry request)
         {
             // A path no longer than the request's source root is the root itself. The root is
             // included only when vdksp is set.
-            if (request.yntht.Length <= request.vlhjo.wecdn.Length)
+            if (request.SourcePath.Length <= request.Source.SourcePath.Length)
             {
-                return request.vlhjo.vdksp;
+                return request.Source.vdksp;
             }
 
             if (zivkj)
             {
-                return request.bbpgx(pdrxu, FileSetMatchMode.MatchDirectory);
+                return request.Matches(pdrxu, FileSetMatchMode.MatchDirectory);
             }
 
             // hasContent is true when at least one item was added to uzzjq after this directory
             // was first visited.
             bool hasContent = !(request.cidfs == uzzjq.Count);
 
-            if (request.vlhjo.mklws.ContainingDirectoriesIncluded || rbbha)
+            if (request.Source.Options.ContainingDirectoriesIncluded || rbbha)
             {
                 if (hasContent)
                 {
                     return true;
                 }
 
-                return request.vlhjo.mklws.EmptyDirectoriesIncluded && request.bbpgx(pdrxu, FileSetMatchMode.MatchDirectory);
+                return request.Source.Options.EmptyDirectoriesIncluded && request.Matches(pdrxu, FileSetMatchMode.MatchDirectory);
             }
 
-            if (hasContent || request.vlhjo.mklws.EmptyDirectoriesIncluded)
+            if (hasContent || request.Source.Options.EmptyDirectoriesIncluded)
             {
-                return request.bbpgx(pdrxu, FileSetMatchMode.MatchDirectory);
+                return request.Matches(pdrxu, FileSetMatchMode.MatchDirectory);
             }
 
             return false;
@@ -1025,9 +1025,9 @@ namespace pelletro
 
         #region Directory preparation methods
 
-        private void PrepareItem(bczcn request)
+        private void PrepareItem(TraversalEntry request)
         {
-            plzlj.njygs(request.Item.Item, vzngd(request.yntht, request.tqude), golgg(request.yntht, request.tqude));
+            transferReport.njygs(request.Item.Item, vzngd(request.SourcePath, request.TargetPath), golgg(request.SourcePath, request.TargetPath));
 
             #region Get item
 
@@ -1035,36 +1035,36 @@ namespace pelletro
             {
                 try
                 {
-                    sxklh localItem = GetItem(request.yntht, true, false, request.Item);
+                    TransferItem localItem = GetItem(request.SourcePath, true, false, request.Item);
 
                     if (localItem == null)
                     {
                         throw new wkpmu((string)null, (Exception)null);
                     }
 
-                    request.btcvc(localItem);
+                    request.ReplaceItem(localItem);
 
-                    plzlj.njygs(localItem.Item, plzlj.dnfha, plzlj.xpiwr);
+                    transferReport.njygs(localItem.Item, transferReport.dnfha, transferReport.xpiwr);
                 }
                 catch (wkpmu ex)
                 {
                     pdfhk g;
-                    string msg = string.Format("Cannot find item '{0}'{1}.", request.yntht, request.Item.IsLink ? " (link)" : (request.Item.IsDirectory ? " (directory)" : " (file)"));
+                    string msg = string.Format("Cannot find item '{0}'{1}.", request.SourcePath, request.Item.IsLink ? " (link)" : (request.Item.IsDirectory ? " (directory)" : " (file)"));
                     TransferProblemType problemType = request.Item.IsLink ? TransferProblemType.CannotResolveLink : (request.Item.IsDirectory ? TransferProblemType.CannotFindDirectory : TransferProblemType.CannotFindFile);
-                    makhk(ex.InnerException, msg, problemType, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.aejfu, out g);
+                    makhk(ex.InnerException, msg, problemType, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.SkipOrRetry, out g);
 
-                    if (g == pdfhk.cpymr)
+                    if (g == pdfhk.Skip)
                     {
-                        // wiilg marks the entry as excluded. On its second visit it is popped
+                        // Excluded marks the entry as excluded. On its second visit it is popped
                         // without being added to uzzjq.
-                        request.wiilg = true;
+                        request.Excluded = true;
                     }
 
-                    if (g == pdfhk.qhobl)
+                    if (g == pdfhk.Retry)
                     {
-                        // Clearing cyvsj makes TraverseSources prepare this entry again on its
+                        // Clearing Prepared makes TraverseSources prepare this entry again on its
                         // next pass, which retries the lookup.
-                        request.cyvsj = false;
+                        request.Prepared = false;
                     }
 
                     return;
@@ -1078,23 +1078,23 @@ namespace pelletro
             if (request.Item.IsLink)
             {
                 pdfhk linkResponse;
-                ResolveLink(request, pdfhk.cyglr, out linkResponse);
+                ResolveLink(request, pdfhk.SkipRetryOrFollowLink, out linkResponse);
 
-                if (linkResponse == pdfhk.cpymr)
+                if (linkResponse == pdfhk.Skip)
                 {
-                    request.wiilg = true;
+                    request.Excluded = true;
                     return;
                 }
 
-                if (linkResponse == pdfhk.qhobl)
+                if (linkResponse == pdfhk.Retry)
                 {
-                    request.cyvsj = false;
+                    request.Prepared = false;
                     return;
                 }
 
-                if (request.Item.IsDirectory && !request.bbpgx(pdrxu, FileSetMatchMode.TraverseDirectory))
+                if (request.Item.IsDirectory && !request.Matches(pdrxu, FileSetMatchMode.TraverseDirectory))
                 {
-                    request.bemlw = true;
+                    request.ContentSkipped = true;
                     return;
                 }
             }
@@ -1105,16 +1105,16 @@ namespace pelletro
             {
                 #region Directory's related
 
-                if (request.vlhjo.mklws.Flatten)
+                if (request.Source.Options.Flatten)
                 {
-                    request.tqude = request.vlhjo.cszcu;
+                    request.TargetPath = request.Source.TargetPath;
 
-                    plzlj.njygs(plzlj.Item, vzngd(request.yntht, request.tqude), golgg(request.yntht, request.tqude));
+                    transferReport.njygs(transferReport.Item, vzngd(request.SourcePath, request.TargetPath), golgg(request.SourcePath, request.TargetPath));
                 }
 
                 if (zivkj && request.Item.IsLink)
                 {
-                    plzlj.nmwly += 1;
+                    transferReport.nmwly += 1;
                     return;
                 }
 
@@ -1125,9 +1125,9 @@ namespace pelletro
 
                 try
                 {
-                    ydvvg("Initializing directory '{0}' for traversing", request.yntht);
+                    Log("Initializing directory '{0}' for traversing", request.SourcePath);
 
-                    jmkqw(zwsaj.pmtjk);
+                    RaiseStatus(TransferStatus.DirectoryListing);
 
                     if (zvnip)
                     {
@@ -1143,7 +1143,7 @@ namespace pelletro
                 catch (wkpmu ex)
                 {
                     pdfhk g;
-                    makhk(ex.InnerException, ex.Message, TransferProblemType.CannotReadFromDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.aejfu, out g);
+                    makhk(ex.InnerException, ex.Message, TransferProblemType.CannotReadFromDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.SkipOrRetry, out g);
 
                     if (sC != oykzo.Count)
                     {
@@ -1152,22 +1152,22 @@ namespace pelletro
                         #endregion // Remove nested files
                     }
 
-                    if (g == pdfhk.qhobl)
+                    if (g == pdfhk.Retry)
                     {
-                        // Clearing cyvsj leaves the entry on top of the stack as not yet visited,
+                        // Clearing Prepared leaves the entry on top of the stack as not yet visited,
                         // so the next loop pass prepares it again. This is how a retry works here.
-                        request.cyvsj = false;
+                        request.Prepared = false;
                     }
                     else
                     {
-                        jmkqw(zwsaj.oxoeh);
+                        RaiseStatus(TransferStatus.DirectoryListingSkipped);
                     }
                 }
                 finally
                 {
                     if (!success)
                     {
-                        jmkqw(zwsaj.katoc);
+                        RaiseStatus(TransferStatus.DirectoryListingFailed);
                     }
                 }
 
@@ -1179,19 +1179,19 @@ namespace pelletro
 
                 // A file found at the request root means the request path named a file. This is
                 // allowed only when gzsug is set.
-                if (request.yntht.Length <= request.vlhjo.wecdn.Length)
+                if (request.SourcePath.Length <= request.Source.SourcePath.Length)
                 {
                     #region Translation exception
-                    if (!request.vlhjo.gzsug)
+                    if (!request.Source.gzsug)
                     {
-                        throw lcnpi(string.Format("'{0}' refers to a file path expected to be a directory path (translation failed).", request.yntht));
+                        throw lcnpi(string.Format("'{0}' refers to a file path expected to be a directory path (translation failed).", request.SourcePath));
                     }
                     #endregion // Translation exception
                 }
 
                 uzzjq.Add(request);
-                plzlj.eryxi += request.Item.Length;
-                plzlj.nmwly += 1;
+                transferReport.eryxi += request.Item.Length;
+                transferReport.nmwly += 1;
 
                 #endregion
             }
@@ -1199,10 +1199,10 @@ namespace pelletro
             {
                 #region Not file or directory
 
-                Exception exn = iitfi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.yntht), null, TransferProblemType.NotFileOrDirectory);
+                Exception exn = iitfi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.SourcePath), null, TransferProblemType.NotFileOrDirectory);
 
                 pdfhk fj;
-                ssfoc(exn, TransferProblemType.NotFileOrDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.pshgz, pdfhk.cpymr, out fj);
+                ssfoc(exn, TransferProblemType.NotFileOrDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.ThrowException, pdfhk.Skip, out fj);
 
                 #endregion
             }
@@ -1215,53 +1215,53 @@ namespace pelletro
         /// <summary>
         /// Resolves the link and replaces the item of the request by the link target.
         /// </summary>
-        private void ResolveLink(bczcn request, pdfhk handling, out pdfhk userRepose)
+        private void ResolveLink(TraversalEntry request, pdfhk handling, out pdfhk userRepose)
         {
-            ydvvg("Resolving link '{0}'", request.yntht);
+            Log("Resolving link '{0}'", request.SourcePath);
 
             pdfhk actualStrategy = GetLinkStrategy(linkMode);
 
             // When vtqnb is set and kwpyj is not, following links is removed from the allowed
-            // actions. A FollowLinks mode is then turned into pshgz, so the link problem is raised
+            // actions. A FollowLinks mode is then turned into ThrowException, so the link problem is raised
             // instead of followed.
             if (vtqnb && !kwpyj)
             {
-                handling &= ~pdfhk.qauyk;
+                handling &= ~pdfhk.FollowLink;
 
-                if (actualStrategy == pdfhk.qauyk)
+                if (actualStrategy == pdfhk.FollowLink)
                 {
-                    actualStrategy = pdfhk.pshgz;
+                    actualStrategy = pdfhk.ThrowException;
                 }
             }
 
-            Exception linkException = iitfi(string.Format("'{0}' refers to link target.", request.yntht), null, TransferProblemType.LinkDetected);
+            Exception linkException = iitfi(string.Format("'{0}' refers to link target.", request.SourcePath), null, TransferProblemType.LinkDetected);
             ssfoc(linkException, TransferProblemType.LinkDetected, kyqzm(request.Item, null), poyoe(request.Item, null), actualStrategy, handling, out userRepose);
 
-            // Any response other than qauyk (follow) leaves the request unresolved. The caller
+            // Any response other than FollowLink (follow) leaves the request unresolved. The caller
             // reads userRepose to decide whether to skip or retry.
-            if (userRepose != pdfhk.qauyk)
+            if (userRepose != pdfhk.FollowLink)
             {
                 return;
             }
 
-            request.cbgrg(pdrxu);
+            request.RecordFollowedLink(pdrxu);
 
             #region Infinite loop detection
 
-            // This runs after cbgrg, which records this link on the request. The check therefore
+            // This runs after RecordFollowedLink, which records this link on the request. The check therefore
             // sees the current link as well.
-            if (request.enabq(pdrxu))
+            if (request.IsFollowedAbove(pdrxu))
             {
                 ReportInfiniteLoop(request, handling, out userRepose);
 
-                if (userRepose != pdfhk.qauyk)
+                if (userRepose != pdfhk.FollowLink)
                 {
                     return;
                 }
             }
             #endregion // Infinite loop detection
 
-            sxklh localItem = request.Item;
+            TransferItem localItem = request.Item;
 
             #region Load target
 
@@ -1269,7 +1269,7 @@ namespace pelletro
             {
                 try
                 {
-                    localItem = zgvmn(request.yntht, true, localItem);
+                    localItem = zgvmn(request.SourcePath, true, localItem);
                 }
                 catch (wkpmu ex)
                 {
@@ -1278,12 +1278,12 @@ namespace pelletro
                     // reported and the link is left unresolved.
                     if (zivkj)
                     {
-                        localItem = new sxklh((FileSystemItem)FileDescriptor.CreateFile(localItem.Path, localItem.Name, 0L), localItem.Name, localItem.Path);
+                        localItem = new TransferItem((FileSystemItem)FileDescriptor.CreateFile(localItem.Path, localItem.Name, 0L), localItem.Name, localItem.Path);
                     }
                     else
                     {
-                        string msg = string.Format("Cannot determine type of item '{0}' ({1}).", request.yntht, ex.Message);
-                        makhk(ex.InnerException, msg, TransferProblemType.CannotResolveLink, kyqzm(request.Item, null), poyoe(request.Item, null), handling & pdfhk.aejfu, out userRepose);
+                        string msg = string.Format("Cannot determine type of item '{0}' ({1}).", request.SourcePath, ex.Message);
+                        makhk(ex.InnerException, msg, TransferProblemType.CannotResolveLink, kyqzm(request.Item, null), poyoe(request.Item, null), handling & pdfhk.SkipOrRetry, out userRepose);
                         return;
                     }
                 }
@@ -1292,36 +1292,36 @@ namespace pelletro
 
             // Keeps the original link item on the resolved target, so the request still carries
             // both items.
-            localItem.ealay = request.Item.Item;
-            request.btcvc(localItem);
-            plzlj.njygs(localItem.Item, plzlj.dnfha, plzlj.xpiwr);
+            localItem.LinkItem = request.Item.Item;
+            request.ReplaceItem(localItem);
+            transferReport.njygs(localItem.Item, transferReport.dnfha, transferReport.xpiwr);
 
             if (localItem.IsDirectory)
             {
-                ydvvg("Link '{0}' resolved to directory", request.yntht);
+                Log("Link '{0}' resolved to directory", request.SourcePath);
                 return;
             }
 
             if (localItem.IsFile)
             {
-                ydvvg("Link '{0}' resolved to file", request.yntht);
+                Log("Link '{0}' resolved to file", request.SourcePath);
 
                 // A link that resolves to a file still has to match the file set. Otherwise it is
                 // skipped.
-                if (!request.bbpgx(pdrxu, FileSetMatchMode.MatchFile))
+                if (!request.Matches(pdrxu, FileSetMatchMode.MatchFile))
                 {
-                    userRepose = pdfhk.cpymr;
+                    userRepose = pdfhk.Skip;
                 }
                 return;
             }
 
             if (whttg && !zvnip)
             {
-                ydvvg("Link '{0}' resolved to a special item", request.yntht);
+                Log("Link '{0}' resolved to a special item", request.SourcePath);
 
-                if (!request.bbpgx(pdrxu, FileSetMatchMode.MatchFile))
+                if (!request.Matches(pdrxu, FileSetMatchMode.MatchFile))
                 {
-                    userRepose = pdfhk.cpymr;
+                    userRepose = pdfhk.Skip;
                 }
                 return;
             }
@@ -1330,16 +1330,16 @@ namespace pelletro
 
             if (localItem.IsLink)
             {
-                ydvvg("Link '{0}' resolved to link", request.yntht);
+                Log("Link '{0}' resolved to link", request.SourcePath);
             }
             else
             {
-                ydvvg("Link '{0}' resolved to special file", request.yntht);
+                Log("Link '{0}' resolved to special file", request.SourcePath);
             }
 
-            Exception exc = iitfi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.yntht), null, TransferProblemType.NotFileOrDirectory);
+            Exception exc = iitfi(string.Format("'{0}' refers to an item that is neither file nor directory.", request.SourcePath), null, TransferProblemType.NotFileOrDirectory);
 
-            ssfoc(exc, TransferProblemType.NotFileOrDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.pshgz, handling & pdfhk.aejfu, out userRepose);
+            ssfoc(exc, TransferProblemType.NotFileOrDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.ThrowException, handling & pdfhk.SkipOrRetry, out userRepose);
 
             #endregion // Target is not File or Directory
         }
@@ -1380,19 +1380,19 @@ namespace pelletro
 
         private void ProcessItems()
         {
-            ydvvg("Processing 'Deleting' action, {0}", zivkj ? "by delete request" : "in recursive mode");
+            Log("Processing 'Deleting' action, {0}", zivkj ? "by delete request" : "in recursive mode");
 
-            mrnzp transfer_report = plzlj.qcyyy();
+            TransferOperationInfo transfer_report = transferReport.qcyyy();
 
             try
             {
-                System.Collections.Generic.List<bczcn> directories = new System.Collections.Generic.List<bczcn>();
+                System.Collections.Generic.List<TraversalEntry> directories = new System.Collections.Generic.List<TraversalEntry>();
 
                 for (currentIndex = uzzjq.Count - 1; currentIndex >= 0; currentIndex--)
                 {
                     eobcj();
 
-                    bczcn item = uzzjq[currentIndex];
+                    TraversalEntry item = uzzjq[currentIndex];
 
                     #region Remove inner directories
 
@@ -1402,7 +1402,7 @@ namespace pelletro
                     // popped from the end until an enclosing directory is found.
                     for (int index = directories.Count - 1; index >= 0; index--)
                     {
-                        if (IsInDirectory(item.yntht, directories[index].yntht))
+                        if (IsInDirectory(item.SourcePath, directories[index].SourcePath))
                         {
                             break;
                         }
@@ -1423,7 +1423,7 @@ namespace pelletro
 
                         // With Flatten, no target directories are created. With zivkj set, nothing
                         // is transferred and the entry is only queued for deletion.
-                        if (!zivkj && !item.vlhjo.mklws.Flatten)
+                        if (!zivkj && !item.Source.Options.Flatten)
                         {
                             delete = CreateDirectory(item);
                         }
@@ -1490,25 +1490,25 @@ namespace pelletro
             }
             finally
             {
-                plzlj.njygs(transfer_report.Item, transfer_report.dnfha, transfer_report.xpiwr);
+                transferReport.njygs(transfer_report.Item, transfer_report.dnfha, transfer_report.xpiwr);
             }
         }
 
-        private void StartDirectory(bczcn request)
+        private void StartDirectory(TraversalEntry request)
         {
-            string path = request.yntht;
-            string translatedPath = request.tqude;
+            string path = request.SourcePath;
+            string translatedPath = request.TargetPath;
             string localPath = golgg(path, translatedPath);
             string remotePath = vzngd(path, translatedPath);
-            plzlj.njygs(request.Item.Item, remotePath, localPath);
+            transferReport.njygs(request.Item.Item, remotePath, localPath);
 
-            jmkqw(zwsaj.ksnkn);
+            RaiseStatus(TransferStatus.DirectoryProcessing);
         }
 
-        private bool CreateDirectory(bczcn request)
+        private bool CreateDirectory(TraversalEntry request)
         {
             bool report = true;
-            zwsaj status = zwsaj.euynk;
+            TransferStatus status = TransferStatus.DirectoryFailed;
 
             try
             {
@@ -1516,7 +1516,7 @@ namespace pelletro
 
                 // When CheckTargetName reports a skip, the whole subtree is skipped so that none
                 // of its files are transferred into a directory that was never created.
-                if (status == zwsaj.mynqf)
+                if (status == TransferStatus.DirectorySkipped)
                 {
                     SkipDirectoryContent();
                     return false;
@@ -1528,29 +1528,29 @@ namespace pelletro
 
                     try
                     {
-                        sxklh item;
+                        TransferItem item;
 
                         try
                         {
-                            item = GetItem(plzlj.xxsmh, false, true);
+                            item = GetItem(transferReport.xxsmh, false, true);
                         }
                         catch (wkpmu ex)
                         {
-                            throw new wkpmu(string.Format("Cannot check if file '{0}' exists", plzlj.xxsmh), ex.InnerException);
+                            throw new wkpmu(string.Format("Cannot check if file '{0}' exists", transferReport.xxsmh), ex.InnerException);
                         }
 
                         if (item == null)
                         {
                             if (zvnip)
                             {
-                                erbpf(plzlj.dnfha);
+                                erbpf(transferReport.dnfha);
                             }
                             else
                             {
-                                CreateLocalDirectory(plzlj.xpiwr);
+                                CreateLocalDirectory(transferReport.xpiwr);
                             }
 
-                            status = zwsaj.iqutr;
+                            status = TransferStatus.DirectoryCreated;
                             return true;
                         }
 
@@ -1564,40 +1564,40 @@ namespace pelletro
 
                         // Something other than a directory occupies the name. This is raised as a
                         // problem so the handler can retry, rename or skip.
-                        Exception exc = iitfi(string.Format("Directory '{0}' already exists", plzlj.xxsmh), null, TransferProblemType.FileExists);
-                        string msg = string.Format("Cannot create directory '{0}'.", plzlj.xxsmh);
+                        Exception exc = iitfi(string.Format("Directory '{0}' already exists", transferReport.xxsmh), null, TransferProblemType.FileExists);
+                        string msg = string.Format("Cannot create directory '{0}'.", transferReport.xxsmh);
                         throw new wkpmu(msg, exc);
                     }
                     catch (wkpmu ex)
                     {
                         pdfhk response;
-                        vquih problem = makhk(ex.InnerException, ex.Message, TransferProblemType.CannotCreateDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.ixpbb, out response);
+                        TransferOperationProblemArgs problem = makhk(ex.InnerException, ex.Message, TransferProblemType.CannotCreateDirectory, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.SkipRetryOrRename, out response);
 
-                        if (response == pdfhk.qhobl)
+                        if (response == pdfhk.Retry)
                         {
                             continue;
                         }
 
-                        if (response == pdfhk.gmxkt)
+                        if (response == pdfhk.Rename)
                         {
                             // Rename swaps the last path segment of xxsmh for the alias returned
                             // by the handler and loops again to check the new path. Which of the
                             // two report paths is updated depends on which side is the target.
-                            string newItemPath = ReplaceFileName(plzlj.xxsmh, cvrhf, problem.zkfnf);
+                            string newItemPath = ReplaceFileName(transferReport.xxsmh, cvrhf, problem.StringValue);
 
                             if (zvnip)
                             {
-                                plzlj.dnfha = newItemPath;
+                                transferReport.dnfha = newItemPath;
                             }
                             else
                             {
-                                plzlj.xpiwr = newItemPath;
+                                transferReport.xpiwr = newItemPath;
                             }
 
                             continue;
                         }
 
-                        status = zwsaj.mynqf;
+                        status = TransferStatus.DirectorySkipped;
                         SkipDirectoryContent();
                         return false;
                     }
@@ -1607,37 +1607,37 @@ namespace pelletro
             {
                 if (report)
                 {
-                    jmkqw(status);
+                    RaiseStatus(status);
                 }
             }
         }
 
-        private bool TransferFile(bczcn request)
+        private bool TransferFile(TraversalEntry request)
         {
             bool restart = false;
             bool resume = false;
             bool overwrite = false;
 
-            plzlj.njygs(request.Item.Item, vzngd(request.yntht, request.tqude), golgg(request.yntht, request.tqude));
+            transferReport.njygs(request.Item.Item, vzngd(request.SourcePath, request.TargetPath), golgg(request.SourcePath, request.TargetPath));
 
-            ydvvg("Checking item '{0}'", request.yntht);
+            Log("Checking item '{0}'", request.SourcePath);
 
-            jmkqw(zwsaj.izsof);
+            RaiseStatus(TransferStatus.FileProcessing);
 
-            zwsaj status = zwsaj.srsup;
+            TransferStatus status = TransferStatus.FileFailed;
 
             try
             {
                 CheckTargetName(true, request, ref status);
 
-                if (status == zwsaj.vztai)
+                if (status == TransferStatus.FileSkipped)
                 {
                     return false;
                 }
 
                 #region Get source item
 
-                sxklh sourceItem;
+                TransferItem sourceItem;
                 while (true)
                 {
                     eobcj();
@@ -1650,7 +1650,7 @@ namespace pelletro
 
                     try
                     {
-                        sourceItem = GetItem(request.yntht, true, true, request.Item);
+                        sourceItem = GetItem(request.SourcePath, true, true, request.Item);
 
                         if (sourceItem == null)
                         {
@@ -1666,11 +1666,11 @@ namespace pelletro
                         // the difference so that the expected total stays right.
                         if (sourceItem.Length != request.Item.Length)
                         {
-                            plzlj.eryxi += sourceItem.Length - request.Item.Length;
+                            transferReport.eryxi += sourceItem.Length - request.Item.Length;
                         }
 
-                        request.btcvc(sourceItem);
-                        plzlj.njygs(sourceItem.Item, plzlj.dnfha, plzlj.xpiwr);
+                        request.ReplaceItem(sourceItem);
+                        transferReport.njygs(sourceItem.Item, transferReport.dnfha, transferReport.xpiwr);
 
                         break;
                     }
@@ -1679,22 +1679,22 @@ namespace pelletro
                         string msg;
                         if (ex.InnerException == null)
                         {
-                            msg = string.Format("Cannot determine the target of the file '{0}'.", request.yntht);
+                            msg = string.Format("Cannot determine the target of the file '{0}'.", request.SourcePath);
                         }
                         else
                         {
-                            msg = string.Format("Cannot read the file '{0}'.", request.yntht);
+                            msg = string.Format("Cannot read the file '{0}'.", request.SourcePath);
                         }
 
                         pdfhk response;
-                        makhk(ex.InnerException, msg, TransferProblemType.CannotFindFile, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.aejfu, out response);
+                        makhk(ex.InnerException, msg, TransferProblemType.CannotFindFile, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.SkipOrRetry, out response);
 
-                        if (response == pdfhk.qhobl)
+                        if (response == pdfhk.Retry)
                         {
                             continue;
                         }
 
-                        status = zwsaj.vztai;
+                        status = TransferStatus.FileSkipped;
                         return false;
                     }
                 }
@@ -1703,30 +1703,30 @@ namespace pelletro
 
                 #region Check target item
 
-                sxklh targetItem;
-                sxklh problemSource;
-                sxklh problemTarget;
+                TransferItem targetItem;
+                TransferItem problemSource;
+                TransferItem problemTarget;
                 while (true)
                 {
                     eobcj();
 
-                    ydvvg("Checking destination file '{0}'", plzlj.xxsmh);
+                    Log("Checking destination file '{0}'", transferReport.xxsmh);
 
                     try
                     {
-                        targetItem = GetItem(plzlj.xxsmh, false, true);
+                        targetItem = GetItem(transferReport.xxsmh, false, true);
                     }
                     catch (wkpmu ex)
                     {
                         pdfhk response;
-                        makhk(ex.InnerException, string.Format("Cannot check if file '{0}' exists", plzlj.xxsmh), TransferProblemType.CannotTransferFile, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.aejfu, out response);
+                        makhk(ex.InnerException, string.Format("Cannot check if file '{0}' exists", transferReport.xxsmh), TransferProblemType.CannotTransferFile, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.SkipOrRetry, out response);
 
-                        if (response == pdfhk.qhobl)
+                        if (response == pdfhk.Retry)
                         {
                             continue;
                         }
 
-                        status = zwsaj.vztai;
+                        status = TransferStatus.FileSkipped;
                         return false;
                     }
 
@@ -1738,7 +1738,7 @@ namespace pelletro
                         break;
                     }
 
-                    Exception existsException = iitfi(string.Format("Target item '{0}'{1} already exists.", plzlj.xxsmh, targetItem.IsDirectory ? " (directory)" : " (file)"), null, TransferProblemType.FileExists);
+                    Exception existsException = iitfi(string.Format("Target item '{0}'{1} already exists.", transferReport.xxsmh, targetItem.IsDirectory ? " (directory)" : " (file)"), null, TransferProblemType.FileExists);
 
                     bool targetIsFile = targetItem.IsFile;
                     // Resume is offered only when the target is a file shorter than the source.
@@ -1746,31 +1746,31 @@ namespace pelletro
                     // from offset 400. A target of equal or greater length never allows it.
                     bool canResume = targetIsFile && sourceItem.Length > targetItem.Length;
 
-                    pdfhk possibleStrategy = pdfhk.ixpbb;
+                    pdfhk possibleStrategy = pdfhk.SkipRetryOrRename;
 
                     if (canResume)
                     {
-                        possibleStrategy |= pdfhk.renbc;
+                        possibleStrategy |= pdfhk.Resume;
                     }
 
                     if (targetItem.IsFile)
                     {
-                        possibleStrategy |= pdfhk.ndcsx | pdfhk.cokby | pdfhk.cdaji | pdfhk.ofimg | pdfhk.ummab;
+                        possibleStrategy |= pdfhk.Restart | pdfhk.Overwrite | pdfhk.OverwriteOlder | pdfhk.OverwriteDifferentSize | pdfhk.OverwriteDifferentChecksum;
                     }
 
                     pdfhk actualStrategy = GetExistingFileStrategy(existingFilesAction, targetIsFile, canResume);
 
                     // The strategy taken from existingFilesAction can be one this situation does
                     // not allow, such as an overwrite when the target is a directory. In that case
-                    // the default becomes pshgz, and ssfoc rethrows it unless the handler picks
+                    // the default becomes ThrowException, and ssfoc rethrows it unless the handler picks
                     // another action.
                     if ((possibleStrategy & actualStrategy) == 0)
                     {
-                        actualStrategy = pdfhk.pshgz;
+                        actualStrategy = pdfhk.ThrowException;
                     }
 
                     pdfhk userResponse;
-                    vquih problem = ssfoc(existsException, TransferProblemType.FileExists, problemSource, problemTarget, actualStrategy, possibleStrategy, out userResponse);
+                    TransferOperationProblemArgs problem = ssfoc(existsException, TransferProblemType.FileExists, problemSource, problemTarget, actualStrategy, possibleStrategy, out userResponse);
 
                     bool decided = false;
                     bool retry = false;
@@ -1778,27 +1778,27 @@ namespace pelletro
                     {
                         switch (userResponse)
                         {
-                            case pdfhk.cpymr:
-                                status = zwsaj.vztai;
+                            case pdfhk.Skip:
+                                status = TransferStatus.FileSkipped;
                                 return false;
 
-                            case pdfhk.ndcsx:
+                            case pdfhk.Restart:
                                 restart = true;
                                 decided = true;
                                 break;
 
-                            case pdfhk.cokby:
+                            case pdfhk.Overwrite:
                                 overwrite = true;
                                 decided = true;
                                 break;
 
-                            case pdfhk.cdaji:
+                            case pdfhk.OverwriteOlder:
                                 {
                                     int? compareResult = SpecialFolders.ComparePathTimestamps(sourceItem.LastWriteTime, targetItem.LastWriteTime, rzyvk);
 
                                     if (compareResult <= 0)
                                     {
-                                        status = zwsaj.vztai;
+                                        status = TransferStatus.FileSkipped;
                                         return false;
                                     }
 
@@ -1807,10 +1807,10 @@ namespace pelletro
                                     break;
                                 }
 
-                            case pdfhk.ofimg:
+                            case pdfhk.OverwriteDifferentSize:
                                 if (sourceItem.Length == targetItem.Length)
                                 {
-                                    status = zwsaj.vztai;
+                                    status = TransferStatus.FileSkipped;
                                     return false;
                                 }
 
@@ -1821,12 +1821,12 @@ namespace pelletro
                                 // an overwrite rather than a skip.
                                 break;
 
-                            case pdfhk.ummab:
+                            case pdfhk.OverwriteDifferentChecksum:
                                 try
                                 {
                                     if (sourceItem.Length == targetItem.Length && wrsmy(problemTarget, problemSource))
                                     {
-                                        status = zwsaj.vztai;
+                                        status = TransferStatus.FileSkipped;
                                         return false;
                                     }
 
@@ -1850,28 +1850,28 @@ namespace pelletro
                                 }
                                 break;
 
-                            case pdfhk.gmxkt:
+                            case pdfhk.Rename:
                                 {
-                                    string newItemPath = ReplaceFileName(plzlj.xxsmh, cvrhf, problem.zkfnf);
+                                    string newItemPath = ReplaceFileName(transferReport.xxsmh, cvrhf, problem.StringValue);
 
                                     if (zvnip)
                                     {
-                                        plzlj.dnfha = newItemPath;
+                                        transferReport.dnfha = newItemPath;
                                     }
                                     else
                                     {
-                                        plzlj.xpiwr = newItemPath;
+                                        transferReport.xpiwr = newItemPath;
                                     }
 
                                     retry = true;
                                     break;
                                 }
 
-                            case pdfhk.qhobl:
+                            case pdfhk.Retry:
                                 retry = true;
                                 break;
 
-                            case pdfhk.renbc:
+                            case pdfhk.Resume:
                                 resume = true;
                                 decided = true;
                                 break;
@@ -1889,31 +1889,31 @@ namespace pelletro
 
                 #endregion // Check target item
 
-                status = TransferFileData(request.yntht, plzlj.xxsmh, sourceItem, targetItem, problemSource, problemTarget, restart, resume, overwrite);
+                status = TransferFileData(request.SourcePath, transferReport.xxsmh, sourceItem, targetItem, problemSource, problemTarget, restart, resume, overwrite);
             }
             finally
             {
                 // The finally block always counts the file as processed, including skips and
-                // failures. vfgxq counts only successful transfers.
-                plzlj.qrear += request.Item.Length;
-                plzlj.xaoad += 1;
+                // failures. CompletedFiles counts only successful transfers.
+                transferReport.ProcessedBytes += request.Item.Length;
+                transferReport.ProcessedFiles += 1;
 
-                if (status == zwsaj.ristc)
+                if (status == TransferStatus.FileTransferred)
                 {
-                    plzlj.vfgxq += 1;
+                    transferReport.CompletedFiles += 1;
                 }
 
-                jmkqw(status);
+                RaiseStatus(status);
             }
 
-            return (status == zwsaj.ristc);
+            return (status == TransferStatus.FileTransferred);
         }
 
-        private zwsaj TransferFileData(string sourcePath, string targetPath, sxklh sourceItem, sxklh targetItem, sxklh problemSource, sxklh problemTarget, bool restart, bool resume, bool overwrite)
+        private TransferStatus TransferFileData(string sourcePath, string targetPath, TransferItem sourceItem, TransferItem targetItem, TransferItem problemSource, TransferItem problemTarget, bool restart, bool resume, bool overwrite)
         {
-            ydvvg("Transferring '{0}' to '{1}'", sourcePath, targetPath);
+            Log("Transferring '{0}' to '{1}'", sourcePath, targetPath);
 
-            jmkqw(zwsaj.fkodg);
+            RaiseStatus(TransferStatus.FileDataTransferring);
 
             while (true)
             {
@@ -1980,19 +1980,19 @@ namespace pelletro
 
                     #endregion // ModifyTime
 
-                    return zwsaj.ristc;
+                    return TransferStatus.FileTransferred;
                 }
                 catch (wkpmu ex)
                 {
                     pdfhk response;
-                    makhk(ex.InnerException, ex.Message, TransferProblemType.CannotTransferFile, problemSource, problemTarget, pdfhk.aejfu, out response);
+                    makhk(ex.InnerException, ex.Message, TransferProblemType.CannotTransferFile, problemSource, problemTarget, pdfhk.SkipOrRetry, out response);
 
-                    if (response == pdfhk.qhobl)
+                    if (response == pdfhk.Retry)
                     {
                         continue;
                     }
 
-                    return zwsaj.vztai;
+                    return TransferStatus.FileSkipped;
                 }
             }
         }
@@ -2001,12 +2001,12 @@ namespace pelletro
 
         #region API calls
 
-        private sxklh GetItem(string path, bool isSource, bool detailed)
+        private TransferItem GetItem(string path, bool isSource, bool detailed)
         {
             return GetItem(path, isSource, detailed, null);
         }
 
-        private sxklh GetItem(string path, bool isSource, bool detailed, sxklh itemForAttributes)
+        private TransferItem GetItem(string path, bool isSource, bool detailed, TransferItem itemForAttributes)
         {
             if (esmhn(isSource))
             {
@@ -2020,12 +2020,12 @@ namespace pelletro
             // is returned without asking the server.
             if (trimmedPath.Length == 0)
             {
-                return sxklh.ybasu(path);
+                return TransferItem.CreateRoot(path);
             }
 
             if (trimmedPath.Equals("/", StringComparison.Ordinal))
             {
-                return sxklh.ybasu(path);
+                return TransferItem.CreateRoot(path);
             }
             #endregion // Return fake item of the root directory
 
@@ -2039,26 +2039,26 @@ namespace pelletro
             return absvr(path, itemForAttributes);
         }
 
-        private void DeleteItem(bczcn request)
+        private void DeleteItem(TraversalEntry request)
         {
             bool deleteItem = true;
 
             #region Set path
 
-            string path = request.yntht;
+            string path = request.SourcePath;
             string localPath = golgg(path, null);
             string remotePath = vzngd(path, null);
-            plzlj.njygs(request.Item.Item, remotePath, localPath);
+            transferReport.njygs(request.Item.Item, remotePath, localPath);
             #endregion // Set path
 
-            ydvvg("Deleting item '{0}'", path);
+            Log("Deleting item '{0}'", path);
 
             if (zivkj && request.Item.IsFile)
             {
-                jmkqw(zwsaj.izsof);
+                RaiseStatus(TransferStatus.FileProcessing);
             }
 
-            zwsaj status = request.Item.IsFile ? zwsaj.srsup : zwsaj.euynk;
+            TransferStatus status = request.Item.IsFile ? TransferStatus.FileFailed : TransferStatus.DirectoryFailed;
 
             try
             {
@@ -2077,7 +2077,7 @@ namespace pelletro
 
                         try
                         {
-                            sxklh localItem = GetItem(path, true, true, request.Item);
+                            TransferItem localItem = GetItem(path, true, true, request.Item);
 
                             if (localItem == null)
                             {
@@ -2090,24 +2090,24 @@ namespace pelletro
                             {
                                 if (localItem.IsFile && localItem.Length != request.Item.Length)
                                 {
-                                    plzlj.eryxi += localItem.Length - request.Item.Length;
+                                    transferReport.eryxi += localItem.Length - request.Item.Length;
                                 }
                             }
                             else
                             {
                                 if (localItem.IsFile)
                                 {
-                                    plzlj.eryxi += localItem.Length;
+                                    transferReport.eryxi += localItem.Length;
                                 }
                                 else
                                 {
-                                    plzlj.eryxi -= request.Item.Length;
+                                    transferReport.eryxi -= request.Item.Length;
                                 }
                             }
 
-                            request.btcvc(localItem);
+                            request.ReplaceItem(localItem);
 
-                            plzlj.njygs(localItem.Item, remotePath, null);
+                            transferReport.njygs(localItem.Item, remotePath, null);
                             break;
                         }
                         catch (wkpmu ex)
@@ -2123,9 +2123,9 @@ namespace pelletro
                             }
 
                             pdfhk b;
-                            makhk(ex.InnerException, msg, request.Item.IsFile ? TransferProblemType.CannotFindFile : TransferProblemType.CannotFindDirectory, request.Item, null, pdfhk.aejfu, out b);
+                            makhk(ex.InnerException, msg, request.Item.IsFile ? TransferProblemType.CannotFindFile : TransferProblemType.CannotFindDirectory, request.Item, null, pdfhk.SkipOrRetry, out b);
 
-                            if (b == pdfhk.qhobl)
+                            if (b == pdfhk.Retry)
                             {
                                 continue;
                             }
@@ -2161,35 +2161,35 @@ namespace pelletro
                 {
                     if (request.Item.IsFile || request.Item.IsLink)
                     {
-                        plzlj.xaoad += 1;
+                        transferReport.ProcessedFiles += 1;
 
                         if (request.Item.IsFile)
                         {
-                            plzlj.qrear += request.Item.Length;
+                            transferReport.ProcessedBytes += request.Item.Length;
                         }
 
-                        if (status == zwsaj.uxyvt)
+                        if (status == TransferStatus.FileDeleted)
                         {
-                            plzlj.vfgxq += 1;
+                            transferReport.CompletedFiles += 1;
                         }
 
-                        // A link removed as a non-file (mugqf status) still counts as a successful
+                        // A link removed as a non-file (DirectoryDeleted status) still counts as a successful
                         // delete.
-                        if (status == zwsaj.mugqf && request.Item.IsLink)
+                        if (status == TransferStatus.DirectoryDeleted && request.Item.IsLink)
                         {
-                            plzlj.vfgxq += 1;
+                            transferReport.CompletedFiles += 1;
                         }
                     }
                 }
 
                 if (deleteItem)
                 {
-                    jmkqw(status);
+                    RaiseStatus(status);
                 }
             }
         }
 
-        private zwsaj DeleteItemCore(string path, sxklh item)
+        private TransferStatus DeleteItemCore(string path, TransferItem item)
         {
             while (true)
             {
@@ -2206,19 +2206,19 @@ namespace pelletro
                         ioatb(item, path);
                     }
 
-                    return item.IsFile ? zwsaj.uxyvt : zwsaj.mugqf;
+                    return item.IsFile ? TransferStatus.FileDeleted : TransferStatus.DirectoryDeleted;
                 }
                 catch (wkpmu ex)
                 {
                     pdfhk response;
-                    makhk(ex.InnerException, ex.Message, item.IsFile ? TransferProblemType.CannotDeleteFile : TransferProblemType.CannotDeleteDirectory, item, null, pdfhk.aejfu, out response);
+                    makhk(ex.InnerException, ex.Message, item.IsFile ? TransferProblemType.CannotDeleteFile : TransferProblemType.CannotDeleteDirectory, item, null, pdfhk.SkipOrRetry, out response);
 
-                    if (response == pdfhk.qhobl)
+                    if (response == pdfhk.Retry)
                     {
                         continue;
                     }
 
-                    return item.IsFile ? zwsaj.vztai : zwsaj.mynqf;
+                    return item.IsFile ? TransferStatus.FileSkipped : TransferStatus.DirectorySkipped;
                 }
             }
         }
@@ -2227,10 +2227,10 @@ namespace pelletro
 
         #region Link handling
 
-        private void ReportInfiniteLoop(bczcn request, pdfhk handling, out pdfhk userRepose)
+        private void ReportInfiniteLoop(TraversalEntry request, pdfhk handling, out pdfhk userRepose)
         {
-            Exception exc = iitfi(string.Format("Infinite loop detected on '{0}'.", request.yntht), null, TransferProblemType.InfiniteLoopDetected);
-            ssfoc(exc, TransferProblemType.InfiniteLoopDetected, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.pshgz, handling, out userRepose);
+            Exception exc = iitfi(string.Format("Infinite loop detected on '{0}'.", request.SourcePath), null, TransferProblemType.InfiniteLoopDetected);
+            ssfoc(exc, TransferProblemType.InfiniteLoopDetected, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.ThrowException, handling, out userRepose);
         }
 
         #endregion // Link handling
@@ -2238,7 +2238,7 @@ namespace pelletro
         #region Exceptions and events
 
         #region Warnings
-        private void CheckTargetName(bool isFile, bczcn request, ref zwsaj status)
+        private void CheckTargetName(bool isFile, TraversalEntry request, ref TransferStatus status)
         {
             string name = request.Item.Name;
 
@@ -2252,37 +2252,37 @@ namespace pelletro
             Exception exc = isFile ? iitfi(string.Format("Filename '{0}' contains too long subnames or consists of control characters or forbidden characters only.", name), null, problemType) : iitfi(string.Format("Directory name '{0}' contains too long subnames or consists of control characters or forbidden characters only. (Also found as Filename)", name), null, problemType);
 
             pdfhk response;
-            vquih problem = ssfoc(exc, problemType, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.pshgz, pdfhk.imcgl, out response);
+            TransferOperationProblemArgs problem = ssfoc(exc, problemType, kyqzm(request.Item, null), poyoe(request.Item, null), pdfhk.ThrowException, pdfhk.SkipOrRename, out response);
 
-            if (response == pdfhk.cpymr)
+            if (response == pdfhk.Skip)
             {
-                status = isFile ? zwsaj.vztai : zwsaj.mynqf;
+                status = isFile ? TransferStatus.FileSkipped : TransferStatus.DirectorySkipped;
                 return;
             }
 
-            if (response != pdfhk.gmxkt)
+            if (response != pdfhk.Rename)
             {
                 return;
             }
 
             // The last name.Length characters of xxsmh are replaced by the alias. This relies on
             // the target path ending with the item's own name.
-            string newPath = plzlj.xxsmh.Remove(plzlj.xxsmh.Length - name.Length, name.Length)
-                             + problem.zkfnf;
+            string newPath = transferReport.xxsmh.Remove(transferReport.xxsmh.Length - name.Length, name.Length)
+                             + problem.StringValue;
 
             if (zvnip)
             {
-                plzlj.dnfha = newPath;
+                transferReport.dnfha = newPath;
             }
             else
             {
-                plzlj.xpiwr = newPath;
+                transferReport.xpiwr = newPath;
             }
         }
         #endregion // Warnings
 
         #region Exception-Rebex conversion
-        protected vquih makhk(Exception exception, string description, TransferProblemType problemType, sxklh sourceItem, sxklh targetItem, pdfhk possibleStrategy, out pdfhk userResponse)
+        protected TransferOperationProblemArgs makhk(Exception exception, string description, TransferProblemType problemType, TransferItem sourceItem, TransferItem targetItem, pdfhk possibleStrategy, out pdfhk userResponse)
         {
             Exception translatedException = iitfi(description, exception, problemType);
 
@@ -2293,13 +2293,13 @@ namespace pelletro
                 throw translatedException;
             }
 
-            return ssfoc(translatedException, problemType, sourceItem, targetItem, pdfhk.pshgz, possibleStrategy, out userResponse);
+            return ssfoc(translatedException, problemType, sourceItem, targetItem, pdfhk.ThrowException, possibleStrategy, out userResponse);
         }
 
         /// <summary>
         /// Handles the exception by raising the transfer problem event and throws it back if the selected action requires so.
         /// </summary>
-        protected vquih ssfoc(Exception exception, TransferProblemType problemType, sxklh sourceItem, sxklh targetItem, pdfhk actualStrategy, pdfhk possibleStrategy, out pdfhk userRepose)
+        protected TransferOperationProblemArgs ssfoc(Exception exception, TransferProblemType problemType, TransferItem sourceItem, TransferItem targetItem, pdfhk actualStrategy, pdfhk possibleStrategy, out pdfhk userRepose)
         {
             // durgd can decide to throw before any event is raised. When it returns an exception,
             // that exception is thrown instead.
@@ -2310,64 +2310,64 @@ namespace pelletro
             }
 
             // Cancel and throw are always allowed, whatever the caller passed.
-            possibleStrategy |= pdfhk.fwssw | pdfhk.pshgz;
+            possibleStrategy |= pdfhk.Cancel | pdfhk.ThrowException;
 
-            sxklh filesystemItem = (zvnip) ? sourceItem : targetItem;
+            TransferItem filesystemItem = (zvnip) ? sourceItem : targetItem;
 
-            vquih transferProblemEventArgs = new vquih(filesystemItem, exception, plzlj.wblmk, problemType, plzlj.xpiwr, (targetItem == null ? null : (LocalItem)targetItem.Item), plzlj.dnfha, (sourceItem == null ? null : sourceItem.Item), actualStrategy, possibleStrategy, (zvnip ? vfhnj : jejjx), new Nullable<ChecksumAlgorithm>(bbvph), plzlj.ppwxe);
+            TransferOperationProblemArgs transferProblemEventArgs = new TransferOperationProblemArgs(filesystemItem, exception, transferReport.wblmk, problemType, transferReport.xpiwr, (targetItem == null ? null : (LocalItem)targetItem.Item), transferReport.dnfha, (sourceItem == null ? null : sourceItem.Item), actualStrategy, possibleStrategy, (zvnip ? vfhnj : jejjx), new Nullable<ChecksumAlgorithm>(bbvph), transferReport.ppwxe);
 
             igcmi(transferProblemEventArgs, sourceItem, targetItem);
 
-            switch (transferProblemEventArgs.ahtko)
+            switch (transferProblemEventArgs.SelectedAction)
             {
-                case pdfhk.cpymr:
-                case pdfhk.ndcsx:
-                case pdfhk.cokby:
-                case pdfhk.cdaji:
-                case pdfhk.ofimg:
-                case pdfhk.qhobl:
-                case pdfhk.qauyk:
-                case pdfhk.renbc:
-                case pdfhk.ummab:
+                case pdfhk.Skip:
+                case pdfhk.Restart:
+                case pdfhk.Overwrite:
+                case pdfhk.OverwriteOlder:
+                case pdfhk.OverwriteDifferentSize:
+                case pdfhk.Retry:
+                case pdfhk.FollowLink:
+                case pdfhk.Resume:
+                case pdfhk.OverwriteDifferentChecksum:
                     {
                         // A handler may not pick an action outside possibleStrategy. If it does,
                         // an InvalidOperationException is thrown with the problem as its inner
                         // exception.
-                        if ((possibleStrategy & transferProblemEventArgs.ahtko) == 0)
+                        if ((possibleStrategy & transferProblemEventArgs.SelectedAction) == 0)
                         {
-                            throw new InvalidOperationException(string.Format("Action '{0}' is not allowed for problem '{1}'.", transferProblemEventArgs.ahtko, problemType), exception);
+                            throw new InvalidOperationException(string.Format("Action '{0}' is not allowed for problem '{1}'.", transferProblemEventArgs.SelectedAction, problemType), exception);
                         }
 
-                        userRepose = transferProblemEventArgs.ahtko;
+                        userRepose = transferProblemEventArgs.SelectedAction;
                         return transferProblemEventArgs;
                     }
-                case pdfhk.gmxkt:
+                case pdfhk.Rename:
                     {
-                        if ((possibleStrategy & pdfhk.gmxkt) == 0)
+                        if ((possibleStrategy & pdfhk.Rename) == 0)
                         {
-                            throw new InvalidOperationException(string.Format("Action '{0}' is not allowed for problem '{1}'.", transferProblemEventArgs.ahtko, problemType), exception);
+                            throw new InvalidOperationException(string.Format("Action '{0}' is not allowed for problem '{1}'.", transferProblemEventArgs.SelectedAction, problemType), exception);
                         }
 
-                        // Rename needs zkfnf, because the callers build the new path from it.
-                        if (transferProblemEventArgs.zkfnf == null)
+                        // Rename needs StringValue, because the callers build the new path from it.
+                        if (transferProblemEventArgs.StringValue == null)
                         {
                             throw new InvalidOperationException("Property 'TargetPathAlias' can't be null if action 'RenameTarget' is selected.", exception);
                         }
 
-                        userRepose = pdfhk.gmxkt;
+                        userRepose = pdfhk.Rename;
                         return transferProblemEventArgs;
                     }
-                case pdfhk.fwssw:
+                case pdfhk.Cancel:
                     {
                         throw iitfi("The operation was canceled by the user", exception, TransferProblemType.OperationCanceled);
                     }
-                case pdfhk.pshgz:
+                case pdfhk.ThrowException:
                     {
                         throw exception;
                     }
                 default:
                     {
-                        throw new InvalidOperationException(string.Format("Action '{0}' is not available for this use-case.", transferProblemEventArgs.ahtko), exception);
+                        throw new InvalidOperationException(string.Format("Action '{0}' is not available for this use-case.", transferProblemEventArgs.SelectedAction), exception);
                     }
             }
         }
@@ -2377,7 +2377,7 @@ namespace pelletro
 
         #region RebexAPI-related helpers
 
-        private sxklh GetLocalItem(string path)
+        private TransferItem GetLocalItem(string path)
         {
             try
             {
@@ -2388,7 +2388,7 @@ namespace pelletro
                     return null;
                 }
 
-                return new sxklh(localItem);
+                return new TransferItem(localItem);
             }
             catch (System.Security.SecurityException ex)
             {
@@ -2404,7 +2404,7 @@ namespace pelletro
             }
         }
 
-        private void DeleteLocalItem(sxklh item)
+        private void DeleteLocalItem(TransferItem item)
         {
             try
             {
@@ -2430,7 +2430,7 @@ namespace pelletro
             }
         }
 
-        private int ListLocalDirectory(bczcn request, bool addItems)
+        private int ListLocalDirectory(TraversalEntry request, bool addItems)
         {
             LocalItem localDirectory = (LocalItem)request.Item.Item;
 
@@ -2454,11 +2454,11 @@ namespace pelletro
                             }
                         }
 
-                        if (request.vlhjo.bsyqr(localFile.FullPath, pdrxu, FileSetMatchMode.MatchFile))
+                        if (request.Source.Matches(localFile.FullPath, pdrxu, FileSetMatchMode.MatchFile))
                         {
-                            yhajk(request, new sxklh(localFile));
+                            yhajk(request, new TransferItem(localFile));
 
-                            ydvvg("Item '{0}' identified as relevant", localFile.FullPath);
+                            Log("Item '{0}' identified as relevant", localFile.FullPath);
                         }
                     }
                     #endregion // Files
@@ -2475,9 +2475,9 @@ namespace pelletro
                             }
                         }
 
-                        yhajk(request, new sxklh(p));
+                        yhajk(request, new TransferItem(p));
 
-                        ydvvg("Item '{0}' identified as relevant", p.FullPath);
+                        Log("Item '{0}' identified as relevant", p.FullPath);
                     }
 
                     #endregion // Subdirs
@@ -2491,24 +2491,24 @@ namespace pelletro
             }
             catch (System.Security.SecurityException ex)
             {
-                throw new wkpmu(string.Format("Cannot list directory '{0}'. ", request.yntht) + ex.Message, ex);
+                throw new wkpmu(string.Format("Cannot list directory '{0}'. ", request.SourcePath) + ex.Message, ex);
             }
             catch (UnauthorizedAccessException exception)
             {
-                throw new wkpmu(string.Format("Cannot list directory '{0}'. ", request.yntht) + exception.Message, exception);
+                throw new wkpmu(string.Format("Cannot list directory '{0}'. ", request.SourcePath) + exception.Message, exception);
             }
             catch (System.IO.IOException ex)
             {
                 string exceptionMessage;
                 // A failed listing of a link is given a separate message when gwytt.dmxjz accepts
                 // the path.
-                if (request.Item.IsLink && gwytt.dmxjz(request.yntht))
+                if (request.Item.IsLink && gwytt.dmxjz(request.SourcePath))
                 {
-                    exceptionMessage = string.Format("Cannot list directory '{0}' because the current connection is asynchronous. ", request.yntht) + ex.Message;
+                    exceptionMessage = string.Format("Cannot list directory '{0}' because the current connection is asynchronous. ", request.SourcePath) + ex.Message;
                 }
                 else
                 {
-                    exceptionMessage = string.Format("Cannot list directory '{0}'. ", request.yntht) + ex.Message;
+                    exceptionMessage = string.Format("Cannot list directory '{0}'. ", request.SourcePath) + ex.Message;
                 }
 
                 throw new wkpmu(exceptionMessage, ex);
@@ -2532,7 +2532,7 @@ namespace pelletro
             }
         }
 
-        private void SetLocalTimes(string targetPath, sxklh item)
+        private void SetLocalTimes(string targetPath, TransferItem item)
         {
             try
             {
@@ -2551,7 +2551,7 @@ namespace pelletro
 
         #region Protocol-related methods
 
-        protected virtual void qbixo(string localFilePath, sxklh recentItem)
+        protected virtual void qbixo(string localFilePath, TransferItem recentItem)
         {
             throw new NotImplementedException("The transfer doesn't support changes of datestamps for newly transfered files.");
         }
@@ -2561,7 +2561,7 @@ namespace pelletro
             return lcnpi(message);
         }
 
-        protected virtual bool wrsmy(sxklh oildfile, sxklh lastreadedFile)
+        protected virtual bool wrsmy(TransferItem oildfile, TransferItem lastreadedFile)
         {
             throw new NotSupportedException("Checksums aren't supported by the protocol.");
         }
@@ -2569,41 +2569,41 @@ namespace pelletro
 
         #region Event invokation
 
-        protected virtual void ydvvg(string format, params object[] args)
+        protected virtual void Log(string format, params object[] args)
         {
         }
 
         /// <summary>
         /// The first group of statuses never raises an event. The second group raises one only when
-        /// lspsc is set. During deletion, only the statuses listed there reach xiant, and only when
-        /// jtvow is set. Every other status goes to czcgr only when tfxfn is set.
+        /// lspsc is set. During deletion, only the statuses listed there reach RaiseDeleteProgressChanged, and only when
+        /// jtvow is set. Every other status goes to RaiseTransferProgressChanged only when tfxfn is set.
         /// </summary>
-        protected virtual void jmkqw(zwsaj status)
+        protected virtual void RaiseStatus(TransferStatus status)
         {
             switch (status)
             {
-                case zwsaj.eeigc:
-                case zwsaj.fkodg:
-                case zwsaj.vztai:
-                case zwsaj.srsup:
-                case zwsaj.iqutr:
-                case zwsaj.mynqf:
-                case zwsaj.euynk:
-                case zwsaj.oxoeh:
-                case zwsaj.katoc:
+                case TransferStatus.TraversalFailed:
+                case TransferStatus.FileDataTransferring:
+                case TransferStatus.FileSkipped:
+                case TransferStatus.FileFailed:
+                case TransferStatus.DirectoryCreated:
+                case TransferStatus.DirectorySkipped:
+                case TransferStatus.DirectoryFailed:
+                case TransferStatus.DirectoryListingSkipped:
+                case TransferStatus.DirectoryListingFailed:
                     return;
-                case zwsaj.gders:
-                case zwsaj.qxnxt:
-                case zwsaj.pmtjk:
-                case zwsaj.rbnpi:
+                case TransferStatus.TraversalStarted:
+                case TransferStatus.TraversalFinished:
+                case TransferStatus.DirectoryListing:
+                case TransferStatus.DirectoryTraversed:
                     if (lspsc)
                     {
-                        jhifm(kklqs.khjhc(fbwdw.clduk(status), plzlj));
+                        RaiseTraversing(ProgressEventArgsBuilder.CreateTraversingArgs(TransferStatusMapping.ToTraversingState(status), transferReport));
                     }
                     return;
             }
 
-            if (plzlj.wblmk == TransferAction.Deleting)
+            if (transferReport.wblmk == TransferAction.Deleting)
             {
                 if (!jtvow)
                 {
@@ -2612,12 +2612,12 @@ namespace pelletro
 
                 switch (status)
                 {
-                    case zwsaj.izsof:
-                    case zwsaj.ksnkn:
-                    case zwsaj.uxyvt:
-                    case zwsaj.mugqf:
-                    case zwsaj.qawae:
-                        xiant(kklqs.yoyqu(fbwdw.owfbh(status), plzlj));
+                    case TransferStatus.FileProcessing:
+                    case TransferStatus.DirectoryProcessing:
+                    case TransferStatus.FileDeleted:
+                    case TransferStatus.DirectoryDeleted:
+                    case TransferStatus.Completed:
+                        RaiseDeleteProgressChanged(ProgressEventArgsBuilder.CreateDeleteProgressArgs(TransferStatusMapping.ToDeleteProgressState(status), transferReport));
                         return;
                     default:
                         return;
@@ -2631,27 +2631,27 @@ namespace pelletro
 
             switch (status)
             {
-                case zwsaj.izsof:
+                case TransferStatus.FileProcessing:
                     // Before a file starts, the expected length is taken from the current item and
                     // the transferred count is reset. Directory and finish events use -1 as the
                     // length.
-                    plzlj.sqvvm = plzlj.Item.Length;
-                    plzlj.pwdft = 0L;
+                    transferReport.CurrentFileLength = transferReport.Item.Length;
+                    transferReport.CurrentFileBytesTransferred = 0L;
                     break;
-                case zwsaj.ristc:
+                case TransferStatus.FileTransferred:
                     break;
-                case zwsaj.ksnkn:
-                case zwsaj.qawae:
-                    plzlj.sqvvm = -1L;
-                    plzlj.pwdft = 0L;
+                case TransferStatus.DirectoryProcessing:
+                case TransferStatus.Completed:
+                    transferReport.CurrentFileLength = -1L;
+                    transferReport.CurrentFileBytesTransferred = 0L;
                     break;
-                case zwsaj.mniuu:
+                case TransferStatus.Invalid:
                     throw new InvalidOperationException("Unexpected transfer state.");
                 default:
                     return;
             }
 
-            czcgr(kklqs.mulii(fbwdw.xbdkl(status), plzlj, 0L, 0));
+            RaiseTransferProgressChanged(ProgressEventArgsBuilder.CreateTransferProgressArgs(TransferStatusMapping.ToTransferProgressState(status), transferReport, 0L, 0));
         }
         #endregion // Event invokation
     }

@@ -247,7 +247,7 @@ namespace pelletro
         internal static void qyymo(ChecksumAlgorithm algorithm, string argName)
         {
             if (!algorithm.IsDefined())
-                throw lyfsi.pqxkm(argName, algorithm, "Unsupported checksum algorithm.");
+                throw ArgumentErrors.OutOfRange(argName, algorithm, "Unsupported checksum algorithm.");
         }
     }
 }

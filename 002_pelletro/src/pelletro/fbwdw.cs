@@ -4,43 +4,43 @@ namespace pelletro
     using Rebex.IO;
 
     /// <summary>
-    /// The public progress state of each transfer status (zwsaj) that raises an event.
+    /// The public progress state of each transfer status (TransferStatus) that raises an event.
     /// </summary>
-    internal static class fbwdw
+    internal static class TransferStatusMapping
     {
-        internal static TraversingState clduk(zwsaj status)
+        internal static TraversingState ToTraversingState(TransferStatus status)
         {
             switch (status)
             {
-                case zwsaj.gders: return TraversingState.HierarchyRetrieving;
-                case zwsaj.qxnxt: return TraversingState.HierarchyRetrieved;
-                case zwsaj.pmtjk: return TraversingState.DirectoryRetrieving;
-                case zwsaj.rbnpi: return TraversingState.DirectoryRetrieved;
+                case TransferStatus.TraversalStarted: return TraversingState.HierarchyRetrieving;
+                case TransferStatus.TraversalFinished: return TraversingState.HierarchyRetrieved;
+                case TransferStatus.DirectoryListing: return TraversingState.DirectoryRetrieving;
+                case TransferStatus.DirectoryTraversed: return TraversingState.DirectoryRetrieved;
                 default: throw new InvalidOperationException("Unexpected transfer state.");
             }
         }
 
-        internal static DeleteProgressState owfbh(zwsaj status)
+        internal static DeleteProgressState ToDeleteProgressState(TransferStatus status)
         {
             switch (status)
             {
-                case zwsaj.izsof: return DeleteProgressState.FileDeleting;
-                case zwsaj.ksnkn: return DeleteProgressState.DirectoryProcessing;
-                case zwsaj.uxyvt: return DeleteProgressState.FileDeleted;
-                case zwsaj.mugqf: return DeleteProgressState.DirectoryDeleted;
-                case zwsaj.qawae: return DeleteProgressState.Completed;
+                case TransferStatus.FileProcessing: return DeleteProgressState.FileDeleting;
+                case TransferStatus.DirectoryProcessing: return DeleteProgressState.DirectoryProcessing;
+                case TransferStatus.FileDeleted: return DeleteProgressState.FileDeleted;
+                case TransferStatus.DirectoryDeleted: return DeleteProgressState.DirectoryDeleted;
+                case TransferStatus.Completed: return DeleteProgressState.Completed;
                 default: throw new InvalidOperationException("Unexpected transfer state.");
             }
         }
 
-        internal static TransferProgressState xbdkl(zwsaj status)
+        internal static TransferProgressState ToTransferProgressState(TransferStatus status)
         {
             switch (status)
             {
-                case zwsaj.izsof: return TransferProgressState.FileTransferring;
-                case zwsaj.ristc: return TransferProgressState.FileTransferred;
-                case zwsaj.ksnkn: return TransferProgressState.DirectoryProcessing;
-                case zwsaj.qawae: return TransferProgressState.Completed;
+                case TransferStatus.FileProcessing: return TransferProgressState.FileTransferring;
+                case TransferStatus.FileTransferred: return TransferProgressState.FileTransferred;
+                case TransferStatus.DirectoryProcessing: return TransferProgressState.DirectoryProcessing;
+                case TransferStatus.Completed: return TransferProgressState.Completed;
                 default: throw new InvalidOperationException("Unexpected transfer state.");
             }
         }

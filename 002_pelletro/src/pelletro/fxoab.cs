@@ -1,66 +1,66 @@
 namespace pelletro
 {
 	/// <summary>
-	/// Where a Deflate coder is within a block. The decoder starts at pahjd (zero); the encoder
-	/// first prepares the block (ggfce).
+	/// Where a Deflate coder is within a block. The decoder starts at LastBlockBit (zero); the encoder
+	/// first prepares the block (PrepareBlock).
 	/// </summary>
-	internal enum fxoab
+	internal enum DeflateBlockState
 	{
 		// The last-block bit is next.
-		pahjd,
+		LastBlockBit,
 		// A block is to be prepared.
-		ggfce,
+		PrepareBlock,
 		// The block type is next.
-		oftiv,
+		BlockType,
 		// A stored block's LEN is next.
-		uluyl,
+		StoredLength,
 		// A stored block's NLEN is next.
-		sjfmn,
+		StoredLengthComplement,
 		// A dynamic block's code tables are next.
-		lwaua,
+		DynamicTables,
 		// The block's data is next.
-		ripne,
+		BlockData,
 	}
 
 	/// <summary>
 	/// Deflate block types, as written in the block's 2 type bits.
 	/// </summary>
-	internal enum xgvgx
+	internal enum DeflateBlockType
 	{
 		// Stored.
-		uojsh = 0,
+		Stored = 0,
 		// Fixed Huffman codes.
-		tybkh = 1,
+		FixedHuffman = 1,
 		// Dynamic Huffman codes.
-		bhhtz = 2,
+		DynamicHuffman = 2,
 	}
 
 	/// <summary>
 	/// Steps of the Deflate decoder within a dynamic header and within Huffman-coded data.
 	/// </summary>
-	internal enum ay
+	internal enum DeflateDecoderStep
 	{
 		// HLIT.
-		bmphh,
+		LiteralCodeCount,
 		// HDIST.
-		oewoe,
+		DistanceCodeCount,
 		// HCLEN.
-		ripne,
+		CodeLengthCodeCount,
 		// The code-length code lengths.
-		bmeot,
+		CodeLengthCodeLengths,
 		// A code-length symbol.
-		snnds,
+		CodeLengthSymbol,
 		// Its repeat bits.
-		rdphh,
+		RepeatBits,
 		// A literal/length symbol.
-		ocejj,
+		LiteralOrLengthSymbol,
 		// Length extra bits.
-		joxst,
+		LengthExtraBits,
 		// A distance symbol.
-		aaugm,
+		DistanceSymbol,
 		// Distance extra bits.
-		handu,
+		DistanceExtraBits,
 		// Copying a match.
-		nhwuj,
+		CopyMatch,
 	}
 }

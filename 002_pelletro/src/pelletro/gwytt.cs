@@ -77,7 +77,7 @@ namespace pelletro
         /// <summary>
         /// Copies the chosen timestamps that the item knows onto the local file.
         /// </summary>
-        internal static void uukhb(string path, sxklh item, ItemDateTimes times)
+        internal static void uukhb(string path, TransferItem item, ItemDateTimes times)
         {
             FileSystemItem source = item.Item;
             if ((times & ItemDateTimes.Creation) != 0 && source.CreationTime.HasValue)
@@ -93,7 +93,7 @@ namespace pelletro
         /// </summary>
         internal static Exception xcqig(string format, object[] args)
         {
-            return new IOException(chdaf.jbzar(format, args));
+            return new IOException(TextHelper.Format(format, args));
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace pelletro
         /// </summary>
         internal static Exception vbkos(string format, object[] args)
         {
-            return new IOException(chdaf.jbzar(format, args));
+            return new IOException(TextHelper.Format(format, args));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace pelletro
 	/// bits above). The static members build codes for the encoder: canonical codes stored
 	/// bit-reversed, since Deflate writes them from the first bit on.
 	/// </summary>
-	internal class jhgkt
+	internal class HuffmanCode
 	{
 		private const int PrimaryBits = 9;
 
@@ -26,8 +26,8 @@ namespace pelletro
 		internal static readonly int[] bmdya;
 		internal static readonly int[] svkrd;
 
-		internal static readonly jhgkt gkzyh;
-		internal static readonly jhgkt fexio;
+		internal static readonly HuffmanCode gkzyh;
+		internal static readonly HuffmanCode fexio;
 
 		internal int rbqei;
 		internal int[] xpdsr;
@@ -38,7 +38,7 @@ namespace pelletro
 		internal int[][] oubtz;
 		private int maxLength;
 
-		static jhgkt()
+		static HuffmanCode()
 		{
 			sdyxo = new int[288];
 			for (int i = 0; i < 288; i++)
@@ -50,15 +50,15 @@ namespace pelletro
 				bmdya[i] = 5;
 			svkrd = new int[32];
 			BuildCodes(bmdya, svkrd, 32);
-			gkzyh = new jhgkt(sdyxo, 288);
-			fexio = new jhgkt(bmdya, 32);
+			gkzyh = new HuffmanCode(sdyxo, 288);
+			fexio = new HuffmanCode(bmdya, 32);
 		}
 
-		public jhgkt(int[] lengths, int count) : this(lengths, 0, count)
+		public HuffmanCode(int[] lengths, int count) : this(lengths, 0, count)
 		{
 		}
 
-		public jhgkt(int[] lengths, int start, int count)
+		public HuffmanCode(int[] lengths, int start, int count)
 		{
 			int[] codes = new int[count];
 			int[] own = new int[count];
@@ -120,7 +120,7 @@ namespace pelletro
 				{
 					if (bitCount < ulaoq)
 						return -1;
-					throw new iiqjj(chdaf.jbzar("Invalid Huffman code; code={0:X}", index));
+					throw new InvalidCompressedDataException(TextHelper.Format("Invalid Huffman code; code={0:X}", index));
 				}
 				int subIndex = (bitBuffer >> ulaoq) & louik;
 				length = zcgaf[index][subIndex];
@@ -129,7 +129,7 @@ namespace pelletro
 				{
 					if (bitCount < maxLength)
 						return -1;
-					throw new iiqjj(chdaf.jbzar("Invalid Huffman code; code={0:X}", bitBuffer & ((1 << maxLength) - 1)));
+					throw new InvalidCompressedDataException(TextHelper.Format("Invalid Huffman code; code={0:X}", bitBuffer & ((1 << maxLength) - 1)));
 				}
 			}
 			if (length > bitCount)

@@ -1,25 +1,25 @@
 namespace pelletro
 {
 	/// <summary>
-	/// A compressor or decompressor driven in steps: tgkca hands in input, ayknf takes output
-	/// while the state is xzpcq.xdodc, and hyntv ends a finished stream (state qrldg), returning
+	/// A compressor or decompressor driven in steps: SetInput hands in input, ReadOutput takes output
+	/// while the state is CoderState.OutputReady, and EndStream ends a finished stream (state Finished), returning
 	/// how many input bytes it left unused.
 	/// </summary>
-	internal interface jkkby
+	internal interface IStepwiseCoder
 	{
-		void tgkca(byte[] p0, int p1, int p2, zcpky p3);
+		void SetInput(byte[] p0, int p1, int p2, FlushMode p3);
 
-		int ayknf(byte[] p0, int p1, int p2);
+		int ReadOutput(byte[] p0, int p1, int p2);
 
-		int hyntv();
+		int EndStream();
 
-		xzpcq xmdgm { get; }
+		CoderState State { get; }
 	}
 
 	/// <summary>
 	/// Marks the decompressors among them.
 	/// </summary>
-	internal interface lmhch
+	internal interface IDecompressor
 	{
 	}
 }

@@ -6,12 +6,12 @@ namespace pelletro
     /// <summary>
     /// StringBuilder helpers.
     /// </summary>
-    internal static partial class kfdbl
+    internal static partial class StringBuilderHelper
     {
         /// <summary>
         /// Appends text, or fallback when text is null.
         /// </summary>
-        internal static StringBuilder uscok(StringBuilder builder, string text, string fallback)
+        internal static StringBuilder AppendOrDefault(StringBuilder builder, string text, string fallback)
         {
             return builder.Append(text ?? fallback);
         }
@@ -19,7 +19,7 @@ namespace pelletro
         /// <summary>
         /// Appends the number in the invariant culture.
         /// </summary>
-        internal static StringBuilder llmjo(StringBuilder builder, int value)
+        internal static StringBuilder AppendInvariant(StringBuilder builder, int value)
         {
             return builder.Append(value.ToString(CultureInfo.InvariantCulture));
         }

@@ -569,11 +569,11 @@ namespace pelletro
     {
       if (this.xuvvn)
       {
-        return chdaf.jbzar("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.chain.Length, this.gttla, this.ngytd });
+        return TextHelper.Format("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.chain.Length, this.gttla, this.ngytd });
       }
       else
       {
-        return chdaf.jbzar("ArrayView<{0}> [Underlying Length: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.sbzvc == null ? 0 : this.sbzvc.Length, this.gttla, this.ngytd });
+        return TextHelper.Format("ArrayView<{0}> [Underlying Length: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.sbzvc == null ? 0 : this.sbzvc.Length, this.gttla, this.ngytd });
       }
     }
 

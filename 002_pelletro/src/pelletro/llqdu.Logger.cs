@@ -1,16 +1,16 @@
 namespace pelletro
 {
-	internal partial class llqdu
+	internal partial class DeflateCompressor
 	{
 		/// <summary>
 		/// A Deflate compressor at a level from 0 (stored) to maxCompressionLevel, taking input in
 		/// blocks of blockSize bytes; with no logger it logs nowhere.
 		/// </summary>
-		public llqdu(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel, zzhrw logger)
+		public DeflateCompressor(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel, zzhrw logger)
 		{
 			if (compressionLevel < 0 || compressionLevel > maxCompressionLevel)
 			{
-				throw lyfsi.pqxkm("compressionLevel", compressionLevel, "Compression level is out of range.");
+				throw ArgumentErrors.OutOfRange("compressionLevel", compressionLevel, "Compression level is out of range.");
 			}
 			this.enhanced = useEnhancedDeflate;
 			this.level = compressionLevel;

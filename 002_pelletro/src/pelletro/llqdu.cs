@@ -1,11 +1,11 @@
 using System;
 namespace pelletro
 {
-	internal partial class llqdu : jkkby
+	internal partial class DeflateCompressor : IStepwiseCoder
 	{
-		public const int tclfh = 6;
-		public const int mnwhj = 9;
-		public const int yyqfc = 49152;
+		public const int DefaultCompressionLevel = 6;
+		public const int MaxCompressionLevel = 9;
+		public const int DefaultBlockSize = 49152;
 		private const int MaxCodeBits = 15;
 		private const int MinHuffmanBlockLength = 64;
 		private const int DynamicGainThreshold = 512;
@@ -34,7 +34,7 @@ namespace pelletro
 		private byte[] treeHeader;
 		private int treeHeaderBytes;
 		private int treeHeaderBits;
-		private xzpcq state = xzpcq.qvkjh;
+		private CoderState state = CoderState.NeedsInput;
 		private int blockSize;
 		private int blockLength;
 		private int totalPending;
@@ -42,13 +42,13 @@ namespace pelletro
 		private bool syncFlush;
 		private bool finish;
 		private bool lastBlock;
-		private fxoab stage = fxoab.ggfce;
-		private xgvgx blockType = xgvgx.uojsh;
+		private DeflateBlockState stage = DeflateBlockState.PrepareBlock;
+		private DeflateBlockType blockType = DeflateBlockType.Stored;
 		private int[] literalLengths;
 		private int[] literalCodes;
 		private int[] distanceLengths;
 		private int[] distanceCodes;
-		private cdlxu matcher;
+		private DeflateMatchFinder matcher;
 		private int level = 6;
 		private bool enhanced;
 		private bool configurable;
@@ -58,7 +58,7 @@ namespace pelletro
 		private int storedComplement;
 		private int headerIndex;
 		private int currentSymbol;
-		private llqdu.SymbolStep symbolStep;
+		private DeflateCompressor.SymbolStep symbolStep;
 		private enum SymbolStep
 		{
 			LiteralOrLength,
@@ -66,16 +66,16 @@ namespace pelletro
 			DistanceCode,
 			DistanceExtraBits
 		}
-		public llqdu() : this(false, 6, 49152, 9)
+		public DeflateCompressor() : this(false, 6, 49152, 9)
 		{
 		}
-		public llqdu(int compressionLevel) : this(false, compressionLevel, 49152, 9)
+		public DeflateCompressor(int compressionLevel) : this(false, compressionLevel, 49152, 9)
 		{
 		}
-		public llqdu(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel) : this(useEnhancedDeflate, compressionLevel, blockSize, maxCompressionLevel, null)
+		public DeflateCompressor(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel) : this(useEnhancedDeflate, compressionLevel, blockSize, maxCompressionLevel, null)
 		{
 		}
-		public int octwg
+		public int CompressionLevel
 		{
 			get
 			{
@@ -89,16 +89,16 @@ namespace pelletro
 				}
 				if (value < 0 || value > 9)
 				{
-					throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(2450), value, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26492));
+					throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(2450), value, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26492));
 				}
 				this.level = value;
 				if (this.matcher != null)
 				{
-					this.matcher.liliy = value;
+					this.matcher.Level = value;
 				}
 			}
 		}
-		public bool hters
+		public bool UseEnhancedDeflate
 		{
 			get
 			{
@@ -113,11 +113,11 @@ namespace pelletro
 				this.enhanced = value;
 				if (this.matcher != null)
 				{
-					this.matcher.uanan = value;
+					this.matcher.UseEnhancedDeflate = value;
 				}
 			}
 		}
-		public xzpcq xmdgm
+		public CoderState State
 		{
 			get
 			{
@@ -129,9 +129,9 @@ namespace pelletro
 		/// requested or at least one full block is available; otherwise it is copied into the
 		/// pending buffer and the state stays unchanged.
 		/// </summary>
-		public void tgkca(byte[] p0, int p1, int p2, zcpky p3)
+		public void SetInput(byte[] p0, int p1, int p2, FlushMode p3)
 		{
-			if (this.state != xzpcq.qvkjh)
+			if (this.state != CoderState.NeedsInput)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26698));
 			}
@@ -141,11 +141,11 @@ namespace pelletro
 			}
 			if (p1 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 			}
 			if (p2 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 			}
 			if (p1 + p2 > p0.Length)
 			{
@@ -156,14 +156,14 @@ namespace pelletro
 			if (this.pendingBuffer == null)
 			{
 				this.pendingBuffer = new byte[this.blockSize];
-				this.matcher = new cdlxu(this.enhanced, 15, this.enhanced ? 16 : 15, this.level);
+				this.matcher = new DeflateMatchFinder(this.enhanced, 15, this.enhanced ? 16 : 15, this.level);
 			}
 			// Counts bytes still owed to output, both buffered and new. For example, 1000 pending
 			// plus 50000 new gives 51000, which is at least one 49152-byte block.
 			this.totalPending = this.pendingCount + p2;
-			this.syncFlush = ((p3 & zcpky.rrfre) == zcpky.rrfre);
-			this.flush = ((p3 & zcpky.wxezi) == zcpky.wxezi);
-			this.finish = ((p3 & zcpky.osfng) == zcpky.osfng);
+			this.syncFlush = ((p3 & FlushMode.SyncFlush) == FlushMode.SyncFlush);
+			this.flush = ((p3 & FlushMode.Flush) == FlushMode.Flush);
+			this.finish = ((p3 & FlushMode.Finish) == FlushMode.Finish);
 			if (this.flush || this.totalPending >= this.blockSize)
 			{
 				// The caller's array is referenced, not copied. It must stay unchanged until
@@ -171,15 +171,15 @@ namespace pelletro
 				this.inputBuffer = p0;
 				this.inputOffset = p1;
 				this.inputCount = p2;
-				this.stage = fxoab.ggfce;
-				this.state = xzpcq.xdodc;
+				this.stage = DeflateBlockState.PrepareBlock;
+				this.state = CoderState.OutputReady;
 			}
 			else
 			{
 				System.Array.Copy(p0, p1, this.pendingBuffer, this.pendingCount, p2);
 				this.pendingCount += p2;
 			}
-			// Level and mode are fixed from the first input until dahzq resets the object.
+			// Level and mode are fixed from the first input until Reset resets the object.
 			this.configurable = false;
 		}
 		/// <summary>
@@ -187,9 +187,9 @@ namespace pelletro
 		/// machine runs, the state is cleared, and a writer sets it again when it needs more output
 		/// space or the block sequence has ended.
 		/// </summary>
-		public int ayknf(byte[] p0, int p1, int p2)
+		public int ReadOutput(byte[] p0, int p1, int p2)
 		{
-			if (this.state != xzpcq.xdodc)
+			if (this.state != CoderState.OutputReady)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26924));
 			}
@@ -199,11 +199,11 @@ namespace pelletro
 			}
 			if (p1 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), p1, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25946));
 			}
 			if (p2 < 0)
 			{
-				throw lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
+				throw ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822), p2, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13900));
 			}
 			if (p1 + p2 > p0.Length)
 			{
@@ -213,7 +213,7 @@ namespace pelletro
 			this.outputOffset = p1;
 			this.outputSpace = p2;
 			this.outputWritten = 0;
-			this.state = default(xzpcq);
+			this.state = default(CoderState);
 			// Bits that did not fit into the previous output buffer go first, so the bit stream
 			// stays continuous across calls.
 			if (this.carryBitCount > 0 && this.outputSpace > 0)
@@ -228,54 +228,54 @@ namespace pelletro
 				{
 				// Each stage writes one part of a block and then advances, so writing can stop at
 				// any stage when space runs out and resume on the next call.
-				case fxoab.ggfce:
+				case DeflateBlockState.PrepareBlock:
 					this.blockNumber++;
 					wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27174), new object[]
 					{
 						this.blockNumber
 					});
 					this.PrepareBlock();
-					this.stage = fxoab.pahjd;
+					this.stage = DeflateBlockState.LastBlockBit;
 					continue;
-				case fxoab.pahjd:
+				case DeflateBlockState.LastBlockBit:
 					this.WriteBits(this.lastBlock ? 1 : 0, 1);
 					wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27218), new object[]
 					{
 						this.blockNumber,
 						this.lastBlock
 					});
-					this.stage = fxoab.oftiv;
+					this.stage = DeflateBlockState.BlockType;
 					continue;
-				case fxoab.oftiv:
+				case DeflateBlockState.BlockType:
 					this.WriteBits((int)this.blockType, 2);
 					switch (this.blockType)
 					{
-					case xgvgx.uojsh:
+					case DeflateBlockType.Stored:
 						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27288), new object[]
 						{
 							this.blockNumber
 						});
-						this.stage = fxoab.uluyl;
+						this.stage = DeflateBlockState.StoredLength;
 						break;
-					case xgvgx.tybkh:
+					case DeflateBlockType.FixedHuffman:
 						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27360), new object[]
 						{
 							this.blockNumber
 						});
-						this.stage = fxoab.ripne;
+						this.stage = DeflateBlockState.BlockData;
 						break;
-					case xgvgx.bhhtz:
+					case DeflateBlockType.DynamicHuffman:
 						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27440), new object[]
 						{
 							this.blockNumber
 						});
-						this.stage = fxoab.lwaua;
+						this.stage = DeflateBlockState.DynamicTables;
 						break;
 					default:
 						throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27524));
 					}
 					continue;
-				case fxoab.uluyl:
+				case DeflateBlockState.StoredLength:
 					// Stored blocks start on a byte boundary, so a partly filled byte is closed
 					// and its unused high bits stay zero.
 					if (this.bitPosition != 0)
@@ -291,23 +291,23 @@ namespace pelletro
 					}
 					// LEN and its one's complement NLEN are written as two 16-bit fields.
 					this.WriteBits(this.storedRemaining, 16);
-					this.stage = fxoab.sjfmn;
+					this.stage = DeflateBlockState.StoredLengthComplement;
 					continue;
-				case fxoab.sjfmn:
+				case DeflateBlockState.StoredLengthComplement:
 					this.WriteBits(this.storedComplement, 16);
-					this.stage = fxoab.ripne;
+					this.stage = DeflateBlockState.BlockData;
 					continue;
-				case fxoab.lwaua:
+				case DeflateBlockState.DynamicTables:
 					this.WriteTreeHeader();
 					continue;
-				case fxoab.ripne:
+				case DeflateBlockState.BlockData:
 					switch (this.blockType)
 					{
-					case xgvgx.uojsh:
+					case DeflateBlockType.Stored:
 						this.WriteStoredData();
 						break;
-					case xgvgx.tybkh:
-					case xgvgx.bhhtz:
+					case DeflateBlockType.FixedHuffman:
+					case DeflateBlockType.DynamicHuffman:
 						this.WriteSymbols();
 						break;
 					default:
@@ -315,7 +315,7 @@ namespace pelletro
 					}
 					// A changed state means the writer either ran out of output space or finished
 					// the block sequence, so the count is returned without restoring the state.
-					if (this.state != default(xzpcq))
+					if (this.state != default(CoderState))
 					{
 						return this.outputWritten;
 					}
@@ -326,23 +326,23 @@ namespace pelletro
 			}
 			// The loop only exits when output space is exhausted, and more output is then
 			// expected.
-			this.state = xzpcq.xdodc;
+			this.state = CoderState.OutputReady;
 			return this.outputWritten;
 		}
-		public int hyntv()
+		public int EndStream()
 		{
-			if (this.state != xzpcq.qrldg)
+			if (this.state != CoderState.Finished)
 			{
 				throw new System.InvalidOperationException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27624));
 			}
-			this.dahzq();
+			this.Reset();
 			return 0;
 		}
 		/// <summary>
 		/// Drops all buffers and returns to the state that accepts input and settings changes. A
-		/// later call to tgkca reallocates lazily.
+		/// later call to SetInput reallocates lazily.
 		/// </summary>
-		public void dahzq()
+		public void Reset()
 		{
 			this.pendingBuffer = (this.outputBuffer = null);
 			this.inputBuffer = null;
@@ -352,7 +352,7 @@ namespace pelletro
 			this.treeHeader = null;
 			this.literalLengths = (this.literalCodes = (this.distanceLengths = null));
 			this.distanceCodes = null;
-			this.state = xzpcq.qvkjh;
+			this.state = CoderState.NeedsInput;
 			this.blockNumber = -1;
 			this.configurable = true;
 		}
@@ -381,7 +381,7 @@ namespace pelletro
 				this.outputSpace--;
 				this.outputWritten++;
 				// When the buffer ends mid-value, the unwritten high bits are kept as carry for
-				// the next ayknf call.
+				// the next ReadOutput call.
 				if (this.outputSpace == 0)
 				{
 					this.carryBits = value >> (count - this.bitPosition);
@@ -418,7 +418,7 @@ namespace pelletro
 				int compressedBits = 0;
 				int storedBits = 0;
 				this.symbolIndex = (this.symbolCount = 0);
-				this.blockType = xgvgx.tybkh;
+				this.blockType = DeflateBlockType.FixedHuffman;
 				if (this.blockLength > 0)
 				{
 					if (this.symbols == null)
@@ -438,11 +438,11 @@ namespace pelletro
 					{
 						// The pending bytes are matched first, then the new input, so symbols keep
 						// the byte order of the stream.
-						this.symbolCount = this.matcher.dnwil(this.pendingBuffer, this.pendingOffset, this.pendingCount, this.symbols, this.symbolCount, this.literalFrequencies, this.distanceFrequencies, ref extraBits);
+						this.symbolCount = this.matcher.FindMatches(this.pendingBuffer, this.pendingOffset, this.pendingCount, this.symbols, this.symbolCount, this.literalFrequencies, this.distanceFrequencies, ref extraBits);
 					}
 					if (fromInput > 0)
 					{
-						this.symbolCount += this.matcher.dnwil(this.inputBuffer, this.inputOffset, fromInput, this.symbols, this.symbolCount, this.literalFrequencies, this.distanceFrequencies, ref extraBits);
+						this.symbolCount += this.matcher.FindMatches(this.inputBuffer, this.inputOffset, fromInput, this.symbols, this.symbolCount, this.literalFrequencies, this.distanceFrequencies, ref extraBits);
 					}
 					if (this.blockLength > 64)
 					{
@@ -462,13 +462,13 @@ namespace pelletro
 						}
 						// The end-of-block symbol always occurs once and must get a code length.
 						this.literalFrequencies[256] = 1;
-						int literalCodeCount = jhgkt.rxvyz(this.literalFrequencies, this.literalLengths, this.literalCodes, 15);
-						int distanceCodeCount = jhgkt.rxvyz(this.distanceFrequencies, this.distanceLengths, this.distanceCodes, 15);
+						int literalCodeCount = HuffmanCode.rxvyz(this.literalFrequencies, this.literalLengths, this.literalCodes, 15);
+						int distanceCodeCount = HuffmanCode.rxvyz(this.distanceFrequencies, this.distanceLengths, this.distanceCodes, 15);
 						// Stored cost is the data plus 5 header bytes. For example, 1000 bytes
 						// costs 8040 bits.
 						storedBits = (this.blockLength + 5 << 3);
-						compressedBits = extraBits + llqdu.WeightedSum(this.literalFrequencies, jhgkt.sdyxo) + llqdu.WeightedSum(this.distanceFrequencies, jhgkt.bmdya);
-						int dynamicBits = extraBits + llqdu.WeightedSum(this.literalFrequencies, this.literalLengths) + llqdu.WeightedSum(this.distanceFrequencies, this.distanceLengths);
+						compressedBits = extraBits + DeflateCompressor.WeightedSum(this.literalFrequencies, HuffmanCode.sdyxo) + DeflateCompressor.WeightedSum(this.distanceFrequencies, HuffmanCode.bmdya);
+						int dynamicBits = extraBits + DeflateCompressor.WeightedSum(this.literalFrequencies, this.literalLengths) + DeflateCompressor.WeightedSum(this.distanceFrequencies, this.distanceLengths);
 						// The code tables cost header bits, so dynamic codes are considered only
 						// if they beat fixed codes by more than 512 bits before the header and
 						// more than 256 bits after it.
@@ -482,11 +482,11 @@ namespace pelletro
 							{
 								System.Array.Clear(this.treeHeader, 0, this.treeHeader.Length);
 							}
-							jhgkt.fvinl(this.treeHeader, out this.treeHeaderBytes, out this.treeHeaderBits, this.literalLengths, literalCodeCount, this.distanceLengths, distanceCodeCount);
+							HuffmanCode.fvinl(this.treeHeader, out this.treeHeaderBytes, out this.treeHeaderBits, this.literalLengths, literalCodeCount, this.distanceLengths, distanceCodeCount);
 							dynamicBits += (this.treeHeaderBytes << 3) + this.treeHeaderBits;
 							if (dynamicBits < compressedBits - 256)
 							{
-								this.blockType = xgvgx.bhhtz;
+								this.blockType = DeflateBlockType.DynamicHuffman;
 								compressedBits = dynamicBits;
 							}
 						}
@@ -516,7 +516,7 @@ namespace pelletro
 					return;
 				}
 			}
-			this.blockType = xgvgx.uojsh;
+			this.blockType = DeflateBlockType.Stored;
 			// LEN is a 16-bit field, so one stored block holds at most 65535 bytes.
 			this.blockLength = System.Math.Min(this.blockLength, 65535);
 			this.storedRemaining = this.blockLength;
@@ -553,7 +553,7 @@ namespace pelletro
 					// The header index is reset here so the next dynamic block starts its header
 					// from byte 0.
 					this.headerIndex = 0;
-					this.stage = fxoab.ripne;
+					this.stage = DeflateBlockState.BlockData;
 					return;
 				}
 				this.headerIndex++;
@@ -583,7 +583,7 @@ namespace pelletro
 				return;
 			}
 			// The block is unfinished, so control returns to the caller for more output space.
-			this.state = xzpcq.xdodc;
+			this.state = CoderState.OutputReady;
 		}
 		private int CopyToOutput(byte[] source, ref int offset, ref int count, int max)
 		{
@@ -617,13 +617,13 @@ namespace pelletro
 			{
 				switch (this.symbolStep)
 				{
-				case llqdu.SymbolStep.LiteralOrLength:
+				case DeflateCompressor.SymbolStep.LiteralOrLength:
 					if (this.symbolIndex < this.symbolCount)
 					{
 						this.currentSymbol = this.symbols[this.symbolIndex];
-						if (this.blockType == xgvgx.tybkh)
+						if (this.blockType == DeflateBlockType.FixedHuffman)
 						{
-							this.WriteBits(jhgkt.ffzew[this.currentSymbol], jhgkt.sdyxo[this.currentSymbol]);
+							this.WriteBits(HuffmanCode.ffzew[this.currentSymbol], HuffmanCode.sdyxo[this.currentSymbol]);
 						}
 						else
 						{
@@ -631,14 +631,14 @@ namespace pelletro
 						}
 						if (this.currentSymbol > 256)
 						{
-							this.symbolStep = llqdu.SymbolStep.LengthExtraBits;
+							this.symbolStep = DeflateCompressor.SymbolStep.LengthExtraBits;
 						}
 					}
 					else if (this.symbolIndex == this.symbolCount)
 					{
-						if (this.blockType == xgvgx.tybkh)
+						if (this.blockType == DeflateBlockType.FixedHuffman)
 						{
-							this.WriteBits(jhgkt.ffzew[256], jhgkt.sdyxo[256]);
+							this.WriteBits(HuffmanCode.ffzew[256], HuffmanCode.sdyxo[256]);
 						}
 						else
 						{
@@ -651,7 +651,7 @@ namespace pelletro
 						return;
 					}
 					break;
-				case llqdu.SymbolStep.LengthExtraBits:
+				case DeflateCompressor.SymbolStep.LengthExtraBits:
 				{
 					int extraBitCount;
 					// In enhanced mode, length symbol 285 carries 16 extra bits instead of the
@@ -662,41 +662,41 @@ namespace pelletro
 					}
 					else
 					{
-						extraBitCount = cdlxu.rizqt[this.currentSymbol - 257];
+						extraBitCount = DeflateMatchFinder.LengthExtraBits[this.currentSymbol - 257];
 					}
 					if (extraBitCount > 0)
 					{
 						this.WriteBits(this.symbols[this.symbolIndex], extraBitCount);
 					}
-					this.symbolStep = llqdu.SymbolStep.DistanceCode;
+					this.symbolStep = DeflateCompressor.SymbolStep.DistanceCode;
 					break;
 				}
-				case llqdu.SymbolStep.DistanceCode:
+				case DeflateCompressor.SymbolStep.DistanceCode:
 					this.currentSymbol = this.symbols[this.symbolIndex];
-					if (this.blockType == xgvgx.tybkh)
+					if (this.blockType == DeflateBlockType.FixedHuffman)
 					{
-						this.WriteBits(jhgkt.svkrd[this.currentSymbol], jhgkt.bmdya[this.currentSymbol]);
+						this.WriteBits(HuffmanCode.svkrd[this.currentSymbol], HuffmanCode.bmdya[this.currentSymbol]);
 					}
 					else
 					{
 						this.WriteBits(this.distanceCodes[this.currentSymbol], this.distanceLengths[this.currentSymbol]);
 					}
-					this.symbolStep = llqdu.SymbolStep.DistanceExtraBits;
+					this.symbolStep = DeflateCompressor.SymbolStep.DistanceExtraBits;
 					break;
-				case llqdu.SymbolStep.DistanceExtraBits:
+				case DeflateCompressor.SymbolStep.DistanceExtraBits:
 				{
-					int extraBitCount = cdlxu.pihxq[this.currentSymbol];
+					int extraBitCount = DeflateMatchFinder.DistanceExtraBits[this.currentSymbol];
 					if (extraBitCount > 0)
 					{
 						this.WriteBits(this.symbols[this.symbolIndex], extraBitCount);
 					}
-					this.symbolStep = llqdu.SymbolStep.LiteralOrLength;
+					this.symbolStep = DeflateCompressor.SymbolStep.LiteralOrLength;
 					break;
 				}
 				}
 				this.symbolIndex++;
 			}
-			this.state = xzpcq.xdodc;
+			this.state = CoderState.OutputReady;
 		}
 		/// <summary>
 		/// Decides what follows a finished block: end of stream, a flush marker, another block, or
@@ -708,7 +708,7 @@ namespace pelletro
 			{
 				if (this.finish)
 				{
-					this.state = xzpcq.qrldg;
+					this.state = CoderState.Finished;
 					// The final partial byte is counted as output, with its unused high bits left
 					// zero.
 					if (this.bitPosition <= 0)
@@ -736,16 +736,16 @@ namespace pelletro
 						}
 						if (this.carryBitCount > 0)
 						{
-							this.state = xzpcq.xdodc;
+							this.state = CoderState.OutputReady;
 							return;
 						}
-						this.state = xzpcq.qvkjh;
+						this.state = CoderState.NeedsInput;
 						return;
 					}
-					this.stage = fxoab.ggfce;
+					this.stage = DeflateBlockState.PrepareBlock;
 					return;
 				}
-				this.state = xzpcq.qvkjh;
+				this.state = CoderState.NeedsInput;
 				if (this.bitPosition <= 0)
 				{
 					return;
@@ -761,7 +761,7 @@ namespace pelletro
 					this.carryBitCount = 10 - padding;
 					return;
 				}
-				// The partial byte is moved into carry, so the next ayknf call writes it first.
+				// The partial byte is moved into carry, so the next ReadOutput call writes it first.
 				this.carryBits = this.outputBuffer[this.outputOffset];
 				this.carryBitCount = this.bitPosition;
 				this.bitPosition = 0;
@@ -769,10 +769,10 @@ namespace pelletro
 			}
 			if (this.flush || this.totalPending >= this.blockSize)
 			{
-				this.stage = fxoab.ggfce;
+				this.stage = DeflateBlockState.PrepareBlock;
 				return;
 			}
-			this.state = xzpcq.qvkjh;
+			this.state = CoderState.NeedsInput;
 			if (this.bitPosition > 0)
 			{
 				this.carryBits = this.outputBuffer[this.outputOffset];

@@ -6,9 +6,9 @@ namespace pelletro
     /// <summary>
     /// Builds the argument exceptions the library throws.
     /// </summary>
-    internal static class lyfsi
+    internal static class ArgumentErrors
     {
-        internal static ArgumentOutOfRangeException pqxkm(string paramName, object actualValue, string message)
+        internal static ArgumentOutOfRangeException OutOfRange(string paramName, object actualValue, string message)
         {
             return new ArgumentOutOfRangeException(paramName, actualValue, message);
         }
@@ -17,9 +17,9 @@ namespace pelletro
     /// <summary>
     /// Formats messages with the invariant culture.
     /// </summary>
-    internal static partial class chdaf
+    internal static partial class TextHelper
     {
-        internal static string jbzar(string format, params object[] args)
+        internal static string Format(string format, params object[] args)
         {
             return string.Format(CultureInfo.InvariantCulture, format, args);
         }

@@ -3,23 +3,23 @@ namespace pelletro
     using Rebex.IO;
 
     /// <summary>
-    /// The report of a running transfer operation (cuaom): TransferInfo under the names cuaom
+    /// The report of a running transfer operation (TransferOperation): TransferInfo under the names TransferOperation
     /// reads it by, with the counters of processed items and of the current file.
     /// </summary>
-    internal sealed class mrnzp : TransferInfo
+    internal sealed class TransferOperationInfo : TransferInfo
     {
         /// <summary>Bytes of the files processed so far, transferred or skipped.</summary>
-        public long qrear;
+        public long ProcessedBytes;
         /// <summary>Files processed so far, transferred or skipped.</summary>
-        public int xaoad;
+        public int ProcessedFiles;
         /// <summary>Files transferred or deleted so far.</summary>
-        public int vfgxq;
+        public int CompletedFiles;
         /// <summary>Length of the current file, -1 when there is none.</summary>
-        public long sqvvm;
+        public long CurrentFileLength;
         /// <summary>Bytes of the current file transferred so far.</summary>
-        public long pwdft;
+        public long CurrentFileBytesTransferred;
 
-        public mrnzp(TransferAction action, bool isForSingleOperation, bool isLocking)
+        public TransferOperationInfo(TransferAction action, bool isForSingleOperation, bool isLocking)
             : base(action, isForSingleOperation, isLocking)
         {
         }
@@ -89,9 +89,9 @@ namespace pelletro
             SetItem(item, remotePath, localPath);
         }
 
-        public mrnzp qcyyy()
+        public TransferOperationInfo qcyyy()
         {
-            return (mrnzp)Clone();
+            return (TransferOperationInfo)Clone();
         }
     }
 }

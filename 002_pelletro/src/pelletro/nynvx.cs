@@ -99,7 +99,7 @@ namespace pelletro {
 
 		public override string ToString() {
 			this.checkDisposed();
-			return chdaf.jbzar( "Wait={0}, Max={1}, Waiters={2}", new object[] { this.qhivd, this.jmtpc, this.onliu });		// notranslate
+			return TextHelper.Format( "Wait={0}, Max={1}, Waiters={2}", new object[] { this.qhivd, this.jmtpc, this.onliu });		// notranslate
 		}
 
 		private void cancelWaiter( object yj) {

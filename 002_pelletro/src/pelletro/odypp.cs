@@ -295,7 +295,7 @@ namespace pelletro
 			// The index file is named by the SHA-1 of the key, so any web address becomes a
 			// fixed-length file name. Different keys with the same hash share one file, which is
 			// why every line also stores its full key.
-			string hash = chdaf.xmuzx(HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA1, EncodingTools.UTF8.GetBytes(key)));
+			string hash = TextHelper.BytesToHex(HashingAlgorithm.ComputeHash(HashingAlgorithmId.SHA1, EncodingTools.UTF8.GetBytes(key)));
 			string mapPath = this.GetFilePath(hash);
 
 			try

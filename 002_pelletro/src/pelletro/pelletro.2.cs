@@ -132,7 +132,7 @@ namespace pelletro
 
 		public override string ToString()
 		{
-			return chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(89262), new object[] { this.Type, this.Iterations, this.DegreeOfParallelism, this.MemorySizeInKB });
+			return TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(89262), new object[] { this.Type, this.Iterations, this.DegreeOfParallelism, this.MemorySizeInKB });
 		}
 	}
 

@@ -80,14 +80,14 @@ namespace pelletro
             if (fbiue.CertGetCertificateContextProperty(handle, 2u, IntPtr.Zero, out pcbData) == false)
             {
                 if (!throwOnError) return null;
-                throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
+                throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
             }
             using (ckpub buffer = new ckpub(pcbData))
             {
                 if (fbiue.CertGetCertificateContextProperty(handle, 2u, buffer.lbbqb(), out pcbData) == false)
                 {
                     if (!throwOnError) return null;
-                    throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
+                    throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
                 }
                 fbiue.drpxe keyProvInfo = (fbiue.drpxe)Marshal.PtrToStructure(buffer.lbbqb(), typeof(fbiue.drpxe));
                 CspParameters cspParameters = new CspParameters();
@@ -119,7 +119,7 @@ namespace pelletro
                     // state, so it is ignored even when throwOnError is set.
                     if (lastWin32Error == -2146893802) return;
                     if (!throwOnError) return;
-                    throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75376), lastWin32Error));
+                    throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75376), lastWin32Error));
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace pelletro
             // its number.
             if (errorCode != -2146893790)
             {
-                if (errorCode != -2146885621) throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75618), errorCode));
+                if (errorCode != -2146885621) throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75618), errorCode));
                 throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75534));
             }
             throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75460));
@@ -174,7 +174,7 @@ namespace pelletro
                 pData.djqfl = (((parameters.Flags & CspProviderFlags.UseMachineKeyStore) != 0) ? 32u : 0u);
                 if (fbiue.CertSetCertificateContextProperty(certificate.Handle, 2u, 0u, ref pData) == false)
                 {
-                    throw new CryptographicException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75756), Marshal.GetLastWin32Error()));
+                    throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75756), Marshal.GetLastWin32Error()));
                 }
             }
         }

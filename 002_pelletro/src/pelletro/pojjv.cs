@@ -7,7 +7,7 @@ namespace pelletro
     /// CRC-32 (the checksum of gzip and zip) of the data given since the last Reset, computed by
     /// System.IO.Hashing.
     /// </summary>
-    internal sealed class pojjv
+    internal sealed class Crc32Checksum
     {
         private readonly Crc32 crc = new Crc32();
 
@@ -19,7 +19,7 @@ namespace pelletro
         /// <summary>
         /// Adds the rest of the stream, from its current position to its end.
         /// </summary>
-        internal void pjcps(Stream stream)
+        internal void ProcessStream(Stream stream)
         {
             byte[] buffer = new byte[65536];
             int read;
@@ -35,7 +35,7 @@ namespace pelletro
         /// <summary>
         /// The CRC of the data added so far, from 0 to 0xFFFFFFFF.
         /// </summary>
-        internal uint anviq
+        internal uint Value
         {
             get { return crc.GetCurrentHashAsUInt32(); }
         }

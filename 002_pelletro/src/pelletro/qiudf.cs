@@ -3,7 +3,7 @@ namespace pelletro
     using Rebex;
     using System;
 
-    internal partial class qiudf : lmhch, jkkby
+    internal partial class DeflateDecompressor : IDecompressor, IStepwiseCoder
     {
         
         private static readonly int[] BitMasks;
@@ -30,14 +30,14 @@ namespace pelletro
         private int bitBuffer;
         private int bitCount;
         private bool isLastBlock;
-        private xzpcq state;
-        private fxoab blockState;
-        private xgvgx blockType;
+        private CoderState state;
+        private DeflateBlockState blockState;
+        private DeflateBlockType blockType;
         private int blockIndex;
         private int storedRemaining;
-        private jhgkt literalTree;
-        private jhgkt distanceTree;
-        private ay mode;
+        private HuffmanCode literalTree;
+        private HuffmanCode distanceTree;
+        private DeflateDecoderStep mode;
         private tpxxj outputWindow;
         private bool useEnhanced;
         private bool canChangeSettings;
@@ -48,13 +48,13 @@ namespace pelletro
         private int currentCode;
         private int codeLengthIndex;
         private int[] codeLengths;
-        private jhgkt codeLengthTree;
+        private HuffmanCode codeLengthTree;
         private int matchLength;
         private int matchDistance;
         private int extraBits;
 
 
-        static qiudf()
+        static DeflateDecompressor()
         {
             int[] numArray = new int[] { 
                 0, 1, 3, 7, 15, 0x1f, 0x3f, 0x7f, 0xff, 0x1ff, 0x3ff, 0x7ff, 0xfff, 0x1fff, 0x3fff, 0x7fff,
@@ -63,22 +63,22 @@ namespace pelletro
             BitMasks = numArray;
         }
 
-        public qiudf()
+        public DeflateDecompressor()
             : this(false, null)
         {
         
         }
 
-        public qiudf(bool useEnhancedDeflate)
+        public DeflateDecompressor(bool useEnhancedDeflate)
             : this(useEnhancedDeflate, null)
         {
         
         }
 
-        public qiudf(bool useEnhancedDeflate, zzhrw logger)
+        public DeflateDecompressor(bool useEnhancedDeflate, zzhrw logger)
         {
          
-            this.state = xzpcq.qvkjh;
+            this.state = CoderState.NeedsInput;
             this.blockIndex = -1;
             this.canChangeSettings = true;
             this.useEnhanced = useEnhancedDeflate;
@@ -91,7 +91,7 @@ namespace pelletro
         /// <summary>
         /// Pulls count bits from the low end of bitBuffer, least significant bit first as Deflate
         /// packs them. If fewer than count bits are buffered it consumes nothing, sets state back
-        /// to qvkjh (need more input) and returns -1. Callers must treat any negative result as
+        /// to NeedsInput (need more input) and returns -1. Callers must treat any negative result as
         /// "stop and wait", never as a value. Example: bitBuffer=0b10110, count=3 returns 0b110=6
         /// and leaves 0b10 with bitCount reduced by 3.
         /// </summary>
@@ -102,7 +102,7 @@ namespace pelletro
             // job.
             while (available < count)
             {
-                this.state = xzpcq.qvkjh;
+                this.state = CoderState.NeedsInput;
                 return -1;
             }
             int value = this.bitBuffer & ((1 << count) - 1);
@@ -113,7 +113,7 @@ namespace pelletro
 
         /// <summary>
         /// Copies a stored (uncompressed) block. Bytes already pulled into bitBuffer must be
-        /// emitted first, because the byte-aligned refill in ayknf may have read up to 16 bits past
+        /// emitted first, because the byte-aligned refill in ReadOutput may have read up to 16 bits past
         /// the LEN/NLEN header. Only then can the rest be block-copied straight from inputBuffer.
         /// Every byte also goes into outputWindow so that later blocks can refer back to it by
         /// distance.
@@ -136,7 +136,7 @@ namespace pelletro
                 // a well-formed aligned stored block.
                 if (this.bitCount < 0)
                 {
-                    throw new InvalidOperationException(chdaf.jbzar("Incorrect Deflate encoding, illegal stream; index={0:X}", this.blockIndex));
+                    throw new InvalidOperationException(TextHelper.Format("Incorrect Deflate encoding, illegal stream; index={0:X}", this.blockIndex));
                 }
             }
             // Copies no more than the block still owes, the input still holds, or the caller can
@@ -152,40 +152,40 @@ namespace pelletro
                 this.inputCount = this.inputCount - copyCount;
                 this.storedRemaining = this.storedRemaining - copyCount;
             }
-            // When the block ends, blockState returns to pahjd so that the next ayknf pass reads a
-            // new block header. After the last block the stream is finished (qrldg) regardless of
+            // When the block ends, blockState returns to LastBlockBit so that the next ReadOutput pass reads a
+            // new block header. After the last block the stream is finished (Finished) regardless of
             // how much input is left over.
             if (this.storedRemaining == 0)
             {
-                this.blockState = fxoab.pahjd;
+                this.blockState = DeflateBlockState.LastBlockBit;
                 if (this.isLastBlock)
                 {
-                    this.state = xzpcq.qrldg;
+                    this.state = CoderState.Finished;
                     return;
                 }
             }
             // Input runs dry before output does, so ask for more input. Otherwise a full output
-            // buffer makes the caller come back through ayknf with the same input.
+            // buffer makes the caller come back through ReadOutput with the same input.
             if (this.inputCount == 0)
             {
-                this.state = xzpcq.qvkjh;
+                this.state = CoderState.NeedsInput;
             }
             else if (count == 0)
             {
-                this.state = xzpcq.xdodc;
+                this.state = CoderState.OutputReady;
             }
         }
 
         /// <summary>
         /// Reads a dynamic block header as a resumable state machine keyed by mode. Each field is
-        /// read only when enough bits are buffered. Otherwise GetBits sets state to qvkjh, the
+        /// read only when enough bits are buffered. Otherwise GetBits sets state to NeedsInput, the
         /// outer loop exits, and the next call resumes in the same mode. The order is:
         /// literal/length count (HLIT), distance count (HDIST), code-length count (HCLEN), the
         /// 3-bit code-length codes, then the run-length coded lengths.
         /// </summary>
         private void ReadDynamicHeader()
         {
-            while (this.state == default(xzpcq))
+            while (this.state == default(CoderState))
             {
                 // Tops the bit buffer up to at least 24 bits so that a whole field, or a
                 // code-length symbol plus its repeat bits, fits.
@@ -198,7 +198,7 @@ namespace pelletro
                 }
                 switch (this.mode)
                 {
-                    case ay.bmphh:
+                    case DeflateDecoderStep.LiteralCodeCount:
                         this.currentCode = this.GetBits(5);
                         if (this.currentCode >= 0)
                         {
@@ -207,13 +207,13 @@ namespace pelletro
                             this.literalCodeCount = this.currentCode + 0x101;
                             if (this.literalCodeCount > 0x11e)
                             {
-                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                             }
-                            this.mode = ay.oewoe;
+                            this.mode = DeflateDecoderStep.DistanceCodeCount;
                         }
                         break;
 
-                    case ay.oewoe:
+                    case DeflateDecoderStep.DistanceCodeCount:
                         this.currentCode = this.GetBits(5);
                         if (this.currentCode >= 0)
                         {
@@ -222,20 +222,20 @@ namespace pelletro
                             // 30.
                             if (this.distanceCodeCount > (this.useEnhanced ? 0x20 : 30))
                             {
-                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                             }
-                            this.mode = ay.ripne;
+                            this.mode = DeflateDecoderStep.CodeLengthCodeCount;
                         }
                         break;
 
-                    case ay.ripne:
+                    case DeflateDecoderStep.CodeLengthCodeCount:
                         this.currentCode = this.GetBits(4);
                         if (this.currentCode >= 0)
                         {
                             this.codeLengthCodeCount = this.currentCode + 4;
-                            if (this.codeLengthCodeCount > jhgkt.vmmdh.Length)
+                            if (this.codeLengthCodeCount > HuffmanCode.vmmdh.Length)
                             {
-                                throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                             }
                             // codeLengths holds 0x13e = 318 entries, enough for 288 literal/length
                             // codes plus 30 distance codes. The buffer is reused across blocks,
@@ -248,49 +248,49 @@ namespace pelletro
                             }
                             else
                             {
-                                Array.Clear(this.codeLengths, 0, jhgkt.vmmdh.Length);
+                                Array.Clear(this.codeLengths, 0, HuffmanCode.vmmdh.Length);
                             }
                             this.codeLengthIndex = 0;
-                            this.mode = ay.bmeot;
+                            this.mode = DeflateDecoderStep.CodeLengthCodeLengths;
                         }
                         break;
 
-                    case ay.bmeot:
+                    case DeflateDecoderStep.CodeLengthCodeLengths:
                         this.currentCode = this.GetBits(3);
                         if (this.currentCode >= 0)
                         {
                             // Code-length code lengths arrive in the permuted order given by
-                            // jhgkt.vmmdh, not in index order. Slots that are not sent stay zero
+                            // HuffmanCode.vmmdh, not in index order. Slots that are not sent stay zero
                             // from the clear above.
-                            this.codeLengths[jhgkt.vmmdh[this.codeLengthIndex++]] = this.currentCode;
+                            this.codeLengths[HuffmanCode.vmmdh[this.codeLengthIndex++]] = this.currentCode;
                             if (this.codeLengthIndex >= this.codeLengthCodeCount)
                             {
                                 if (this.codeLengthIndex > this.codeLengthCodeCount)
                                 {
-                                    throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                    throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                                 }
-                                this.codeLengthTree = new jhgkt(this.codeLengths, jhgkt.vmmdh.Length);
+                                this.codeLengthTree = new HuffmanCode(this.codeLengths, HuffmanCode.vmmdh.Length);
                                 this.codeLengthIndex = 0;
-                                this.mode = ay.snnds;
+                                this.mode = DeflateDecoderStep.CodeLengthSymbol;
                             }
                         }
                         break;
 
-                    case ay.snnds:
+                    case DeflateDecoderStep.CodeLengthSymbol:
                         // A negative symbol means too few bits are buffered. In that case the
                         // decoder yields for more input and stays in this mode.
                         this.currentCode = this.codeLengthTree.rdywm(ref this.bitBuffer, ref this.bitCount);
                         if (this.currentCode >= 0)
                         {
-                            this.mode = ay.rdphh;
+                            this.mode = DeflateDecoderStep.RepeatBits;
                         }
                         else
                         {
-                            this.state = xzpcq.qvkjh;
+                            this.state = CoderState.NeedsInput;
                         }
                         break;
 
-                    case ay.rdphh:
+                    case DeflateDecoderStep.RepeatBits:
                         if (this.ReadCodeLength(this.currentCode))
                         {
                             // Literal and distance lengths are a single run-length sequence. A
@@ -300,23 +300,23 @@ namespace pelletro
                             {
                                 if (this.codeLengthIndex > (this.literalCodeCount + this.distanceCodeCount))
                                 {
-                                    throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                                    throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                                 }
                                 // Both trees are built from the same array: the literal tree from
                                 // the first literalCodeCount entries, the distance tree from the
                                 // entries after it.
-                                this.literalTree = new jhgkt(this.codeLengths, 0, this.literalCodeCount);
-                                this.distanceTree = new jhgkt(this.codeLengths, this.literalCodeCount, this.distanceCodeCount);
-                                this.mode = ay.ocejj;
-                                this.blockState = fxoab.ripne;
+                                this.literalTree = new HuffmanCode(this.codeLengths, 0, this.literalCodeCount);
+                                this.distanceTree = new HuffmanCode(this.codeLengths, this.literalCodeCount, this.distanceCodeCount);
+                                this.mode = DeflateDecoderStep.LiteralOrLengthSymbol;
+                                this.blockState = DeflateBlockState.BlockData;
                                 return;
                             }
-                            this.mode = ay.snnds;
+                            this.mode = DeflateDecoderStep.CodeLengthSymbol;
                         }
                         break;
 
                     default:
-                        throw new InvalidOperationException(chdaf.jbzar("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
+                        throw new InvalidOperationException(TextHelper.Format("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace pelletro
         /// Applies one code-length symbol. 0..15 is a literal length. 16 repeats the previous
         /// length 3..6 times (2 extra bits). 17 writes 3..10 zeros (3 bits). 18 writes 11..138
         /// zeros (7 bits). It returns false only when the extra bits are not yet buffered. Because
-        /// the mode stays rdphh, the same symbol is retried with currentCode intact on the next
+        /// the mode stays RepeatBits, the same symbol is retried with currentCode intact on the next
         /// call.
         /// </summary>
         private bool ReadCodeLength(int code)
@@ -348,11 +348,11 @@ namespace pelletro
                     // Symbol 16 needs a previous length to copy, so it cannot come first.
                     if (this.codeLengthIndex == 0)
                     {
-                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                     }
                     if ((this.codeLengthIndex + repeat) > this.codeLengths.Length)
                     {
-                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                     }
                     int previous = this.codeLengths[this.codeLengthIndex - 1];
                     for (int i = 0; i < repeat; i++)
@@ -371,7 +371,7 @@ namespace pelletro
                     zeros += 3;
                     if ((this.codeLengthIndex + zeros) > this.codeLengths.Length)
                     {
-                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                     }
                     Array.Clear(this.codeLengths, this.codeLengthIndex, zeros);
                     this.codeLengthIndex += zeros;
@@ -387,14 +387,14 @@ namespace pelletro
                     zeros += 11;
                     if ((this.codeLengthIndex + zeros) > this.codeLengths.Length)
                     {
-                        throw new iiqjj(chdaf.jbzar("Too complicated encoding; stream={0:X}", this.blockIndex));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Too complicated encoding; stream={0:X}", this.blockIndex));
                     }
                     Array.Clear(this.codeLengths, this.codeLengthIndex, zeros);
                     this.codeLengthIndex += zeros;
                     return true;
                 }
                 default:
-                    throw new InvalidOperationException(chdaf.jbzar("Invalid code length state {0}; stream={1:X}", this.mode, this.blockIndex));
+                    throw new InvalidOperationException(TextHelper.Format("Invalid code length state {0}; stream={1:X}", this.mode, this.blockIndex));
             }
         }
 
@@ -404,7 +404,7 @@ namespace pelletro
         /// more bytes before each further symbol. It writes straight into the window at rbydb.
         /// remaining is the space left in both the window and the caller's buffer. It returns true
         /// only when the end-of-block symbol is seen. A match that does not fit leaves mode at
-        /// nhwuj with the leftover length.
+        /// CopyMatch with the leftover length.
         /// </summary>
         private bool DecodeFast(ref int remaining)
         {
@@ -434,14 +434,14 @@ namespace pelletro
                 {
                     if ((this.literalTree.zcgaf == null) || (this.literalTree.zcgaf[index] == null))
                     {
-                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
                     }
                     subIndex = (this.bitBuffer >> this.literalTree.ulaoq) & this.literalTree.louik;
                     codeLength = this.literalTree.zcgaf[index][subIndex];
                     symbol = this.literalTree.oubtz[index][subIndex];
                     if (codeLength == 0)
                     {
-                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
                     }
                     this.bitBuffer = this.bitBuffer >> codeLength;
                     this.bitCount = this.bitCount - codeLength;
@@ -454,15 +454,15 @@ namespace pelletro
                 }
                 if (symbol == 0x100)
                 {
-                    this.blockState = fxoab.pahjd;
+                    this.blockState = DeflateBlockState.LastBlockBit;
                     if (this.isLastBlock)
                     {
                         // After the final block the remaining partial byte is discarded. This way
-                        // hyntv can return whole unused bytes.
+                        // EndStream can return whole unused bytes.
                         subIndex = this.bitCount & 7;
                         this.bitBuffer = this.bitBuffer >> subIndex;
                         this.bitCount = this.bitCount - subIndex;
-                        this.state = xzpcq.qrldg;
+                        this.state = CoderState.Finished;
                     }
                     return true;
                 }
@@ -486,7 +486,7 @@ namespace pelletro
                     symbol -= 0x101;
                     if (symbol >= LengthBase.Length)
                     {
-                        throw new iiqjj(chdaf.jbzar("Invalid length code {0}; stream={1:X}", symbol, this.blockIndex));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Invalid length code {0}; stream={1:X}", symbol, this.blockIndex));
                     }
                     this.matchLength = LengthBase[symbol];
                     this.extraBits = LengthExtraBits[symbol];
@@ -523,14 +523,14 @@ namespace pelletro
                 {
                     if ((this.distanceTree.zcgaf == null) || (this.distanceTree.zcgaf[index] == null))
                     {
-                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
                     }
                     subIndex = (this.bitBuffer >> this.distanceTree.ulaoq) & this.distanceTree.louik;
                     codeLength = this.distanceTree.zcgaf[index][subIndex];
                     symbol = this.distanceTree.oubtz[index][subIndex];
                     if (codeLength == 0)
                     {
-                        throw new iiqjj(chdaf.jbzar("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
+                        throw new InvalidCompressedDataException(TextHelper.Format("Invalid literal/length code; stream={0:X}", this.bitBuffer & 0x7fff));
                     }
                     this.bitBuffer = this.bitBuffer >> codeLength;
                     this.bitCount = this.bitCount - codeLength;
@@ -560,11 +560,11 @@ namespace pelletro
                 if (this.matchDistance > this.outputWindow.yoqrv)
                 {
                     wrgwi.fjtce(this.logger, LogLevel.Error, "Deflate", "Invalid distance code; distance={0}; enhanced={1}; code={2}; baseDistance={3}; offsetBits={4}; mask={5}", new object[] { this.matchDistance, this.useEnhanced, symbol, DistanceBase[symbol], DistanceExtraBits[symbol], BitMasks[this.extraBits] });
-                    throw new iiqjj(chdaf.jbzar("Invalid distance code {0}; stream={1:X}", this.matchDistance, this.blockIndex));
+                    throw new InvalidCompressedDataException(TextHelper.Format("Invalid distance code {0}; stream={1:X}", this.matchDistance, this.blockIndex));
                 }
                 // If the match fits strictly inside the space left, it is copied whole and
                 // decoding continues. Otherwise only remaining bytes are copied, and the rest of
-                // the length is kept for the nhwuj step.
+                // the length is kept for the CopyMatch step.
                 if (this.matchLength < remaining)
                 {
                     this.outputWindow.csgbw(this.matchDistance, this.matchLength);
@@ -574,7 +574,7 @@ namespace pelletro
                 {
                     if (this.matchLength > remaining)
                     {
-                        this.mode = ay.nhwuj;
+                        this.mode = DeflateDecoderStep.CopyMatch;
                         this.matchLength -= remaining;
                     }
                     this.outputWindow.csgbw(this.matchDistance, remaining);
@@ -588,9 +588,9 @@ namespace pelletro
 
         /// <summary>
         /// Decodes a fixed or dynamic Huffman block. This is a resumable state machine over mode:
-        /// ocejj reads a literal/length symbol, joxst reads length extra bits, aaugm reads the
-        /// distance symbol, handu reads distance extra bits, and nhwuj copies the match. It returns
-        /// with state qvkjh when bits run short, xdodc when the caller's buffer is full, or
+        /// LiteralOrLengthSymbol reads a literal/length symbol, LengthExtraBits reads length extra bits, DistanceSymbol reads the
+        /// distance symbol, DistanceExtraBits reads distance extra bits, and CopyMatch copies the match. It returns
+        /// with state NeedsInput when bits run short, OutputReady when the caller's buffer is full, or
         /// unchanged at the end of a non-final block.
         /// </summary>
         private void ReadHuffmanBlock(byte[] output, ref int offset, ref int count)
@@ -606,7 +606,7 @@ namespace pelletro
                 }
                 switch (this.mode)
                 {
-                    case ay.ocejj:
+                    case DeflateDecoderStep.LiteralOrLengthSymbol:
                     {
                         // With fewer than 5 bytes left, symbols are decoded one at a time with
                         // availability checks. DecodeFast would read past the input.
@@ -615,7 +615,7 @@ namespace pelletro
                             int symbol = this.literalTree.rdywm(ref this.bitBuffer, ref this.bitCount);
                             if (symbol < 0)
                             {
-                                this.state = xzpcq.qvkjh;
+                                this.state = CoderState.NeedsInput;
                                 return;
                             }
                             if (symbol < 0x100)
@@ -634,18 +634,18 @@ namespace pelletro
                                 {
                                     break;
                                 }
-                                this.state = xzpcq.xdodc;
+                                this.state = CoderState.OutputReady;
                                 return;
                             }
                             if (symbol == 0x100)
                             {
-                                this.blockState = fxoab.pahjd;
+                                this.blockState = DeflateBlockState.LastBlockBit;
                                 if (this.isLastBlock)
                                 {
                                     int padding = this.bitCount & 7;
                                     this.bitBuffer = this.bitBuffer >> padding;
                                     this.bitCount = this.bitCount - padding;
-                                    this.state = xzpcq.qrldg;
+                                    this.state = CoderState.Finished;
                                 }
                                 return;
                             }
@@ -674,62 +674,62 @@ namespace pelletro
                         {
                             continue;
                         }
-                        this.state = xzpcq.xdodc;
+                        this.state = CoderState.OutputReady;
                         return;
                     }
-                    case ay.joxst:
+                    case DeflateDecoderStep.LengthExtraBits:
                         if (this.bitCount < this.extraBits)
                         {
-                            this.state = xzpcq.qvkjh;
+                            this.state = CoderState.NeedsInput;
                             return;
                         }
                         this.matchLength += this.bitBuffer & BitMasks[this.extraBits];
                         this.bitBuffer = this.bitBuffer >> this.extraBits;
                         this.bitCount = this.bitCount - this.extraBits;
-                        this.mode = ay.aaugm;
+                        this.mode = DeflateDecoderStep.DistanceSymbol;
                         continue;
 
-                    case ay.aaugm:
+                    case DeflateDecoderStep.DistanceSymbol:
                     {
                         int distanceCode = this.distanceTree.rdywm(ref this.bitBuffer, ref this.bitCount);
                         if (distanceCode < 0)
                         {
-                            this.state = xzpcq.qvkjh;
+                            this.state = CoderState.NeedsInput;
                             return;
                         }
                         this.SetDistance(distanceCode);
                         break;
                     }
-                    case ay.handu:
+                    case DeflateDecoderStep.DistanceExtraBits:
                         if (this.bitCount < this.extraBits)
                         {
-                            this.state = xzpcq.qvkjh;
+                            this.state = CoderState.NeedsInput;
                             return;
                         }
                         this.matchDistance += this.bitBuffer & BitMasks[this.extraBits];
                         this.bitBuffer = this.bitBuffer >> this.extraBits;
                         this.bitCount = this.bitCount - this.extraBits;
-                        this.mode = ay.nhwuj;
+                        this.mode = DeflateDecoderStep.CopyMatch;
                         // Once the distance is complete, the copy starts at once without another
                         // refill pass.
-                        goto case ay.nhwuj;
+                        goto case DeflateDecoderStep.CopyMatch;
 
-                    case ay.nhwuj:
+                    case DeflateDecoderStep.CopyMatch:
                         // The same split as in DecodeFast. An exactly fitting match returns to
                         // literal mode. A longer one keeps the leftover in matchLength and resumes
-                        // in nhwuj on the next output call.
+                        // in CopyMatch on the next output call.
                         if (this.matchLength < count)
                         {
                             this.outputWindow.bcpyg(this.matchDistance, this.matchLength, output, offset);
                             offset = offset + this.matchLength;
                             count = count - this.matchLength;
-                            this.mode = ay.ocejj;
+                            this.mode = DeflateDecoderStep.LiteralOrLengthSymbol;
                         }
                         else
                         {
                             if (this.matchLength == count)
                             {
-                                this.mode = ay.ocejj;
+                                this.mode = DeflateDecoderStep.LiteralOrLengthSymbol;
                             }
                             else
                             {
@@ -738,13 +738,13 @@ namespace pelletro
                             this.outputWindow.bcpyg(this.matchDistance, count, output, offset);
                             offset = offset + count;
                             count = 0;
-                            this.state = xzpcq.xdodc;
+                            this.state = CoderState.OutputReady;
                             return;
                         }
                         break;
 
                     default:
-                        throw new InvalidOperationException(chdaf.jbzar("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
+                        throw new InvalidOperationException(TextHelper.Format("Unknown parsing mode {0}; stream={1:X}", this.mode, this.blockIndex));
                 }
             }
         }
@@ -760,13 +760,13 @@ namespace pelletro
             if (code < 0x109)
             {
                 this.matchLength = code - 0xfe;
-                this.mode = ay.aaugm;
+                this.mode = DeflateDecoderStep.DistanceSymbol;
             }
             else if (code < 0x11d)
             {
                 this.matchLength = LengthBase[code - 0x101];
                 this.extraBits = (code - 0x105) >> 2;
-                this.mode = ay.joxst;
+                this.mode = DeflateDecoderStep.LengthExtraBits;
             }
             else if (code == 0x11d)
             {
@@ -774,17 +774,17 @@ namespace pelletro
                 {
                     this.matchLength = 3;
                     this.extraBits = 0x10;
-                    this.mode = ay.joxst;
+                    this.mode = DeflateDecoderStep.LengthExtraBits;
                 }
                 else
                 {
                     this.matchLength = 0x102;
-                    this.mode = ay.aaugm;
+                    this.mode = DeflateDecoderStep.DistanceSymbol;
                 }
             }
             else
             {
-                throw new iiqjj(chdaf.jbzar("Invalid length code {0}; stream={1:X}", code, this.blockIndex));
+                throw new InvalidCompressedDataException(TextHelper.Format("Invalid length code {0}; stream={1:X}", code, this.blockIndex));
             }
         }
 
@@ -798,34 +798,34 @@ namespace pelletro
             if (code < 4)
             {
                 this.matchDistance = code + 1;
-                this.mode = ay.nhwuj;
+                this.mode = DeflateDecoderStep.CopyMatch;
             }
             else if ((code < 30) || (this.useEnhanced && (code < 0x20)))
             {
                 this.matchDistance = DistanceBase[code];
                 this.extraBits = (code - 2) >> 1;
-                this.mode = ay.handu;
+                this.mode = DeflateDecoderStep.DistanceExtraBits;
             }
             else
             {
-                throw new iiqjj(chdaf.jbzar("Invalid distance code {0}; stream={1:X}", code, this.blockIndex));
+                throw new InvalidCompressedDataException(TextHelper.Format("Invalid distance code {0}; stream={1:X}", code, this.blockIndex));
             }
         }
 
         /// <summary>
         /// Supplies the next input chunk. It is allowed only while the decoder is waiting for input
-        /// (qvkjh), and only with sync flush. The first call creates the window: 2^16 bytes
+        /// (NeedsInput), and only with sync flush. The first call creates the window: 2^16 bytes
         /// enhanced, 2^15 plain, judging by the argument. From then on useEnhanced is locked until
-        /// hyntv resets it. The buffer is used without being copied, so the caller must keep it
+        /// EndStream resets it. The buffer is used without being copied, so the caller must keep it
         /// unchanged until it is consumed.
         /// </summary>
-        public void tgkca(byte[] p0, int p1, int p2, zcpky p3)
+        public void SetInput(byte[] p0, int p1, int p2, FlushMode p3)
         {
-            if (this.state != xzpcq.qvkjh)
+            if (this.state != CoderState.NeedsInput)
             {
                 throw new InvalidOperationException("Protocol error");
             }
-            if (p3 != zcpky.uaoxb)
+            if (p3 != FlushMode.uaoxb)
             {
                 throw new ArgumentException("Only Sync flush is supported, invalid 'flush' value", "flush");
             }
@@ -835,11 +835,11 @@ namespace pelletro
             }
             if (p1 < 0)
             {
-                throw lyfsi.pqxkm("offset", p1, "Offset must not be negative.");
+                throw ArgumentErrors.OutOfRange("offset", p1, "Offset must not be negative.");
             }
             if (p2 < 0)
             {
-                throw lyfsi.pqxkm("count", p2, "Count must not be negative.");
+                throw ArgumentErrors.OutOfRange("count", p2, "Count must not be negative.");
             }
             if (p1 + p2 > p0.Length)
             {
@@ -852,19 +852,19 @@ namespace pelletro
             this.inputBuffer = p0;
             this.inputOffset = p1;
             this.inputCount = p2;
-            this.state = xzpcq.xdodc;
+            this.state = CoderState.OutputReady;
             this.canChangeSettings = false;
         }
 
         /// <summary>
         /// Fills the caller's output buffer and returns the number of bytes written. It is valid
-        /// only in state xdodc. The loop runs while state is default, meaning "keep working". The
-        /// helpers end it by setting qvkjh (feed more input), xdodc (output buffer full) or qrldg
+        /// only in state OutputReady. The loop runs while state is default, meaning "keep working". The
+        /// helpers end it by setting NeedsInput (feed more input), OutputReady (output buffer full) or Finished
         /// (stream finished). A zero count returns immediately and leaves the state unchanged.
         /// </summary>
-        public int ayknf(byte[] p0, int p1, int p2)
+        public int ReadOutput(byte[] p0, int p1, int p2)
         {
-            if (this.state != xzpcq.xdodc)
+            if (this.state != CoderState.OutputReady)
             {
                 throw new InvalidOperationException("Protocol error");
             }
@@ -874,11 +874,11 @@ namespace pelletro
             }
             if (p1 < 0)
             {
-                throw lyfsi.pqxkm("offset", p1, "Offset must not be negative.");
+                throw ArgumentErrors.OutOfRange("offset", p1, "Offset must not be negative.");
             }
             if (p2 < 0)
             {
-                throw lyfsi.pqxkm("count", p2, "Count must not be negative.");
+                throw ArgumentErrors.OutOfRange("count", p2, "Count must not be negative.");
             }
             if (p1 + p2 > p0.Length)
             {
@@ -889,8 +889,8 @@ namespace pelletro
                 return 0;
             }
             int num = p2;
-            this.state = default(xzpcq);
-            while (this.state == default(xzpcq))
+            this.state = default(CoderState);
+            while (this.state == default(CoderState))
             {
                 // Keeps at least 16 bits buffered so that header fields, including the 16-bit
                 // stored LEN/NLEN, can be read in one call.
@@ -904,7 +904,7 @@ namespace pelletro
                 int a;
                 switch (this.blockState)
                 {
-                    case fxoab.pahjd:
+                    case DeflateBlockState.LastBlockBit:
                         a = this.GetBits(1);
                         if (a < 0)
                         {
@@ -913,18 +913,18 @@ namespace pelletro
                         // Block index starts at -1, so the first block logs as 0.
                         this.isLastBlock = a == 1;
                         this.blockIndex++;
-                        this.blockState = fxoab.oftiv;
+                        this.blockState = DeflateBlockState.BlockType;
                         wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; Last block: {1}", new object[] { this.blockIndex, this.isLastBlock });
                         break;
 
-                    case fxoab.oftiv:
+                    case DeflateBlockState.BlockType:
                         a = this.GetBits(2);
                         switch (a)
                         {
                             case 0:
                             {
-                                this.blockType = xgvgx.uojsh;
-                                this.blockState = fxoab.uluyl;
+                                this.blockType = DeflateBlockType.Stored;
+                                this.blockState = DeflateBlockState.StoredLength;
                                 // Stored blocks begin on a byte boundary. The bits left in the
                                 // current byte are skipped.
                                 int bitsToPad = this.bitCount % 8;
@@ -934,37 +934,37 @@ namespace pelletro
                                 break;
                             }
                             case 1:
-                                this.blockType = xgvgx.tybkh;
-                                this.mode = ay.ocejj;
-                                this.literalTree = jhgkt.gkzyh;
-                                this.distanceTree = jhgkt.fexio;
-                                this.blockState = fxoab.ripne;
+                                this.blockType = DeflateBlockType.FixedHuffman;
+                                this.mode = DeflateDecoderStep.LiteralOrLengthSymbol;
+                                this.literalTree = HuffmanCode.gkzyh;
+                                this.distanceTree = HuffmanCode.fexio;
+                                this.blockState = DeflateBlockState.BlockData;
                                 wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; fixed block", new object[] { this.blockIndex });
                                 break;
 
                             case 2:
-                                this.blockType = xgvgx.bhhtz;
-                                this.mode = ay.bmphh;
-                                this.blockState = fxoab.lwaua;
+                                this.blockType = DeflateBlockType.DynamicHuffman;
+                                this.mode = DeflateDecoderStep.LiteralCodeCount;
+                                this.blockState = DeflateBlockState.DynamicTables;
                                 wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; dynamic block", new object[] { this.blockIndex });
                                 break;
 
                             case 3:
-                                throw new iiqjj(chdaf.jbzar("Unexpected block type 3; stream={0:X}", this.blockIndex));
+                                throw new InvalidCompressedDataException(TextHelper.Format("Unexpected block type 3; stream={0:X}", this.blockIndex));
                         }
                         break;
 
-                    case fxoab.uluyl:
+                    case DeflateBlockState.StoredLength:
                         a = this.GetBits(0x10);
                         if (a < 0)
                         {
                             break;
                         }
                         this.storedRemaining = a;
-                        this.blockState = fxoab.sjfmn;
+                        this.blockState = DeflateBlockState.StoredLengthComplement;
                         break;
 
-                    case fxoab.sjfmn:
+                    case DeflateBlockState.StoredLengthComplement:
                         a = this.GetBits(0x10);
                         if (a < 0)
                         {
@@ -974,29 +974,29 @@ namespace pelletro
                         // NLEN=0xFFFA.
                         if (this.storedRemaining != (~a & 0xffff))
                         {
-                            throw new iiqjj(chdaf.jbzar("Illegal UNCOMPRESSED block stream={0:X}", this.blockIndex));
+                            throw new InvalidCompressedDataException(TextHelper.Format("Illegal UNCOMPRESSED block stream={0:X}", this.blockIndex));
                         }
-                        this.blockState = fxoab.ripne;
-                        goto case fxoab.ripne;
+                        this.blockState = DeflateBlockState.BlockData;
+                        goto case DeflateBlockState.BlockData;
 
-                    case fxoab.lwaua:
+                    case DeflateBlockState.DynamicTables:
                         this.ReadDynamicHeader();
                         break;
 
-                    case fxoab.ripne:
+                    case DeflateBlockState.BlockData:
                         switch (this.blockType)
                         {
-                            case xgvgx.uojsh:
+                            case DeflateBlockType.Stored:
                                 this.ReadStoredBlock(p0, ref p1, ref p2);
                                 break;
 
-                            case xgvgx.tybkh:
-                            case xgvgx.bhhtz:
+                            case DeflateBlockType.FixedHuffman:
+                            case DeflateBlockType.DynamicHuffman:
                                 this.ReadHuffmanBlock(p0, ref p1, ref p2);
                                 break;
 
                             default:
-                                throw new InvalidOperationException(chdaf.jbzar("Unexpected block type 3; stream={0:X}", this.blockIndex));
+                                throw new InvalidOperationException(TextHelper.Format("Unexpected block type 3; stream={0:X}", this.blockIndex));
                         }
                         break;
 
@@ -1013,9 +1013,9 @@ namespace pelletro
         /// back to that count, which is why the bit count must be byte aligned. Example: 16
         /// buffered bits and 3 untouched input bytes return 5.
         /// </summary>
-        public int hyntv()
+        public int EndStream()
         {
-            if (this.state != xzpcq.qrldg)
+            if (this.state != CoderState.Finished)
             {
                 throw new InvalidOperationException("Protocol error, decompression was not finished.");
             }
@@ -1029,7 +1029,7 @@ namespace pelletro
             this.bitCount = 0;
             this.bitBuffer = 0;
             this.blockIndex = -1;
-            this.state = xzpcq.qvkjh;
+            this.state = CoderState.NeedsInput;
             this.canChangeSettings = true;
             return this.inputCount;
         }
@@ -1037,19 +1037,19 @@ namespace pelletro
         /// <summary>
         /// True between blocks, including after the final block has ended.
         /// </summary>
-        public bool vtymw
+        public bool IsAtBlockBoundary
         {
             get
             {
-                return (this.blockState == fxoab.pahjd);
+                return (this.blockState == DeflateBlockState.LastBlockBit);
             }
         }
 
         /// <summary>
-        /// Can be changed only before the first input call or after hyntv. The window size and code
+        /// Can be changed only before the first input call or after EndStream. The window size and code
         /// limits depend on it.
         /// </summary>
-        public bool ypjzt
+        public bool UseEnhancedDeflate
         {
             get
             {
@@ -1065,7 +1065,7 @@ namespace pelletro
             }
         }
 
-        public xzpcq xmdgm
+        public CoderState State
         {
             get
             {

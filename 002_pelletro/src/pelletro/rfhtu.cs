@@ -127,12 +127,12 @@ namespace pelletro
       // not InvalidOperationException.
       if ( !Enum.IsDefined( typeof( pdfhk ), action ) )
       {
-        throw new ArgumentException( chdaf.jbzar( "Value of '{0}' property is not one of the defined pdfhk attribute.", new object[] { propertyName } ), "NewNameOrDirectory" );
+        throw new ArgumentException( TextHelper.Format( "Value of '{0}' property is not one of the defined pdfhk attribute.", new object[] { propertyName } ), "NewNameOrDirectory" );
       }
 
       if ( !IsActionAvailable( action ) )
       {
-        throw new InvalidOperationException( chdaf.jbzar( "Action '{0}' cannot be set because it is not available in this problem situation.", new object[] { propertyName } ) );
+        throw new InvalidOperationException( TextHelper.Format( "Action '{0}' cannot be set because it is not available in this problem situation.", new object[] { propertyName } ) );
       }
     }
 
@@ -155,7 +155,7 @@ namespace pelletro
       // rejected when '/' is among DirectorySeparators.
       if ( stringValue.IndexOfAny( DirectorySeparators ) >= 0 )
       {
-        throw new ArgumentException( chdaf.jbzar( "New name or directory '{0}' contains unallowed characters.", new object[] { stringValue } ), "NewNameOrDirectory" );
+        throw new ArgumentException( TextHelper.Format( "New name or directory '{0}' contains unallowed characters.", new object[] { stringValue } ), "NewNameOrDirectory" );
       }
     }
 

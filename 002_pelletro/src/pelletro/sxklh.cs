@@ -7,7 +7,7 @@ namespace pelletro
     /// An item as a transfer operation sees it: the file system item under the name and path
     /// the operation found it by.
     /// </summary>
-    internal class sxklh
+    internal class TransferItem
     {
         private readonly FileSystemItem item;
         private readonly string name;
@@ -16,20 +16,20 @@ namespace pelletro
         /// <summary>
         /// The link this item was reached through, once a link was resolved to it.
         /// </summary>
-        public FileSystemItem ealay;
+        public FileSystemItem LinkItem;
 
         /// <summary>
         /// Set when the item was listed without its details, so it is read again before a listing
         /// ends.
         /// </summary>
-        public bool pdmgi;
+        public bool NeedsDetails;
 
-        public sxklh(FileSystemItem item)
+        public TransferItem(FileSystemItem item)
             : this(item, item.Name, item.Path)
         {
         }
 
-        public sxklh(FileSystemItem item, string name, string path)
+        public TransferItem(FileSystemItem item, string name, string path)
         {
             this.item = item;
             this.name = name;
@@ -39,9 +39,9 @@ namespace pelletro
         /// <summary>
         /// A directory item standing for the root path, which is never looked up.
         /// </summary>
-        public static sxklh ybasu(string path)
+        public static TransferItem CreateRoot(string path)
         {
-            return new sxklh(FileDescriptor.CreateFolder(path, string.Empty));
+            return new TransferItem(FileDescriptor.CreateFolder(path, string.Empty));
         }
 
         public FileSystemItem Item

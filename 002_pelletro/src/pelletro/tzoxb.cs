@@ -143,7 +143,7 @@ namespace pelletro
                     break;
 
                 default:
-                    throw new System.Security.Cryptography.CryptographicException(chdaf.jbzar("Rebex Error: 2000: '{0}' is not supported.", algorithm.Oid.Value));
+                    throw new System.Security.Cryptography.CryptographicException(TextHelper.Format("Rebex Error: 2000: '{0}' is not supported.", algorithm.Oid.Value));
             }
 
             // Every case except PBES2 builds the cipher here, in CBC mode, from the name and sizes

@@ -1,16 +1,16 @@
 namespace pelletro
 {
-	internal partial class vjmco
+	internal partial class GZipCompressor
 	{
 		/// <summary>
 		/// A GZip compressor whose data the Deflate compressor packs at the given level (0-9).
 		/// </summary>
-		public vjmco(int compressionLevel)
+		public GZipCompressor(int compressionLevel)
 		{
-			deflater = new llqdu(compressionLevel);
-			crc = new pojjv();
-			state = xzpcq.qvkjh;
-			headerState = pxopq.ddvcz.usdsh;
+			deflater = new DeflateCompressor(compressionLevel);
+			crc = new Crc32Checksum();
+			state = CoderState.NeedsInput;
+			headerState = GZipFormat.GZipHeaderState.Header;
 		}
 	}
 }

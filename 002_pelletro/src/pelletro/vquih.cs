@@ -4,22 +4,22 @@ namespace pelletro
     using Rebex.IO;
 
     /// <summary>
-    /// A transfer problem as cuaom raises it: TransferProblemArgs, whose SelectedAction (ahtko)
-    /// starts as the default answer and StringValue (zkfnf) carries the new name for a rename.
+    /// A transfer problem as TransferOperation raises it: TransferProblemArgs, whose SelectedAction (SelectedAction)
+    /// starts as the default answer and StringValue (StringValue) carries the new name for a rename.
     /// </summary>
-    internal sealed class vquih : TransferProblemArgs
+    internal sealed class TransferOperationProblemArgs : TransferProblemArgs
     {
-        public vquih(sxklh fileSystemItem, Exception exception, TransferAction action, TransferProblemType problemType, string localPath, LocalItem localItem, string remotePath, FileSystemItem item, pdfhk defaultAction, pdfhk availableActions, char[] directorySeparators, ChecksumAlgorithm? checksumAlgorithm, object userState)
+        public TransferOperationProblemArgs(TransferItem fileSystemItem, Exception exception, TransferAction action, TransferProblemType problemType, string localPath, LocalItem localItem, string remotePath, FileSystemItem item, pdfhk defaultAction, pdfhk availableActions, char[] directorySeparators, ChecksumAlgorithm? checksumAlgorithm, object userState)
             : base(exception, action, problemType, localPath, localItem, remotePath, item, defaultAction, availableActions, directorySeparators, checksumAlgorithm, userState)
         {
         }
 
-        public pdfhk ahtko
+        public pdfhk SelectedAction
         {
             get { return SelectedAction; }
         }
 
-        public string zkfnf
+        public string StringValue
         {
             get { return StringValue; }
         }

@@ -286,7 +286,7 @@ namespace pelletro
       // A negative index returns the whole path. Otherwise the text after the index is returned.
       // With index 3 in "a/b/c" the name is "c", and a path that ends with a separator gives an
       // empty name.
-      int index = chdaf.nniqu( path, directorySeparators );
+      int index = TextHelper.LastSeparatorIndex( path, directorySeparators );
 
       if ( index < 0 )
       {
@@ -408,11 +408,11 @@ namespace pelletro
 
       if ( firstIndex >= 0 )
       {
-        int lastSeparatorIndex = chdaf.nniqu( fileMask, directorySeparators );
+        int lastSeparatorIndex = TextHelper.LastSeparatorIndex( fileMask, directorySeparators );
 
         if ( firstIndex < lastSeparatorIndex )
         {
-          throw new ArgumentException( chdaf.jbzar( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", new object[] { fileMask } ), paramName );
+          throw new ArgumentException( TextHelper.Format( "Filemask '{0}' cannot contain the directory separator, because it automatically matches all sub-directories.", new object[] { fileMask } ), paramName );
         }
       }
 
@@ -467,7 +467,7 @@ namespace pelletro
 
         if ( invalid )
         {
-          throw new ArgumentException( chdaf.jbzar( "Directory name limitation does not allow FileMask '{0}'.", new object[] { fileMask } ), paramName );
+          throw new ArgumentException( TextHelper.Format( "Directory name limitation does not allow FileMask '{0}'.", new object[] { fileMask } ), paramName );
         }
       }
     }

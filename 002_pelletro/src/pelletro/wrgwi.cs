@@ -11,7 +11,7 @@ namespace pelletro
 		internal static void fjtce(zzhrw logger, LogLevel level, string area, string format, object[] args)
 		{
 			if (logger != null)
-				logger.Write(level, area, chdaf.jbzar(format, args));
+				logger.Write(level, area, TextHelper.Format(format, args));
 		}
 
 		/// <summary>

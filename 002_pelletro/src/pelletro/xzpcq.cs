@@ -3,13 +3,13 @@ namespace pelletro
 	/// <summary>
 	/// State of a stepwise compressor or decompressor. Zero (the default) means it is at work.
 	/// </summary>
-	internal enum xzpcq
+	internal enum CoderState
 	{
 		// It needs more input.
-		qvkjh = 1,
+		NeedsInput = 1,
 		// Output is ready to be read.
-		xdodc = 2,
+		OutputReady = 2,
 		// The stream is finished.
-		qrldg = 3,
+		Finished = 3,
 	}
 }

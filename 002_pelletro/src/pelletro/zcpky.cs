@@ -5,15 +5,15 @@ namespace pelletro
 	/// a whole block is there. Decompressors take the sync flush only.
 	/// </summary>
 	[System.Flags]
-	internal enum zcpky
+	internal enum FlushMode
 	{
 		// The input so far is put out in blocks.
-		wxezi = 1,
-		// As wxezi, and the output ends on a byte boundary.
-		rrfre = 2 | wxezi,
-		// As wxezi, and the last block ends the stream.
-		osfng = 4 | wxezi,
-		uaoxb = rrfre,
-		wficm = rrfre,
+		Flush = 1,
+		// As Flush, and the output ends on a byte boundary.
+		SyncFlush = 2 | Flush,
+		// As Flush, and the last block ends the stream.
+		Finish = 4 | Flush,
+		uaoxb = SyncFlush,
+		wficm = SyncFlush,
 	}
 }

@@ -1,49 +1,49 @@
 namespace pelletro
 {
     /// <summary>
-    /// Steps and outcomes of a transfer operation, raised through cuaom.jmkqw.
+    /// Steps and outcomes of a transfer operation, raised through TransferOperation.RaiseStatus.
     /// </summary>
-    internal enum zwsaj
+    internal enum TransferStatus
     {
         /// <summary>Traversal of the sources started.</summary>
-        gders,
+        TraversalStarted,
         /// <summary>Traversal of the sources finished.</summary>
-        qxnxt,
+        TraversalFinished,
         /// <summary>Traversal of the sources failed.</summary>
-        eeigc,
+        TraversalFailed,
         /// <summary>A directory is being listed.</summary>
-        pmtjk,
+        DirectoryListing,
         /// <summary>A directory was traversed.</summary>
-        rbnpi,
+        DirectoryTraversed,
         /// <summary>Listing a directory failed and it was skipped.</summary>
-        oxoeh,
+        DirectoryListingSkipped,
         /// <summary>Listing a directory did not succeed.</summary>
-        katoc,
+        DirectoryListingFailed,
         /// <summary>A file is being processed.</summary>
-        izsof,
+        FileProcessing,
         /// <summary>The data of a file is being transferred.</summary>
-        fkodg,
+        FileDataTransferring,
         /// <summary>A file was transferred.</summary>
-        ristc,
+        FileTransferred,
         /// <summary>A file was skipped.</summary>
-        vztai,
+        FileSkipped,
         /// <summary>Processing a file failed.</summary>
-        srsup,
+        FileFailed,
         /// <summary>A directory is being processed.</summary>
-        ksnkn,
+        DirectoryProcessing,
         /// <summary>A target directory was created.</summary>
-        iqutr,
+        DirectoryCreated,
         /// <summary>A directory was skipped.</summary>
-        mynqf,
+        DirectorySkipped,
         /// <summary>Processing a directory failed.</summary>
-        euynk,
+        DirectoryFailed,
         /// <summary>A file was deleted.</summary>
-        uxyvt,
+        FileDeleted,
         /// <summary>A directory or link was deleted.</summary>
-        mugqf,
+        DirectoryDeleted,
         /// <summary>The operation finished.</summary>
-        qawae,
+        Completed,
         /// <summary>A state that must not occur.</summary>
-        mniuu,
+        Invalid,
     }
 }

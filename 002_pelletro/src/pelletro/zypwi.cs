@@ -63,7 +63,7 @@ namespace pelletro {
 			case 10057 /* WSAENOTCONN */: return "Socket is not connected.";	// notranslate
 		}
 		var s = me;
-		if( s == null) s = chdaf.jbzar( "Unidentified error: {0}.", new object[] { code });		// notranslate
+		if( s == null) s = TextHelper.Format( "Unidentified error: {0}.", new object[] { code });		// notranslate
 		return s;
 }
 
@@ -297,7 +297,7 @@ public static bool qimfy(string o, System.UriKind uk,out System.Uri b) {
 			if( b.Scheme == "http" || b.Scheme == "https") {		// notranslate
 				var b1 = new System.Text.StringBuilder( b.Scheme + "://");		// notranslate
 				b1.Append( b.Authority + ":");		// notranslate
-				kfdbl.llmjo( b1, b.Scheme == "http" ? 80 : 443);
+				StringBuilderHelper.AppendInvariant( b1, b.Scheme == "http" ? 80 : 443);
 				b1.Append(b.PathAndQuery);
 				no = System.Uri.TryCreate( b1.ToString(),uk, out b);
 				// Success also requires a positive port after the rebuild.
@@ -317,7 +317,7 @@ public static bool qimfy(string o, System.UriKind uk,out System.Uri b) {
 			if( b.Scheme == "http" || b.Scheme == "https") {		// notranslate
 				var b1 = new System.Text.StringBuilder( b.Scheme + "://");		// notranslate
 				b1.Append( b.Authority + ":");		// notranslate
-				kfdbl.llmjo( b1, b.Scheme == "http" ? 80 : 443);
+				StringBuilderHelper.AppendInvariant( b1, b.Scheme == "http" ? 80 : 443);
 				b1.Append(b.PathAndQuery);
 				no = System.Uri.TryCreate( b1.ToString(),System.UriKind.Absolute, out b);
 				no &= b.Port > 0;

@@ -10,7 +10,7 @@ namespace pelletro
     /// One source of a transfer: its path, the target directory it goes to, and which items below
     /// it take part (a file mask and a traversal mode).
     /// </summary>
-    internal class zzdwt
+    internal class TransferSource
     {
         private readonly string fileMask;
         private readonly TraversalMode traversalMode;
@@ -19,15 +19,15 @@ namespace pelletro
         private readonly Dictionary<string, List<string>> followedLinks = new Dictionary<string, List<string>>();
 
         /// <summary>Source path.</summary>
-        public string wecdn;
+        public string SourcePath;
         /// <summary>Target path the source maps to.</summary>
-        public string cszcu;
+        public string TargetPath;
         /// <summary>Set when the source directory itself is created under the target directory.</summary>
         public bool vdksp;
         /// <summary>Set when the source path may name a file.</summary>
         public bool gzsug;
 
-        public FileSetOptions mklws
+        public FileSetOptions Options
         {
             get { return options; }
         }
@@ -38,9 +38,9 @@ namespace pelletro
         /// never in the MatchFiles modes; only Recursive and MatchFilesDeep traverse below the first
         /// level.
         /// </summary>
-        public bool bsyqr(string path, char[] separators, FileSetMatchMode mode)
+        public bool Matches(string path, char[] separators, FileSetMatchMode mode)
         {
-            string relative = path.StartsWith(wecdn, StringComparison.OrdinalIgnoreCase) ? path.Substring(wecdn.Length) : path;
+            string relative = path.StartsWith(SourcePath, StringComparison.OrdinalIgnoreCase) ? path.Substring(SourcePath.Length) : path;
             string[] segments = relative.Trim(separators).Split(separators);
             int depth = segments[0].Length == 0 ? 0 : segments.Length;
             bool deep = traversalMode == TraversalMode.Recursive || traversalMode == TraversalMode.MatchFilesDeep;
@@ -117,7 +117,7 @@ namespace pelletro
     /// <summary>
     /// The sources of one transfer operation.
     /// </summary>
-    internal class hocvl : List<zzdwt>
+    internal class TransferSourceCollection : List<TransferSource>
     {
     }
 }

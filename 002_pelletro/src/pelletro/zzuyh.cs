@@ -57,7 +57,7 @@ namespace pelletro
       string message,
       Rebex.Security.Certificates.Certificate certificate)
     {
-      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61974), message, certificate.GetSubject(), FormatBytes(certificate.GetSubjectKeyIdentifier()), certificate.GetIssuer(), FormatBytes(certificate.GetAuthorityKeyIdentifier()), FormatBytes(certificate.GetSerialNumber()), certificate.Thumbprint, certificate.GetEffectiveDate(), certificate.GetExpirationDate(), certificate.KeyAlgorithm, certificate.GetKeySize(), certificate.GetSignatureHashAlgorithm()));
+      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61974), message, certificate.GetSubject(), FormatBytes(certificate.GetSubjectKeyIdentifier()), certificate.GetIssuer(), FormatBytes(certificate.GetAuthorityKeyIdentifier()), FormatBytes(certificate.GetSerialNumber()), certificate.Thumbprint, certificate.GetEffectiveDate(), certificate.GetExpirationDate(), certificate.KeyAlgorithm, certificate.GetKeySize(), certificate.GetSignatureHashAlgorithm()));
     }
 
     private void LogCrl(
@@ -66,7 +66,7 @@ namespace pelletro
       CertificateRevocationList crl,
       string url)
     {
-      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.utkgl()), crl.ThisUpdate, crl.NextUpdate));
+      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.utkgl()), crl.ThisUpdate, crl.NextUpdate));
     }
 
     private static string FormatBytes(byte[] data) => data == null || data.Length == 0 ? eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58262) : BitConverter.ToString(data);

@@ -72,7 +72,7 @@ namespace Rebex.IO
     {
       // The percentage is based on files processed, not files deleted, so it can reach the end
       // even when some files were not deleted.
-      get { return pelletro.kklqs.rpcil( _filesProcessed, _filesTotal ); }
+      get { return pelletro.ProgressEventArgsBuilder.Percentage( _filesProcessed, _filesTotal ); }
     }
   }
 }

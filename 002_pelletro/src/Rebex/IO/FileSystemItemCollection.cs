@@ -40,7 +40,7 @@ namespace Rebex.IO
 				Add(item);
 		}
 
-		internal virtual void vwebs(int index, FileSystemItem item)
+		internal virtual void InsertItem(int index, FileSystemItem item)
 		{
 			if (item == null)
 				throw new ArgumentNullException("item");

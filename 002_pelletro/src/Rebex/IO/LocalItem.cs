@@ -304,20 +304,20 @@ namespace Rebex.IO
 			EnsureExists();
 			if (!IsFile)
 				throw gwytt.vbkos(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35298), new object[] { FullPath });
-			pojjv crc = new pojjv();
+			Crc32Checksum crc = new Crc32Checksum();
 			// The stream is disposed even when hashing throws; the null check guards a helper that
 			// may return no stream.
 			Stream stream = gwytt.nwzea(fullPath);
 			try
 			{
-				crc.pjcps(stream);
+				crc.ProcessStream(stream);
 			}
 			finally
 			{
 				if (stream != null)
 					((IDisposable)stream).Dispose();
 			}
-			return crc.anviq;
+			return crc.Value;
 		}
 
 		public static Checksum GetChecksum(string path, ChecksumAlgorithm algorithm)
@@ -328,10 +328,10 @@ namespace Rebex.IO
 
 		public static Checksum GetChecksum(string path, ChecksumAlgorithm algorithm, long offset, long count)
 		{
-			return otaqd(path, algorithm, offset, count, null);
+			return GetFileChecksum(path, algorithm, offset, count, null);
 		}
 
-		internal static Checksum otaqd(string path, ChecksumAlgorithm algorithm, long offset, long count, gwytt.zqhje options)
+		internal static Checksum GetFileChecksum(string path, ChecksumAlgorithm algorithm, long offset, long count, gwytt.zqhje options)
 		{
 			efkux.qyymo(algorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25696));
 			FileStream stream;
@@ -344,7 +344,7 @@ namespace Rebex.IO
 				// A zero or negative offset leaves the stream at its start; no seek is attempted.
 				if (offset > 0L)
 					stream.Seek(offset, SeekOrigin.Begin);
-				return ytpom(stream, algorithm, count);
+				return ComputeChecksum(stream, algorithm, count);
 			}
 			finally
 			{
@@ -352,7 +352,7 @@ namespace Rebex.IO
 			}
 		}
 
-		internal static Checksum ytpom(Stream stream, ChecksumAlgorithm algorithm, long count)
+		internal static Checksum ComputeChecksum(Stream stream, ChecksumAlgorithm algorithm, long count)
 		{
 			// A negative count is passed on as 0 after the unsigned conversion, for example -1
 			// becomes 0, while 100 stays 100.
@@ -424,7 +424,7 @@ namespace Rebex.IO
 			// Full paths must be unique; the check comes before base.Add so a duplicate leaves
 			// both the list and the index unchanged.
 			if (itemsByPath.ContainsKey(localItem.FullPath))
-				throw new ArgumentException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(33998), new object[] { localItem.FullPath }));
+				throw new ArgumentException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(33998), new object[] { localItem.FullPath }));
 			base.Add(item);
 			// The index is updated after the base list, so a failing base insertion never leaves a
 			// dangling index entry.
@@ -436,13 +436,13 @@ namespace Rebex.IO
 			if (collection == null)
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(33962));
 			// Items added here pass through the base implementation; whether they reach the path
-			// index depends on it routing through Add or vwebs.
+			// index depends on it routing through Add or InsertItem.
 			base.AddRange(System.Linq.Enumerable.Cast<FileSystemItem>(collection));
 		}
 
 		[fjudq(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		internal override void vwebs(int index, FileSystemItem item)
+		internal override void InsertItem(int index, FileSystemItem item)
 		{
 			if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(904))
 				return;
@@ -451,8 +451,8 @@ namespace Rebex.IO
 			CheckItem(item);
 			LocalItem localItem = (LocalItem)item;
 			if (itemsByPath.ContainsKey(localItem.FullPath))
-				throw new ArgumentException(chdaf.jbzar(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(33998), new object[] { localItem.FullPath }));
-			base.vwebs(index, item);
+				throw new ArgumentException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(33998), new object[] { localItem.FullPath }));
+			base.InsertItem(index, item);
 			itemsByPath.Add(localItem.FullPath, localItem);
 		}
 

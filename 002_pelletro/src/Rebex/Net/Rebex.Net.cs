@@ -141,7 +141,7 @@ namespace Rebex.Net
 				}
 				if (!inRange)
 				{
-					throw pelletro.lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(132342), dateTime, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(132362));
+					throw pelletro.ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(132342), dateTime, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(132362));
 				}
 				this.raw -= EraOffset;
 			}
@@ -315,7 +315,7 @@ namespace Rebex.Net
 					this,
 					value
 				};
-				throw new OverflowException(pelletro.chdaf.jbzar(message, args));
+				throw new OverflowException(pelletro.TextHelper.Format(message, args));
 			}
 			return new NtpTimestamp((ulong)sum);
 		}
@@ -342,7 +342,7 @@ namespace Rebex.Net
 					this,
 					value
 				};
-				throw new OverflowException(pelletro.chdaf.jbzar(message, args));
+				throw new OverflowException(pelletro.TextHelper.Format(message, args));
 			}
 			return new NtpTimestamp((ulong)difference);
 		}
@@ -358,7 +358,7 @@ namespace Rebex.Net
 					this,
 					value
 				};
-				throw new OverflowException(pelletro.chdaf.jbzar(message, args));
+				throw new OverflowException(pelletro.TextHelper.Format(message, args));
 			}
 			NtpTimestampDifference left = new NtpTimestampDifference(this.raw);
 			NtpTimestampDifference right = new NtpTimestampDifference(value.raw);
@@ -605,7 +605,7 @@ namespace Rebex.Net
 					this,
 					value
 				};
-				throw new OverflowException(pelletro.chdaf.jbzar(message, args));
+				throw new OverflowException(pelletro.TextHelper.Format(message, args));
 			}
 			return result;
 		}
@@ -621,7 +621,7 @@ namespace Rebex.Net
 					this,
 					value
 				};
-				throw new OverflowException(pelletro.chdaf.jbzar(message, args));
+				throw new OverflowException(pelletro.TextHelper.Format(message, args));
 			}
 			return result;
 		}
@@ -739,7 +739,7 @@ namespace Rebex
 						{
 							lastWin
 						};
-						message = pelletro.chdaf.jbzar(message2, args);
+						message = pelletro.TextHelper.Format(message2, args);
 					}
 					throw new NtpException(message);
 				}

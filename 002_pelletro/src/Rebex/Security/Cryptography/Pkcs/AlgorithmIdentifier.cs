@@ -158,7 +158,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					text = eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(71648);
 					break;
 				default:
-					throw pelletro.lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
+					throw pelletro.ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
 				}
 			}
 			// RSA and digest identifiers are built with explicitly encoded parameters rather than
@@ -172,7 +172,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			// parameters.
 			if (hashAlgorithm.HasValue && hashAlgorithm.Value != SignatureHashAlgorithm.SHA1)
 			{
-				throw pelletro.lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
+				throw pelletro.ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
 			}
 			return new AlgorithmIdentifier((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(71732));
 		}
@@ -194,7 +194,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					// rejected.
 					if (hashAlgorithm.HasValue && hashAlgorithm.Value != SignatureHashAlgorithm.SHA512)
 					{
-						throw pelletro.lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
+						throw pelletro.ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
 					}
 					return new AlgorithmIdentifier((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), null);
 				}
@@ -226,7 +226,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				text = eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(70420);
 				break;
 			default:
-				throw pelletro.lyfsi.pqxkm(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
+				throw pelletro.ArgumentErrors.OutOfRange(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99458), (object)hashAlgorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99506));
 			}
 			// The curve OID is encoded as parameters, so curve must be a valid OID string.
 			byte[] parameters = new ObjectIdentifier(curve).ToArray(true);

@@ -352,7 +352,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			byte[] data = pelletro.jwxzq.ihnrw(this);
 
 			System.Text.StringBuilder pemEncoded = new System.Text.StringBuilder();
-			pelletro.kfdbl.uscok(pemEncoded, "-----BEGIN PUBLIC KEY-----\r\n", "-----BEGIN PUBLIC KEY-----\r\n");
+			pelletro.StringBuilderHelper.AppendOrDefault(pemEncoded, "-----BEGIN PUBLIC KEY-----\r\n", "-----BEGIN PUBLIC KEY-----\r\n");
 
 			int line = 0;
 			while (line < data.Length)
@@ -360,11 +360,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 				// Each 48-byte chunk becomes 64 Base64 characters. Min trims the last chunk: a
 				// 100-byte encoding is written as chunks of 48, 48 and 4 bytes.
 				string offset = System.Convert.ToBase64String(data, line, System.Math.Min(48, data.Length - line));
-				pelletro.kfdbl.uscok(pemEncoded, offset, offset);
+				pelletro.StringBuilderHelper.AppendOrDefault(pemEncoded, offset, offset);
 				line += 48;
 			}
 
-			pelletro.kfdbl.uscok(pemEncoded, "\r\n-----END PUBLIC KEY-----\r\n", "\r\n-----END PUBLIC KEY-----\r\n");
+			pelletro.StringBuilderHelper.AppendOrDefault(pemEncoded, "\r\n-----END PUBLIC KEY-----\r\n", "\r\n-----END PUBLIC KEY-----\r\n");
 
 			data = EncodingTools.ASCII.GetBytes(pemEncoded.ToString());
 
