@@ -309,19 +309,19 @@ namespace CETimeSync.Tests
             CertificateRevocationList crl = kchad.injoh(new MemoryStream(Certificates.Crl), sjfcc.tadxb);
             Certificate root = Cert("Root"), leaf = Cert("Leaf");
             DateTime now = DateTime.UtcNow;
-            Assert.Equal(CertificateRevocationListStatus.Valid, crl.aizeq(root, now, false, sjfcc.tadxb));
-            Assert.Equal(CertificateRevocationListStatus.IssuerMismatch | CertificateRevocationListStatus.SignatureNotValid, crl.aizeq(leaf, now, false, sjfcc.tadxb));
+            Assert.Equal(CertificateRevocationListStatus.Valid, crl.CheckValidity(root, now, false, sjfcc.tadxb));
+            Assert.Equal(CertificateRevocationListStatus.IssuerMismatch | CertificateRevocationListStatus.SignatureNotValid, crl.CheckValidity(leaf, now, false, sjfcc.tadxb));
             CertificateRevocationList old = kchad.injoh(new MemoryStream(Certificates.OldCrl), sjfcc.tadxb);
-            Assert.Equal(CertificateRevocationListStatus.TimeNotValid, old.aizeq(root, now, false, sjfcc.tadxb));
-            Assert.Equal(CertificateRevocationListStatus.Valid, old.aizeq(root, new DateTime(2020, 6, 1), false, sjfcc.tadxb));
+            Assert.Equal(CertificateRevocationListStatus.TimeNotValid, old.CheckValidity(root, now, false, sjfcc.tadxb));
+            Assert.Equal(CertificateRevocationListStatus.Valid, old.CheckValidity(root, new DateTime(2020, 6, 1), false, sjfcc.tadxb));
             // Serial 0x12 (Mismatch) is revoked for key compromise (1); the leaf is not listed.
-            RevokedCertificate entry = crl.mbsgc(Cert("Mismatch"));
+            RevokedCertificate entry = crl.FindRevokedCertificate(Cert("Mismatch"));
             Assert.Equal((RevocationReason)1, entry.GetRevocationReason());
             Assert.True(entry.RevocationDate > crl.ThisUpdate && entry.RevocationDate <= now);
-            Assert.Null(crl.mbsgc(leaf));
-            Assert.True(crl.phnap(leaf));
-            Assert.Null(crl.mvxww());
-            Assert.Equal(root.GetSubjectKeyIdentifier(), crl.utkgl());
+            Assert.Null(crl.FindRevokedCertificate(leaf));
+            Assert.True(crl.CoversCertificateKind(leaf));
+            Assert.Null(crl.GetIssuingDistributionPoint());
+            Assert.Equal(root.GetSubjectKeyIdentifier(), crl.GetAuthorityKeyIdentifier());
             Assert.Null(kchad.injoh(new MemoryStream(Certificates.Root), sjfcc.tadxb));
         }
 

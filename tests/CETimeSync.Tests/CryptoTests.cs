@@ -72,7 +72,7 @@ namespace CETimeSync.Tests
         [Fact]
         public void HashingAlgorithmRejectsUnknownIdAndCryptoApiHashStops()
         {
-            Assert.Null(R.HashingAlgorithm.ngcdz(0));
+            Assert.Null(R.HashingAlgorithm.GetDigestSize(0));
             Assert.Throws<S.CryptographicException>(() => new R.HashingAlgorithm(0).CreateTransform());
             // There is no Windows crypto API here: the native hash stops before its first native
             // call.
@@ -209,28 +209,28 @@ namespace CETimeSync.Tests
             byte[] key = Enumerable.Range(0x80, 32).Select(i => (byte)i).ToArray();
             byte[] iv = Hex("070000004041424344454647"), aad = Hex("50515253c0c1c2c3c4c5c6c7");
             byte[] plain = Ascii("Ladies and Gentlemen of the class of '99: If I could offer you only one tip for the future, sunscreen would be it.");
-            var encryptor = new pelletro.tlqwn(key);
-            encryptor.jnuuh(iv);
-            encryptor.lpqsg(aad);
+            var encryptor = new pelletro.ChaCha20Poly1305Encryptor(key);
+            encryptor.SetIV(iv);
+            encryptor.SetAdditionalData(aad);
             byte[] cipher = encryptor.rpaxe(plain, 0, plain.Length), tag = new byte[16];
-            encryptor.jacpp(tag, 0);
+            encryptor.WriteTag(tag, 0);
             Assert.Equal("d31a8d34648e60db7b86afbc53ef7ec2", ToHex(cipher).Substring(0, 32));
             Assert.Equal("1ae10b594f09e26a7e902ecbd0600691", ToHex(tag));
 
-            var decryptor = new pelletro.hzujo(key);
-            decryptor.jnuuh(iv);
-            decryptor.lpqsg(aad);
-            decryptor.flfgw(tag, 0, 16);
+            var decryptor = new pelletro.ChaCha20Poly1305Decryptor(key);
+            decryptor.SetIV(iv);
+            decryptor.SetAdditionalData(aad);
+            decryptor.SetExpectedTag(tag, 0, 16);
             Assert.Equal(plain, decryptor.rpaxe(cipher, 0, cipher.Length));
             // A second, changed message on the same decryptor is checked against the tag too.
             cipher[0] ^= 1;
             Assert.Throws<S.CryptographicException>(() => decryptor.rpaxe(cipher, 0, cipher.Length));
             cipher[0] ^= 1;
             tag[0] ^= 1;
-            decryptor.jnuuh(iv);
-            decryptor.flfgw(tag, 0, 16);
+            decryptor.SetIV(iv);
+            decryptor.SetExpectedTag(tag, 0, 16);
             Assert.Throws<S.CryptographicException>(() => decryptor.rpaxe(cipher, 0, cipher.Length));
-            Assert.Throws<ArgumentException>(() => decryptor.flfgw(tag, 0, 15));
+            Assert.Throws<ArgumentException>(() => decryptor.SetExpectedTag(tag, 0, 15));
         }
 
         [Fact]
@@ -255,9 +255,9 @@ namespace CETimeSync.Tests
         {
             // An Ed25519 key from openssl genpkey, encrypted with openssl pkcs8 -topk8
             // -v1 PBE-SHA1-RC4-128 -passout pass:password (2048 iterations).
-            var key = new pelletro.tzoxb();
+            var key = new pelletro.EncryptedPrivateKeyInfo();
             pelletro.mcuqp.wrglr(key, Convert.FromBase64String("MFAwHAYKKoZIhvcNAQwBATAOBAggvsS1vqtldwICCAAEMOe0feop0B2xOalmyX2qZilwrQxl4BZHbJUX/AaObrUNgAwmaVoUJ25R6zSIQ7Yknw=="));
-            Assert.Equal("MC4CAQAwBQYDK2VwBCIEIACZcWKUBl35L7aluK4cv45fzgvloxhL6E6gwNWtwFbv", Convert.ToBase64String(key.flikx("password")));
+            Assert.Equal("MC4CAQAwBQYDK2VwBCIEIACZcWKUBl35L7aluK4cv45fzgvloxhL6E6gwNWtwFbv", Convert.ToBase64String(key.Decrypt("password")));
         }
 
         // RFC 6070 (SHA-1, 25 bytes); SHA-256 and SHA-512 values from Python's

@@ -84,7 +84,7 @@ namespace CETimeSync.Tests
 
             source.Cancel();
             Finish(third);
-            Assert.IsType<gxymf>(third.Error.InnerException);
+            Assert.IsType<AsyncWaitFailedException>(third.Error.InnerException);
             Assert.False(second.IsCompleted);
 
             first.rdlze.Dispose();

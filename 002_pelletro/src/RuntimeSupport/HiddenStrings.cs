@@ -20,11 +20,11 @@ namespace eCWcf2YQx4W78qU84W
             3024, // CancellationSource.Dispose releases its registrations
             3028, // CancellationSource.Cancel runs the registered callbacks
             1624, // CspPrivateKey.DeleteKeyContainer deletes the container
-            3448, // durnz.unjcb writes the words
-            3452, // durnz.vwkwi parses the hex text
-            3468, // durnz.eymfn writes the words (BigInteger.GetBytes)
-            3476, // tqqnp.nqmgl adds
-            3488, // knusi.DivideByWords divides (BigInteger division)
+            3448, // WordArrayConversion.WriteWordsToSegment writes the words
+            3452, // WordArrayConversion.ParseHexInto parses the hex text
+            3468, // WordArrayConversion.WriteWords writes the words (BigInteger.GetBytes)
+            3476, // WordArrayAddition.Add adds
+            3488, // WordArrayDivision.DivideByWords divides (BigInteger division)
         };
 
         internal static string eS7tS8GM4(int id)

@@ -213,7 +213,7 @@ namespace pelletro
 
 		public static BigInteger FromByteArray(byte[] bytes, int index, int len, int sign = OneSign)
 		{
-			uint[] dwords = durnz.nuddw(bytes, index, len);
+			uint[] dwords = WordArrayConversion.ReadUnsigned(bytes, index, len);
 
 			if (dwords.Length == 0)
 				return Zero;
@@ -225,7 +225,7 @@ namespace pelletro
 		public static BigInteger FromSignedByteArray(byte[] bytes, int index, int len)
 		{
 			int sign;
-			uint[] dwords = durnz.lczsu(bytes, index, len, out sign);
+			uint[] dwords = WordArrayConversion.ReadSigned(bytes, index, len, out sign);
 
 			if (dwords.Length == 0)
 				return Zero;
@@ -261,7 +261,7 @@ namespace pelletro
 
 		public static BigInteger Parse(string s)
 		{
-			uint[] dwords = durnz.nasoz(s, null);
+			uint[] dwords = WordArrayConversion.ParseHex(s, null);
 			return FromDWords(dwords, OneSign);
 		}
 
@@ -337,7 +337,7 @@ namespace pelletro
 
 			uint[] dwords = new uint[a.data.Length + b.data.Length];
 
-			yalnx.ktveu(a.data, b.data, dwords);
+			WordArrayMultiplication.Multiply(a.data, b.data, dwords);
 			return FromDWords(dwords, a.sign * b.sign);
 		}
 
@@ -352,7 +352,7 @@ namespace pelletro
 
 			uint[] dwords = new uint[a.data.Length + b.data.Length];
 
-			yalnx.ktveu(a.data, b.data, dwords);
+			WordArrayMultiplication.Multiply(a.data, b.data, dwords);
 			return FromDWords(dwords, a.sign * b.sign);
 		}
 
@@ -758,7 +758,7 @@ namespace pelletro
 			uint[] quot = new uint[a.data.Length - b.data.Length + 1];
 			int quotLen;
 
-			knusi.bywdl(rem, ref remLen, b.data, b.data.Length, quot, out quotLen);
+			WordArrayDivision.DivideInPlace(rem, ref remLen, b.data, b.data.Length, quot, out quotLen);
 			// The remainder takes the dividend's sign. For example, -7 % 3 gives -1.
 			remainder = Create(rem, 0, remLen, a.sign);
 			quotient = Create(quot, 0, quotLen, a.sign * b.sign);
@@ -1167,7 +1167,7 @@ namespace pelletro
 
 		public void GetBytes(byte[] dest, int destIndex, int count)
 		{
-			durnz.eymfn(data, dest, destIndex, count);
+			WordArrayConversion.WriteWords(data, dest, destIndex, count);
 		}
 
 		// returns the big-endian bytes; a leading zero byte is added when the top bit is set unless fortyBits is true,

@@ -4,31 +4,31 @@ namespace pelletro {
     /// Lends pooled ulong, uint and byte arrays that hold the bytes of a caller's data, either by
     /// reinterpreting the source array in place or by copying into a rented buffer.
     /// </summary>
-    internal static class wnqbp {
+    internal static class PooledWordArrays {
         public const int bqhkv = 7;
         public const int rnhww = 3;
-        public static bool mvwjd;
+        public static bool UseInPlaceView;
         private static readonly affeo<ulong> ulongPool;
         private static readonly affeo<uint> uintPool;
         private static readonly affeo<byte> bytePool;
         /// <summary>
-        /// Returns an empty result for null or zero-length input. A non-aligned offset or mvwjd
+        /// Returns an empty result for null or zero-length input. A non-aligned offset or UseInPlaceView
         /// being false falls through to a pooled copy.
         /// </summary>
-        public static aqrzd djtmf(byte[] data, int offset, int count, bool copy) {
+        public static PooledUlongArray LendUlongs(byte[] data, int offset, int count, bool copy) {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3324)) {
                 if (data == null || count == 0) {
-                    return default(aqrzd);
+                    return default(PooledUlongArray);
                 }
-                // The in-place view is taken only when mvwjd is set and the offset is a multiple
+                // The in-place view is taken only when UseInPlaceView is set and the offset is a multiple
                 // of 8. Such a result has no pool, so releasing it returns nothing.
-                if (mvwjd && (offset & 7) == 0) {
+                if (UseInPlaceView && (offset & 7) == 0) {
                     gvpgh view;
                     view = default(gvpgh);
                     view.lnhjs = data;
-                    aqrzd result;
-                    result = default(aqrzd);
-                    result.osytt = view.wehlw;
+                    PooledUlongArray result;
+                    result = default(PooledUlongArray);
+                    result.Values = view.wehlw;
                     return result;
                 }
             }
@@ -36,37 +36,37 @@ namespace pelletro {
             // bytes rents 2 ulongs, and copying all 20 bytes into 16 bytes of space would overrun.
             return CopyToUlongs(data, offset, count, copy);
         }
-        public static mfhld ycjhv(ulong[] values, int offset, int count, bool copy) {
+        public static PooledByteArray LendBytes(ulong[] values, int offset, int count, bool copy) {
             if (values == null || count == 0) {
-                return default(mfhld);
+                return default(PooledByteArray);
             }
             return CopyToBytes(values, offset, count, copy);
         }
         /// <summary>
         /// Forwards a segment's array, offset and count unchanged.
         /// </summary>
-        public static mfhld zmsxe(lefum<ulong> segment, bool copy) {
-            return ycjhv(segment.sbzvc, segment.gttla, segment.mlnhh, copy);
+        public static PooledByteArray LendSegmentBytes(lefum<ulong> segment, bool copy) {
+            return LendBytes(segment.sbzvc, segment.gttla, segment.mlnhh, copy);
         }
-        public static otzpe ykzgk(byte[] data, int offset, int count, bool copy) {
+        public static PooledUintArray LendUints(byte[] data, int offset, int count, bool copy) {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3328)) {
                 if (data == null || count == 0) {
-                    return default(otzpe);
+                    return default(PooledUintArray);
                 }
                 // Same rule as the ulong view, but with 4-byte alignment for uint.
-                if (mvwjd && (offset & 3) == 0) {
+                if (UseInPlaceView && (offset & 3) == 0) {
                     gvpgh view;
                     view = default(gvpgh);
                     view.lnhjs = data;
-                    otzpe result;
-                    result = default(otzpe);
-                    result.oocqt = view.yekhi;
+                    PooledUintArray result;
+                    result = default(PooledUintArray);
+                    result.Values = view.yekhi;
                     return result;
                 }
             }
             return CopyToUints(data, offset, count, copy);
         }
-        private static aqrzd CopyToUlongs(byte[] data, int offset, int count, bool copy) {
+        private static PooledUlongArray CopyToUlongs(byte[] data, int offset, int count, bool copy) {
             // For example, 64 bytes gives 8 ulongs. The pool may hand back a longer array, and
             // callers own it until it is released.
             int length = count >> 3;
@@ -74,30 +74,30 @@ namespace pelletro {
             if (copy) {
                 Buffer.BlockCopy(data, offset, buffer, 0, count);
             }
-            aqrzd result;
-            result = default(aqrzd);
-            result.osytt = buffer;
-            result.jotiw = ulongPool;
+            PooledUlongArray result;
+            result = default(PooledUlongArray);
+            result.Values = buffer;
+            result.Pool = ulongPool;
             return result;
         }
-        private static otzpe CopyToUints(byte[] data, int offset, int count, bool copy) {
+        private static PooledUintArray CopyToUints(byte[] data, int offset, int count, bool copy) {
             // For example, 64 bytes gives 16 uints.
             int length = count >> 2;
             uint[] buffer = uintPool.uxpjx(length);
             if (copy) {
                 Buffer.BlockCopy(data, offset, buffer, 0, count);
             }
-            otzpe result;
-            result = default(otzpe);
-            result.oocqt = buffer;
-            result.zygoi = uintPool;
+            PooledUintArray result;
+            result = default(PooledUintArray);
+            result.Values = buffer;
+            result.Pool = uintPool;
             return result;
         }
         /// <summary>
         /// The offset goes to Buffer.BlockCopy, which counts in bytes, so it is a byte offset into
         /// the ulong array.
         /// </summary>
-        private static mfhld CopyToBytes(ulong[] values, int offset, int count, bool copy) {
+        private static PooledByteArray CopyToBytes(ulong[] values, int offset, int count, bool copy) {
             // For example, 5 ulongs need 40 bytes.
             int length = count << 3;
             byte[] buffer = bytePool.uxpjx(length);
@@ -106,17 +106,17 @@ namespace pelletro {
             if (copy) {
                 Buffer.BlockCopy(values, offset, buffer, 0, length);
             }
-            mfhld result;
-            result = default(mfhld);
-            result.xjcdi = buffer;
-            result.xtdbm = bytePool;
+            PooledByteArray result;
+            result = default(PooledByteArray);
+            result.Values = buffer;
+            result.Pool = bytePool;
             return result;
         }
-        static wnqbp() {
+        static PooledWordArrays() {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             // The reinterpreting path stays off unless something sets this flag after type
             // initialisation.
-            mvwjd = false;
+            UseInPlaceView = false;
             ulongPool = affeo<ulong>.mrkom(1048576, 50);
             uintPool = affeo<uint>.mrkom(1048576, 50);
             bytePool = affeo<byte>.mrkom(1048576, 50);
@@ -126,12 +126,12 @@ namespace pelletro {
     /// Pairs a ulong array with the pool it came from. A null pool means the array is borrowed and
     /// must not be returned.
     /// </summary>
-    internal struct aqrzd : IEquatable<aqrzd> {
-        public ulong[] osytt;
-        public affeo<ulong> jotiw;
-        public bool yxpsd {
+    internal struct PooledUlongArray : IEquatable<PooledUlongArray> {
+        public ulong[] Values;
+        public affeo<ulong> Pool;
+        public bool IsPooled {
             get {
-                return jotiw != null;
+                return Pool != null;
             }
         }
         /// <summary>
@@ -139,95 +139,95 @@ namespace pelletro {
         /// drops the reference so a second call does nothing. Copies of this struct still hold the
         /// array, so only one copy should be released.
         /// </summary>
-        public void iguud() {
-            affeo<ulong> pool = jotiw;
+        public void Release() {
+            affeo<ulong> pool = Pool;
             if (pool != null) {
-                Array.Clear(osytt, 0, osytt.Length);
-                jotiw.pqzta(osytt);
-                osytt = null;
+                Array.Clear(Values, 0, Values.Length);
+                Pool.pqzta(Values);
+                Values = null;
             }
         }
         /// <summary>
         /// Equality is by array identity and pool, not by contents.
         /// </summary>
-        public bool Equals(aqrzd other) {
-            return ReferenceEquals(osytt, other.osytt) && Equals(jotiw, other.jotiw);
+        public bool Equals(PooledUlongArray other) {
+            return ReferenceEquals(Values, other.Values) && Equals(Pool, other.Pool);
         }
         public override bool Equals(object obj) {
             bool isNull = ReferenceEquals(null, obj);
             if (isNull) {
                 return false;
             }
-            return obj is aqrzd && Equals((aqrzd) obj);
+            return obj is PooledUlongArray && Equals((PooledUlongArray) obj);
         }
         public override int GetHashCode() {
-            return (osytt != null ? osytt.GetHashCode() : 0) * 397 ^ (jotiw != null ? jotiw.GetHashCode() : 0);
+            return (Values != null ? Values.GetHashCode() : 0) * 397 ^ (Pool != null ? Pool.GetHashCode() : 0);
         }
     }
     /// <summary>
     /// Same ownership rules as the ulong holder, for uint arrays.
     /// </summary>
-    internal struct otzpe : IEquatable<otzpe> {
-        public uint[] oocqt;
-        public affeo<uint> zygoi;
-        public bool ldzzc {
+    internal struct PooledUintArray : IEquatable<PooledUintArray> {
+        public uint[] Values;
+        public affeo<uint> Pool;
+        public bool IsPooled {
             get {
-                return zygoi != null;
+                return Pool != null;
             }
         }
-        public void gbktl() {
-            affeo<uint> pool = zygoi;
+        public void Release() {
+            affeo<uint> pool = Pool;
             if (pool != null) {
-                Array.Clear(oocqt, 0, oocqt.Length);
-                zygoi.pqzta(oocqt);
-                oocqt = null;
+                Array.Clear(Values, 0, Values.Length);
+                Pool.pqzta(Values);
+                Values = null;
             }
         }
-        public bool Equals(otzpe other) {
-            return ReferenceEquals(oocqt, other.oocqt) && Equals(zygoi, other.zygoi);
+        public bool Equals(PooledUintArray other) {
+            return ReferenceEquals(Values, other.Values) && Equals(Pool, other.Pool);
         }
         public override bool Equals(object obj) {
             bool isNull = ReferenceEquals(null, obj);
             if (isNull) {
                 return false;
             }
-            return obj is otzpe && Equals((otzpe) obj);
+            return obj is PooledUintArray && Equals((PooledUintArray) obj);
         }
         public override int GetHashCode() {
-            return (oocqt != null ? oocqt.GetHashCode() : 0) * 397 ^ (zygoi != null ? zygoi.GetHashCode() : 0);
+            return (Values != null ? Values.GetHashCode() : 0) * 397 ^ (Pool != null ? Pool.GetHashCode() : 0);
         }
     }
     /// <summary>
     /// Same ownership rules as the ulong holder, for byte arrays.
     /// </summary>
-    internal struct mfhld : IEquatable<mfhld> {
-        public byte[] xjcdi;
-        public affeo<byte> xtdbm;
-        public bool babgd {
+    internal struct PooledByteArray : IEquatable<PooledByteArray> {
+        public byte[] Values;
+        public affeo<byte> Pool;
+        public bool IsPooled {
             get {
-                return xtdbm != null;
+                return Pool != null;
             }
         }
-        public void uoylr() {
-            affeo<byte> pool = xtdbm;
+        public void Release() {
+            affeo<byte> pool = Pool;
             if (pool != null) {
-                Array.Clear(xjcdi, 0, xjcdi.Length);
-                xtdbm.pqzta(xjcdi);
-                xjcdi = null;
+                Array.Clear(Values, 0, Values.Length);
+                Pool.pqzta(Values);
+                Values = null;
             }
         }
-        public bool Equals(mfhld other) {
-            return ReferenceEquals(xjcdi, other.xjcdi) && Equals(xtdbm, other.xtdbm);
+        public bool Equals(PooledByteArray other) {
+            return ReferenceEquals(Values, other.Values) && Equals(Pool, other.Pool);
         }
         public override bool Equals(object obj) {
             bool isNull = ReferenceEquals(null, obj);
             if (isNull) {
                 return false;
             }
-            return obj is mfhld && Equals((mfhld) obj);
+            return obj is PooledByteArray && Equals((PooledByteArray) obj);
         }
         public override int GetHashCode() {
-            return (xjcdi != null ? xjcdi.GetHashCode() : 0) * 397 ^ (xtdbm != null ? xtdbm.GetHashCode() : 0);
+            return (Values != null ? Values.GetHashCode() : 0) * 397 ^ (Pool != null ? Pool.GetHashCode() : 0);
         }
     }
 }

@@ -6,7 +6,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pelletro
 {
-    internal partial class vlzog : iwkqy, prcau, ktvqo
+    internal partial class Ed25519Key : iwkqy, prcau, ktvqo
     {
         private const int KeySizeBits = 256;
 
@@ -14,12 +14,12 @@ namespace pelletro
         /// Private seed; only its first 32 bytes are hashed, and it is null for a key imported from
         /// a public key alone.
         /// </summary>
-        private byte[] bur;
+        private byte[] privateSeed;
         /// <summary>
         /// Encoded 32-byte public key, either imported or computed once from the seed and then
         /// cached.
         /// </summary>
-        private byte[] bus;
+        private byte[] encodedPublicKey;
         private ExpandedKey expandedKey;
         private PublicKeyData publicKeyData;
 
@@ -35,19 +35,19 @@ namespace pelletro
         /// Throws when neither a seed nor a public key is present, since the private-key path is
         /// taken.
         /// </summary>
-        internal byte[] cuprq
+        internal byte[] PublicKey
         {
             get
             {
-                if (bus == null)
+                if (encodedPublicKey == null)
                 {
-                    bus = ComputePublicKey();
+                    encodedPublicKey = ComputePublicKey();
                     // Built from the same expanded key, so a later CheckKeyConsistency compares
                     // the point with itself and cannot fail.
                     publicKeyData = new PublicKeyData(expandedKey.PublicPoint);
                 }
 
-                return bus;
+                return encodedPublicKey;
             }
         }
 
@@ -73,15 +73,15 @@ namespace pelletro
 
         PublicKeyInfo prcau.vhrka()
         {
-            return new PublicKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), cuprq);
+            return new PublicKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), PublicKey);
         }
 
         PrivateKeyInfo prcau.kdsmw(bool exportable)
         {
-            if (bur == null)
+            if (privateSeed == null)
                 throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80260));
 
-            return new PrivateKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), aidxv.tpcvr(bur, cuprq), cuprq, AsymmetricKeyAlgorithmId.EdDsa);
+            return new PrivateKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), aidxv.tpcvr(privateSeed, PublicKey), PublicKey, AsymmetricKeyAlgorithmId.EdDsa);
         }
 
         /// <summary>
@@ -123,10 +123,10 @@ namespace pelletro
             // s = (r + k·a) mod L, where L is GroupOrder.
             ydeon s = (r + k * scalar).Mod(GroupOrder);
 
-            // The array starts zeroed, so any high bytes of s that jchmk does not write stay zero.
+            // The array starts zeroed, so any high bytes of s that WriteLittleEndian does not write stay zero.
             byte[] signature = new byte[64];
             rBytes.CopyTo(signature, 0);
-            s.jchmk(signature, 32);
+            s.WriteLittleEndian(signature, 32);
             return signature;
         }
 
@@ -150,7 +150,7 @@ namespace pelletro
 
             // Read first so that a key holding only a seed derives and caches its public bytes
             // before the point is needed.
-            byte[] publicKey = cuprq;
+            byte[] publicKey = PublicKey;
             Point publicPoint = GetPublicPoint();
             Point rPoint;
             bool decoded = TryDecodePoint(signature, 0, out rPoint);
@@ -182,7 +182,7 @@ namespace pelletro
         /// </summary>
         private void EnsurePublicKey()
         {
-            byte[] publicKey = cuprq;
+            byte[] publicKey = PublicKey;
             if (publicKeyData != null)
                 return;
 
@@ -207,12 +207,12 @@ namespace pelletro
             if (expandedKey != null)
                 return;
 
-            if (bur == null)
+            if (privateSeed == null)
                 throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80426));
 
             // Clamping and the nonce prefix both come from SHA-512 of the seed, so the two halves
             // must not be swapped.
-            SeedData seed = new SeedData(bur);
+            SeedData seed = new SeedData(privateSeed);
             ydeon scalar = GetClampedScalar(seed);
             Point publicPoint = ScalarMultiply(scalar, BasePoint);
             byte[] publicKey = EncodePoint(publicPoint);
@@ -333,7 +333,7 @@ namespace pelletro
             Point result = Point.Identity;
             while (scalar > (ydeon)0)
             {
-                if (scalar.wbsaw())
+                if (scalar.IsOdd())
                     result = AddPoints(result, point);
                 point = DoublePoint(point);
                 scalar >>= 1;
@@ -383,7 +383,7 @@ namespace pelletro
             }
 
             // Of the two roots ±x, the one whose parity matches the encoded sign bit is kept.
-            if (candidate.wbsaw() != sign)
+            if (candidate.IsOdd() != sign)
             {
                 candidate = FieldPrime - candidate;
             }
@@ -398,9 +398,9 @@ namespace pelletro
             ydeon x = Mod(point.X * zInverse);
             ydeon y = Mod(point.Y * zInverse);
             byte[] result = new byte[32];
-            y.zfudt(result);
+            y.WriteLittleEndian(result);
             // Bit 7 of byte 31 carries the parity of x, which lets the decoder choose between ±x.
-            if (x.wbsaw())
+            if (x.IsOdd())
             {
                 result[31] |= 128;
             }
@@ -456,11 +456,11 @@ namespace pelletro
         /// The order matters: Mod and Inverse need FieldPrime, and RecoverX needs CurveD and
         /// SqrtMinusOne.
         /// </summary>
-        static vlzog()
+        static Ed25519Key()
         {
-            FieldPrime = ydeon.Two.llqna((ydeon)255) - (ydeon)19;
+            FieldPrime = ydeon.Two.Pow((ydeon)255) - (ydeon)19;
             CurveD = Mod((ydeon)(-121665) * Inverse((ydeon)121666));
-            GroupOrder = ydeon.Two.llqna((ydeon)252) + obrnp.gtbgl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80670));
+            GroupOrder = ydeon.Two.Pow((ydeon)252) + BigIntegerExtensions.ParseDecimal(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80670));
             SqrtMinusOne = ydeon.Two.ModPow((FieldPrime - (ydeon)1) / (ydeon)4, FieldPrime);
             // The base point has y = 4/5 mod p and the even x.
             BaseY = Mod((ydeon)4 * Inverse((ydeon)5));
@@ -472,7 +472,7 @@ namespace pelletro
         /// Returns null when FIPS-only mode is on, and for any algorithm other than EdDsa at 256
         /// bits.
         /// </summary>
-        internal static qywvs njyhr(string algorithmName)
+        internal static qywvs FindKeyFactory(string algorithmName)
         {
             if (CryptoHelper.UseFipsAlgorithmsOnly)
                 return null;
@@ -573,7 +573,7 @@ namespace pelletro
 
             public string ToString(string format)
             {
-                return string.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80750), X.cscor(format), Y.cscor(format), Z.cscor(format), T.cscor(format));
+                return string.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80750), X.ToFormattedString(format), Y.ToFormattedString(format), Z.ToFormattedString(format), T.ToFormattedString(format));
             }
         }
 
@@ -581,7 +581,7 @@ namespace pelletro
         {
             public iwkqy hzsnn(PrivateKeyInfo privateKey)
             {
-                return new vlzog(privateKey.zixbv(), privateKey.bnhjs());
+                return new Ed25519Key(privateKey.GetRawPrivateKey(), privateKey.GetPublicKey());
             }
 
             /// <summary>
@@ -590,7 +590,7 @@ namespace pelletro
             /// </summary>
             public iwkqy stzwi(PublicKeyInfo publicKey)
             {
-                return new vlzog(null, publicKey.ToBytes());
+                return new Ed25519Key(null, publicKey.ToBytes());
             }
 
             public iwkqy lgnze()
@@ -598,18 +598,18 @@ namespace pelletro
                 // A new key is only a 32-byte random seed; everything else is derived lazily on
                 // first use.
                 byte[] seed = CryptoHelper.ayxfh(32);
-                return new vlzog(seed, null);
+                return new Ed25519Key(seed, null);
             }
         }
     }
 
-    internal static class obrnp
+    internal static class BigIntegerExtensions
     {
         /// <summary>
         /// Repeated multiplication, taking exponent − 1 multiplications. A zero base returns zero
         /// even for a zero exponent. Expects exponent ≥ 0.
         /// </summary>
-        public static ydeon llqna(this ydeon value, ydeon exponent)
+        public static ydeon Pow(this ydeon value, ydeon exponent)
         {
             if (value == 0)
                 return (ydeon)0;
@@ -627,21 +627,21 @@ namespace pelletro
             }
         }
 
-        public static bool wbsaw(this ydeon value)
+        public static bool IsOdd(this ydeon value)
         {
             return !value.IsEven;
         }
 
-        public static void zfudt(this ydeon value, byte[] buffer)
+        public static void WriteLittleEndian(this ydeon value, byte[] buffer)
         {
-            jchmk(value, buffer, 0);
+            WriteLittleEndian(value, buffer, 0);
         }
 
         /// <summary>
         /// Writes the bytes of ToByteArray in reverse order starting at offset. The caller must leave
         /// room for all of them.
         /// </summary>
-        public static void jchmk(this ydeon value, byte[] buffer, int offset)
+        public static void WriteLittleEndian(this ydeon value, byte[] buffer, int offset)
         {
             byte[] bytes = value.ToByteArray(false);
             int source = bytes.Length - 1;
@@ -654,7 +654,7 @@ namespace pelletro
         /// Decimal digits only; any other character throws FormatException. An empty string gives
         /// zero.
         /// </summary>
-        public static ydeon gtbgl(string text)
+        public static ydeon ParseDecimal(string text)
         {
             ydeon result = (ydeon)0;
 
@@ -667,7 +667,7 @@ namespace pelletro
             return result;
         }
 
-        public static string cscor(this ydeon value, string format)
+        public static string ToFormattedString(this ydeon value, string format)
         {
             if (format != null)
             {

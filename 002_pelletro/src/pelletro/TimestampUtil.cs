@@ -53,7 +53,7 @@ namespace pelletro
 			    return true;
             try
             {
-            	var attrValue = xeavs.gzbwh(sessionIdAttr.Value).vbmxb;
+            	var attrValue = xeavs.gzbwh(sessionIdAttr.Value).Value;
                 return aidxv.mrxlx(sessionId, attrValue);
             }
             catch (System.Security.Cryptography.CryptographicException)

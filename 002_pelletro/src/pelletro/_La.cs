@@ -10,7 +10,7 @@ namespace pelletro
     /// <summary>
     /// Rebex algorithm provider.
     /// </summary>
-    internal static class clxsw
+    internal static class AlgorithmProvider
     {
         #region Custom algorithm handlers
 
@@ -18,7 +18,7 @@ namespace pelletro
         /// <summary>
         /// Adds a custom algorithm handler.
         /// </summary>
-        public static void cnwpf(Func<string, object> handler)
+        public static void AddCustomHandler(Func<string, object> handler)
         {
             if (handler == null) throw new ArgumentNullException(nameof(handler));
             // The list is shared across threads, so both registration and lookup hold this lock;
@@ -112,25 +112,25 @@ namespace pelletro
         /// <summary>
         /// Returns an algorithm implementation for the specified key or throws if none is available.
         /// </summary>
-        public static qywvs tsqhr(string key)
+        public static qywvs GetKeyFactory(string key)
         {
-            var result = ogvkn(key);
+            var result = FindKeyFactory(key);
             if (result == null) throw CreateNotAvailableException(key);
             return result;
         }
 
-        public static qywvs qhynv(string algorithm, wozaq mode)
+        public static qywvs GetKeyFactoryForMode(string algorithm, wozaq mode)
         {
             qywvs result = null;
             switch (mode)
             {
                 case wozaq.naqnt:
-                    result = tsqhr(algorithm);
+                    result = GetKeyFactory(algorithm);
                     break;
                 case wozaq.kcjru:
                     // The alternative mode consults only the RSA and then DSA lookups, with no
                     // custom handlers.
-                    result = RSAManaged.mgmnz(algorithm) ?? (qywvs)DSAManaged.jjmsd(algorithm);
+                    result = RSAManaged.FindKeyFactory(algorithm) ?? (qywvs)DSAManaged.FindKeyFactory(algorithm);
                     break;
             }
             // Also reached for a mode value that matches no case.
@@ -141,14 +141,14 @@ namespace pelletro
         /// <summary>
         /// Returns an RSA algorithm implementation for the specified key.
         /// </summary>
-        public static qywvs dhcjg(string key)
+        public static qywvs FindRsaKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
             qywvs result = null;
 
             if (result == null)
-                result = RSAManaged.mgmnz(key);
+                result = RSAManaged.FindKeyFactory(key);
 
             return result;
         }
@@ -156,14 +156,14 @@ namespace pelletro
         /// <summary>
         /// Returns a public key algorithm implementation for the specified key.
         /// </summary>
-        public static qywvs evfdh(string key)
+        public static qywvs FindPublicKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
             qywvs result = null;
 
             if (result == null)
-                result = RSAManaged.mgmnz(key);
+                result = RSAManaged.FindKeyFactory(key);
 
             if (result == null)
                 result = gskdg.upoyp(key);
@@ -174,7 +174,7 @@ namespace pelletro
         /// <summary>
         /// Returns an algorithm implementation for the specified key, trying custom handlers first.
         /// </summary>
-        public static qywvs ogvkn(string key)
+        public static qywvs FindKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
@@ -186,37 +186,37 @@ namespace pelletro
             {
                 var custom = FindCustom(key);
                 if (custom != null)
-                    result = gmtrx.rqlof(key, custom);
+                    result = CustomProviderKey.CreateCustomKeyFactory(key, custom);
             }
 
             if (result == null)
                 result = gskdg.upoyp(key);
 
             if (result == null)
-                result = vlzog.njyhr(key);
+                result = Ed25519Key.FindKeyFactory(key);
 
             if (result == null)
-                result = RSAManaged.mgmnz(key);
+                result = RSAManaged.FindKeyFactory(key);
 
             if (result == null)
-                result = DSAManaged.jjmsd(key);
+                result = DSAManaged.FindKeyFactory(key);
 
-            // Null when no source recognises the key; tsqhr turns that into an exception.
+            // Null when no source recognises the key; GetKeyFactory turns that into an exception.
             return result;
         }
 
-        public static DiffieHellman jkdng()
+        public static DiffieHellman CreateDiffieHellman()
         {
             return new DiffieHellmanManaged();
         }
     }
 
-    internal static class pzphh
+    internal static class SignatureFormatConverter
     {
         /// <summary>
         /// Converts raw signature to other format if needed.
         /// </summary>
-        public static byte[] lqtpj(
+        public static byte[] ConvertFromRaw(
             iwkqy key,
             byte[] signature,
             SignatureFormat format)
@@ -257,7 +257,7 @@ namespace pelletro
         /// <summary>
         /// Restores raw signature from other format if needed.
         /// </summary>
-        public static byte[] owxjn(
+        public static byte[] ConvertToRaw(
             iwkqy key,
             byte[] signature,
             SignatureFormat format)
@@ -268,7 +268,7 @@ namespace pelletro
                     switch (key.rizvj)
                     {
                         case AsymmetricKeyAlgorithmId.DSA:
-                            // Reverses the DSA conversion done in lqtpj; both widths must stay in
+                            // Reverses the DSA conversion done in ConvertFromRaw; both widths must stay in
                             // step with it.
                             signature = espbl.drsxe(signature, 40);
                             break;
@@ -291,7 +291,7 @@ namespace pelletro
         }
     }
 
-    internal partial class gmtrx
+    internal partial class CustomProviderKey
         : iwkqy, jjlva, ktvqo, eaizg, prcau, acorm, IDisposable
     {
         private readonly string algorithmName;
@@ -487,8 +487,8 @@ namespace pelletro
         {
             // The target digest size comes from the wrapped key's own hash algorithm; a default
             // (unset) source algorithm means the input already has the target size.
-            var dstDigestSize = HashingAlgorithm.ngcdz(hashAlgorithm).GetValueOrDefault();
-            var srcDigestSize = f == default(HashingAlgorithmId) ? dstDigestSize : HashingAlgorithm.ngcdz(f).GetValueOrDefault();
+            var dstDigestSize = HashingAlgorithm.GetDigestSize(hashAlgorithm).GetValueOrDefault();
+            var srcDigestSize = f == default(HashingAlgorithmId) ? dstDigestSize : HashingAlgorithm.GetDigestSize(f).GetValueOrDefault();
 
             if (dstDigestSize == 0 || srcDigestSize == 0)
                 throw new CryptographicException(efkux.xzxjv(f) + " is not supported by CustomKeyProvider.");
@@ -527,7 +527,7 @@ namespace pelletro
         // Support infrastructure
         //
 
-        internal static qywvs rqlof(string key, object custom)
+        internal static qywvs CreateCustomKeyFactory(string key, object custom)
         {
             return new CustomAlgorithm(key, custom);
         }
@@ -548,26 +548,26 @@ namespace pelletro
 
             iwkqy qywvs.hzsnn(PrivateKeyInfo pki)
             {
-                var key = new gmtrx(algorithmKey, customHandler);
+                var key = new CustomProviderKey(algorithmKey, customHandler);
                 var algID = pki.KeyAlgorithm.Oid.Value;
                 switch (algID)
                 {
                     // Ed25519 keys are unwrapped to the inner private key bytes before loading; EC
                     // keys load from a different encoding than other key types.
                     case Oid.Ed25519:
-                        var args = pki.nndfi();
-                        var privateKey = xeavs.gzbwh(args).vbmxb;
+                        var args = pki.GetPrivateKey();
+                        var privateKey = xeavs.gzbwh(args).Value;
 
                         key.LoadKey(privateKey);
                         break;
                     case Oid.EC:
                         {
-                            var b = pki.zixbv();
+                            var b = pki.GetRawPrivateKey();
                             key.LoadEcKey(b);
                             break;
                         }
                     default:
-                        var f = pki.nndfi();
+                        var f = pki.GetPrivateKey();
                         key.LoadKey(f);
                         break;
                 }
@@ -577,14 +577,14 @@ namespace pelletro
             iwkqy qywvs.stzwi(PublicKeyInfo pki)
             {
                 var f = pki.ToBytes();
-                var key = new gmtrx(algorithmKey, customHandler);
+                var key = new CustomProviderKey(algorithmKey, customHandler);
                 key.LoadPublicKey(f);
                 return key;
             }
 
             iwkqy qywvs.lgnze()
             {
-                var key = new gmtrx(algorithmKey, customHandler);
+                var key = new CustomProviderKey(algorithmKey, customHandler);
                 // The public key is read once here, so a provider that cannot produce a key fails
                 // at creation time instead of at first use.
                 key.iqint();

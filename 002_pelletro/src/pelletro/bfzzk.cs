@@ -7,16 +7,16 @@ namespace pelletro
     /// </summary>
     internal class bfzzk : Asn1Sequence
     {
-        private readonly rejcn p;
-        private readonly rejcn q;
-        private readonly rejcn g;
+        private readonly Asn1Integer p;
+        private readonly Asn1Integer q;
+        private readonly Asn1Integer g;
 
         public bfzzk()
-            : this(new rejcn(), new rejcn(), new rejcn())
+            : this(new Asn1Integer(), new Asn1Integer(), new Asn1Integer())
         {
         }
 
-        public bfzzk(rejcn p, rejcn q, rejcn g)
+        public bfzzk(Asn1Integer p, Asn1Integer q, Asn1Integer g)
             : base(3, p, q, g)
         {
             this.p = p;
@@ -32,9 +32,9 @@ namespace pelletro
             bfzzk parameters = new bfzzk();
             mcuqp.wrglr(parameters, data);
             DSAParameters result = new DSAParameters();
-            result.P = rejcn.kzhxf(parameters.p.vbmxb);
-            result.Q = rejcn.kzhxf(parameters.q.vbmxb);
-            result.G = rejcn.kzhxf(parameters.g.vbmxb);
+            result.P = Asn1Integer.TrimLeadingZeros(parameters.p.Value);
+            result.Q = Asn1Integer.TrimLeadingZeros(parameters.q.Value);
+            result.G = Asn1Integer.TrimLeadingZeros(parameters.g.Value);
             return result;
         }
     }

@@ -6,55 +6,55 @@ namespace pelletro
     /// Holds an RSA private key in the usual element order, from version to coefficient, with
     /// optional other prime infos.
     /// </summary>
-    class cadpf : hstaz
+    class RsaPrivateKeyStructure : hstaz
     {
 
 
-        private readonly rejcn version = new rejcn();
+        private readonly Asn1Integer version = new Asn1Integer();
 
-        private readonly rejcn modulus = new rejcn();
-        private readonly rejcn publicExponent = new rejcn();
-        private readonly rejcn privateExponent = new rejcn();
-        private readonly rejcn prime1 = new rejcn();
+        private readonly Asn1Integer modulus = new Asn1Integer();
+        private readonly Asn1Integer publicExponent = new Asn1Integer();
+        private readonly Asn1Integer privateExponent = new Asn1Integer();
+        private readonly Asn1Integer prime1 = new Asn1Integer();
 
-        private readonly rejcn prime2 = new rejcn();
-        private readonly rejcn exponent1 = new rejcn();
-        private readonly rejcn exponent2 = new rejcn();
-        private readonly rejcn coefficient = new rejcn();
+        private readonly Asn1Integer prime2 = new Asn1Integer();
+        private readonly Asn1Integer exponent1 = new Asn1Integer();
+        private readonly Asn1Integer exponent2 = new Asn1Integer();
+        private readonly Asn1Integer coefficient = new Asn1Integer();
 
         private pzkdo otherPrimeInfos;
         private bool hasCoefficient;
 
-        public cadpf()
+        public RsaPrivateKeyStructure()
         {
         }
 
         /// <summary>
         /// D is sized to the modulus length and the CRT values to half of it, using the bounds
-        /// passed to vkqgo, because RSAParameters expects fixed widths. For example, a 128-byte
+        /// passed to ToFixedLength, because RSAParameters expects fixed widths. For example, a 128-byte
         /// modulus gives a 128-byte D and 64-byte P, Q, DP, DQ and InverseQ.
         /// </summary>
-        public RSAParameters tmdru()
+        public RSAParameters GetParameters()
         {
             RSAParameters rp;
             int size;
 
             rp = new RSAParameters();
 
-            rp.Modulus = rejcn.kzhxf(modulus.vbmxb);
+            rp.Modulus = Asn1Integer.TrimLeadingZeros(modulus.Value);
 
             size = rp.Modulus.Length;
-            rp.Exponent = rejcn.kzhxf(publicExponent.vbmxb);
-            rp.D = rejcn.vkqgo(privateExponent.vbmxb, size, size + 1);
+            rp.Exponent = Asn1Integer.TrimLeadingZeros(publicExponent.Value);
+            rp.D = Asn1Integer.ToFixedLength(privateExponent.Value, size, size + 1);
 
             // This assumes an even modulus length; with an odd length, the integer division sizes
             // the primes one byte short.
             size /= 2;
-            rp.P = rejcn.vkqgo(prime1.vbmxb, size, size + 1);
-            rp.Q = rejcn.vkqgo(prime2.vbmxb, size, size + 1);
-            rp.DP = rejcn.vkqgo(exponent1.vbmxb, size, size + 1);
-            rp.DQ = rejcn.vkqgo(exponent2.vbmxb, size, size + 1);
-            rp.InverseQ = rejcn.vkqgo(coefficient.vbmxb, size, size + 1);
+            rp.P = Asn1Integer.ToFixedLength(prime1.Value, size, size + 1);
+            rp.Q = Asn1Integer.ToFixedLength(prime2.Value, size, size + 1);
+            rp.DP = Asn1Integer.ToFixedLength(exponent1.Value, size, size + 1);
+            rp.DQ = Asn1Integer.ToFixedLength(exponent2.Value, size, size + 1);
+            rp.InverseQ = Asn1Integer.ToFixedLength(coefficient.Value, size, size + 1);
 
             return rp;
         }

@@ -6,23 +6,23 @@ namespace pelletro
     /// <remarks>
     ///     多项式：0x1021；初始值：0x0000；连续补码：0x0000（小端排序）。原始检查值：0x31C3。
     /// </remarks>
-    internal class cavlv
+    internal class Crc16Ccitt
     {
-        private static ushort [] tojha;
+        private static ushort [] table;
         private ushort _value;
 
         /// <summary>
-        ///     初始化 cavlv 类的新实例。
+        ///     初始化 Crc16Ccitt 类的新实例。
         /// </summary>
-        public cavlv ()
+        public Crc16Ccitt ()
         {
-            wzhwp();
+            Reset();
         }
 
         /// <summary>
         ///     获取或设置 CRC 的当前值。
         /// </summary>
-        public ushort diave
+        public ushort Value
         {
             get
             {
@@ -38,9 +38,9 @@ namespace pelletro
         /// <summary>
         ///     将 CRC 的当前值重置为初始值。
         /// </summary>
-        public void wzhwp ()
+        public void Reset ()
         {
-            // Resets to 0x0000. diave can seed a different starting value.
+            // Resets to 0x0000. Value can seed a different starting value.
             _value = 0x0000;
         }
 
@@ -48,11 +48,11 @@ namespace pelletro
         ///     进行单步的 CRC 运算。
         /// </summary>
         /// <param name="b">字节。</param>
-        public void rxdtq (byte b)
+        public void Update (byte b)
         {
             // The high byte of _value XOR b is always 0 to 255, which indexes the 256-entry table.
             // The ushort cast drops the bits shifted past 16.
-            _value = (ushort) ((_value << 8) ^ tojha [(_value >> 8) ^ b]);
+            _value = (ushort) ((_value << 8) ^ table [(_value >> 8) ^ b]);
         }
 
         /// <summary>
@@ -61,20 +61,20 @@ namespace pelletro
         /// <param name="bytes">字节数组。</param>
         /// <param name="start">起始索引。</param>
         /// <param name="count">字节数。</param>
-        public void owwxf (byte [] bytes, int start, int count)
+        public void UpdateRange (byte [] bytes, int start, int count)
         {
             // start and count are not checked. Running past the array end throws after the earlier
             // bytes are already folded into _value.
             for (int i = 0; i < count; i++)
             {
-                rxdtq(bytes [start + i]);
+                Update(bytes [start + i]);
             }
         }
 
         /// <summary>
         ///     Initializes the CRC table.
         /// </summary>
-        static cavlv ()
+        static Crc16Ccitt ()
         {
             // Each entry runs i, placed in the high byte, through 8 MSB-first steps with 0x1021.
             // For example, i = 1 starts at 0x0100 and reaches 0x8000 after 7 shifts; the 8th step
@@ -100,7 +100,7 @@ namespace pelletro
                 crcTable [i] = rem;
             }
 
-            tojha = crcTable;
+            table = crcTable;
         }
     }
 }

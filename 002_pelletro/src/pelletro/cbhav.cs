@@ -5,36 +5,36 @@ namespace pelletro
     /// <summary>
     /// Holds an RSA public key: the modulus followed by the public exponent.
     /// </summary>
-    class cbhav : hstaz
+    class RsaPublicKeyStructure : hstaz
     {
-        private readonly rejcn modulus = new rejcn();
-        private readonly rejcn exponent = new rejcn();
+        private readonly Asn1Integer modulus = new Asn1Integer();
+        private readonly Asn1Integer exponent = new Asn1Integer();
         /// <summary>
         /// Initializes new instances of <see cref="cbhav"/>.
         /// </summary>
-        public cbhav()
+        public RsaPublicKeyStructure()
         {
         }
 
         /// <summary>
         /// Initializes new instances of <see cref="cbhav"/>.
         /// </summary>
-        public cbhav(RSAParameters rp)
+        public RsaPublicKeyStructure(RSAParameters rp)
         {
-            modulus = new rejcn(rp.Modulus, false);
-            exponent = new rejcn(rp.Exponent, false);
+            modulus = new Asn1Integer(rp.Modulus, false);
+            exponent = new Asn1Integer(rp.Exponent, false);
         }
 
         /// <summary>
         /// Gets <see cref="RSAParameters"/> for this instance.
         /// </summary>
-        public RSAParameters eohaj()
+        public RSAParameters GetParameters()
         {
             // Only the modulus and exponent are filled, so the result cannot be used for
             // private-key operations.
             RSAParameters rp = new RSAParameters();
-            rp.Modulus = rejcn.kzhxf(modulus.vbmxb);
-            rp.Exponent = rejcn.kzhxf(exponent.vbmxb);
+            rp.Modulus = Asn1Integer.TrimLeadingZeros(modulus.Value);
+            rp.Exponent = Asn1Integer.TrimLeadingZeros(exponent.Value);
 
             return rp;
         }

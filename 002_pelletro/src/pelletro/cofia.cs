@@ -1,7 +1,7 @@
 namespace pelletro
 {
     /// <summary>
-    /// How clxsw handles an algorithm: by its built-in providers or by a special handler.
+    /// How AlgorithmProvider handles an algorithm: by its built-in providers or by a special handler.
     /// </summary>
     internal enum cofia
     {

@@ -5,19 +5,19 @@ namespace pelletro
     /// <summary>
     /// Holds the PBES2 parameters: the key derivation algorithm followed by the encryption scheme.
     /// </summary>
-    class dbfyy : hstaz
+    class Pbes2Parameters : hstaz
     {
         private AlgorithmIdentifier keyDerivation;
         private AlgorithmIdentifier encryption;
 
-        public AlgorithmIdentifier vcgzv { get { return keyDerivation; } }
-        public AlgorithmIdentifier ummog { get { return encryption; } }
+        public AlgorithmIdentifier KeyDerivationAlgorithm { get { return keyDerivation; } }
+        public AlgorithmIdentifier EncryptionScheme { get { return encryption; } }
 
-        public dbfyy()
+        public Pbes2Parameters()
         {
         }
 
-        public dbfyy(AlgorithmIdentifier keyDerivationAlgorithm, AlgorithmIdentifier encryptionAlgorithm)
+        public Pbes2Parameters(AlgorithmIdentifier keyDerivationAlgorithm, AlgorithmIdentifier encryptionAlgorithm)
         {
             keyDerivation = keyDerivationAlgorithm;
             encryption = encryptionAlgorithm;

@@ -8,7 +8,7 @@ namespace pelletro
     /// Static helpers that store big whole numbers as little-endian uint arrays, so words[0] holds
     /// the lowest 32 bits.
     /// </summary>
-    static class durnz
+    static class WordArrayConversion
     {
         /// <summary>
         /// One shared zero-length array is used for the value zero, so every caller gets the same
@@ -16,13 +16,13 @@ namespace pelletro
         /// </summary>
         private static readonly uint[] EmptyWords;
 
-        static durnz()
+        static WordArrayConversion()
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             EmptyWords = new uint[0];
         }
 
-        public static void unjcb(uint[] words, int offset, lefum<byte> target)
+        public static void WriteWordsToSegment(uint[] words, int offset, lefum<byte> target)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3448))
             {
@@ -46,7 +46,7 @@ namespace pelletro
             }
         }
 
-        public static uint[] nasoz(string text, int? minimumLength = default)
+        public static uint[] ParseHex(string text, int? minimumLength = default)
         {
             bool prefixed = text.StartsWith(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(128804));
             // Each word holds eight hex digits and a two-character prefix is not counted. For
@@ -56,11 +56,11 @@ namespace pelletro
             // leading zero words.
             int length = Math.Max(minimumLength.GetValueOrDefault(), count);
             uint[] words = new uint[length];
-            vwkwi(text, words);
+            ParseHexInto(text, words);
             return words;
         }
 
-        public static void vwkwi(string text, uint[] words)
+        public static void ParseHexInto(string text, uint[] words)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3452))
             {
@@ -110,7 +110,7 @@ namespace pelletro
             }
         }
 
-        public static uint qgexs(ulong[] words, int bitIndex)
+        public static uint GetUInt32AtBit(ulong[] words, int bitIndex)
         {
             ulong word = 0ul;
             int shift = 0;
@@ -128,7 +128,7 @@ namespace pelletro
             return (uint)(word >> shift);
         }
 
-        public static ulong lnilz(ulong[] words, int bitIndex)
+        public static ulong GetUInt64AtBit(ulong[] words, int bitIndex)
         {
             int index = 0;
             ulong word = 0ul;
@@ -147,11 +147,11 @@ namespace pelletro
             return word >> shift | next << 64 - shift;
         }
 
-        public static uint[] homae(byte[] bytes, int offset, int length)
+        public static uint[] ReadWords(byte[] bytes, int offset, int length)
         {
             // The length is rounded up to whole words, so 5 bytes give 2 words.
             uint[] words = new uint[(length + 3) / 4];
-            uupmy(bytes, offset, length, words);
+            ReadWordsInto(bytes, offset, length, words);
             return words;
         }
 
@@ -159,7 +159,7 @@ namespace pelletro
         /// Bytes are read four at a time, and a tail of one to three bytes fills the last word
         /// alone. words must hold at least (length+3)/4 entries.
         /// </summary>
-        public static void uupmy(byte[] bytes, int offset, int length, uint[] words)
+        public static void ReadWordsInto(byte[] bytes, int offset, int length, uint[] words)
         {
             int fullWords = length / 4;
             int index;
@@ -174,7 +174,7 @@ namespace pelletro
             }
         }
 
-        public static uint[] nuddw(byte[] bytes, int offset, int length)
+        public static uint[] ReadUnsigned(byte[] bytes, int offset, int length)
         {
             int trimmed = length;
             // In little-endian input the trailing zero bytes are the most significant, so dropping
@@ -187,14 +187,14 @@ namespace pelletro
             {
                 return EmptyWords;
             }
-            return homae(bytes, offset, trimmed);
+            return ReadWords(bytes, offset, trimmed);
         }
 
         /// <summary>
         /// This reads little-endian two's complement and returns the magnitude. sign is -1 for
         /// negative input, 1 otherwise (zero included), and 0 only when length is 0.
         /// </summary>
-        public static uint[] lczsu(byte[] bytes, int offset, int length, out int sign)
+        public static uint[] ReadSigned(byte[] bytes, int offset, int length, out int sign)
         {
             uint[] words = null;
             sign = 0;
@@ -211,12 +211,12 @@ namespace pelletro
                 if (!negative)
                 {
                     sign = 1;
-                    return nuddw(bytes, offset, length);
+                    return ReadUnsigned(bytes, offset, length);
                 }
                 sign = -1;
-                words = homae(bytes, offset, length);
+                words = ReadWords(bytes, offset, length);
                 // Negation is done by inverting every bit and then adding one.
-                rvtyj.cfluf(words);
+                WordArrayBitwise.Not(words);
             }
             // Inverting also set the padding bits above the real bytes in the last word, so the
             // mask keeps only the bytes present. For example, length 5 leaves ((5-1)%4+1)*8 = 8
@@ -226,7 +226,7 @@ namespace pelletro
             uint carry;
             // If adding one carries out of the top word, the result is widened by one word to hold
             // the carry.
-            tqqnp.wglln(words, 1u, out carry);
+            WordArrayAddition.AddWord(words, 1u, out carry);
             if (carry == 0u)
             {
                 return words;
@@ -241,7 +241,7 @@ namespace pelletro
         /// This writes words little-endian into exactly length bytes, which must be whole words.
         /// Bytes beyond the value's own words are zero-filled.
         /// </summary>
-        public static void eymfn(uint[] words, byte[] bytes, int offset, int length)
+        public static void WriteWords(uint[] words, byte[] bytes, int offset, int length)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3468))
             {

@@ -14,13 +14,13 @@ namespace pelletro
         /// </summary>
         public static byte[] aligm(byte[] signature, int size)
         {
-            rejcn r = new rejcn();
-            rejcn s = new rejcn();
+            Asn1Integer r = new Asn1Integer();
+            Asn1Integer s = new Asn1Integer();
             mcuqp.wrglr(new Asn1Sequence(2, r, s), signature);
             int half = size / 2;
             byte[] result = new byte[size];
-            Buffer.BlockCopy(rejcn.vkqgo(r.vbmxb, half, half + 1), 0, result, 0, half);
-            Buffer.BlockCopy(rejcn.vkqgo(s.vbmxb, half, half + 1), 0, result, half, half);
+            Buffer.BlockCopy(Asn1Integer.ToFixedLength(r.Value, half, half + 1), 0, result, 0, half);
+            Buffer.BlockCopy(Asn1Integer.ToFixedLength(s.Value, half, half + 1), 0, result, half, half);
             return result;
         }
 
@@ -36,7 +36,7 @@ namespace pelletro
             byte[] s = new byte[half];
             Buffer.BlockCopy(signature, 0, r, 0, half);
             Buffer.BlockCopy(signature, half, s, 0, half);
-            return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(r, false), new rejcn(s, false)));
+            return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(r, false), new Asn1Integer(s, false)));
         }
     }
 }

@@ -3,12 +3,12 @@ namespace pelletro
     using System.Security.Cryptography;
     using Rebex.Security.Cryptography;
 
-    internal partial class gmtrx
+    internal partial class CustomProviderKey
     {
         /// <summary>
         /// Wraps a custom provider object as a key of the named algorithm (see efkux).
         /// </summary>
-        internal gmtrx(string key, object custom)
+        internal CustomProviderKey(string key, object custom)
         {
             if (!efkux.pzqxr(key, out algorithmId, out keySize))
                 throw new CryptographicException("Unsupported key algorithm '" + efkux.jueya(key) + "'.");

@@ -38,7 +38,7 @@ namespace pelletro
 
             public iwkqy hzsnn(PrivateKeyInfo privateKey)
             {
-                return new ManagedKey(algorithm, keySize, curve, privateKey.zixbv());
+                return new ManagedKey(algorithm, keySize, curve, privateKey.GetRawPrivateKey());
             }
 
             public iwkqy stzwi(PublicKeyInfo publicKey)

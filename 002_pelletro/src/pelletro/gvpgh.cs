@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace pelletro
 {
 	/// <summary>
-	/// Overlays a byte array reference with ulong[] and uint[] references, so wnqbp can read a byte
+	/// Overlays a byte array reference with ulong[] and uint[] references, so PooledWordArrays can read a byte
 	/// array as words in place. The array keeps its byte length, so the words past length / 8 (or
 	/// / 4) must not be read.
 	/// </summary>

@@ -1,9 +1,9 @@
 using System;
 
 namespace pelletro {
-	class gxymf : Exception {
-		public gxymf() : base() { }
-		public gxymf( string message) : base( message) { }
-		public gxymf( string message, Exception innerException) : base( message, innerException) { }
+	class AsyncWaitFailedException : Exception {
+		public AsyncWaitFailedException() : base() { }
+		public AsyncWaitFailedException( string message) : base( message) { }
+		public AsyncWaitFailedException( string message, Exception innerException) : base( message, innerException) { }
 	}
 }

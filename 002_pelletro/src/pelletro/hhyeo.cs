@@ -6,37 +6,37 @@ namespace pelletro
     /// Classifies a DER blob by the tags of its first few child elements, without decoding their
     /// contents.
     /// </summary>
-    class hhyeo : hstaz
+    class KeyDataFormatDetector : hstaz
     {
         private zsayt[] tags;
         private int tagCount;
 
-        static public bool afbhp(byte[] data, int count, out PrivateKeyInfo.cidua pki, out Rebex.Security.Certificates.KeyAlgorithm algo, out string curveName)
+        static public bool TryDetectFormat(byte[] data, int count, out PrivateKeyInfo.KeyDataFormat pki, out Rebex.Security.Certificates.KeyAlgorithm algo, out string curveName)
         {
-            hhyeo parser = new hhyeo();
+            KeyDataFormatDetector parser = new KeyDataFormatDetector();
             mcuqp.ftfyq(parser, data, 0, count);
 
             curveName = null;
             algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
-            pki = PrivateKeyInfo.cidua.uphdz;
+            pki = PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo;
             // A first child other than opnqc means a two-element form; with opnqc first, at least
             // three children are needed to tell the formats apart.
             if (parser.tags[0] != zsayt.opnqc)
             {
                 if (parser.tagCount == 2)
                 {
-                    // Two children with the second being ibpfx is reported as the tovho container,
+                    // Two children with the second being ibpfx is reported as the Pkcs8EncryptedPrivateKeyInfo container,
                     // with the algorithm left unknown.
                     if (parser.tags[1] == zsayt.ibpfx)
                     {
 
-                        pki = PrivateKeyInfo.cidua.tovho;
+                        pki = PrivateKeyInfo.KeyDataFormat.Pkcs8EncryptedPrivateKeyInfo;
                         algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
                         return true;
                     }
                     else if (parser.tags[1] == zsayt.duyym)
                     {
-                        pki = PrivateKeyInfo.cidua.uphdz;
+                        pki = PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo;
                         algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
                         return true;
                     }
@@ -47,13 +47,13 @@ namespace pelletro
                 if (parser.tags[1] == zsayt.opnqc)
                 {
 
-                    // Three opnqc children in a row mark the bmecj form; the algorithm is then
+                    // Three opnqc children in a row mark the BarePrivateKey form; the algorithm is then
                     // inferred from how many children there are.
                     if (parser.tags[2] != zsayt.opnqc)
                         return false;
 
                     curveName = "";
-                    pki = PrivateKeyInfo.cidua.bmecj;
+                    pki = PrivateKeyInfo.KeyDataFormat.BarePrivateKey;
                     // Exactly six children is read as DSA, and nine or more as RSA; other counts
                     // fall through and return false.
                     if (parser.tagCount == 6)
@@ -73,7 +73,7 @@ namespace pelletro
                 }
                 else if (parser.tags[2] == zsayt.ibpfx)
                 {
-                    pki = PrivateKeyInfo.cidua.mmnec;
+                    pki = PrivateKeyInfo.KeyDataFormat.Pkcs8PrivateKeyInfo;
                     algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
                     return true;
                 }
@@ -115,7 +115,7 @@ namespace pelletro
         {
         }
 
-        public hhyeo()
+        public KeyDataFormatDetector()
         {
 
             // Four slots are enough because only tags[0] to tags[2] are ever inspected.

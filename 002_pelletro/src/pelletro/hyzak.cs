@@ -32,7 +32,7 @@ namespace pelletro {
 
 		private static void throwIfFailed( WorkTask a) {
 			if( a.IsFaulted || a.IsCanceled) 
-				throw new gxymf( jejti,a.Error);
+				throw new AsyncWaitFailedException( jejti,a.Error);
 		}
 
 		private IDisposable toReleaser( WorkTask a) {

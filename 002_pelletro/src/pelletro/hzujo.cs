@@ -3,30 +3,30 @@ using System.Security.Cryptography;
 
 namespace pelletro
 {
-	internal class hzujo : qcdad, vxoin
+	internal class ChaCha20Poly1305Decryptor : ChaCha20Poly1305Transform, vxoin
 	{
-		public const string tqrbr = "Authentication tag check failed.";
-		public const string yaisg = "Authentication tag must be exactly 16 bytes long.";
+		public const string TagMismatchMessage = "Authentication tag check failed.";
+		public const string TagLengthMessage = "Authentication tag must be exactly 16 bytes long.";
 
 		private lefum<byte> expectedTag; // Authentication tag
 
 		private readonly byte[] tagBuffer;
 		private readonly lefum<byte> computedTag;
 
-		public hzujo(byte[] key) : base(key, CipherDirection.Decrypt)
+		public ChaCha20Poly1305Decryptor(byte[] key) : base(key, CipherDirection.Decrypt)
 		{
-			tagBuffer = affeo<byte>.hevhs.uxpjx(zsufv);
-			computedTag = ztwml.popcj(tagBuffer, 0, zsufv);
+			tagBuffer = affeo<byte>.hevhs.uxpjx(TagSize);
+			computedTag = ztwml.popcj(tagBuffer, 0, TagSize);
 		}
 
-		public void flfgw(byte[] tag, int offset, int count)
+		public void SetExpectedTag(byte[] tag, int offset, int count)
 		{
 			#region Contracts
 			jagkb.bmjvd(tag, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13616), offset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), count, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822));
 
 			// The tag must be exactly 16 bytes.
-			if (count != zsufv)
-				throw new ArgumentException(yaisg);
+			if (count != TagSize)
+				throw new ArgumentException(TagLengthMessage);
 			#endregion
 
 			expectedTag = ztwml.matqu(tag, offset, count);
@@ -48,9 +48,9 @@ namespace pelletro
 
 			// betyf has already written the decrypted output when this throws, so callers must
 			// discard it on failure.
-			lfkel(computed);
+			FinishTag(computed);
 			if (!aidxv.ynxoo(computed, authtag))
-				throw new CryptographicException(tqrbr);
+				throw new CryptographicException(TagMismatchMessage);
 		}
 	}
 }

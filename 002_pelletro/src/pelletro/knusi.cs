@@ -2,14 +2,14 @@ using System;
 
 namespace pelletro
 {
-    static class knusi
+    static class WordArrayDivision
     {
         /// <summary>
         /// Schoolbook division done in place. dividend is left holding the remainder and
         /// dividendLength its word count. Lengths count the words in use, and a divisorLength of 0
         /// means a zero divisor.
         /// </summary>
-        public static void bywdl(uint[] dividend, ref int dividendLength, uint[] divisor, int divisorLength, uint[] quotient, out int quotientLength)
+        public static void DivideInPlace(uint[] dividend, ref int dividendLength, uint[] divisor, int divisorLength, uint[] quotient, out int quotientLength)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3480))
             {

@@ -13,8 +13,8 @@ namespace pelletro
         {
             string curve = efkux.wjxnt(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1));
             if (curve == null)
-                return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(1), new xeavs(privateKey)));
-            return jwxzq.ihnrw(new Asn1Sequence(2, new rejcn(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve))));
+                return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(1), new xeavs(privateKey)));
+            return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve))));
         }
     }
 }

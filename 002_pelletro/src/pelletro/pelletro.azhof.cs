@@ -353,13 +353,13 @@ namespace pelletro
 
 		private void AddBlocks(lefum<byte> data, bool isFinal)
 		{
-			aqrzd words = wnqbp.djtmf(data.sbzvc, data.gttla, data.ngytd, true);
+			PooledUlongArray words = PooledWordArrays.LendUlongs(data.sbzvc, data.gttla, data.ngytd, true);
 			try
 			{
-				ulong[] values = words.osytt;
+				ulong[] values = words.Values;
 				int remaining = data.mlnhh / 8;
 				int index = 0;
-				if (!words.yxpsd)
+				if (!words.IsPooled)
 				{
 					index = data.gttla / 8;
 				}
@@ -373,7 +373,7 @@ namespace pelletro
 			}
 			finally
 			{
-				words.iguud();
+				words.Release();
 			}
 		}
 

@@ -9,11 +9,11 @@ namespace pelletro
 	/// Base for ChaCha20 authenticated encryption with a Poly1305 authenticator (RFC 8439).
 	/// Subclasses check or emit the 16-byte tag in OnFinish.
 	/// </summary>
-	internal abstract class qcdad : tukgr, IDisposable
+	internal abstract class ChaCha20Poly1305Transform : tukgr, IDisposable
 	{
-		public const int zsufv = 16;
-		public const int hnwql = 32;
-		public const int pjpin = 12;
+		public const int TagSize = 16;
+		public const int PolyKeySize = 32;
+		public const int NonceSize = 12;
 
 		protected enum CipherDirection
 		{
@@ -45,12 +45,12 @@ namespace pelletro
 		/// Keeps a copy of the key; the 32-byte block buffer (the Poly1305 key made for each IV)
 		/// comes from the shared pool and is pinned while the cipher writes it.
 		/// </summary>
-		protected qcdad(byte[] key, CipherDirection direction)
+		protected ChaCha20Poly1305Transform(byte[] key, CipherDirection direction)
 		{
 			this.key = (byte[])key.Clone();
 			this.direction = direction;
-			blockBuffer = affeo<byte>.hevhs.uxpjx(hnwql);
-			blockState = ztwml.popcj(blockBuffer, 0, hnwql);
+			blockBuffer = affeo<byte>.hevhs.uxpjx(PolyKeySize);
+			blockState = ztwml.popcj(blockBuffer, 0, PolyKeySize);
 			blockBufferHandle = (svatu)blockState;
 		}
 
@@ -84,7 +84,7 @@ namespace pelletro
 			return ghash.GetHash(); 
 		}
 
-		public void lfkel(lefum<byte> tag)
+		public void FinishTag(lefum<byte> tag)
 		{
 			ghash.Finish(tag);
 		}
@@ -92,27 +92,27 @@ namespace pelletro
 		/// <summary>
 		/// Idempotent: dataLength is zeroed only once until EnsureInitialized clears the flag.
 		/// </summary>
-		public void tujjk() // Marks if block & authenticator state need to be reinitialized and resets datalength
+		public void RequestReset() // Marks if block & authenticator state need to be reinitialized and resets datalength
 		{
 			if (needsReset) return;
 			dataLength = 0;
 			needsReset = true;
 		}
 
-		public void lpqsg(byte[] data)
+		public void SetAdditionalData(byte[] data)
 		{
 			additionalData = data;
-			tujjk();
+			RequestReset();
 		}
 
-		public void jnuuh(byte[] iv)
+		public void SetIV(byte[] iv)
 		{
 			if (iv == null) throw new ArgumentNullException("iv");
 			// Only 12-byte IVs are accepted. A new IV or new additional data takes effect at the
 			// next data call.
 			if (iv.Length != 12) throw new ArgumentException("Only 96-bit IVs are supported", "iv");
 			this.iv = iv;
-			tujjk();
+			RequestReset();
 		}
 
 		public byte[] rpaxe(byte[] input, int offset, int count)
@@ -129,7 +129,7 @@ namespace pelletro
 			// Null additional data counts as length 0 in the final length block.
 			ulong aadLength = (ulong) (additionalData == null ? 0 : additionalData.Length);
 			ghash.ProcessBlock(aadLength, (ulong) dataLength);
-			tujjk();
+			RequestReset();
 
 			// Runs after the lengths are absorbed, so subclasses see the finished tag state.
 			OnFinish();

@@ -6,25 +6,25 @@ namespace pelletro
     /// Holds the password-based parameters shared by PBES1 and PBKDF2: the salt, the iteration
     /// count, and an optional PRF.
     /// </summary>
-    class qvgib : hstaz
+    class PasswordBasedParameters : hstaz
     {
-        public byte[] iwspa()
+        public byte[] GetSalt()
         {
             // A copy is returned, so callers can change the salt without affecting the parsed
             // value.
-            return (byte[])saltOctets.vbmxb.Clone();
+            return (byte[])saltOctets.Value.Clone();
         }
 
-        public int ngdpo
+        public int IterationCount
         {
             get
             {
-                return iterations.lddmr();
+                return iterations.ToInt32();
             }
         }
 
         private readonly xeavs saltOctets = new xeavs();
-        private readonly rejcn iterations = new rejcn();
+        private readonly Asn1Integer iterations = new Asn1Integer();
 
         private AlgorithmIdentifier prfAlgorithm;
         private bool hasIterations;
@@ -33,7 +33,7 @@ namespace pelletro
         /// With no PRF given, SHA1 is used. An OID that matches none of the cases returns the enum
         /// default instead of throwing.
         /// </summary>
-        public Rebex.Security.Cryptography.HashingAlgorithmId skgmd
+        public Rebex.Security.Cryptography.HashingAlgorithmId PrfHashAlgorithm
         {
             get
             {
@@ -66,14 +66,14 @@ namespace pelletro
             }
         }
 
-        public qvgib()
+        public PasswordBasedParameters()
         {
         }
 
-        public qvgib(byte[] salt, int iterationCount)
+        public PasswordBasedParameters(byte[] salt, int iterationCount)
         {
             saltOctets = new xeavs(salt);
-            iterations = new rejcn(iterationCount);
+            iterations = new Asn1Integer(iterationCount);
         }
 
 

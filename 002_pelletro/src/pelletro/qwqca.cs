@@ -39,7 +39,7 @@ namespace pelletro
 
         private static void Put(byte[] coordinate, byte[] target, int offset, int size)
         {
-            byte[] value = rejcn.vkqgo(coordinate, size, coordinate.Length);
+            byte[] value = Asn1Integer.ToFixedLength(coordinate, size, coordinate.Length);
             Buffer.BlockCopy(value, 0, target, offset, size);
         }
     }

@@ -6,11 +6,11 @@ namespace pelletro
     /// <summary>
     /// ASN.1 INTEGER, kept as its big-endian two's complement content octets.
     /// </summary>
-    internal class rejcn : Asn1Primitive
+    internal class Asn1Integer : Asn1Primitive
     {
         private byte[] value;
 
-        public rejcn()
+        public Asn1Integer()
         {
         }
 
@@ -18,7 +18,7 @@ namespace pelletro
         /// Unless signed is set, the bytes are an unsigned big-endian magnitude: leading zeros are
         /// dropped and a zero byte is put before a set top bit.
         /// </summary>
-        public rejcn(byte[] value, bool signed)
+        public Asn1Integer(byte[] value, bool signed)
         {
             if (value == null)
                 throw new ArgumentNullException("value");
@@ -27,7 +27,7 @@ namespace pelletro
                 this.value = (byte[])value.Clone();
                 return;
             }
-            byte[] magnitude = kzhxf(value);
+            byte[] magnitude = TrimLeadingZeros(value);
             if ((magnitude[0] & 0x80) != 0)
             {
                 this.value = new byte[magnitude.Length + 1];
@@ -39,7 +39,7 @@ namespace pelletro
             }
         }
 
-        public rejcn(int value)
+        public Asn1Integer(int value)
         {
             byte[] bytes = new byte[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
             int start = 0;
@@ -52,7 +52,7 @@ namespace pelletro
         /// <summary>
         /// The content octets.
         /// </summary>
-        public byte[] vbmxb
+        public byte[] Value
         {
             get { return value; }
         }
@@ -60,7 +60,7 @@ namespace pelletro
         /// <summary>
         /// The value as an Int32; larger values throw.
         /// </summary>
-        public int lddmr()
+        public int ToInt32()
         {
             if (value == null || value.Length > 4)
                 throw new CryptographicException("The integer value is too large.");
@@ -73,7 +73,7 @@ namespace pelletro
         /// <summary>
         /// Drops leading zero bytes, keeping at least one byte.
         /// </summary>
-        public static byte[] kzhxf(byte[] value)
+        public static byte[] TrimLeadingZeros(byte[] value)
         {
             int start = 0;
             while (start < value.Length - 1 && value[start] == 0)
@@ -85,11 +85,11 @@ namespace pelletro
         /// Returns the magnitude as exactly length bytes, left-padded with zeros; a value longer
         /// than maxLength bytes or too large for length bytes throws.
         /// </summary>
-        public static byte[] vkqgo(byte[] value, int length, int maxLength)
+        public static byte[] ToFixedLength(byte[] value, int length, int maxLength)
         {
             if (value.Length > maxLength)
                 throw new CryptographicException("The integer value is too long.");
-            byte[] magnitude = kzhxf(value);
+            byte[] magnitude = TrimLeadingZeros(value);
             if (magnitude.Length > length)
                 throw new CryptographicException("The integer value is too long.");
             byte[] result = new byte[length];

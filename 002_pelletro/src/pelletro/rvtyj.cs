@@ -2,12 +2,12 @@ using System;
 
 namespace pelletro
 {
-    static class rvtyj
+    static class WordArrayBitwise
     {
         /// <summary>
         /// Inverts every bit in place. Adding one afterwards gives the two's complement negation.
         /// </summary>
-        public static void cfluf(uint[] words)
+        public static void Not(uint[] words)
         {
             for (int index = 0; index < words.Length; index++)
             {
@@ -18,7 +18,7 @@ namespace pelletro
         /// <summary>
         /// ANDs in place. Words past the end of mask count as zero, so they are cleared.
         /// </summary>
-        public static void hnobd(uint[] words, uint[] mask)
+        public static void And(uint[] words, uint[] mask)
         {
             if (words.Length > mask.Length)
             {

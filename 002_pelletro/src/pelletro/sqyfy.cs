@@ -8,7 +8,7 @@ namespace pelletro
     /// </summary>
     internal class sqyfy : hstaz
     {
-        private rejcn version;
+        private Asn1Integer version;
         private readonly xeavs iv = new xeavs();
         private bool hasIV;
 
@@ -22,7 +22,7 @@ namespace pelletro
             {
                 if (version == null)
                     return 32;
-                int value = version.lddmr();
+                int value = version.ToInt32();
                 switch (value)
                 {
                     case 160:
@@ -43,7 +43,7 @@ namespace pelletro
         /// </summary>
         public byte[] zvdsq
         {
-            get { return iv.vbmxb; }
+            get { return iv.Value; }
         }
 
         void hstaz.bxtxk(zsayt tag, bool constructed, int length)
@@ -55,7 +55,7 @@ namespace pelletro
         {
             if (tag == zsayt.opnqc && index == 0)
             {
-                version = new rejcn();
+                version = new Asn1Integer();
                 return version;
             }
             if (hasIV)

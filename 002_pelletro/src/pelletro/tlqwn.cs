@@ -1,18 +1,18 @@
 namespace pelletro
 {
-	internal class tlqwn : qcdad, orlwn
+	internal class ChaCha20Poly1305Encryptor : ChaCha20Poly1305Transform, orlwn
 	{
-		public tlqwn(byte[] key) : base(key, CipherDirection.Encrypt)
+		public ChaCha20Poly1305Encryptor(byte[] key) : base(key, CipherDirection.Encrypt)
 		{
 		}
 
 		/// <summary>
 		/// Writes the 16-byte tag into output at offset and returns 16.
 		/// </summary>
-		public int jacpp(byte[] output, int offset)
+		public int WriteTag(byte[] output, int offset)
 		{
 			int tagLength = 16;
-			lfkel(ztwml.popcj(output, offset, tagLength));
+			FinishTag(ztwml.popcj(output, offset, tagLength));
 			return tagLength;
 		}
 	}

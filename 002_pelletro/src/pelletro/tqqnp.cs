@@ -1,12 +1,12 @@
 namespace pelletro
 {
-    static class tqqnp
+    static class WordArrayAddition
     {
         /// <summary>
         /// Adds a single word in place and stops as soon as the carry is gone. overflow is the
         /// carry out of the top word, either 0 or 1.
         /// </summary>
-        public static void wglln(uint[] words, uint value, out uint overflow)
+        public static void AddWord(uint[] words, uint value, out uint overflow)
         {
             ulong carry = value;
             for (int index = 0; index < words.Length && carry > 0ul; index++)
@@ -22,7 +22,7 @@ namespace pelletro
         /// Adds addend into target in place, so target must be at least as long as addend. A carry
         /// out of target's top word is dropped.
         /// </summary>
-        public static void nqmgl(uint[] target, uint[] addend)
+        public static void Add(uint[] target, uint[] addend)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3476))
             {

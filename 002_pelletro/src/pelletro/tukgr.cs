@@ -14,9 +14,9 @@ namespace pelletro
 
 		int woxqi { get; }
 
-		void jnuuh(byte[] iv);
+		void SetIV(byte[] iv);
 
-		void lpqsg(byte[] data);
+		void SetAdditionalData(byte[] data);
 
 		byte[] rpaxe(byte[] input, int offset, int count);
 
@@ -24,18 +24,18 @@ namespace pelletro
 	}
 
 	/// <summary>
-	/// The encrypting side: jacpp writes the authentication tag.
+	/// The encrypting side: WriteTag writes the authentication tag.
 	/// </summary>
 	internal interface orlwn : tukgr
 	{
-		int jacpp(byte[] output, int offset);
+		int WriteTag(byte[] output, int offset);
 	}
 
 	/// <summary>
-	/// The decrypting side: flfgw sets the tag the data must match.
+	/// The decrypting side: SetExpectedTag sets the tag the data must match.
 	/// </summary>
 	internal interface vxoin : tukgr
 	{
-		void flfgw(byte[] tag, int offset, int count);
+		void SetExpectedTag(byte[] tag, int offset, int count);
 	}
 }

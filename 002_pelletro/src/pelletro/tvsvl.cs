@@ -7,14 +7,14 @@ namespace pelletro
     /// Counter mode: encrypts successive counter values with transform and XORs the result into the
     /// data. Encryption and decryption are therefore the same operation.
     /// </summary>
-    class tvsvl : System.Security.Cryptography.ICryptoTransform
+    class CounterModeTransform : System.Security.Cryptography.ICryptoTransform
     {
         readonly int blockSize;
         readonly System.Security.Cryptography.ICryptoTransform transform;
         readonly byte[] counter;
         readonly byte[] block;
 
-        public tvsvl(System.Security.Cryptography.ICryptoTransform transform, byte[] counter)
+        public CounterModeTransform(System.Security.Cryptography.ICryptoTransform transform, byte[] counter)
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             this.blockSize = counter.Length;

@@ -6,7 +6,7 @@ namespace pelletro
     /// Holds an encrypted private key container: an algorithm identifier followed by the encrypted
     /// octets.
     /// </summary>
-    class tzoxb : hstaz
+    class EncryptedPrivateKeyInfo : hstaz
     {
         private enum PasswordBasedScheme
         {
@@ -41,10 +41,10 @@ namespace pelletro
 
         /// <summary>
         /// Derives the key from pwd using the scheme chosen by the algorithm OID, decrypts the
-        /// content, and returns the decrypted bytes passed through ovhlm with the block size in
+        /// content, and returns the decrypted bytes passed through RemovePkcs7Padding with the block size in
         /// bytes.
         /// </summary>
-        public byte[] flikx(string pwd)
+        public byte[] Decrypt(string pwd)
         {
             Rebex.Security.Cryptography.HashingAlgorithmId hashAlgorithm = Rebex.Security.Cryptography.HashingAlgorithmId.SHA1;
             Rebex.Security.Cryptography.SymmetricKeyAlgorithm symmetricKey = null;
@@ -67,20 +67,20 @@ namespace pelletro
 
                 case "1.2.840.113549.1.5.13":
                     symmetricAlgorithmName = null;
-                    dbfyy pbes2Parameters = new dbfyy();
+                    Pbes2Parameters pbes2Parameters = new Pbes2Parameters();
                     mcuqp.wrglr(pbes2Parameters, parameters);
                     // Under PBES2, only the key derivation OID checked here is accepted; anything
                     // else throws before the cipher is built.
-                    if (pbes2Parameters.vcgzv.Oid.Value != "1.2.840.113549.1.5.12")
+                    if (pbes2Parameters.KeyDerivationAlgorithm.Oid.Value != "1.2.840.113549.1.5.12")
                         throw new System.Security.Cryptography.CryptographicException("Rebex Error: 2002: Key derivation algorithm is not supported.");
                     // From this point, parameters holds the key derivation parameters rather than
-                    // the PBES2 wrapper, so the qvgib parse below reads the salt and iteration
+                    // the PBES2 wrapper, so the PasswordBasedParameters parse below reads the salt and iteration
                     // count.
-                    parameters = pbes2Parameters.vcgzv.Parameters;
+                    parameters = pbes2Parameters.KeyDerivationAlgorithm.Parameters;
                     // For PBES2 the cipher comes from the encryption identifier, and its own key
                     // size replaces the default.
-                    symmetricKey = pbes2Parameters.ummog.GetSymmetricKeyAlgorithm();
-                    // Padding is turned off so that ovhlm handles padding, using the block size
+                    symmetricKey = pbes2Parameters.EncryptionScheme.GetSymmetricKeyAlgorithm();
+                    // Padding is turned off so that RemovePkcs7Padding handles padding, using the block size
                     // passed in.
                     symmetricKey.Padding = System.Security.Cryptography.PaddingMode.None;
                     pbe = PasswordBasedScheme.Pbes2;
@@ -108,7 +108,7 @@ namespace pelletro
                     symmetricAlgorithmName = "RC4";
                     keySize = 128;
                     // RC4 is a stream cipher, so its block size is set to 8 bits, which gives
-                    // ovhlm a block size of 1 byte.
+                    // RemovePkcs7Padding a block size of 1 byte.
                     blockSize = 8;
                     break;
 
@@ -162,10 +162,10 @@ namespace pelletro
                 throw new System.Security.Cryptography.CryptographicException("Rebex Error: 2001: Symmetric key is null.");
             }
 
-            qvgib pbes1Parameters = new qvgib();
+            PasswordBasedParameters pbes1Parameters = new PasswordBasedParameters();
             mcuqp.wrglr(pbes1Parameters, parameters);
-            var salt_ada = pbes1Parameters.iwspa();
-            int iterationCount_ada = pbes1Parameters.ngdpo;
+            var salt_ada = pbes1Parameters.GetSalt();
+            int iterationCount_ada = pbes1Parameters.IterationCount;
             switch (pbe)
             {
                 case PasswordBasedScheme.Pbes1:
@@ -199,17 +199,17 @@ namespace pelletro
                 case PasswordBasedScheme.Pbes2:
                     // With PBES2 only the key is derived; the IV is taken to come from the
                     // encryption algorithm parameters.
-                    var pwdDerivation_k1_2 = new Rebex.Security.Cryptography.Rfc2898DeriveBytes(pbes1Parameters.skgmd, pwd, salt_ada, iterationCount_ada);
+                    var pwdDerivation_k1_2 = new Rebex.Security.Cryptography.Rfc2898DeriveBytes(pbes1Parameters.PrfHashAlgorithm, pwd, salt_ada, iterationCount_ada);
                     symmetricKey.DeriveKey(pwdDerivation_k1_2);
                     break;
             }
 
-            var encryptedData = encryptedContent.vbmxb;
+            var encryptedData = encryptedContent.Value;
 
             var icryptoTransform = symmetricKey.CreateDecryptor();
             encryptedData = icryptoTransform.TransformFinalBlock(encryptedData, 0, encryptedData.Length);
 
-            return Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.ovhlm(encryptedData, encryptedData.Length, symmetricKey.BlockSize / 8);
+            return Rebex.Security.Cryptography.Pkcs.PrivateKeyInfo.RemovePkcs7Padding(encryptedData, encryptedData.Length, symmetricKey.BlockSize / 8);
         }
 
 

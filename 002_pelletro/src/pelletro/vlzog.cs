@@ -1,14 +1,14 @@
 namespace pelletro
 {
-    internal partial class vlzog
+    internal partial class Ed25519Key
     {
         /// <summary>
         /// An Ed25519 key from its private seed, its public key, or both (either may be null).
         /// </summary>
-        internal vlzog(byte[] seed, byte[] publicKey)
+        internal Ed25519Key(byte[] seed, byte[] publicKey)
         {
-            bur = seed;
-            bus = publicKey;
+            privateSeed = seed;
+            encodedPublicKey = publicKey;
         }
     }
 }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using Rebex.Security.Cryptography;
 
 namespace pelletro {
-    internal class wmedw : ChaCha20Cipher {
+    internal class ChaCha20Managed : ChaCha20Cipher {
         public const int jblda = 3;
         public const int zqkec = 255;
         public const int nmpek = 8;
@@ -26,7 +26,7 @@ namespace pelletro {
         private uint state15;
         private BlockPrefix keystreamPrefix;
 
-        public wmedw(byte[] key, byte[] nonce, int counter) {
+        public ChaCha20Managed(byte[] key, byte[] nonce, int counter) {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             ValidateParameters(key, nonce);
             Initialize(key, nonce, counter, true);
@@ -48,7 +48,7 @@ namespace pelletro {
         /// Callers of this entry point must pass whole 64-byte blocks. For example, count = 128 is
         /// accepted but 100 throws.
         /// </summary>
-        public int fvncs(byte[] input, int inputOffset, int count, byte[] output, int outputOffset) {
+        public int TransformWholeBlocks(byte[] input, int inputOffset, int count, byte[] output, int outputOffset) {
             if (count % 64 > 0) {
                 throw new ArgumentException("Number of bytes must be a multiple of 64.");
             }
@@ -59,7 +59,7 @@ namespace pelletro {
         /// <summary>
         /// Returns a new array of count bytes. The input array is left unchanged.
         /// </summary>
-        public byte[] akhdw(byte[] input, int inputOffset, int count) {
+        public byte[] TransformToNewArray(byte[] input, int inputOffset, int count) {
             byte[] result = new byte[count];
             TransformBytesInternal(input, inputOffset, count, result, 0);
             return result;
@@ -95,15 +95,15 @@ namespace pelletro {
             // aligned part.
             int tailIn = inputOffset + alignedBytes;
             int tailOut = outputOffset + alignedBytes;
-            otzpe inputBuffer = wnqbp.ykzgk(input, inputOffset, alignedBytes, true);
-            otzpe outputBuffer = wnqbp.ykzgk(output, outputOffset, alignedBytes, false);
+            PooledUintArray inputBuffer = PooledWordArrays.LendUints(input, inputOffset, alignedBytes, true);
+            PooledUintArray outputBuffer = PooledWordArrays.LendUints(output, outputOffset, alignedBytes, false);
             try {
-                uint[] inputWords = inputBuffer.oocqt;
-                uint[] outputWords = outputBuffer.oocqt;
-                // When ldzzc is set the word array holds only this request's data and starts at
+                uint[] inputWords = inputBuffer.Values;
+                uint[] outputWords = outputBuffer.Values;
+                // When IsPooled is set the word array holds only this request's data and starts at
                 // index 0. Otherwise the offset, in bytes, is turned into a word index.
-                int inputIndex = ((inputBuffer.ldzzc ? true : false) ? 0 : (inputOffset >> 2));
-                int outputIndex = ((outputBuffer.ldzzc ? true : false) ? 0 : (outputOffset >> 2));
+                int inputIndex = ((inputBuffer.IsPooled ? true : false) ? 0 : (inputOffset >> 2));
+                int outputIndex = ((outputBuffer.IsPooled ? true : false) ? 0 : (outputOffset >> 2));
                 // Each pass makes one 64-byte keystream block from a copy of the state. Every pass
                 // advances the counter, even one that uses only the trailing bytes.
                 while (words > 0 || tailBytes > 0) {
@@ -471,17 +471,17 @@ namespace pelletro {
                     }
                 }
 
-                // When ldzzc is set the results were built in a separate word array and must be
+                // When IsPooled is set the results were built in a separate word array and must be
                 // copied back to the caller's buffer. The trailing bytes were already written
                 // directly.
-                if (outputBuffer.ldzzc) {
+                if (outputBuffer.IsPooled) {
                     Buffer.BlockCopy(outputWords, 0, output, outputOffset, alignedBytes);
                 }
             }
             finally {
                 // The buffers are released even if the transform throws part way through.
-                inputBuffer.gbktl();
-                outputBuffer.gbktl();
+                inputBuffer.Release();
+                outputBuffer.Release();
             }
         }
 

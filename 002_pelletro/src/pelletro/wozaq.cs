@@ -1,7 +1,7 @@
 namespace pelletro
 {
     /// <summary>
-    /// Which providers clxsw.qhynv consults.
+    /// Which providers AlgorithmProvider.GetKeyFactoryForMode consults.
     /// </summary>
     internal enum wozaq
     {

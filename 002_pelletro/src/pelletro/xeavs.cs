@@ -19,7 +19,7 @@ namespace pelletro
         /// <summary>
         /// The octets.
         /// </summary>
-        public byte[] vbmxb
+        public byte[] Value
         {
             get { return value; }
         }

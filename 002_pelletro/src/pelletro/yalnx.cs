@@ -2,13 +2,13 @@ using System.Threading;
 
 namespace pelletro
 {
-    static class yalnx
+    static class WordArrayMultiplication
     {
         /// <summary>
         /// Multiplies column by column. result must hold left.Length + right.Length words, and
         /// every one of them is written.
         /// </summary>
-        public static void ktveu(uint[] left, uint[] right, uint[] result)
+        public static void Multiply(uint[] left, uint[] right, uint[] result)
         {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3496))
             {

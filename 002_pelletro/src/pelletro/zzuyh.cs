@@ -66,7 +66,7 @@ namespace pelletro
       CertificateRevocationList crl,
       string url)
     {
-      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.utkgl()), crl.ThisUpdate, crl.NextUpdate));
+      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.GetAuthorityKeyIdentifier()), crl.ThisUpdate, crl.NextUpdate));
     }
 
     private static string FormatBytes(byte[] data) => data == null || data.Length == 0 ? eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58262) : BitConverter.ToString(data);
@@ -479,7 +479,7 @@ namespace pelletro
             continue;
           return offlineStatus;
         }
-        gwrtj distributionInfo = crl.mvxww();
+        gwrtj distributionInfo = crl.GetIssuingDistributionPoint();
         // The list names the distribution point it was issued for. A mismatch with the URL it was
         // fetched from is reported as malformed, unless that is tolerated.
         if (distributionInfo != null && distributionInfo.xaecj != null && !distributionInfo.xaecj.hagrs.Equals(point.Url))
@@ -521,7 +521,7 @@ namespace pelletro
       CertificateRevocationList crl)
     {
       ValidationStatus status = 0;
-      CertificateRevocationListStatus crlStatus = crl.aizeq(issuer, this.validationTime, false, this.logger);
+      CertificateRevocationListStatus crlStatus = crl.CheckValidity(issuer, this.validationTime, false, this.logger);
       if (crlStatus != CertificateRevocationListStatus.Valid)
       {
         if ((crlStatus & CertificateRevocationListStatus.WrongIssuerUsage) != 0 && (this.options & ValidationOptions.IgnoreWrongUsage) == 0)
@@ -543,7 +543,7 @@ namespace pelletro
       }
       // This checks whether the list is allowed to cover this certificate. If it is not, the
       // revocation state is unknown.
-      if ((this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0 && !crl.phnap(certificate))
+      if ((this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0 && !crl.CoversCertificateKind(certificate))
         return this.Stop(status | ValidationStatus.UnknownRev | ValidationStatus.InvalidBasicConstraints);
       return status;
     }
@@ -552,7 +552,7 @@ namespace pelletro
       Rebex.Security.Certificates.Certificate certificate,
       CertificateRevocationList crl)
     {
-      RevokedCertificate revokedCertificate = crl.mbsgc(certificate);
+      RevokedCertificate revokedCertificate = crl.FindRevokedCertificate(certificate);
       // An entry counts only if its revocation date is not after the validation time. An entry
       // marked as removed from the list counts as not revoked.
       return revokedCertificate != null && jagkb.gpxia(revokedCertificate.RevocationDate) <= jagkb.gpxia(this.validationTime) && revokedCertificate.GetRevocationReason() != RevocationReason.RemoveFromCrl;

@@ -93,7 +93,7 @@ namespace Rebex.Security.Certificates
         public byte[] GetSubjectKeyIdentifier()
         {
             X509Extension extension = certificate.Extensions["2.5.29.14"];
-            return extension == null ? null : pelletro.xeavs.gzbwh(extension.RawData).vbmxb;
+            return extension == null ? null : pelletro.xeavs.gzbwh(extension.RawData).Value;
         }
 
         /// <summary>

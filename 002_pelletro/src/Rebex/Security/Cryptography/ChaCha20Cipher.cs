@@ -146,7 +146,7 @@ namespace Rebex.Security.Cryptography
 			{
 				case ChaChaAlgorithm.ChaChaSoft:
 				case ChaChaAlgorithm.Default:
-					return new pelletro.wmedw(key, iv, counter);
+					return new pelletro.ChaCha20Managed(key, iv, counter);
 				case ChaChaAlgorithm.ChaChaIntel:
 					throw new CryptographicException(InternalExceptionMessages.Avx2NotSupported);
 				case ChaChaAlgorithm.ChaChaArm:

@@ -11,20 +11,20 @@ namespace Rebex.Security.Cryptography
         /// <summary>
         /// Pads G and Y to the length of P, as DSA parameters require.
         /// </summary>
-        internal static DSAParameters uzrxz(DSAParameters parameters)
+        internal static DSAParameters PadToPrimeLength(DSAParameters parameters)
         {
             int length = parameters.P.Length;
             if (parameters.G != null)
-                parameters.G = pelletro.rejcn.vkqgo(parameters.G, length, parameters.G.Length);
+                parameters.G = pelletro.Asn1Integer.ToFixedLength(parameters.G, length, parameters.G.Length);
             if (parameters.Y != null)
-                parameters.Y = pelletro.rejcn.vkqgo(parameters.Y, length, parameters.Y.Length);
+                parameters.Y = pelletro.Asn1Integer.ToFixedLength(parameters.Y, length, parameters.Y.Length);
             return parameters;
         }
 
         /// <summary>
         /// Returns the key factory for a DSA algorithm name ("dsa" or "dsa-bits"), else null.
         /// </summary>
-        internal static pelletro.qywvs jjmsd(string algorithmName)
+        internal static pelletro.qywvs FindKeyFactory(string algorithmName)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
@@ -45,9 +45,9 @@ namespace Rebex.Security.Cryptography
             public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
             {
                 DSAParameters parameters = pelletro.bfzzk.njtzz(privateKey.KeyAlgorithm.Parameters);
-                pelletro.rejcn x = new pelletro.rejcn();
-                pelletro.mcuqp.wrglr(x, privateKey.nndfi());
-                parameters.X = pelletro.rejcn.kzhxf(x.vbmxb);
+                pelletro.Asn1Integer x = new pelletro.Asn1Integer();
+                pelletro.mcuqp.wrglr(x, privateKey.GetPrivateKey());
+                parameters.X = pelletro.Asn1Integer.TrimLeadingZeros(x.Value);
                 return CreateKey(parameters);
             }
 

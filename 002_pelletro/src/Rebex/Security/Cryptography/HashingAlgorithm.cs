@@ -91,7 +91,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// The digest size in bytes, or null for an unknown id.
 		/// </summary>
-		public static int? ngcdz(HashingAlgorithmId id)
+		public static int? GetDigestSize(HashingAlgorithmId id)
 		{
 			switch (id)
 			{
@@ -116,7 +116,7 @@ namespace Rebex.Security.Cryptography
 		/// <summary>
 		/// Creates a HashAlgorithm for the id.
 		/// </summary>
-		public static HashAlgorithm rqofk(HashingAlgorithmId id, bool skipFipsCheck)
+		public static HashAlgorithm CreateHashAlgorithm(HashingAlgorithmId id, bool skipFipsCheck)
 		{
 			switch (id)
 			{

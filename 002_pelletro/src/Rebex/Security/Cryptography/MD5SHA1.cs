@@ -16,8 +16,8 @@ public class MD5SHA1 : HashAlgorithm
     {
         // 36 bytes = 16 for MD5 plus 20 for SHA-1.
         HashSizeValue = 288; //; it means 36 * 8
-        md5 = HashingAlgorithm.rqofk(HashingAlgorithmId.MD5, true); //; use MD5
-        sha1 = HashingAlgorithm.rqofk(HashingAlgorithmId.SHA1, false); //; use SHA1
+        md5 = HashingAlgorithm.CreateHashAlgorithm(HashingAlgorithmId.MD5, true); //; use MD5
+        sha1 = HashingAlgorithm.CreateHashAlgorithm(HashingAlgorithmId.SHA1, false); //; use SHA1
     }
 
     public static new MD5SHA1 Create()

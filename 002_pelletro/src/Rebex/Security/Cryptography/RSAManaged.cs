@@ -37,7 +37,7 @@ namespace Rebex.Security.Cryptography
             if (modulus == 0)
                 throw new CryptographicException("The key modulus is zero.");
             pelletro.BigInteger result = pelletro.BigInteger.FromUnsignedBytes(rgb).ModPow(pelletro.BigInteger.FromUnsignedBytes(parameters.Exponent), modulus);
-            return pelletro.rejcn.vkqgo(result.ToByteArray(false), parameters.Modulus.Length, parameters.Modulus.Length + 1);
+            return pelletro.Asn1Integer.ToFixedLength(result.ToByteArray(false), parameters.Modulus.Length, parameters.Modulus.Length + 1);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Rebex.Security.Cryptography
         /// <summary>
         /// Returns the key factory for an RSA algorithm name ("rsa" or "rsa-bits"), else null.
         /// </summary>
-        internal static pelletro.qywvs mgmnz(string algorithmName)
+        internal static pelletro.qywvs FindKeyFactory(string algorithmName)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
@@ -79,9 +79,9 @@ namespace Rebex.Security.Cryptography
 
             public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
             {
-                pelletro.cadpf key = new pelletro.cadpf();
-                pelletro.mcuqp.wrglr(key, privateKey.nndfi());
-                return CreateKey(key.tmdru());
+                pelletro.RsaPrivateKeyStructure key = new pelletro.RsaPrivateKeyStructure();
+                pelletro.mcuqp.wrglr(key, privateKey.GetPrivateKey());
+                return CreateKey(key.GetParameters());
             }
 
             public pelletro.iwkqy stzwi(Pkcs.PublicKeyInfo publicKey)

@@ -797,7 +797,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				pelletro.xeavs ivParameters = new pelletro.xeavs();
 				pelletro.mcuqp.wrglr(ivParameters, parameterData.rifap);
-				symmetricKeyAlgorithm.SetIV(ivParameters.vbmxb);
+				symmetricKeyAlgorithm.SetIV(ivParameters.Value);
 			}
 			return symmetricKeyAlgorithm;
 		}

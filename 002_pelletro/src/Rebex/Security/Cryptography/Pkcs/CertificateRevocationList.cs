@@ -122,7 +122,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// The key identifier of the authority key identifier extension, or null.
 		/// </summary>
-		internal byte[] utkgl()
+		internal byte[] GetAuthorityKeyIdentifier()
 		{
 			Asn1OctetString value = crl.GetExtensionValue(X509Extensions.AuthorityKeyIdentifier);
 			return value == null ? null : AuthorityKeyIdentifier.GetInstance(Asn1Object.FromByteArray(value.GetOctets())).GetKeyIdentifier();
@@ -131,7 +131,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// The issuing distribution point, or null when the list has none.
 		/// </summary>
-		internal pelletro.gwrtj mvxww()
+		internal pelletro.gwrtj GetIssuingDistributionPoint()
 		{
 			Asn1OctetString value = crl.GetExtensionValue(X509Extensions.IssuingDistributionPoint);
 			return value == null ? null : new pelletro.gwrtj(IssuingDistributionPoint.GetInstance(Asn1Object.FromByteArray(value.GetOctets())));
@@ -141,7 +141,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// Checks the list against its issuer at the given time (the time check is left out with
 		/// ignoreTime).
 		/// </summary>
-		internal CertificateRevocationListStatus aizeq(Certificate issuer, DateTime time, bool ignoreTime, pelletro.sjfcc log)
+		internal CertificateRevocationListStatus CheckValidity(Certificate issuer, DateTime time, bool ignoreTime, pelletro.sjfcc log)
 		{
 			CertificateRevocationListStatus status = CertificateRevocationListStatus.Valid;
 			if (!Issuer.Equals(issuer.GetSubject()))
@@ -173,7 +173,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// False when the issuing distribution point limits the list to user or to CA
 		/// certificates (or to attribute certificates) and the certificate is of the other kind.
 		/// </summary>
-		internal bool phnap(Certificate certificate)
+		internal bool CoversCertificateKind(Certificate certificate)
 		{
 			Asn1OctetString value = crl.GetExtensionValue(X509Extensions.IssuingDistributionPoint);
 			if (value == null)
@@ -192,7 +192,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// The entry for the certificate's serial number, or null.
 		/// </summary>
-		internal RevokedCertificate mbsgc(Certificate certificate)
+		internal RevokedCertificate FindRevokedCertificate(Certificate certificate)
 		{
 			X509CrlEntry entry = crl.GetRevokedCertificate(new Org.BouncyCastle.Math.BigInteger(1, certificate.GetSerialNumber()));
 			return entry == null ? null : new RevokedCertificate(entry);

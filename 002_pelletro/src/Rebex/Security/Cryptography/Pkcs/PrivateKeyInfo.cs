@@ -13,18 +13,18 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// <summary>
         /// Forms of DER key data.
         /// </summary>
-        internal enum cidua
+        internal enum KeyDataFormat
         {
             /// <summary>SubjectPublicKeyInfo.</summary>
-            uphdz,
+            SubjectPublicKeyInfo,
             /// <summary>PKCS #1 RSAPublicKey.</summary>
-            bhnur,
+            Pkcs1RsaPublicKey,
             /// <summary>PKCS #8 EncryptedPrivateKeyInfo.</summary>
-            tovho,
+            Pkcs8EncryptedPrivateKeyInfo,
             /// <summary>PKCS #8 PrivateKeyInfo.</summary>
-            mmnec,
+            Pkcs8PrivateKeyInfo,
             /// <summary>A bare RSA or DSA private key (PKCS #1 or OpenSSL form).</summary>
-            bmecj,
+            BarePrivateKey,
         }
 
         private readonly AlgorithmIdentifier algorithm;
@@ -51,7 +51,7 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// <summary>
         /// The private key octets as PKCS #8 holds them.
         /// </summary>
-        internal byte[] nndfi()
+        internal byte[] GetPrivateKey()
         {
             return privateKey;
         }
@@ -60,20 +60,20 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// The raw private key: the octets inside an Ed25519 CurvePrivateKey or an EC
         /// ECPrivateKey, else the private key octets.
         /// </summary>
-        internal byte[] zixbv()
+        internal byte[] GetRawPrivateKey()
         {
             switch (algorithmId)
             {
                 case AsymmetricKeyAlgorithmId.EdDsa:
                     if (privateKey.Length > 2 && privateKey[0] == (byte)zsayt.ibpfx && privateKey[1] == privateKey.Length - 2)
-                        return xeavs.gzbwh(privateKey).vbmxb;
+                        return xeavs.gzbwh(privateKey).Value;
                     return privateKey;
                 case AsymmetricKeyAlgorithmId.ECDsa:
                 case AsymmetricKeyAlgorithmId.ECDH:
                     // ECPrivateKey (RFC 5915): version, the private key octets and optional fields.
                     xeavs key = new xeavs();
-                    mcuqp.wrglr(new Asn1Sequence(2, new rejcn(), key), privateKey);
-                    return key.vbmxb;
+                    mcuqp.wrglr(new Asn1Sequence(2, new Asn1Integer(), key), privateKey);
+                    return key.Value;
                 default:
                     return privateKey;
             }
@@ -82,7 +82,7 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// <summary>
         /// The public key, or null when not known.
         /// </summary>
-        internal byte[] bnhjs()
+        internal byte[] GetPublicKey()
         {
             return publicKey;
         }
@@ -91,7 +91,7 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// Decodes PEM key data and tells its form (by the PEM label, or by the structure when the
         /// label does not tell).
         /// </summary>
-        internal static byte[] jtgms(byte[] data, int count, out cidua format, out KeyAlgorithmKind keyType, out string curveName)
+        internal static byte[] DecodePemKey(byte[] data, int count, out KeyDataFormat format, out KeyAlgorithmKind keyType, out string curveName)
         {
             string label;
             byte[] der = PemEncoding.DecodePem(data, count, out label);
@@ -100,28 +100,28 @@ namespace Rebex.Security.Cryptography.Pkcs
             switch (label)
             {
                 case "PUBLIC KEY":
-                    format = cidua.uphdz;
+                    format = KeyDataFormat.SubjectPublicKeyInfo;
                     break;
                 case "RSA PUBLIC KEY":
-                    format = cidua.bhnur;
+                    format = KeyDataFormat.Pkcs1RsaPublicKey;
                     keyType = KeyAlgorithmKind.RSA;
                     break;
                 case "PRIVATE KEY":
-                    format = cidua.mmnec;
+                    format = KeyDataFormat.Pkcs8PrivateKeyInfo;
                     break;
                 case "ENCRYPTED PRIVATE KEY":
-                    format = cidua.tovho;
+                    format = KeyDataFormat.Pkcs8EncryptedPrivateKeyInfo;
                     break;
                 case "RSA PRIVATE KEY":
-                    format = cidua.bmecj;
+                    format = KeyDataFormat.BarePrivateKey;
                     keyType = KeyAlgorithmKind.RSA;
                     break;
                 case "DSA PRIVATE KEY":
-                    format = cidua.bmecj;
+                    format = KeyDataFormat.BarePrivateKey;
                     keyType = KeyAlgorithmKind.DSA;
                     break;
                 default:
-                    if (!hhyeo.afbhp(der, der.Length, out format, out keyType, out curveName))
+                    if (!KeyDataFormatDetector.TryDetectFormat(der, der.Length, out format, out keyType, out curveName))
                         throw new CryptographicException("Unknown key format.");
                     break;
             }
@@ -132,7 +132,7 @@ namespace Rebex.Security.Cryptography.Pkcs
         /// Removes PKCS #7 padding from the first length bytes; a block size of one byte (a
         /// stream cipher) has no padding.
         /// </summary>
-        internal static byte[] ovhlm(byte[] data, int length, int blockSize)
+        internal static byte[] RemovePkcs7Padding(byte[] data, int length, int blockSize)
         {
             int padding = 0;
             if (blockSize > 1)

@@ -24,7 +24,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			publicKey = new pelletro.xuply();
 		}
 
-		PublicKeyInfo(pelletro.cbhav rsaPublicKey)
+		PublicKeyInfo(pelletro.RsaPublicKeyStructure rsaPublicKey)
 		{
 			publicKey = new pelletro.xuply();
 			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.ishpm().thsbg());
@@ -32,17 +32,17 @@ namespace Rebex.Security.Cryptography.Pkcs
 		}
 
 		public PublicKeyInfo(System.Security.Cryptography.RSAParameters parameters)
-			: this(new pelletro.cbhav(parameters))
+			: this(new pelletro.RsaPublicKeyStructure(parameters))
 		{
 		}
 
 		public PublicKeyInfo(System.Security.Cryptography.DSAParameters parameters)
 		{
 			publicKey = new pelletro.xuply();
-			pelletro.rejcn p = new pelletro.rejcn(parameters.P, false);
-			pelletro.rejcn q = new pelletro.rejcn(parameters.Q, false);
-			pelletro.rejcn g = new pelletro.rejcn(parameters.G, false);
-			pelletro.rejcn y = new pelletro.rejcn(parameters.Y, false);
+			pelletro.Asn1Integer p = new pelletro.Asn1Integer(parameters.P, false);
+			pelletro.Asn1Integer q = new pelletro.Asn1Integer(parameters.Q, false);
+			pelletro.Asn1Integer g = new pelletro.Asn1Integer(parameters.G, false);
+			pelletro.Asn1Integer y = new pelletro.Asn1Integer(parameters.Y, false);
 
 			pelletro.bfzzk dsaParams = new pelletro.bfzzk(p, q, g);
 			
@@ -153,11 +153,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 			// set before the parameters are passed on.
 			parameters = algorithm.GetDsaParameters();
 
-			pelletro.rejcn publicKeyDer = new pelletro.rejcn();
+			pelletro.Asn1Integer publicKeyDer = new pelletro.Asn1Integer();
 			pelletro.mcuqp.wrglr(publicKeyDer, publicKey.wttkf);
-			parameters.Y = publicKeyDer.vbmxb;
+			parameters.Y = publicKeyDer.Value;
 
-			parameters = Rebex.Security.Cryptography.DSAManaged.uzrxz(parameters);
+			parameters = Rebex.Security.Cryptography.DSAManaged.PadToPrimeLength(parameters);
 			return parameters;
 		}
 
@@ -173,9 +173,9 @@ namespace Rebex.Security.Cryptography.Pkcs
 				throw new System.Security.Cryptography.CryptographicException("Public key is not of RSA type.");
 			}
 
-			pelletro.cbhav parameters = new pelletro.cbhav();
+			pelletro.RsaPublicKeyStructure parameters = new pelletro.RsaPublicKeyStructure();
 			pelletro.mcuqp.wrglr(parameters, publicKey.wttkf);
-			return parameters.eohaj();
+			return parameters.GetParameters();
 		}
 
 		internal pelletro.fjddw GetEllipticCurveParameters()
@@ -425,7 +425,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (buffLength == 0)
 				throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(105874 ^ 0x1A1F2));
 
-			PrivateKeyInfo.cidua keyFormat;
+			PrivateKeyInfo.KeyDataFormat keyFormat;
 			string thumb;
 			Rebex.Security.Certificates.KeyAlgorithm keyType;
 			PublicKeyInfo loadedObj;
@@ -434,14 +434,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				// not a DER SEQUENCE
 				// try to decode PEM
-				derEncoded = PrivateKeyInfo.jtgms(derEncoded, buffLength, out keyFormat, out keyType, out thumb);
+				derEncoded = PrivateKeyInfo.DecodePemKey(derEncoded, buffLength, out keyFormat, out keyType, out thumb);
 				// After PEM decoding, buffLength must follow the decoded bytes, because all later
 				// parsing reads only buffLength bytes.
 				buffLength = derEncoded.Length;
 			}
 			else
 			{
-				if (!pelletro.hhyeo.afbhp(derEncoded, buffLength, out keyFormat, out keyType, out thumb))
+				if (!pelletro.KeyDataFormatDetector.TryDetectFormat(derEncoded, buffLength, out keyFormat, out keyType, out thumb))
 					throw new System.Security.Cryptography.CryptographicException(pelletro.iafts.dgnjx(110912 ^ 0x1AF88));
 			}
 
@@ -450,16 +450,16 @@ namespace Rebex.Security.Cryptography.Pkcs
 			// thrown before that leaves the previously loaded key in place.
 			switch (keyFormat)
 			{
-				case PrivateKeyInfo.cidua.uphdz:
+				case PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo:
 					loadedObj = new PublicKeyInfo();
 					pelletro.mcuqp.ftfyq(loadedObj, derEncoded, 0, buffLength);
 					break;
 
-				case PrivateKeyInfo.cidua.bhnur:
+				case PrivateKeyInfo.KeyDataFormat.Pkcs1RsaPublicKey:
 					switch (keyType)
 					{
 						case Rebex.Security.Certificates.KeyAlgorithm.RSA:
-							pelletro.cbhav rsaPublicKey = new pelletro.cbhav();
+							pelletro.RsaPublicKeyStructure rsaPublicKey = new pelletro.RsaPublicKeyStructure();
 							pelletro.mcuqp.ftfyq(rsaPublicKey, derEncoded, 0, buffLength);
 							loadedObj = new PublicKeyInfo(rsaPublicKey);
 							break;
