@@ -93,25 +93,25 @@ namespace CETimeSync.Tests
             foreach (string der in new[] { RsaAlg, EcAlg, Sha256Alg })
             {
                 AlgorithmIdentifier alg = new AlgorithmIdentifier();
-                mcuqp.wrglr(alg, Hex(der));
-                Assert.Equal(Hex(der), jwxzq.ihnrw(alg));
-                Assert.Equal(Hex(der), jwxzq.ihnrw(alg.Duplicate()));
+                DerDecoder.Decode(alg, Hex(der));
+                Assert.Equal(Hex(der), DerWriter.Encode(alg));
+                Assert.Equal(Hex(der), DerWriter.Encode(alg.Duplicate()));
             }
 
             AlgorithmIdentifier ec = new AlgorithmIdentifier(new ObjectIdentifier("1.2.840.10045.2.1"), new ObjectIdentifier("1.2.840.10045.3.1.7").ToArray(true));
-            Assert.Equal(Hex(EcAlg), jwxzq.ihnrw(ec));
+            Assert.Equal(Hex(EcAlg), DerWriter.Encode(ec));
             Assert.Equal("1.2.840.10045.3.1.7", ObjectIdentifier.Parse(ec.Parameters).Value);
             Assert.Equal(Hex("0500"), new AlgorithmIdentifier("2.16.840.1.101.3.4.2.1", Hex("0500")).Parameters);
 
             // Without parameters, Parameters is empty and the encoding leaves them out.
             AlgorithmIdentifier bare = new AlgorithmIdentifier("1.3.101.112");
             Assert.Empty(bare.Parameters);
-            Assert.Equal(Hex("300506032b6570"), jwxzq.ihnrw(bare));
+            Assert.Equal(Hex("300506032b6570"), DerWriter.Encode(bare));
 
             // A duplicate has its own copy of the parameters.
             AlgorithmIdentifier copy = ec.Duplicate();
             copy.Parameters[2] = 0;
-            Assert.Equal(Hex(EcAlg), jwxzq.ihnrw(ec));
+            Assert.Equal(Hex(EcAlg), DerWriter.Encode(ec));
         }
 
         [Fact]
@@ -122,9 +122,9 @@ namespace CETimeSync.Tests
             Assert.IsType<CryptographicException>(error.InnerException);
 
             // An empty sequence has no identifier; a non-sequence is refused before that.
-            Throws<CryptographicException>("s100118", () => mcuqp.wrglr(new AlgorithmIdentifier(), Hex("3000")));
-            Assert.Throws<CryptographicException>(() => mcuqp.wrglr(new AlgorithmIdentifier(), Hex("3103060100")));
-            Assert.Throws<CryptographicException>(() => mcuqp.wrglr(new AlgorithmIdentifier(), Hex("300d06092a864886f70d01010105")));
+            Throws<CryptographicException>("s100118", () => DerDecoder.Decode(new AlgorithmIdentifier(), Hex("3000")));
+            Assert.Throws<CryptographicException>(() => DerDecoder.Decode(new AlgorithmIdentifier(), Hex("3103060100")));
+            Assert.Throws<CryptographicException>(() => DerDecoder.Decode(new AlgorithmIdentifier(), Hex("300d06092a864886f70d01010105")));
         }
 
         [Fact]

@@ -16,9 +16,9 @@ using O = Rebex.Security.Certificates.ValidationOptions;
 namespace CETimeSync.Tests
 {
     /// <summary>
-    /// ValidationResult and the certificate code under it: chain validation (zzuyh) on
+    /// ValidationResult and the certificate code under it: chain validation (CertificateChainValidator) on
     /// the openssl-made certificates of CertificateData.cs, CRL and OCSP fetching and parsing
-    /// (kchad, TimestampUtil) against a local HTTP server, the CRL/OCSP caches and the SSPI
+    /// (CrlHelper, TimestampUtil) against a local HTTP server, the CRL/OCSP caches and the SSPI
     /// memory blocks (up to their native calls).
     /// The hidden strings shape the statuses: the OID lookups find no algorithm, so every
     /// certificate gets UnsupportedSignatureAlgorithm and the walk stops after the first one, and
@@ -76,32 +76,32 @@ namespace CETimeSync.Tests
         [Fact]
         public void CacheSavesUnderKeyAndReadsItBack()
         {
-            vhhqd crls = new vhhqd(dir);
-            lfiko ocsp = new lfiko(dir);
+            CrlCertificateFileRepository crls = new CrlCertificateFileRepository(dir);
+            OcspCertificateFileRepository ocsp = new OcspCertificateFileRepository(dir);
             Assert.True(Directory.Exists(Path.Combine(dir, "Cache", "Crl")) && Directory.Exists(Path.Combine(dir, "Cache", "Ocsp")));
-            Assert.Null(crls.xdtkd("http://127.0.0.1/a.crl", sjfcc.tadxb));
+            Assert.Null(crls.LoadContent("http://127.0.0.1/a.crl", LibraryLog.Null));
             // A key with spaces is kept whole; a second save replaces the content under one id.
-            crls.hngzo("key with spaces", Text("first"), sjfcc.tadxb);
-            crls.hngzo("key with spaces", Text("second"), sjfcc.tadxb);
-            crls.hngzo("other", Text("third"), sjfcc.tadxb);
-            Assert.Equal("second", Read(crls.xdtkd("key with spaces", sjfcc.tadxb)));
-            Assert.Equal("third", Read(new vhhqd(dir).xdtkd("other", sjfcc.tadxb)));
-            Assert.Null(ocsp.xdtkd("other", sjfcc.tadxb));
+            crls.SaveContent("key with spaces", Text("first"), LibraryLog.Null);
+            crls.SaveContent("key with spaces", Text("second"), LibraryLog.Null);
+            crls.SaveContent("other", Text("third"), LibraryLog.Null);
+            Assert.Equal("second", Read(crls.LoadContent("key with spaces", LibraryLog.Null)));
+            Assert.Equal("third", Read(new CrlCertificateFileRepository(dir).LoadContent("other", LibraryLog.Null)));
+            Assert.Null(ocsp.LoadContent("other", LibraryLog.Null));
             // One index file per key and one content file per id.
             Assert.Equal(4, Directory.GetFiles(Path.Combine(dir, "Cache", "Crl")).Length);
-            Assert.Throws<ArgumentException>(() => crls.xdtkd("", sjfcc.tadxb));
-            Assert.Throws<ArgumentNullException>(() => crls.hngzo("k", null, sjfcc.tadxb));
+            Assert.Throws<ArgumentException>(() => crls.LoadContent("", LibraryLog.Null));
+            Assert.Throws<ArgumentNullException>(() => crls.SaveContent("k", null, LibraryLog.Null));
         }
 
         [Fact]
         public void ReadOnlyCacheSavesNothing()
         {
-            vhhqd crls = new vhhqd(dir);
+            CrlCertificateFileRepository crls = new CrlCertificateFileRepository(dir);
             ctwsy.csciq = true;
-            crls.hngzo(null, null, sjfcc.tadxb);
-            crls.hngzo("k", Text("data"), sjfcc.tadxb);
+            crls.SaveContent(null, null, LibraryLog.Null);
+            crls.SaveContent("k", Text("data"), LibraryLog.Null);
             ctwsy.csciq = false;
-            Assert.Null(crls.xdtkd("k", sjfcc.tadxb));
+            Assert.Null(crls.LoadContent("k", LibraryLog.Null));
             Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Cache", "Crl")));
         }
 
@@ -109,9 +109,9 @@ namespace CETimeSync.Tests
         public void CacheWithoutRootKeepsMappingInRegistry()
         {
             string key = "http://127.0.0.1/" + Guid.NewGuid().ToString("N");
-            Assert.Null(vhhqd.zvnts.xdtkd(key, sjfcc.tadxb));
-            vhhqd.zvnts.hngzo(key, Text("listed"), sjfcc.tadxb);
-            Assert.Equal("listed", Read(vhhqd.zvnts.xdtkd(key, sjfcc.tadxb)));
+            Assert.Null(CrlCertificateFileRepository.Instance.LoadContent(key, LibraryLog.Null));
+            CrlCertificateFileRepository.Instance.SaveContent(key, Text("listed"), LibraryLog.Null);
+            Assert.Equal("listed", Read(CrlCertificateFileRepository.Instance.LoadContent(key, LibraryLog.Null)));
             using (Microsoft.Win32.RegistryKey mapping = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Rebex\Cache\Crl", true))
             {
                 Assert.NotNull(mapping.GetValue(key));
@@ -122,47 +122,47 @@ namespace CETimeSync.Tests
         [Fact]
         public void SspiHandleIsFreedOnlyWhenSet()
         {
-            vcywu credentials = new vcywu();
-            Assert.True(credentials.gifiu);
+            CredentialsHandle credentials = new CredentialsHandle();
+            Assert.True(credentials.IsEmpty);
             credentials.Dispose();
-            Assert.Equal(IntPtr.Zero, credentials.lbbqb());
+            Assert.Equal(IntPtr.Zero, credentials.GetPointer());
 
-            xzbip context = new xzbip();
-            context.aozug(IntPtr.Size, new IntPtr(1));
-            Assert.False(context.gifiu);
+            SecurityContextHandle context = new SecurityContextHandle();
+            context.WriteIntPtr(IntPtr.Size, new IntPtr(1));
+            Assert.False(context.IsEmpty);
             // A set handle goes to secur32's DeleteSecurityContext.
             Assert.Throws<DllNotFoundException>(() => context.Dispose());
-            context.yxmkc();
+            context.Clear();
             context.Dispose();
         }
 
         [Fact]
         public void MemoryBlockReadsAndWritesNativeLayouts()
         {
-            using (ckpub text = ckpub.xbujd("ab"))
+            using (MemoryBlock text = MemoryBlock.FromString("ab"))
             {
-                Assert.Equal(6, text.slfmv);
-                Assert.Equal(new byte[] { 97, 0, 98, 0, 0, 0 }, text.jtqam());
-                Assert.Equal(new byte[] { 98, 0 }, text.omrgr(2, 2));
-                Assert.Throws<ArgumentOutOfRangeException>(() => text.omrgr(6, 0));
-                Assert.Throws<ArgumentOutOfRangeException>(() => text.omrgr(4, 3));
+                Assert.Equal(6, text.Length);
+                Assert.Equal(new byte[] { 97, 0, 98, 0, 0, 0 }, text.ToArray());
+                Assert.Equal(new byte[] { 98, 0 }, text.ToArray(2, 2));
+                Assert.Throws<ArgumentOutOfRangeException>(() => text.ToArray(6, 0));
+                Assert.Throws<ArgumentOutOfRangeException>(() => text.ToArray(4, 3));
             }
-            using (ckpub bytes = ckpub.vzoes(Encoding.ASCII.GetBytes("abc\0")))
-            using (ckpub block = new ckpub(2 * IntPtr.Size))
+            using (MemoryBlock bytes = MemoryBlock.FromBytes(Encoding.ASCII.GetBytes("abc\0")))
+            using (MemoryBlock block = new MemoryBlock(2 * IntPtr.Size))
             {
-                Assert.Equal("abc", ckpub.nabhs(bytes.lbbqb()));
+                Assert.Equal("abc", MemoryBlock.ReadNullTerminatedString(bytes.GetPointer()));
                 // Count then pointer, as in a CRYPT_DATA_BLOB.
-                block.ymymi(0, 0);
-                Assert.Empty(block.eqaur(0));
-                block.ymymi(0, 2);
-                block.aozug(IntPtr.Size, bytes.lbbqb());
-                Assert.Equal(new byte[] { 97, 98 }, block.eqaur(0));
-                block.nbgge(0, -2L);
-                Assert.Equal(-2L, block.zyzlw(0));
-                Assert.Equal(-2, block.nwlfe(0));
+                block.WriteInt32(0, 0);
+                Assert.Empty(block.ReadCountedBytes(0));
+                block.WriteInt32(0, 2);
+                block.WriteIntPtr(IntPtr.Size, bytes.GetPointer());
+                Assert.Equal(new byte[] { 97, 98 }, block.ReadCountedBytes(0));
+                block.WriteInt64(0, -2L);
+                Assert.Equal(-2L, block.ReadInt64(0));
+                Assert.Equal(-2, block.ReadInt32(0));
             }
-            Assert.Equal(IntPtr.Zero, bssqi.xxadn.izvns());
-            Assert.Throws<ArgumentOutOfRangeException>(() => bssqi.xxadn.wmuiz(0, 1, new byte[1]));
+            Assert.Equal(IntPtr.Zero, ContextAttributeList.Empty.GetPointer());
+            Assert.Throws<ArgumentOutOfRangeException>(() => ContextAttributeList.Empty.SetAttribute(0, 1, new byte[1]));
         }
         private static Certificate Cert(string name)
         {
@@ -171,7 +171,7 @@ namespace CETimeSync.Tests
 
         private const O Lenient = O.AllowUnknownCa | O.SkipRevocationCheck;
 
-        // Each row is one rule of zzuyh on the first certificate the walk visits (the root side).
+        // Each row is one rule of CertificateChainValidator on the first certificate the walk visits (the root side).
         [Theory]
         [InlineData("Root", O.None, V.RootNotTrusted | V.UnsupportedSignatureAlgorithm | V.UnknownRev | V.OfflineRev)]
         [InlineData("Leaf,Root", O.None, V.RootNotTrusted | V.UnsupportedSignatureAlgorithm | V.UnknownRev | V.OfflineRev)]
@@ -220,9 +220,9 @@ namespace CETimeSync.Tests
         [Fact]
         public void CertificateSignatureIsCheckedWithIssuerKey()
         {
-            Assert.True(Cert("Leaf").txude(Cert("Root")));
-            Assert.False(Cert("Leaf").txude(Cert("Leaf")));
-            Assert.False(Cert("Mismatch").txude(Cert("Mismatch")));
+            Assert.True(Cert("Leaf").IsSignedBy(Cert("Root")));
+            Assert.False(Cert("Leaf").IsSignedBy(Cert("Leaf")));
+            Assert.False(Cert("Mismatch").IsSignedBy(Cert("Mismatch")));
         }
 
         /// <summary>
@@ -281,39 +281,39 @@ namespace CETimeSync.Tests
         [Fact]
         public void CrlIsTakenFromCacheOrDownloaded()
         {
-            vhhqd cache = new vhhqd(dir);
+            CrlCertificateFileRepository cache = new CrlCertificateFileRepository(dir);
             using (Server server = new Server(Certificates.Crl))
             {
                 string url = server.Url + "root.crl";
-                Assert.Null(kchad.mjixa(cache, url, true, sjfcc.tadxb));
-                CertificateRevocationList crl = kchad.mjixa(cache, url, false, sjfcc.tadxb);
+                Assert.Null(CrlHelper.GetCrl(cache, url, true, LibraryLog.Null));
+                CertificateRevocationList crl = CrlHelper.GetCrl(cache, url, false, LibraryLog.Null);
                 Assert.Equal(new DateTime(2124, 1, 1, 0, 0, 0, DateTimeKind.Utc), crl.NextUpdate);
                 Assert.Equal(Certificates.Crl, File.ReadAllBytes(Path.Combine(dir, "Cache", "Crl", Directory.GetFiles(Path.Combine(dir, "Cache", "Crl")).Select(Path.GetFileName).Single(f => f.Contains("-")))));
-                Assert.NotNull(kchad.mjixa(cache, url, false, sjfcc.tadxb));
+                Assert.NotNull(CrlHelper.GetCrl(cache, url, false, LibraryLog.Null));
                 Assert.Equal(1, server.Requests);
             }
             // An expired list in the cache is not used; a reply that is no CRL is not saved.
-            cache.hngzo("old", new MemoryStream(Certificates.OldCrl), sjfcc.tadxb);
-            Assert.Null(kchad.mjixa(cache, "old", true, sjfcc.tadxb));
+            cache.SaveContent("old", new MemoryStream(Certificates.OldCrl), LibraryLog.Null);
+            Assert.Null(CrlHelper.GetCrl(cache, "old", true, LibraryLog.Null));
             using (Server server = new Server(Encoding.ASCII.GetBytes("no list")))
             {
-                Assert.Null(kchad.mjixa(cache, server.Url, false, sjfcc.tadxb));
-                Assert.Null(cache.xdtkd(server.Url, sjfcc.tadxb));
+                Assert.Null(CrlHelper.GetCrl(cache, server.Url, false, LibraryLog.Null));
+                Assert.Null(cache.LoadContent(server.Url, LibraryLog.Null));
             }
-            Assert.Null(kchad.mjixa(cache, "http://127.0.0.1:" + Server.FreePort() + "/", false, sjfcc.tadxb));
+            Assert.Null(CrlHelper.GetCrl(cache, "http://127.0.0.1:" + Server.FreePort() + "/", false, LibraryLog.Null));
         }
 
         [Fact]
         public void CrlIsCheckedAgainstIssuerTimeAndEntries()
         {
-            CertificateRevocationList crl = kchad.injoh(new MemoryStream(Certificates.Crl), sjfcc.tadxb);
+            CertificateRevocationList crl = CrlHelper.LoadCrl(new MemoryStream(Certificates.Crl), LibraryLog.Null);
             Certificate root = Cert("Root"), leaf = Cert("Leaf");
             DateTime now = DateTime.UtcNow;
-            Assert.Equal(CertificateRevocationListStatus.Valid, crl.CheckValidity(root, now, false, sjfcc.tadxb));
-            Assert.Equal(CertificateRevocationListStatus.IssuerMismatch | CertificateRevocationListStatus.SignatureNotValid, crl.CheckValidity(leaf, now, false, sjfcc.tadxb));
-            CertificateRevocationList old = kchad.injoh(new MemoryStream(Certificates.OldCrl), sjfcc.tadxb);
-            Assert.Equal(CertificateRevocationListStatus.TimeNotValid, old.CheckValidity(root, now, false, sjfcc.tadxb));
-            Assert.Equal(CertificateRevocationListStatus.Valid, old.CheckValidity(root, new DateTime(2020, 6, 1), false, sjfcc.tadxb));
+            Assert.Equal(CertificateRevocationListStatus.Valid, crl.CheckValidity(root, now, false, LibraryLog.Null));
+            Assert.Equal(CertificateRevocationListStatus.IssuerMismatch | CertificateRevocationListStatus.SignatureNotValid, crl.CheckValidity(leaf, now, false, LibraryLog.Null));
+            CertificateRevocationList old = CrlHelper.LoadCrl(new MemoryStream(Certificates.OldCrl), LibraryLog.Null);
+            Assert.Equal(CertificateRevocationListStatus.TimeNotValid, old.CheckValidity(root, now, false, LibraryLog.Null));
+            Assert.Equal(CertificateRevocationListStatus.Valid, old.CheckValidity(root, new DateTime(2020, 6, 1), false, LibraryLog.Null));
             // Serial 0x12 (Mismatch) is revoked for key compromise (1); the leaf is not listed.
             RevokedCertificate entry = crl.FindRevokedCertificate(Cert("Mismatch"));
             Assert.Equal((RevocationReason)1, entry.GetRevocationReason());
@@ -322,16 +322,16 @@ namespace CETimeSync.Tests
             Assert.True(crl.CoversCertificateKind(leaf));
             Assert.Null(crl.GetIssuingDistributionPoint());
             Assert.Equal(root.GetSubjectKeyIdentifier(), crl.GetAuthorityKeyIdentifier());
-            Assert.Null(kchad.injoh(new MemoryStream(Certificates.Root), sjfcc.tadxb));
+            Assert.Null(CrlHelper.LoadCrl(new MemoryStream(Certificates.Root), LibraryLog.Null));
         }
 
         [Fact]
         public void OcspRequestIsEncodedAsOpensslEncodesIt()
         {
-            yohjd request = TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, null);
-            Assert.Equal(Certificates.OcspRequest, jwxzq.ihnrw(request));
+            OcspRequestMessage request = TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, null);
+            Assert.Equal(Certificates.OcspRequest, DerWriter.Encode(request));
             byte[] nonce = Enumerable.Range(1, 16).Select(i => (byte)i).ToArray();
-            byte[] withNonce = jwxzq.ihnrw(TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, nonce));
+            byte[] withNonce = DerWriter.Encode(TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, nonce));
             // The nonce extension (an OCTET STRING in its value) ends the request.
             Assert.Equal(new byte[] { 4, 16 }.Concat(nonce), withNonce.Skip(withNonce.Length - 18));
         }
@@ -339,41 +339,41 @@ namespace CETimeSync.Tests
         [Fact]
         public void OcspReplyIsParsedAndCheckedAgainstItsSigner()
         {
-            xlfht reply = TimestampUtil.ParseResponse(new MemoryStream(Certificates.OcspResponse), sjfcc.tadxb);
-            Assert.Equal(issbq.gqwlb, reply.xbyzk);
-            pbasm answer = reply.FindSignerInfo(new byte[] { 0x11 });
-            Assert.Equal(ewcrs.mxnhg, answer.leuxi.wgxlf);
-            Assert.True(answer.iznxl.Value > answer.iudql.AddYears(99));
+            OcspReply reply = TimestampUtil.ParseResponse(new MemoryStream(Certificates.OcspResponse), LibraryLog.Null);
+            Assert.Equal(OcspReplyStatus.Successful, reply.Status);
+            OcspSingleResponse answer = reply.FindSignerInfo(new byte[] { 0x11 });
+            Assert.Equal(OcspCertStatusCode.Good, answer.Status.Code);
+            Assert.True(answer.NextUpdate.Value > answer.ThisUpdate.AddYears(99));
             Assert.Null(reply.FindSignerInfo(new byte[] { 0x12 }));
             // The nonce is looked up under a hidden OID, so any session id passes.
             Assert.True(reply.CheckSessionId(new byte[] { 1 }));
-            Assert.Equal(V.Ok, TimestampUtil.ValidateTimestamper(reply, Cert("Root"), sjfcc.tadxb));
-            Assert.Equal(V.SignatureNotValid, TimestampUtil.ValidateTimestamper(reply, Cert("Leaf"), sjfcc.tadxb));
-            Assert.Null(TimestampUtil.ParseResponse(new MemoryStream(Certificates.OcspRequest.Take(30).ToArray()), sjfcc.tadxb));
-            Assert.Equal(issbq.knihm, TimestampUtil.ParseResponse(new MemoryStream(new byte[] { 0x30, 3, 0x0A, 1, 3 }), sjfcc.tadxb).xbyzk);
+            Assert.Equal(V.Ok, TimestampUtil.ValidateTimestamper(reply, Cert("Root"), LibraryLog.Null));
+            Assert.Equal(V.SignatureNotValid, TimestampUtil.ValidateTimestamper(reply, Cert("Leaf"), LibraryLog.Null));
+            Assert.Null(TimestampUtil.ParseResponse(new MemoryStream(Certificates.OcspRequest.Take(30).ToArray()), LibraryLog.Null));
+            Assert.Equal(OcspReplyStatus.TryLater, TimestampUtil.ParseResponse(new MemoryStream(new byte[] { 0x30, 3, 0x0A, 1, 3 }), LibraryLog.Null).Status);
         }
 
         [Fact]
         public void OcspReplyIsTakenFromCacheOrServer()
         {
-            yohjd request = TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, null);
+            OcspRequestMessage request = TimestampUtil.CreateRequestInfo(new byte[] { 0x11 }, Cert("Root"), HashingAlgorithmId.SHA1, null);
             bool cached;
-            lfiko cache = new lfiko(dir);
+            OcspCertificateFileRepository cache = new OcspCertificateFileRepository(dir);
             using (Server server = new Server(Certificates.OcspResponse))
             {
-                Assert.Null(TimestampUtil.RequestTimestamp(cache, server.Url, request, true, sjfcc.tadxb, out cached));
-                Assert.Equal(issbq.gqwlb, TimestampUtil.RequestTimestamp(cache, server.Url, request, false, sjfcc.tadxb, out cached).xbyzk);
+                Assert.Null(TimestampUtil.RequestTimestamp(cache, server.Url, request, true, LibraryLog.Null, out cached));
+                Assert.Equal(OcspReplyStatus.Successful, TimestampUtil.RequestTimestamp(cache, server.Url, request, false, LibraryLog.Null, out cached).Status);
                 Assert.False(cached);
-                Assert.NotNull(TimestampUtil.RequestTimestamp(cache, server.Url, request, false, sjfcc.tadxb, out cached));
+                Assert.NotNull(TimestampUtil.RequestTimestamp(cache, server.Url, request, false, LibraryLog.Null, out cached));
                 Assert.True(cached);
                 Assert.Equal(1, server.Requests);
             }
             // A reply that is not successful is neither returned nor saved; no server gives null.
-            lfiko other = new lfiko(Path.Combine(dir, "other"));
+            OcspCertificateFileRepository other = new OcspCertificateFileRepository(Path.Combine(dir, "other"));
             using (Server server = new Server(new byte[] { 0x30, 3, 0x0A, 1, 3 }))
-                Assert.Null(TimestampUtil.RequestTimestamp(other, server.Url, request, false, sjfcc.tadxb, out cached));
+                Assert.Null(TimestampUtil.RequestTimestamp(other, server.Url, request, false, LibraryLog.Null, out cached));
             Assert.Empty(Directory.GetFiles(Path.Combine(dir, "other", "Cache", "Ocsp")));
-            Assert.Null(TimestampUtil.RequestTimestamp(other, "http://127.0.0.1:" + Server.FreePort() + "/", request, false, sjfcc.tadxb, out cached));
+            Assert.Null(TimestampUtil.RequestTimestamp(other, "http://127.0.0.1:" + Server.FreePort() + "/", request, false, LibraryLog.Null, out cached));
         }
     }
 }

@@ -256,7 +256,7 @@ namespace CETimeSync.Tests
             // An Ed25519 key from openssl genpkey, encrypted with openssl pkcs8 -topk8
             // -v1 PBE-SHA1-RC4-128 -passout pass:password (2048 iterations).
             var key = new pelletro.EncryptedPrivateKeyInfo();
-            pelletro.mcuqp.wrglr(key, Convert.FromBase64String("MFAwHAYKKoZIhvcNAQwBATAOBAggvsS1vqtldwICCAAEMOe0feop0B2xOalmyX2qZilwrQxl4BZHbJUX/AaObrUNgAwmaVoUJ25R6zSIQ7Yknw=="));
+            pelletro.DerDecoder.Decode(key, Convert.FromBase64String("MFAwHAYKKoZIhvcNAQwBATAOBAggvsS1vqtldwICCAAEMOe0feop0B2xOalmyX2qZilwrQxl4BZHbJUX/AaObrUNgAwmaVoUJ25R6zSIQ7Yknw=="));
             Assert.Equal("MC4CAQAwBQYDK2VwBCIEIACZcWKUBl35L7aluK4cv45fzgvloxhL6E6gwNWtwFbv", Convert.ToBase64String(key.Decrypt("password")));
         }
 

@@ -228,11 +228,11 @@ namespace pelletro
 
     internal interface IMessageWriter
     {
-        void WriteHeader(zsayt header, bool final, int length);
-        IMessageWriter CreateChild(zsayt header, bool final, int length);
+        void WriteHeader(Asn1Tag header, bool final, int length);
+        IMessageWriter CreateChild(Asn1Tag header, bool final, int length);
         void WriteBytes(byte[] buffer, int offset, int count);
         void Finish();
-        void SetContext(jwxzq context);
+        void SetContext(DerWriter context);
     }
 
     [Flags]

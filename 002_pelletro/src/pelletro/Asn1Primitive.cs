@@ -3,12 +3,12 @@ namespace pelletro
     /// <summary>
     /// Base of the primitive ASN.1 values: one tag, content octets, no children.
     /// </summary>
-    internal abstract class Asn1Primitive : hstaz
+    internal abstract class Asn1Primitive : IAsn1Value
     {
         /// <summary>
         /// The tag the value is read and written with.
         /// </summary>
-        protected abstract zsayt Tag { get; }
+        protected abstract Asn1Tag Tag { get; }
 
         /// <summary>
         /// The content octets to write.
@@ -23,31 +23,31 @@ namespace pelletro
         /// <summary>
         /// Returns the DER encoding of the value.
         /// </summary>
-        public byte[] thsbg()
+        public byte[] Encode()
         {
-            return jwxzq.ihnrw(this);
+            return DerWriter.Encode(this);
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(Tag, tag, constructed);
+            DerDecoder.CheckTag(Tag, tag, constructed);
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
             return null;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
             SetContent(data, offset, count);
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
             writer.WriteElement(Tag, false, GetContent());
         }

@@ -6,42 +6,42 @@ namespace pelletro
     /// A SEQUENCE of the given values in order, of which the first required ones must be present;
     /// elements past the values are skipped.
     /// </summary>
-    internal class Asn1Sequence : hstaz
+    internal class Asn1Sequence : IAsn1Value
     {
-        private readonly hstaz[] items;
+        private readonly IAsn1Value[] items;
         private readonly int required;
         private int count;
 
-        public Asn1Sequence(int required, params hstaz[] items)
+        public Asn1Sequence(int required, params IAsn1Value[] items)
         {
             this.required = required;
             this.items = items;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
             count = index + 1;
             return index < items.Length ? items[index] : null;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             if (count < required)
                 throw new CryptographicException("Invalid ASN.1 data: the sequence lacks elements.");
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            writer.uehbr(items);
+            writer.WriteSequence(items);
         }
     }
 }

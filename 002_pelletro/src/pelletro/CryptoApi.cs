@@ -271,13 +271,13 @@ namespace pelletro
 		}
 
 		/// <summary>
-		/// Reports unavailable without touching native code when jagkb.ckbbp is set. Otherwise the
+		/// Reports unavailable without touching native code when jagkb.CryptoApiDisabled is set. Otherwise the
 		/// probe decides.
 		/// </summary>
 		private static bool CheckAvailability()
 		{
 			bool result;
-			if (jagkb.ckbbp)
+			if (jagkb.CryptoApiDisabled)
 			{
 				result = false;
 			}

@@ -6,45 +6,45 @@ namespace pelletro
     /// <summary>
     /// Represents the authentication data to be passed to <see cref="T:Rebex.Security.Authentication.SspiAuthentication.OpenCredentialsHandleEx(Rebex.Security.Authentication.SspiPackageType,Rebex.Security.Authentication.CredentialsUseFlags,Rebex.Security.Authentication.WindowsAuthData@,Rebex.Security.Authentication.SspiExpiryHandle@)" />.
     /// </summary>
-    internal struct ltknw
+    internal struct WindowsAuthData
     {
         /// <summary>
         /// User name to be used in authentication process.
         /// </summary>
         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)]
-        internal string pqble;
+        internal string User;
 
         /// <summary>
         /// Length of the user name member.
         /// </summary>
-        internal int fhygo;
+        internal int UserLength;
 
         /// <summary>
         /// Domain name to be used as context in authentication process (in case client is joined to the domain).
         /// </summary>
         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)]
-        internal string dgevy;
+        internal string Domain;
 
         /// <summary>
         /// Length of the domain member.
         /// </summary>
-        internal int qbbtq;
+        internal int DomainLength;
 
         /// <summary>
         /// Password to be used in authentication process.
         /// </summary>
         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.LPWStr)]
-        internal string tpsvh;
+        internal string Password;
 
         /// <summary>
         /// Length of the password member.
         /// </summary>
-        internal int wddcw;
+        internal int PasswordLength;
 
         /// <summary>
         /// Encoding mask
         /// </summary>
-        internal int admjm;
+        internal int Flags;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="T:Rebex.Security.Authentication.WindowsAuthData" /> structure.
@@ -52,20 +52,20 @@ namespace pelletro
         /// <param name="userName">The user name.</param>
         /// <param name="password">The password.</param>
         /// <param name="domain">The domain name.</param>
-        internal ltknw(string userName, string password, string domain)
+        internal WindowsAuthData(string userName, string password, string domain)
         {
             // initialize strings
-            pqble = userName;
+            User = userName;
             // Lengths are counted in UTF-16 characters, not bytes. A null string gives a length of
             // 0.
-            fhygo = (userName == null) ? 0 : userName.Length;
-            tpsvh = password;
-            wddcw = (password == null) ? 0 : password.Length;
-            dgevy = domain;
-            qbbtq = (domain == null) ? 0 : domain.Length;
+            UserLength = (userName == null) ? 0 : userName.Length;
+            Password = password;
+            PasswordLength = (password == null) ? 0 : password.Length;
+            Domain = domain;
+            DomainLength = (domain == null) ? 0 : domain.Length;
 
             // set unicode encoding
-            admjm = 2;
+            Flags = 2;
         }
     }
 
@@ -73,43 +73,43 @@ namespace pelletro
     /// Encapsulates the underlying memory allocated by AllocHGlobal. No data
     /// is copied anywhere.
     /// </summary>
-    internal class ckpub : IDisposable
+    internal class MemoryBlock : IDisposable
     {
         /// <summary>
         /// Length of the allocated block.
         /// </summary>
-        private int bek;
+        private int blockLength;
 
         /// <summary>
         /// Pointer to the allocated block.
         /// </summary>
-        private IntPtr bel;
+        private IntPtr blockPointer;
 
         /// <summary>
         /// Indicates whether the allocated memory should be disposed together with the stream.
         /// </summary>
-        private bool bem;
+        private bool ownsMemory;
 
         /// <summary>
         /// Gets the size of the buffer.
         /// </summary>
         /// <value>The size of the buffer.</value>
-        public int slfmv
+        public int Length
         {
-            get { return bek; }
+            get { return blockLength; }
         }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="T:Rebex.Security.Authentication.MemoryBlock" /> class.
         /// </summary>
         /// <param name="length">The length.</param>
-        public ckpub(int length)
+        public MemoryBlock(int length)
         {
-            bem = true;
-            bek = length;
+            ownsMemory = true;
+            blockLength = length;
             // AllocHGlobal does not zero the memory. Until they are written, the contents are
-            // undefined, including the handle words that gifiu checks.
-            bel = System.Runtime.InteropServices.Marshal.AllocHGlobal(length);
+            // undefined, including the handle words that IsEmpty checks.
+            blockPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(length);
         }
 
         /// <summary>
@@ -130,9 +130,9 @@ namespace pelletro
         /// Moreover, we cannot specify any length as it is expected by native SSPI code.
         /// </para>
         /// </remarks>
-        public IntPtr lbbqb()
+        public IntPtr GetPointer()
         {
-            return bel;
+            return blockPointer;
         }
 
         /// <summary>
@@ -140,9 +140,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index in the underlying array.</param>
         /// <param name="value">The byte to be written.</param>
-        public void hkmpf(int index, byte value)
+        public void WriteByte(int index, byte value)
         {
-            System.Runtime.InteropServices.Marshal.WriteByte(bel, index, value);
+            System.Runtime.InteropServices.Marshal.WriteByte(blockPointer, index, value);
         }
 
         /// <summary>
@@ -150,9 +150,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns>The byte at specified index.</returns>
-        public byte gzccv(int index)
+        public byte ReadByte(int index)
         {
-            return System.Runtime.InteropServices.Marshal.ReadByte(bel, index);
+            return System.Runtime.InteropServices.Marshal.ReadByte(blockPointer, index);
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace pelletro
         /// <param name="pBuffer">The p buffer.</param>
         /// <param name="index">The index.</param>
         /// <param name="value">The value.</param>
-        internal static void tbqrm(IntPtr pBuffer, int index, long value)
+        internal static void WriteInt64(IntPtr pBuffer, int index, long value)
         {
             System.Runtime.InteropServices.Marshal.WriteInt64(pBuffer, index, value);
         }
@@ -172,7 +172,7 @@ namespace pelletro
         /// <param name="pBuffer">The p buffer.</param>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        internal static long utxhm(IntPtr pBuffer, int index)
+        internal static long ReadInt64(IntPtr pBuffer, int index)
         {
             return System.Runtime.InteropServices.Marshal.ReadInt64(pBuffer, index);
         }
@@ -182,9 +182,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <param name="value">The value.</param>
-        public void nbgge(int index, long value)
+        public void WriteInt64(int index, long value)
         {
-            System.Runtime.InteropServices.Marshal.WriteInt64(bel, index, value);
+            System.Runtime.InteropServices.Marshal.WriteInt64(blockPointer, index, value);
         }
 
         /// <summary>
@@ -192,9 +192,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        public long zyzlw(int index)
+        public long ReadInt64(int index)
         {
-            return System.Runtime.InteropServices.Marshal.ReadInt64(bel, index);
+            return System.Runtime.InteropServices.Marshal.ReadInt64(blockPointer, index);
         }
 
         /// <summary>
@@ -202,9 +202,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <param name="value">The value.</param>
-        public void ymymi(int index, int value)
+        public void WriteInt32(int index, int value)
         {
-            System.Runtime.InteropServices.Marshal.WriteInt32(bel, index, value);
+            System.Runtime.InteropServices.Marshal.WriteInt32(blockPointer, index, value);
         }
 
         /// <summary>
@@ -212,9 +212,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        public int nwlfe(int index)
+        public int ReadInt32(int index)
         {
-            return System.Runtime.InteropServices.Marshal.ReadInt32(bel, index);
+            return System.Runtime.InteropServices.Marshal.ReadInt32(blockPointer, index);
         }
 
         /// <summary>
@@ -222,9 +222,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <param name="value">The value.</param>
-        public void ebudl(int index, short value)
+        public void WriteInt16(int index, short value)
         {
-            System.Runtime.InteropServices.Marshal.WriteInt16(bel, index, value);
+            System.Runtime.InteropServices.Marshal.WriteInt16(blockPointer, index, value);
         }
 
         /// <summary>
@@ -232,9 +232,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        public short pkjjw(int index)
+        public short ReadInt16(int index)
         {
-            return System.Runtime.InteropServices.Marshal.ReadInt16(bel, index);
+            return System.Runtime.InteropServices.Marshal.ReadInt16(blockPointer, index);
         }
 
         /// <summary>
@@ -243,13 +243,13 @@ namespace pelletro
         /// <param name="pBuffer">The p buffer.</param>
         /// <param name="index">The index.</param>
         /// <param name="ptr">The value.</param>
-        internal static void cjben(IntPtr pBuffer, int index, IntPtr ptr)
+        internal static void WriteIntPtr(IntPtr pBuffer, int index, IntPtr ptr)
         {
             // Pointer width follows the process bitness. Writing 8 bytes in a 32-bit process would
             // overwrite the next field.
             if (IntPtr.Size == 8)
             {
-                tbqrm(pBuffer, index, ptr.ToInt64());
+                WriteInt64(pBuffer, index, ptr.ToInt64());
             }
             else
             {
@@ -263,11 +263,11 @@ namespace pelletro
         /// <param name="pBuffer">The p buffer.</param>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        internal static IntPtr tdehl(IntPtr pBuffer, int index)
+        internal static IntPtr ReadIntPtr(IntPtr pBuffer, int index)
         {
             if (IntPtr.Size == 8)
             {
-                return new IntPtr(utxhm(pBuffer, index));
+                return new IntPtr(ReadInt64(pBuffer, index));
             }
             // In a 32-bit process only 4 bytes are read, so the pointer is widened from Int32.
             return new IntPtr(System.Runtime.InteropServices.Marshal.ReadInt32(pBuffer, index));
@@ -278,9 +278,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <param name="ptr">The value.</param>
-        public void aozug(int index, IntPtr ptr)
+        public void WriteIntPtr(int index, IntPtr ptr)
         {
-            cjben(bel, index, ptr);
+            WriteIntPtr(blockPointer, index, ptr);
         }
 
         /// <summary>
@@ -288,9 +288,9 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        public IntPtr bnijs(int index)
+        public IntPtr ReadIntPtr(int index)
         {
-            return tdehl(bel, index);
+            return ReadIntPtr(blockPointer, index);
         }
 
         /// <summary>
@@ -298,18 +298,18 @@ namespace pelletro
         /// </summary>
         /// <param name="index">The index.</param>
         /// <returns></returns>
-        internal byte[] eqaur(int index)
+        internal byte[] ReadCountedBytes(int index)
         {
             // The layout read here is a 4-byte count at index, followed by a pointer at index +
             // IntPtr.Size. On a 64-bit process the pointer sits at index + 8, leaving 4 bytes of
             // padding after the count.
-            int count = System.Runtime.InteropServices.Marshal.ReadInt32(bel, index);
+            int count = System.Runtime.InteropServices.Marshal.ReadInt32(blockPointer, index);
             byte[] result = new byte[count];
 
             // When the count is zero the pointer is never read, and an empty array is returned.
             if (count > 0)
             {
-                IntPtr ptr = bnijs(index + IntPtr.Size);
+                IntPtr ptr = ReadIntPtr(index + IntPtr.Size);
                 // put it to array
                 System.Runtime.InteropServices.Marshal.Copy(ptr, result, 0, count);
             }
@@ -322,7 +322,7 @@ namespace pelletro
         /// </summary>
         /// <param name="ptr">The PTR.</param>
         /// <returns></returns>
-        public static string nabhs(IntPtr ptr)
+        public static string ReadNullTerminatedString(IntPtr ptr)
         {
             // This scans byte by byte until it finds a zero byte. If the memory has no terminator,
             // reading runs past the end of the data. A zero byte at ptr gives an empty string.
@@ -334,7 +334,7 @@ namespace pelletro
                     break;
                 length++;
             }
-            return iudgz(ptr, length);
+            return ReadString(ptr, length);
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace pelletro
         /// </summary>
         /// <param name="ptr">String pointer.</param>
         /// <param name="size">Size of array.</param>
-        public static string iudgz(IntPtr ptr, int size)
+        public static string ReadString(IntPtr ptr, int size)
         {
             byte[] chars = new byte[size];
             System.Runtime.InteropServices.Marshal.Copy(ptr, chars, 0, size);
@@ -359,11 +359,11 @@ namespace pelletro
         /// <param name="bytesOffset">The bytes offset.</param>
         /// <param name="count">The count.</param>
         /// <param name="offset">The offset.</param>
-        internal void sabbn(byte[] bytes, int bytesOffset, int count, int offset)
+        internal void WriteBytes(byte[] bytes, int bytesOffset, int count, int offset)
         {
             // The address is computed through Int64 so the offset can be added in a 32-bit process
             // as well as a 64-bit one.
-            IntPtr ptr = new IntPtr(bel.ToInt64() + offset);
+            IntPtr ptr = new IntPtr(blockPointer.ToInt64() + offset);
             System.Runtime.InteropServices.Marshal.Copy(bytes, bytesOffset, ptr, count);
         }
 
@@ -374,9 +374,9 @@ namespace pelletro
         /// <param name="count">The count.</param>
         /// <param name="result">The result.</param>
         /// <param name="offset">The offset.</param>
-        internal void cublc(int index, int count, byte[] result, int offset)
+        internal void ReadBytes(int index, int count, byte[] result, int offset)
         {
-            IntPtr ptr = new IntPtr(bel.ToInt64() + index);
+            IntPtr ptr = new IntPtr(blockPointer.ToInt64() + index);
             System.Runtime.InteropServices.Marshal.Copy(ptr, result, offset, count);
         }
 
@@ -385,10 +385,10 @@ namespace pelletro
         /// </summary>
         /// <param name="buffer">The bytes.</param>
         /// <returns>Newly created memory block.</returns>
-        public static ckpub vzoes(byte[] buffer)
+        public static MemoryBlock FromBytes(byte[] buffer)
         {
-            ckpub block = new ckpub(buffer.Length);
-            block.sabbn(buffer, 0, buffer.Length, 0);
+            MemoryBlock block = new MemoryBlock(buffer.Length);
+            block.WriteBytes(buffer, 0, buffer.Length, 0);
             return block;
         }
 
@@ -397,14 +397,14 @@ namespace pelletro
         /// </summary>
         /// <param name="str">The string.</param>
         /// <returns>Memory block with UNICODE-encoded string.</returns>
-        public static ckpub xbujd(string str)
+        public static MemoryBlock FromString(string str)
         {
             byte[] strBytes = System.Text.Encoding.Unicode.GetBytes(str);
             // Two extra bytes hold a UTF-16 null terminator. For example, "ab" encodes to 4 bytes,
             // the block is 6 bytes, and the zero short is written at offset 4.
-            ckpub block = new ckpub(strBytes.Length + 2);
-            block.sabbn(strBytes, 0, strBytes.Length, 0);
-            block.ebudl(strBytes.Length, 0);
+            MemoryBlock block = new MemoryBlock(strBytes.Length + 2);
+            block.WriteBytes(strBytes, 0, strBytes.Length, 0);
+            block.WriteInt16(strBytes.Length, 0);
             return block;
         }
 
@@ -412,10 +412,10 @@ namespace pelletro
         /// Converts whole memory block to the byte array.
         /// </summary>
         /// <returns>The byte array content of the memory block.</returns>
-        public byte[] jtqam()
+        public byte[] ToArray()
         {
-            byte[] result = new byte[bek];
-            System.Runtime.InteropServices.Marshal.Copy(bel, result, 0, bek);
+            byte[] result = new byte[blockLength];
+            System.Runtime.InteropServices.Marshal.Copy(blockPointer, result, 0, blockLength);
             return result;
         }
 
@@ -425,22 +425,22 @@ namespace pelletro
         /// <param name="index">The index.</param>
         /// <param name="count">The count.</param>
         /// <returns>Block subset.</returns>
-        public byte[] omrgr(int index, int count)
+        public byte[] ToArray(int index, int count)
         {
             // check the parameters
-            if (index < 0 || index >= bek)
+            if (index < 0 || index >= blockLength)
             {
                 throw new ArgumentOutOfRangeException("index");
             }
-            // The end of the requested range must not pass the block length. For example, with bek
+            // The end of the requested range must not pass the block length. For example, with blockLength
             // = 10, index 6 and count 4 is allowed, but count 5 throws.
-            if (index + count > bek)
+            if (index + count > blockLength)
             {
                 throw new ArgumentOutOfRangeException("count");
             }
 
             byte[] result = new byte[count];
-            cublc(index, count, result, 0);
+            ReadBytes(index, count, result, 0);
             return result;
         }
 
@@ -465,26 +465,26 @@ namespace pelletro
         /// </param>
         protected virtual void Dispose(bool disposing)
         {
-            // The memory is freed only once: bel is zeroed afterwards, so a later Dispose or the
-            // finalizer does nothing. bem is always true in this class, so the block always owns
+            // The memory is freed only once: blockPointer is zeroed afterwards, so a later Dispose or the
+            // finalizer does nothing. ownsMemory is always true in this class, so the block always owns
             // its memory.
-            if (bel != IntPtr.Zero)
+            if (blockPointer != IntPtr.Zero)
             {
-                if (bem)
+                if (ownsMemory)
                 {
                     // free memory block
-                    System.Runtime.InteropServices.Marshal.FreeHGlobal(bel);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(blockPointer);
                 }
             }
 
-            bel = IntPtr.Zero;
+            blockPointer = IntPtr.Zero;
         }
 
         /// <summary>
         /// Releases unmanaged resources and performs other cleanup operations before the
         /// <see cref="T:Rebex.Security.Authentication.MemoryBlock" /> is reclaimed by garbage collection.
         /// </summary>
-        ~ckpub()
+        ~MemoryBlock()
         {
             // The finalizer path also runs the derived overrides, so native handles are released
             // even if Dispose is never called.
@@ -495,7 +495,7 @@ namespace pelletro
     /// <summary>
     /// Basic abstract class for CredentialHandle and SecurityContextHandle.
     /// </summary>
-    internal abstract partial class aymbt : ckpub
+    internal abstract partial class SspiHandle : MemoryBlock
     {
         /// <summary>
         /// Determines whether handle is empty.
@@ -503,15 +503,15 @@ namespace pelletro
         /// <returns>
         /// <see langword="true" /> if handle is empty; otherwise, <see langword="false" />.
         /// </returns>
-        public bool gifiu
+        public bool IsEmpty
         {
             get
             {
                 // The handle is treated as two pointer-sized words: 8 bytes each on a 64-bit
                 // process and 4 bytes each on a 32-bit one. It counts as empty only when both
                 // words are zero.
-                IntPtr v1 = bnijs(0);
-                IntPtr v2 = bnijs(IntPtr.Size);
+                IntPtr v1 = ReadIntPtr(0);
+                IntPtr v2 = ReadIntPtr(IntPtr.Size);
                 return v1 == IntPtr.Zero && v2 == IntPtr.Zero;
             }
         }
@@ -519,17 +519,17 @@ namespace pelletro
         /// <summary>
         /// Clears the memory.
         /// </summary>
-        public void yxmkc()
+        public void Clear()
         {
-            aozug(0, IntPtr.Zero);
-            aozug(IntPtr.Size, IntPtr.Zero);
+            WriteIntPtr(0, IntPtr.Zero);
+            WriteIntPtr(IntPtr.Size, IntPtr.Zero);
         }
     }
 
     /// <summary>
     /// Memory block used for encapsulation of CredHandle structure.
     /// </summary>
-    internal class vcywu : aymbt
+    internal class CredentialsHandle : SspiHandle
     {
         /// <summary>
         /// Releases unmanaged resources and performs other cleanup operations before the
@@ -542,12 +542,12 @@ namespace pelletro
         protected override void Dispose(bool disposing)
         {
             // The native handle is released only while the block is still allocated and its two
-            // pointer-sized words are not both zero. After a release, yxmkc zeroes the words, so a
+            // pointer-sized words are not both zero. After a release, Clear zeroes the words, so a
             // second Dispose skips the native call.
-            if (lbbqb() != IntPtr.Zero && !gifiu)
+            if (GetPointer() != IntPtr.Zero && !IsEmpty)
             {
-                SspiAuthentication.FreeCredentialsHandle(lbbqb());
-                yxmkc();
+                SspiAuthentication.FreeCredentialsHandle(GetPointer());
+                Clear();
             }
 
             // The base call frees the unmanaged block itself. It must come after the native
@@ -559,7 +559,7 @@ namespace pelletro
     /// <summary>
     /// Memory block used for encapsulation of CtxtHandle structure.
     /// </summary>
-    internal class xzbip : aymbt
+    internal class SecurityContextHandle : SspiHandle
     {
         /// <summary>
         /// Releases unmanaged resources and performs other cleanup operations before the
@@ -573,10 +573,10 @@ namespace pelletro
         {
             // The same guard as the credentials handle applies: the security context is deleted at
             // most once, and a handle that is still all zero is never passed to native code.
-            if (lbbqb() != IntPtr.Zero && !gifiu)
+            if (GetPointer() != IntPtr.Zero && !IsEmpty)
             {
-                SspiAuthentication.DeleteSecurityContext(lbbqb());
-                yxmkc();
+                SspiAuthentication.DeleteSecurityContext(GetPointer());
+                Clear();
             }
 
             base.Dispose(disposing);
@@ -586,88 +586,88 @@ namespace pelletro
     /// <summary>
     /// Used to transfer the memory segment byte source and its length.
     /// </summary>
-    internal struct noxrg
+    internal struct SecurityBuffer
     {
         /// <summary>
         /// Buffer type.
         /// </summary>
-        private int ben;
+        private int bufferType;
 
         /// <summary>
         /// Length of the buffer.
         /// </summary>
-        private int beo;
+        private int bufferLength;
 
         /// <summary>
         /// Pointer to the buffer.
         /// </summary>
-        private IntPtr bep;
+        private IntPtr bufferPointer;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="noxrg"/> structure.
         /// </summary>
         /// <param name="buffer">The buffer.</param>
         /// <param name="count">The count.</param>
-        public noxrg(IntPtr buffer, int count)
+        public SecurityBuffer(IntPtr buffer, int count)
         {
             // The buffer type is always 0 here. Only the length and the pointer vary.
-            ben = 0;
-            beo = count;
-            bep = buffer;
+            bufferType = 0;
+            bufferLength = count;
+            bufferPointer = buffer;
         }
     }
 
     /// <summary>
     /// Basic interface for classes inheriting from <c>ContextAttribute</c> - attributes of SSPI functions, such as AcceptSecurityContext etc.
     /// </summary>
-    internal class bssqi
+    internal class ContextAttributeList
     {
         /// <summary>
         /// Buffer which keeps the attribute data on the unmanaged heap.
         /// </summary>
-        private readonly ckpub beq;
+        private readonly MemoryBlock attributeBuffer;
 
         /// <summary>
         /// List of allocated memory blocks.
         /// </summary>
-        private readonly ckpub[] ber;
+        private readonly MemoryBlock[] allocatedBlocks;
 
         /// <summary>
-        /// Internal size of one record in the beq.
+        /// Internal size of one record in the attributeBuffer.
         /// </summary>
-        private int bes;
+        private int recordSize;
 
         /// <summary>
         /// Creates an empty attribute list.
         /// </summary>
-        private bssqi()
+        private ContextAttributeList()
         {
-            // A null beq makes izvns return IntPtr.Zero, so native calls receive a null attribute
+            // A null attributeBuffer makes GetPointer return IntPtr.Zero, so native calls receive a null attribute
             // pointer for an empty list.
-            beq = null;
-            ber = new ckpub[0];
+            attributeBuffer = null;
+            allocatedBlocks = new MemoryBlock[0];
         }
 
-        public static bssqi xxadn
+        public static ContextAttributeList Empty
         {
             get
             {
-                return new bssqi();
+                return new ContextAttributeList();
             }
         }
 
         /// <summary>
         /// Returns the IntPtr pointer to the internal buffer.
         /// </summary>
-        public IntPtr izvns()
+        public IntPtr GetPointer()
         {
-            if (beq == null)
+            if (attributeBuffer == null)
             {
                 return IntPtr.Zero;
             }
             else
             {
-                return beq.lbbqb();
+                return attributeBuffer.GetPointer();
             }
         }
 
@@ -678,11 +678,11 @@ namespace pelletro
         /// <param name="offset">The block index.</param>
         /// <param name="attribute">The attribute.</param>
         /// <param name="bytes">The byte data.</param>
-        public void wmuiz(int offset, int attribute, byte[] bytes)
+        public void SetAttribute(int offset, int attribute, byte[] bytes)
         {
-            // The bounds come from ber. The instance made by xxadn has an empty ber, so any offset
+            // The bounds come from allocatedBlocks. The instance made by Empty has an empty allocatedBlocks, so any offset
             // throws here on it.
-            if (offset < 0 || offset >= ber.Length)
+            if (offset < 0 || offset >= allocatedBlocks.Length)
             {
                 throw new ArgumentOutOfRangeException("offset");
             }
@@ -692,44 +692,44 @@ namespace pelletro
             if (bytes != null)
             {
                 length = bytes.Length;
-                ckpub block = ckpub.vzoes(bytes);
-                // The block is kept in ber so that the memory its pointer refers to stays
+                MemoryBlock block = MemoryBlock.FromBytes(bytes);
+                // The block is kept in allocatedBlocks so that the memory its pointer refers to stays
                 // allocated after this method returns. Replacing an existing entry drops the old
                 // block without disposing it.
-                ber[offset] = block;
-                arrBuffer = block.lbbqb();
+                allocatedBlocks[offset] = block;
+                arrBuffer = block.GetPointer();
             }
             else
             {
                 length = 0;
-                ber[offset] = null;
+                allocatedBlocks[offset] = null;
                 arrBuffer = IntPtr.Zero;
             }
-            // Each record is bes bytes wide: length (int) at +0, attribute number (int) at +4,
-            // data pointer at +8. The first bes bytes of beq come before record 0, so record n
-            // starts at bes*(n+1). With bes = 16, record 2 starts at 48.
-            int structOffset = bes + (bes * offset);
-            beq.ymymi(structOffset, length);
-            beq.ymymi(structOffset + 4, attribute);
-            beq.aozug((structOffset + 8), arrBuffer);
+            // Each record is recordSize bytes wide: length (int) at +0, attribute number (int) at +4,
+            // data pointer at +8. The first recordSize bytes of attributeBuffer come before record 0, so record n
+            // starts at recordSize*(n+1). With recordSize = 16, record 2 starts at 48.
+            int structOffset = recordSize + (recordSize * offset);
+            attributeBuffer.WriteInt32(structOffset, length);
+            attributeBuffer.WriteInt32(structOffset + 4, attribute);
+            attributeBuffer.WriteIntPtr((structOffset + 8), arrBuffer);
         }
 
         /// <summary>
         /// Gets the byte array with value in buffer.
         /// </summary>
         /// <param name="offset">The buffer index.</param>
-        public byte[] lnkjw(int offset)
+        public byte[] GetAttribute(int offset)
         {
-            if (offset < 0 || offset >= ber.Length)
+            if (offset < 0 || offset >= allocatedBlocks.Length)
             {
                 throw new ArgumentOutOfRangeException("offset");
             }
 
-            // The same layout is used as in wmuiz: a header of bes bytes, then records of bes
+            // The same layout is used as in SetAttribute: a header of recordSize bytes, then records of recordSize
             // bytes each, holding the length at +0 and the pointer at +8.
-            int structOffset = bes + (bes * offset);
-            int size = beq.nwlfe(structOffset);
-            IntPtr ptr = beq.bnijs(structOffset + 8);
+            int structOffset = recordSize + (recordSize * offset);
+            int size = attributeBuffer.ReadInt32(structOffset);
+            IntPtr ptr = attributeBuffer.ReadIntPtr(structOffset + 8);
             // A null pointer means no data was set for this record, so the method returns null
             // instead of an empty array.
             if (ptr == IntPtr.Zero)
@@ -740,11 +740,11 @@ namespace pelletro
             byte[] v = new byte[size];
             System.Runtime.InteropServices.Marshal.Copy(ptr, v, 0, size);
 
-            // These calls keep beq and the blocks in ber reachable until the copy is done. Without
+            // These calls keep attributeBuffer and the blocks in allocatedBlocks reachable until the copy is done. Without
             // them a finalizer could free the unmanaged memory while Marshal.Copy is still reading
             // from ptr.
-            GC.KeepAlive(ber);
-            GC.KeepAlive(beq);
+            GC.KeepAlive(allocatedBlocks);
+            GC.KeepAlive(attributeBuffer);
             return v;
         }
     }

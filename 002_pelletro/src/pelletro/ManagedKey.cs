@@ -5,7 +5,7 @@ namespace pelletro
     /// <summary>
     /// A key held in managed code: its algorithm, size and key material.
     /// </summary>
-    internal sealed class ManagedKey : iwkqy
+    internal sealed class ManagedKey : IAsymmetricKey
     {
         private readonly AsymmetricKeyAlgorithmId algorithm;
         private readonly int keySize;
@@ -16,11 +16,11 @@ namespace pelletro
         {
             this.algorithm = algorithm;
             this.keySize = keySize;
-            this.name = efkux.izikw(algorithm, curve, keySize, true);
+            this.name = AlgorithmNames.BuildKeyAlgorithmName(algorithm, curve, keySize, true);
             this.keyMaterial = keyMaterial;
         }
 
-        public string nunpt
+        public string AlgorithmName
         {
             get { return name; }
         }
@@ -30,7 +30,7 @@ namespace pelletro
             get { return keySize; }
         }
 
-        public AsymmetricKeyAlgorithmId rizvj
+        public AsymmetricKeyAlgorithmId Algorithm
         {
             get { return algorithm; }
         }

@@ -11,7 +11,7 @@ namespace pelletro
 	internal class NativeCertificate
 	{
 		private readonly byte[] rawData;
-		private readonly ylenb publicKey;
+		private readonly ParsedCertificate publicKey;
 		private IntPtr certContext;
 
 		/// <summary>
@@ -25,7 +25,7 @@ namespace pelletro
 		/// <summary>
 		/// Gets the public key associated with this certificate.
 		/// </summary>
-        public ylenb PublicKey => publicKey;
+        public ParsedCertificate PublicKey => publicKey;
 
 		/// <summary>
         /// Returns the certificate as an array of bytes.
@@ -35,8 +35,8 @@ namespace pelletro
         /// </returns>
 		public byte[] GetRawCertData()
 		{
-			// Callers get what aidxv.iyeij returns for the stored bytes, not the field itself.
-			return aidxv.iyeij(rawData);
+			// Callers get what ByteArrayHelper.CloneArray returns for the stored bytes, not the field itself.
+			return ByteArrayHelper.CloneArray(rawData);
 		}
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace pelletro
 		    // Reads the length field two pointer sizes into the context, then the data pointer one
 		    // pointer size in; the offsets shift with 32- versus 64-bit pointers.
 		    int length = Marshal.ReadInt32(certContext, 2 * IntPtr.Size);
-		    IntPtr data = ckpub.tdehl(certContext, IntPtr.Size);
+		    IntPtr data = MemoryBlock.ReadIntPtr(certContext, IntPtr.Size);
 
 		    byte[] encodedValue = new byte[length];
 		    Marshal.Copy(data, encodedValue, 0, length);
@@ -73,7 +73,7 @@ namespace pelletro
 			try
 			{
 				if (certContext != IntPtr.Zero)
-					fbiue.CertFreeCertificateContext(certContext);
+					CertificateNativeMethods.CertFreeCertificateContext(certContext);
 			}
 			finally
 			{

@@ -6,7 +6,7 @@ using Rebex.Security.Cryptography.Pkcs;
 
 namespace pelletro
 {
-    internal partial class Ed25519Key : iwkqy, prcau, ktvqo
+    internal partial class Ed25519Key : IAsymmetricKey, prcau, ktvqo
     {
         private const int KeySizeBits = 256;
 
@@ -51,17 +51,17 @@ namespace pelletro
             }
         }
 
-        string iwkqy.nunpt
+        string IAsymmetricKey.AlgorithmName
         {
             get { return eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(67874); }
         }
 
-        AsymmetricKeyAlgorithmId iwkqy.rizvj
+        AsymmetricKeyAlgorithmId IAsymmetricKey.Algorithm
         {
             get { return AsymmetricKeyAlgorithmId.EdDsa; }
         }
 
-        int iwkqy.KeySize
+        int IAsymmetricKey.KeySize
         {
             get { return KeySizeBits; }
         }
@@ -81,7 +81,7 @@ namespace pelletro
             if (privateSeed == null)
                 throw new CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(80260));
 
-            return new PrivateKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), aidxv.tpcvr(privateSeed, PublicKey), PublicKey, AsymmetricKeyAlgorithmId.EdDsa);
+            return new PrivateKeyInfo(AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), (ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718)), ByteArrayHelper.Concat(privateSeed, PublicKey), PublicKey, AsymmetricKeyAlgorithmId.EdDsa);
         }
 
         /// <summary>
@@ -472,14 +472,14 @@ namespace pelletro
         /// Returns null when FIPS-only mode is on, and for any algorithm other than EdDsa at 256
         /// bits.
         /// </summary>
-        internal static qywvs FindKeyFactory(string algorithmName)
+        internal static IKeyFactory FindKeyFactory(string algorithmName)
         {
             if (CryptoHelper.UseFipsAlgorithmsOnly)
                 return null;
 
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
-            if (!efkux.pzqxr(algorithmName, out algorithm, out keySize))
+            if (!AlgorithmNames.TryParseKeyAlgorithmName(algorithmName, out algorithm, out keySize))
                 return null;
 
             if (algorithm == AsymmetricKeyAlgorithmId.EdDsa && keySize == KeySizeBits)
@@ -577,9 +577,9 @@ namespace pelletro
             }
         }
 
-        private class KeyFactory : qywvs
+        private class KeyFactory : IKeyFactory
         {
-            public iwkqy hzsnn(PrivateKeyInfo privateKey)
+            public IAsymmetricKey FromPrivateKey(PrivateKeyInfo privateKey)
             {
                 return new Ed25519Key(privateKey.GetRawPrivateKey(), privateKey.GetPublicKey());
             }
@@ -588,12 +588,12 @@ namespace pelletro
             /// A key built from a public key alone can verify but throws when signing or exporting
             /// the private key.
             /// </summary>
-            public iwkqy stzwi(PublicKeyInfo publicKey)
+            public IAsymmetricKey FromPublicKey(PublicKeyInfo publicKey)
             {
                 return new Ed25519Key(null, publicKey.ToBytes());
             }
 
-            public iwkqy lgnze()
+            public IAsymmetricKey Generate()
             {
                 // A new key is only a 32-byte random seed; everything else is derived lazily on
                 // first use.

@@ -186,7 +186,7 @@ namespace pelletro
             // both.
             if (slot == (this.currentSlot + 1))
             {
-                jagkb.nhumu<System.Collections.Generic.Dictionary<T0, SlotTimeCache<T0, T1>.Entry>>(ref this.previous, ref this.current);
+                jagkb.Swap<System.Collections.Generic.Dictionary<T0, SlotTimeCache<T0, T1>.Entry>>(ref this.previous, ref this.current);
             }
             else
             {

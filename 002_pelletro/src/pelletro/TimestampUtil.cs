@@ -21,40 +21,40 @@ namespace pelletro
         /// Builds a request for one value, identifying the signer by hashes of its subject name and
         /// public key, both taken with the same algorithm as the value itself.
         /// </summary>
-        public static yohjd CreateRequestInfo(byte[] value, Certificate signerCert, HashingAlgorithmId hashAlgorithmId, byte[] sessionId)
+        public static OcspRequestMessage CreateRequestInfo(byte[] value, Certificate signerCert, HashingAlgorithmId hashAlgorithmId, byte[] sessionId)
         {
             byte[] issuerDN = HashingAlgorithm.ComputeHash(hashAlgorithmId, signerCert.GetSubject().ToArray());
             byte[] issuerKeyHash = HashingAlgorithm.ComputeHash(hashAlgorithmId, signerCert.GetPublicKey());
-            var tspInfo = new igfon(value, issuerDN, issuerKeyHash, hashAlgorithmId);
+            var tspInfo = new OcspCertId(value, issuerDN, issuerKeyHash, hashAlgorithmId);
 
             // A null session id gives a request with no extensions; otherwise exactly one
             // session-id extension is attached.
             return sessionId == null
-            	? new yohjd(tspInfo, new wufqv[0])
-            	: new yohjd(tspInfo, new []{wufqv.xwwny(sessionId)});
+            	? new OcspRequestMessage(tspInfo, new OcspRequestExtension[0])
+            	: new OcspRequestMessage(tspInfo, new []{OcspRequestExtension.CreateNonce(sessionId)});
 		}
 
         /// <summary>
         /// Returns null when no signer entry's identifier matches the given bytes.
         /// </summary>
-        public static pbasm FindSignerInfo(this xlfht tsp, byte[] cert)
+        public static OcspSingleResponse FindSignerInfo(this OcspReply tsp, byte[] cert)
         {
-            return tsp.vmuau.syesc.FirstOrDefault(u => aidxv.mrxlx(u.sieyf.zimac, cert));
+            return tsp.ResponseData.Responses.FirstOrDefault(u => ByteArrayHelper.AreEqual(u.CertificateId.SerialNumber, cert));
         }
 
         /// <summary>
         /// A reply without the session-id attribute passes, so this only rejects a mismatch, never
         /// an absence.
         /// </summary>
-        public static bool CheckSessionId(this xlfht tsp, byte[] sessionId)
+        public static bool CheckSessionId(this OcspReply tsp, byte[] sessionId)
         {
-			var sessionIdAttr = tsp.sclck.nmptb.emdny[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(54340)];
+			var sessionIdAttr = tsp.BasicResponse.ResponseData.Extensions[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(54340)];
             if (sessionIdAttr == null)
 			    return true;
             try
             {
-            	var attrValue = xeavs.gzbwh(sessionIdAttr.Value).Value;
-                return aidxv.mrxlx(sessionId, attrValue);
+            	var attrValue = Asn1OctetStringValue.Decode(sessionIdAttr.Value).Value;
+                return ByteArrayHelper.AreEqual(sessionId, attrValue);
             }
             catch (System.Security.Cryptography.CryptographicException)
             {
@@ -76,26 +76,26 @@ namespace pelletro
         /// <param name="log">Log</param>
         /// <param name="fromCache">Returns whether the timestamp has been taken from the cache</param>
         /// <returns>Timestamp with given parameters, or null</returns>
-		public static xlfht RequestTimestamp(lfiko client, string server, yohjd tspInfo, bool cacheOnly, sjfcc log, out bool fromCache)
+		public static OcspReply RequestTimestamp(OcspCertificateFileRepository client, string server, OcspRequestMessage tspInfo, bool cacheOnly, LibraryLog log, out bool fromCache)
         {
-            xlfht result = null;
+            OcspReply result = null;
 
             fromCache = false;
             // The cache key is built from the first entry alone, so more than one entry would make
             // the key ambiguous.
-            if (tspInfo.eoggu.Count != 1)
+            if (tspInfo.Requests.Count != 1)
             {
                 throw new ArgumentException("Only one timestamp per request can be downloaded!", "hashes");
             }
-            wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+            LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
                 "Requesting timestamp from '{0}'...", new object[] { server });
 			byte[] serializedTs;
-            igfon request = tspInfo.eoggu[0].nivmc;
+            OcspCertId request = tspInfo.Requests[0].CertificateId;
             // The key joins server, hash algorithm and base64 of the hashed value, so the same
             // value sent to another server or hashed another way never hits this entry.
             string cacheKey = TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(64090),
-                new object[] { server, TextHelper.BytesToHex(request.zimac), Convert.ToBase64String(request.tdntd) });
-			using (Stream cacheStream = client.xdtkd(cacheKey, log))
+                new object[] { server, TextHelper.BytesToHex(request.SerialNumber), Convert.ToBase64String(request.IssuerNameHash) });
+			using (Stream cacheStream = client.LoadContent(cacheKey, log))
 			{
                 if (cacheStream != null)
 				{
@@ -104,28 +104,28 @@ namespace pelletro
 					{
 					    // Only the first signer's expiry decides reuse; a cached reply with no
 					    // expiry is treated as expired and refetched.
-					    if (result.vmuau?.syesc != null && result.vmuau.syesc.Count > 0)
+					    if (result.ResponseData?.Responses != null && result.ResponseData.Responses.Count > 0)
 					    {
-					        var c = result.vmuau.syesc[0];
-					        if (c.iznxl.HasValue && jagkb.gpxia(c.iznxl.Value) > DateTime.UtcNow)
+					        var c = result.ResponseData.Responses[0];
+					        if (c.NextUpdate.HasValue && jagkb.ToUtc(c.NextUpdate.Value) > DateTime.UtcNow)
 					        {
-					            wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+					            LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
                             		"A valid timestamp from '{0}' found in cache", new object[] { server });
 					            fromCache = true;
 					            return result;
 					        }
-							wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+							LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
 								"A timestamp from '{0}' found in cache is expired, requesting a new timestamp", new object[] { server });
 					    }
 					    else
 					    {
-					        wrgwi.fjtce(log, Rebex.LogLevel.Error, "ntp-request",
+					        LogHelper.WriteFormat(log, Rebex.LogLevel.Error, "ntp-request",
 					            eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(64116), new object[] { server });
 					    }
 					}
 					else
 					{
-						wrgwi.fjtce(log, Rebex.LogLevel.Error, "ntp-request",
+						LogHelper.WriteFormat(log, Rebex.LogLevel.Error, "ntp-request",
 							"A timestamp from '{0}' found in cache is broken, requesting a new timestamp", new object[] { server });
 					}
 				}
@@ -133,14 +133,14 @@ namespace pelletro
 			// When cacheOnly is set, a missing, broken or expired cache entry ends here with null.
 			if (cacheOnly)
             {
-                wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+                LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
                     "Caching disabled, timestamp request was not sent to the '{0}'", new object[] { server });
                 return null;
             }
-            wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+            LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
                 "Sending timestamp request to '{0}'...", new object[] { server });
-			serializedTs = jwxzq.ihnrw(tspInfo);
-            log.ukygj(Rebex.LogLevel.Verbose, "ntp-request", "Request: ", serializedTs, 0, serializedTs.Length);
+			serializedTs = DerWriter.Encode(tspInfo);
+            log.WriteHex(Rebex.LogLevel.Verbose, "ntp-request", "Request: ", serializedTs, 0, serializedTs.Length);
 			result = null;
 			var reply = naycj.wnkjd(server, serializedTs, log, "ntp-request", new qgkqu<string, string>[]
 			{
@@ -148,67 +148,67 @@ namespace pelletro
 			});
             if (reply != null)
             {
-                wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+                LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
                     "Reply from '{0}' received successfully.", new object[] { server });
 				result = TimestampUtil.ParseResponse(reply, log);
 				if (result != null)
 				{
 					// Only a successful status with at least one signer entry is cached and
 					// returned; every other status returns null and leaves the cache untouched.
-					switch (result.xbyzk)
+					switch (result.Status)
 					{
-					case issbq.gqwlb:
-						if (result.vmuau?.syesc == null || result.vmuau.syesc.Count <= 0)
+					case OcspReplyStatus.Successful:
+						if (result.ResponseData?.Responses == null || result.ResponseData.Responses.Count <= 0)
 						{
-							wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+							LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
 								"Invalid reply from '{0}' received", new object[] { server });
 							return null;
 						}
-						wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+						LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
 							"Saving reply from '{0}' to cache...", new object[] { server });
 						// ParseResponse consumed the stream, so it is rewound so that the full
 						// reply bytes are stored.
 						reply.Position = 0;
-						client.hngzo(cacheKey, reply, log);
+						client.SaveContent(cacheKey, reply, log);
 						break;
-                   	case issbq.gclaf:
-                   	case issbq.dnwla:
-                   	case issbq.ltfkv:
-                   	case issbq.fhwvp:
-                   	case issbq.ujhel:
+                   	case OcspReplyStatus.InternalError:
+                   	case OcspReplyStatus.MalformedRequest:
+                   	case OcspReplyStatus.NotUsed:
+                   	case OcspReplyStatus.Unauthorized:
+                   	case OcspReplyStatus.SignatureRequired:
                    	default:
-                       	wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
-                         	"Server '{0}' returned a reply with {1} status", new object[] { server, GetStatusText(result.xbyzk) });
+                       	LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
+                         	"Server '{0}' returned a reply with {1} status", new object[] { server, GetStatusText(result.Status) });
                        	return null;
                    }
 				}
 				else
 				{
-					wrgwi.fjtce(log, Rebex.LogLevel.Error, "ntp-request",
+					LogHelper.WriteFormat(log, Rebex.LogLevel.Error, "ntp-request",
 						"Invalid reply from '{0}' received", new object[] { server });
 					return null;
 				}
 			}
 			else
 			{
-			    wrgwi.fjtce(log, Rebex.LogLevel.Error, "ntp-request",
+			    LogHelper.WriteFormat(log, Rebex.LogLevel.Error, "ntp-request",
 			        eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(65080), new object[] { server });
 			}
 			// Reached with null when no reply came back.
 			return result;
 		}
 
-        private static string GetStatusText(issbq status)
+        private static string GetStatusText(OcspReplyStatus status)
         {
             switch (status)
             {
-                case issbq.gclaf: return "Invalid reply";
-                case issbq.gqwlb: return "Successful";
-                case issbq.dnwla: return "Message is not formatted properly";
-                case issbq.knihm: return "Timestamp service not available";
-                case issbq.ltfkv: return "One of the extensions is unknown";
-                case issbq.fhwvp: return "One of the extensions is not allowed";
-                case issbq.ujhel: return "Certificate required";
+                case OcspReplyStatus.InternalError: return "Invalid reply";
+                case OcspReplyStatus.Successful: return "Successful";
+                case OcspReplyStatus.MalformedRequest: return "Message is not formatted properly";
+                case OcspReplyStatus.TryLater: return "Timestamp service not available";
+                case OcspReplyStatus.NotUsed: return "One of the extensions is unknown";
+                case OcspReplyStatus.Unauthorized: return "One of the extensions is not allowed";
+                case OcspReplyStatus.SignatureRequired: return "Certificate required";
                 default: return "Unknown";
             }
         }
@@ -217,18 +217,18 @@ namespace pelletro
         /// Only CryptographicException is turned into null; other exceptions from reading the
         /// stream propagate to the caller.
         /// </summary>
-        public static xlfht ParseResponse(Stream data, sjfcc log)
+        public static OcspReply ParseResponse(Stream data, LibraryLog log)
         {
             try
             {
-                var tsp = new xlfht();
-                using (var serializer = new mcuqp(tsp))
+                var tsp = new OcspReply();
+                using (var serializer = new DerDecoder(tsp))
                     vrtcn.hahdg(data, serializer);
                 return tsp;
             }
             catch (System.Security.Cryptography.CryptographicException ex)
             {
-                wrgwi.fjtce(log, Rebex.LogLevel.Error, "ntp-request", "Corruped or invalid response: {0}", new object[] { ex });
+                LogHelper.WriteFormat(log, Rebex.LogLevel.Error, "ntp-request", "Corruped or invalid response: {0}", new object[] { ex });
                 return null;
             }
         }
@@ -244,16 +244,16 @@ namespace pelletro
         /// <param name="tsCert">Trusted timestamp server certificate</param>
         /// <param name="log">Log</param>
         /// <returns>Validation status</returns>
-        public static ValidationStatus ValidateTimestamper(xlfht tsp, Certificate tsCert, sjfcc log)
+        public static ValidationStatus ValidateTimestamper(OcspReply tsp, Certificate tsCert, LibraryLog log)
         {
             // MD5 signatures are refused before any certificate is examined.
-            HashingAlgorithmId hashAlgorithm = tsp.sclck.sgnmb.GetHashingAlgorithmId(false);
+            HashingAlgorithmId hashAlgorithm = tsp.BasicResponse.SignatureAlgorithm.GetHashingAlgorithmId(false);
             if (hashAlgorithm == HashingAlgorithmId.MD5)
             {
                 return ValidationStatus.UnsupportedSignatureAlgorithm;
             }
 
-            var certs = tsp.sclck.awpqf;
+            var certs = tsp.BasicResponse.Certificates;
             // Any failure in this block falls through to checking the signature against the
             // trusted certificate itself, so a reply carrying no certificates can still pass.
             if (certs != null && certs.Count > 0)
@@ -277,9 +277,9 @@ namespace pelletro
 					// If the second certificate is the trusted one, or none follows, the trusted
 					// certificate is checked directly against the timestamper's; otherwise the
 					// whole embedded chain is validated.
-					if (certs.Count == 1 || aidxv.mrxlx(tsCert.GetPublicKey(), certs[1].GetPublicKey()))
+					if (certs.Count == 1 || ByteArrayHelper.AreEqual(tsCert.GetPublicKey(), certs[1].GetPublicKey()))
 					{
-						chainValid = timestamperCert.txude(tsCert);
+						chainValid = timestamperCert.IsSignedBy(tsCert);
 						if (!chainValid)
 						{
 							log.Write(Rebex.LogLevel.Debug, "ntp-request",
@@ -295,7 +295,7 @@ namespace pelletro
 						chainValid = status.Valid;
 						if (!chainValid)
 						{
-							wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+							LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
 								"Certificate chain validation returned error, error code: {0}, status {1}",
 								new object[] { status.NativeErrorCode, status.Status });
 						}
@@ -314,9 +314,9 @@ namespace pelletro
 						{
 							// The counts are only logged; nothing below uses the CRLs or
 							// distribution points.
-							var crls = timestamperCert.waqpu();
+							var crls = timestamperCert.GetAuthorityInfoAccess();
 							var crlDPs = timestamperCert.GetCrlDistributionPoints();
-							wrgwi.fjtce(log, Rebex.LogLevel.Debug, "ntp-request",
+							LogHelper.WriteFormat(log, Rebex.LogLevel.Debug, "ntp-request",
 								"Timestamper certificate has {0} CRLs and {1} CRLDPs. It may take some time to download them, please wait...",
 								new object[]
 								{
@@ -325,7 +325,7 @@ namespace pelletro
 								});
 						}
 
-						if (tsp.sclck.fxcns(timestamperCert))
+						if (tsp.BasicResponse.VerifySignature(timestamperCert))
 						{
 							return ValidationStatus.Ok;
 						}
@@ -337,7 +337,7 @@ namespace pelletro
 
 		    // Ok here means the signature verifies with the trusted certificate's key, not that
 		    // any embedded chain was accepted.
-		    return tsp.sclck.fxcns(tsCert) ? ValidationStatus.Ok : ValidationStatus.SignatureNotValid;
+		    return tsp.BasicResponse.VerifySignature(tsCert) ? ValidationStatus.Ok : ValidationStatus.SignatureNotValid;
 		}
 
         #endregion

@@ -9,7 +9,7 @@ namespace pelletro
 	{
 		private const string OidPrefix = "OID.";
 
-		private zsayt currentStringType;
+		private Asn1Tag currentStringType;
 
 		private static X500NameAttribute[] knownAttributes;
 
@@ -21,7 +21,7 @@ namespace pelletro
 
 		private string friendlyName;
 
-		private zsayt preferredStringType;
+		private Asn1Tag preferredStringType;
 
 		private string[] alternateNames;
 
@@ -49,7 +49,7 @@ namespace pelletro
 			}
 		}
 
-		public zsayt PreferredStringType
+		public Asn1Tag PreferredStringType
 		{
 			get
 			{
@@ -81,7 +81,7 @@ namespace pelletro
 			attributes[0] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55424), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55444));
 			attributes[1] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55480), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(3898));
 			attributes[2] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(51706), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55498));
-			attributes[3] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55506), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55562), zsayt.mqdme, new string[0]);
+			attributes[3] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55506), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55562), Asn1Tag.IA5String, new string[0]);
 			attributes[4] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55570), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55590));
 			attributes[5] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55616), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55636));
 			attributes[6] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55680), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(55700));
@@ -116,7 +116,7 @@ namespace pelletro
 			attributes[35] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57112), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57132));
 			attributes[36] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57160), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57180));
 			attributes[37] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57208), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57228), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57252));
-			attributes[38] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(51724), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57278), zsayt.mqdme, new string[0]);
+			attributes[38] = new X500NameAttribute(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(51724), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57278), Asn1Tag.IA5String, new string[0]);
 			knownAttributes = attributes;
 			attributesByOid = new Dictionary<string, X500NameAttribute>();
 			for (int i = 0; i < knownAttributes.Length; i++)
@@ -178,15 +178,15 @@ namespace pelletro
 		}
 
 		/// <summary>
-		/// Attributes made without an explicit type default to mqvcj as the narrowest starting
+		/// Attributes made without an explicit type default to PrintableString as the narrowest starting
 		/// type.
 		/// </summary>
 		public X500NameAttribute(string oid, string friendlyName, params string[] alternateNames)
-			: this(oid, friendlyName, zsayt.mqvcj, alternateNames)
+			: this(oid, friendlyName, Asn1Tag.PrintableString, alternateNames)
 		{
 		}
 
-		public X500NameAttribute(string oid, string friendlyName, zsayt preferredStringType, params string[] alternateNames)
+		public X500NameAttribute(string oid, string friendlyName, Asn1Tag preferredStringType, params string[] alternateNames)
 		{
 			Oid = oid;
 			FriendlyName = friendlyName;
@@ -201,7 +201,7 @@ namespace pelletro
 			AlternateNames = names;
 		}
 
-		public hstaz CreateValue(string text)
+		public IAsn1Value CreateValue(string text)
 		{
 			// An empty string is rejected before text[0] is read, so Unescape always receives at
 			// least one char.
@@ -218,17 +218,17 @@ namespace pelletro
 					throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57622));
 				}
 				byte[] value = TextHelper.HexToBytes(text.Substring(1));
-				return new xeavs(value);
+				return new Asn1OctetStringValue(value);
 			}
 			StringBuilder stringBuilder = new StringBuilder();
-			zsayt stringType = Unescape(text, stringBuilder);
-			// Only rerlp values are stored as big-endian UTF-16. Every other string type is stored
+			Asn1Tag stringType = Unescape(text, stringBuilder);
+			// Only BmpString values are stored as big-endian UTF-16. Every other string type is stored
 			// as UTF-8 bytes.
-			byte[] innerValue = ((stringType == zsayt.rerlp) ? Encoding.BigEndianUnicode.GetBytes(stringBuilder.ToString()) : Encoding.UTF8.GetBytes(stringBuilder.ToString()));
-			return new wwguo(stringType, innerValue);
+			byte[] innerValue = ((stringType == Asn1Tag.BmpString) ? Encoding.BigEndianUnicode.GetBytes(stringBuilder.ToString()) : Encoding.UTF8.GetBytes(stringBuilder.ToString()));
+			return new Asn1String(stringType, innerValue);
 		}
 
-		private zsayt Unescape(string text, StringBuilder builder)
+		private Asn1Tag Unescape(string text, StringBuilder builder)
 		{
 			// Surrounding quotes are stripped only when both the first and last char are quotes. A
 			// value that is a single quote char passes this check and becomes the empty string.
@@ -242,11 +242,11 @@ namespace pelletro
 			currentStringType = PreferredStringType;
 			for (int i = 0; i < text.Length; i++)
 			{
-				// Any char at or above U+007F forces rerlp. Because of PromoteStringType, nothing
+				// Any char at or above U+007F forces BmpString. Because of PromoteStringType, nothing
 				// later in the value can narrow it again.
 				if (text[i] >= '\u007f')
 				{
-					PromoteStringType(zsayt.rerlp);
+					PromoteStringType(Asn1Tag.BmpString);
 					builder.Append(text[i]);
 					continue;
 				}
@@ -285,7 +285,7 @@ namespace pelletro
 						{
 							throw new vysvl(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(57966));
 						}
-						PromoteStringType(zsayt.xgxuq);
+						PromoteStringType(Asn1Tag.T61String);
 						// Two hex digits after a backslash give exactly one byte, so "\41" appends
 						// U+0041. Consecutive escaped bytes are decoded together as UTF-8, so a
 						// multi-byte sequence becomes one character.
@@ -313,14 +313,14 @@ namespace pelletro
 					builder.Append(text[i]);
 					continue;
 				}
-				// '&' and '_' are not in the printable set, but here they force rerlp, not mqdme.
+				// '&' and '_' are not in the printable set, but here they force BmpString, not IA5String.
 				if (IsUnicodeOnlySymbol(text[i]))
 				{
-					PromoteStringType(zsayt.rerlp);
+					PromoteStringType(Asn1Tag.BmpString);
 				}
 				else if (!IsLetter(text[i]) && !IsDigit(text[i]) && !IsPrintableSymbol(text[i]))
 				{
-					PromoteStringType(zsayt.mqdme);
+					PromoteStringType(Asn1Tag.IA5String);
 				}
 				builder.Append(text[i]);
 			}
@@ -386,12 +386,12 @@ namespace pelletro
 			};
 		}
 
-		private void PromoteStringType(zsayt stringType)
+		private void PromoteStringType(Asn1Tag stringType)
 		{
-			// Once the type is rerlp it stays rerlp for the rest of the value. Any other promotion
-			// replaces the current type outright, so a later mqdme can overwrite an earlier xgxuq,
-			// and the last non-rerlp promotion wins.
-			if (currentStringType != zsayt.rerlp)
+			// Once the type is BmpString it stays BmpString for the rest of the value. Any other promotion
+			// replaces the current type outright, so a later IA5String can overwrite an earlier T61String,
+			// and the last non-BmpString promotion wins.
+			if (currentStringType != Asn1Tag.BmpString)
 			{
 				currentStringType = stringType;
 			}

@@ -112,16 +112,16 @@ namespace pelletro
         /// <summary>
         /// Returns an algorithm implementation for the specified key or throws if none is available.
         /// </summary>
-        public static qywvs GetKeyFactory(string key)
+        public static IKeyFactory GetKeyFactory(string key)
         {
             var result = FindKeyFactory(key);
             if (result == null) throw CreateNotAvailableException(key);
             return result;
         }
 
-        public static qywvs GetKeyFactoryForMode(string algorithm, wozaq mode)
+        public static IKeyFactory GetKeyFactoryForMode(string algorithm, wozaq mode)
         {
-            qywvs result = null;
+            IKeyFactory result = null;
             switch (mode)
             {
                 case wozaq.naqnt:
@@ -130,7 +130,7 @@ namespace pelletro
                 case wozaq.kcjru:
                     // The alternative mode consults only the RSA and then DSA lookups, with no
                     // custom handlers.
-                    result = RSAManaged.FindKeyFactory(algorithm) ?? (qywvs)DSAManaged.FindKeyFactory(algorithm);
+                    result = RSAManaged.FindKeyFactory(algorithm) ?? (IKeyFactory)DSAManaged.FindKeyFactory(algorithm);
                     break;
             }
             // Also reached for a mode value that matches no case.
@@ -141,11 +141,11 @@ namespace pelletro
         /// <summary>
         /// Returns an RSA algorithm implementation for the specified key.
         /// </summary>
-        public static qywvs FindRsaKeyFactory(string key)
+        public static IKeyFactory FindRsaKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
-            qywvs result = null;
+            IKeyFactory result = null;
 
             if (result == null)
                 result = RSAManaged.FindKeyFactory(key);
@@ -156,11 +156,11 @@ namespace pelletro
         /// <summary>
         /// Returns a public key algorithm implementation for the specified key.
         /// </summary>
-        public static qywvs FindPublicKeyFactory(string key)
+        public static IKeyFactory FindPublicKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
-            qywvs result = null;
+            IKeyFactory result = null;
 
             if (result == null)
                 result = RSAManaged.FindKeyFactory(key);
@@ -174,11 +174,11 @@ namespace pelletro
         /// <summary>
         /// Returns an algorithm implementation for the specified key, trying custom handlers first.
         /// </summary>
-        public static qywvs FindKeyFactory(string key)
+        public static IKeyFactory FindKeyFactory(string key)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
 
-            qywvs result = null;
+            IKeyFactory result = null;
 
             // Custom handlers are consulted first and only outside FIPS-only mode, so they can
             // override the built-in lookups that follow.
@@ -217,7 +217,7 @@ namespace pelletro
         /// Converts raw signature to other format if needed.
         /// </summary>
         public static byte[] ConvertFromRaw(
-            iwkqy key,
+            IAsymmetricKey key,
             byte[] signature,
             SignatureFormat format)
         {
@@ -225,7 +225,7 @@ namespace pelletro
             {
                 case SignatureFormat.Ssh:
                     // Formats other than SSH return the signature untouched.
-                    switch (key.rizvj)
+                    switch (key.Algorithm)
                     {
                         case AsymmetricKeyAlgorithmId.DSA:
                             // DSA uses two 20-byte halves, so 40 bytes in total.
@@ -258,14 +258,14 @@ namespace pelletro
         /// Restores raw signature from other format if needed.
         /// </summary>
         public static byte[] ConvertToRaw(
-            iwkqy key,
+            IAsymmetricKey key,
             byte[] signature,
             SignatureFormat format)
         {
             switch (format)
             {
                 case SignatureFormat.Ssh:
-                    switch (key.rizvj)
+                    switch (key.Algorithm)
                     {
                         case AsymmetricKeyAlgorithmId.DSA:
                             // Reverses the DSA conversion done in ConvertFromRaw; both widths must stay in
@@ -292,7 +292,7 @@ namespace pelletro
     }
 
     internal partial class CustomProviderKey
-        : iwkqy, jjlva, ktvqo, eaizg, prcau, acorm, IDisposable
+        : IAsymmetricKey, jjlva, ktvqo, eaizg, prcau, acorm, IDisposable
     {
         private readonly string algorithmName;
         private readonly HashingAlgorithmId hashAlgorithm;
@@ -303,11 +303,11 @@ namespace pelletro
 
         private bool disposed;
 
-        public string nunpt => algorithmName;
+        public string AlgorithmName => algorithmName;
 
         public int KeySize => keySize;
 
-        public AsymmetricKeyAlgorithmId rizvj => algorithmId;
+        public AsymmetricKeyAlgorithmId Algorithm => algorithmId;
 
         public void Dispose()
         {
@@ -356,14 +356,14 @@ namespace pelletro
 
         public PublicKeyInfo vhrka()
         {
-            AlgorithmIdentifier algID = efkux.jphta(nunpt);
+            AlgorithmIdentifier algID = AlgorithmNames.GetAlgorithmIdentifier(AlgorithmName);
             byte[] publicKey = iqint();
             return new PublicKeyInfo(algID, publicKey);
         }
 
         public PrivateKeyInfo kdsmw(bool _includePublicKey)
         {
-            AlgorithmIdentifier algID = efkux.jphta(algorithmName);
+            AlgorithmIdentifier algID = AlgorithmNames.GetAlgorithmIdentifier(algorithmName);
             byte[] privateKey = fvoso();
 
             byte[] publicKey = null;
@@ -375,12 +375,12 @@ namespace pelletro
                 case Oid.EC:
                     break;
                 case Oid.Ed25519:
-                    privateKey = new xeavs(privateKey).thsbg();
+                    privateKey = new Asn1OctetStringValue(privateKey).Encode();
                     publicKey = iqint();
                     break;
                 default:
                     if (algorithmId == AsymmetricKeyAlgorithmId.ECDsa || algorithmId == AsymmetricKeyAlgorithmId.ECDH)
-                        privateKey = lbupu.sqjhq(privateKey, nunpt);
+                        privateKey = lbupu.sqjhq(privateKey, AlgorithmName);
                     break;
             }
 
@@ -405,7 +405,7 @@ namespace pelletro
             if (provider.juqjk == null) throw new CryptographicException("CustomKeyProvider: missing raw sign meth0d.");
 #pragma warning restore CS0618 // Type or member is obsolete
             if (h.yzbhn != kuaix.xxxwd) throw new CryptographicException("CustomKeyProvider: unsupported padding.");
-            r = AdjustHash(r, efkux.paamd(h.tbklz));
+            r = AdjustHash(r, AlgorithmNames.ToHashingAlgorithmId(h.tbklz));
 #pragma warning disable CS0618 // Type or member is obsolete
             return (byte[])Call(provider.juqjk, nameof(pkwdg.juqjk), r);
 #pragma warning restore CS0618 // Type or member is obsolete
@@ -417,7 +417,7 @@ namespace pelletro
             if (provider.rsyxw == null) throw new CryptographicException("CustomKeyProvider: missing raw verify meth0d.");
 #pragma warning restore CS0618 // Type or member is obsolete
             if (g.yzbhn != kuaix.xxxwd) throw new CryptographicException("CustomKeyProvider: unsupported padding.");
-            b = AdjustHash(b, efkux.paamd(g.tbklz));
+            b = AdjustHash(b, AlgorithmNames.ToHashingAlgorithmId(g.tbklz));
             return (bool)Call(provider.rsyxw, nameof(pkwdg.rsyxw), b, u);
         }
 
@@ -491,14 +491,14 @@ namespace pelletro
             var srcDigestSize = f == default(HashingAlgorithmId) ? dstDigestSize : HashingAlgorithm.GetDigestSize(f).GetValueOrDefault();
 
             if (dstDigestSize == 0 || srcDigestSize == 0)
-                throw new CryptographicException(efkux.xzxjv(f) + " is not supported by CustomKeyProvider.");
+                throw new CryptographicException(AlgorithmNames.GetHashAlgorithmDisplayName(f) + " is not supported by CustomKeyProvider.");
 
             if (hash.Length != srcDigestSize)
-                throw new CryptographicException("Unexpected " + efkux.xzxjv(f) + " hash length.");
+                throw new CryptographicException("Unexpected " + AlgorithmNames.GetHashAlgorithmDisplayName(f) + " hash length.");
 
             // Digests shorter than 20 bytes are rejected even when both sizes are known and match.
             if (srcDigestSize < 20)
-                throw new CryptographicException(efkux.xzxjv(f) + " is not supported by CustomKeyProvider.");
+                throw new CryptographicException(AlgorithmNames.GetHashAlgorithmDisplayName(f) + " is not supported by CustomKeyProvider.");
 
             if (dstDigestSize != srcDigestSize)
             {
@@ -527,12 +527,12 @@ namespace pelletro
         // Support infrastructure
         //
 
-        internal static qywvs CreateCustomKeyFactory(string key, object custom)
+        internal static IKeyFactory CreateCustomKeyFactory(string key, object custom)
         {
             return new CustomAlgorithm(key, custom);
         }
 
-        private class CustomAlgorithm : qywvs
+        private class CustomAlgorithm : IKeyFactory
         {
             private readonly string algorithmKey;
             private readonly object customHandler;
@@ -546,7 +546,7 @@ namespace pelletro
                 this.customHandler = custom;
             }
 
-            iwkqy qywvs.hzsnn(PrivateKeyInfo pki)
+            IAsymmetricKey IKeyFactory.FromPrivateKey(PrivateKeyInfo pki)
             {
                 var key = new CustomProviderKey(algorithmKey, customHandler);
                 var algID = pki.KeyAlgorithm.Oid.Value;
@@ -556,7 +556,7 @@ namespace pelletro
                     // keys load from a different encoding than other key types.
                     case Oid.Ed25519:
                         var args = pki.GetPrivateKey();
-                        var privateKey = xeavs.gzbwh(args).Value;
+                        var privateKey = Asn1OctetStringValue.Decode(args).Value;
 
                         key.LoadKey(privateKey);
                         break;
@@ -574,7 +574,7 @@ namespace pelletro
                 return key;
             }
 
-            iwkqy qywvs.stzwi(PublicKeyInfo pki)
+            IAsymmetricKey IKeyFactory.FromPublicKey(PublicKeyInfo pki)
             {
                 var f = pki.ToBytes();
                 var key = new CustomProviderKey(algorithmKey, customHandler);
@@ -582,7 +582,7 @@ namespace pelletro
                 return key;
             }
 
-            iwkqy qywvs.lgnze()
+            IAsymmetricKey IKeyFactory.Generate()
             {
                 var key = new CustomProviderKey(algorithmKey, customHandler);
                 // The public key is read once here, so a provider that cannot produce a key fails

@@ -5,12 +5,12 @@ namespace pelletro
     /// <summary>
     /// Byte array helpers.
     /// </summary>
-    internal static partial class aidxv
+    internal static partial class ByteArrayHelper
     {
         /// <summary>
         /// Writes value at offset as four little-endian bytes.
         /// </summary>
-        public static void twlzd(byte[] buffer, int offset, uint value)
+        public static void WriteUInt32LittleEndian(byte[] buffer, int offset, uint value)
         {
             buffer[offset] = (byte)value;
             buffer[offset + 1] = (byte)(value >> 8);
@@ -21,15 +21,15 @@ namespace pelletro
         /// <summary>
         /// Reads four little-endian bytes at offset.
         /// </summary>
-        public static uint udsft(byte[] buffer, int offset)
+        public static uint ReadUInt32LittleEndian(byte[] buffer, int offset)
         {
-            return aovxn(buffer, offset, 4);
+            return ReadLittleEndian(buffer, offset, 4);
         }
 
         /// <summary>
         /// Reads count (1 to 4) little-endian bytes at offset.
         /// </summary>
-        public static uint aovxn(byte[] buffer, int offset, int count)
+        public static uint ReadLittleEndian(byte[] buffer, int offset, int count)
         {
             uint value = 0;
             for (int i = count - 1; i >= 0; i--)
@@ -40,7 +40,7 @@ namespace pelletro
         /// <summary>
         /// Returns first followed by second.
         /// </summary>
-        public static byte[] tpcvr(byte[] first, byte[] second)
+        public static byte[] Concat(byte[] first, byte[] second)
         {
             byte[] result = new byte[first.Length + second.Length];
             Buffer.BlockCopy(first, 0, result, 0, first.Length);
@@ -52,7 +52,7 @@ namespace pelletro
         /// True when both views hold the same bytes. Every byte is compared, so the time taken does
         /// not tell where a tag differs.
         /// </summary>
-        public static bool ynxoo(lefum<byte> left, lefum<byte> right)
+        public static bool ConstantTimeEquals(lefum<byte> left, lefum<byte> right)
         {
             if (left.ngytd != right.ngytd)
                 return false;
@@ -67,7 +67,7 @@ namespace pelletro
         /// <summary>
         /// Writes value big-endian into the four bytes at offset.
         /// </summary>
-        public static void jlnva(byte[] buffer, int offset, int value)
+        public static void WriteInt32BigEndian(byte[] buffer, int offset, int value)
         {
             buffer[offset] = (byte)(value >> 24);
             buffer[offset + 1] = (byte)(value >> 16);
@@ -78,7 +78,7 @@ namespace pelletro
         /// <summary>
         /// A copy of the array, or null for null.
         /// </summary>
-        public static byte[] iyeij(byte[] data)
+        public static byte[] CloneArray(byte[] data)
         {
             return data == null ? null : (byte[])data.Clone();
         }
@@ -86,7 +86,7 @@ namespace pelletro
         /// <summary>
         /// True when both arrays are null or hold the same bytes.
         /// </summary>
-        public static bool mrxlx(byte[] left, byte[] right)
+        public static bool AreEqual(byte[] left, byte[] right)
         {
             if (left == null || right == null)
                 return left == right;
@@ -103,7 +103,7 @@ namespace pelletro
         /// <summary>
         /// The unsigned 16-bit number in the two bytes at offset, most significant byte first.
         /// </summary>
-        public static ushort aawkz(byte[] buffer, int offset)
+        public static ushort ReadUInt16BigEndian(byte[] buffer, int offset)
         {
             return (ushort)((buffer[offset] << 8) | buffer[offset + 1]);
         }
@@ -111,7 +111,7 @@ namespace pelletro
         /// <summary>
         /// Writes the exclusive or of count bytes of a and b into destination.
         /// </summary>
-        public static void qvcnu(byte[] a, int aOffset, byte[] b, int bOffset, byte[] destination, int destinationOffset, int count)
+        public static void Xor(byte[] a, int aOffset, byte[] b, int bOffset, byte[] destination, int destinationOffset, int count)
         {
             for (int i = 0; i < count; i++)
             {

@@ -30,7 +30,7 @@ namespace pelletro
         public static DSAParameters njtzz(byte[] data)
         {
             bfzzk parameters = new bfzzk();
-            mcuqp.wrglr(parameters, data);
+            DerDecoder.Decode(parameters, data);
             DSAParameters result = new DSAParameters();
             result.P = Asn1Integer.TrimLeadingZeros(parameters.p.Value);
             result.Q = Asn1Integer.TrimLeadingZeros(parameters.q.Value);

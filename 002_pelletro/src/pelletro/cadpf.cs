@@ -6,7 +6,7 @@ namespace pelletro
     /// Holds an RSA private key in the usual element order, from version to coefficient, with
     /// optional other prime infos.
     /// </summary>
-    class RsaPrivateKeyStructure : hstaz
+    class RsaPrivateKeyStructure : IAsn1Value
     {
 
 
@@ -22,7 +22,7 @@ namespace pelletro
         private readonly Asn1Integer exponent2 = new Asn1Integer();
         private readonly Asn1Integer coefficient = new Asn1Integer();
 
-        private pzkdo otherPrimeInfos;
+        private Asn1RawElement otherPrimeInfos;
         private bool hasCoefficient;
 
         public RsaPrivateKeyStructure()
@@ -59,14 +59,14 @@ namespace pelletro
             return rp;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
 
 
@@ -93,7 +93,7 @@ namespace pelletro
                     hasCoefficient = true;
                     return coefficient;
                 case 9:
-                    otherPrimeInfos = new pzkdo();
+                    otherPrimeInfos = new Asn1RawElement();
                     return otherPrimeInfos;
             }
             return null;
@@ -101,7 +101,7 @@ namespace pelletro
 
 
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
 
         }
@@ -109,7 +109,7 @@ namespace pelletro
         /// <summary>
         /// Reaching the coefficient at index 8 means all the required fields came before it.
         /// </summary>
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             if (!hasCoefficient)
             {
@@ -117,12 +117,12 @@ namespace pelletro
             }
         }
 
-        public void qpxke(jwxzq writer)
+        public void WriteTo(DerWriter writer)
         {
             if (otherPrimeInfos == null)
             {
-                jwxzq output = writer;
-                hstaz[] items = new hstaz[]{
+                DerWriter output = writer;
+                IAsn1Value[] items = new IAsn1Value[]{
                 version,
                 modulus,
                 publicExponent,
@@ -133,12 +133,12 @@ namespace pelletro
                 exponent2,
                 coefficient,
             };
-                output.uehbr(items);
+                output.WriteSequence(items);
             }
             else
             {
-                jwxzq output = writer;
-                hstaz[] items = new hstaz[]{
+                DerWriter output = writer;
+                IAsn1Value[] items = new IAsn1Value[]{
                 version,
                 modulus,
                 publicExponent,
@@ -150,7 +150,7 @@ namespace pelletro
                 coefficient,
                 otherPrimeInfos,
                 };
-                output.uehbr(items);
+                output.WriteSequence(items);
             }
 
 

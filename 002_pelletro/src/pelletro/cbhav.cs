@@ -5,7 +5,7 @@ namespace pelletro
     /// <summary>
     /// Holds an RSA public key: the modulus followed by the public exponent.
     /// </summary>
-    class RsaPublicKeyStructure : hstaz
+    class RsaPublicKeyStructure : IAsn1Value
     {
         private readonly Asn1Integer modulus = new Asn1Integer();
         private readonly Asn1Integer exponent = new Asn1Integer();
@@ -41,14 +41,14 @@ namespace pelletro
 
 
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
 
             switch (index)
@@ -65,12 +65,12 @@ namespace pelletro
             return null;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
 
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             if (!hasExponent)
             {
@@ -78,15 +78,15 @@ namespace pelletro
             }
         }
 
-        public void qpxke(jwxzq writer)
+        public void WriteTo(DerWriter writer)
         {
-            jwxzq output = writer;
-            hstaz[] items = new hstaz[]{
+            DerWriter output = writer;
+            IAsn1Value[] items = new IAsn1Value[]{
             modulus,
             exponent,
 			};
 
-            output.uehbr(items);
+            output.WriteSequence(items);
         }
         private bool hasExponent;
     }

@@ -3,7 +3,7 @@ namespace pelletro
 	/// <summary>
 	/// The place of a certificate in the chain being validated.
 	/// </summary>
-	internal enum cp
+	internal enum CertificatePosition
 	{
 		EndEntity,
 		Intermediate,
@@ -13,13 +13,13 @@ namespace pelletro
 	/// <summary>
 	/// Which certificates of a chain get a revocation lookup.
 	/// </summary>
-	internal enum mbafv
+	internal enum RevocationCheckScope
 	{
 		/// <summary>The root and the whole chain.</summary>
-		emrut,
+		RootAndChain,
 		/// <summary>The chain without its root.</summary>
-		rmdrr,
+		ChainWithoutRoot,
 		/// <summary>The end entity only.</summary>
-		jqnht,
+		EndEntityOnly,
 	}
 }

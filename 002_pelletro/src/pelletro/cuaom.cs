@@ -380,7 +380,7 @@ namespace pelletro
                 return hfewr(path);
             }
 
-            path = gwytt.ijpmv(path);
+            path = gwytt.GetFullPath(path);
             return SpecialFolders.CombinePathTrimPath(path, ihyxj, true, noovk);
         }
 
@@ -2500,9 +2500,9 @@ namespace pelletro
             catch (System.IO.IOException ex)
             {
                 string exceptionMessage;
-                // A failed listing of a link is given a separate message when gwytt.dmxjz accepts
+                // A failed listing of a link is given a separate message when gwytt.IsUncPath accepts
                 // the path.
-                if (request.Item.IsLink && gwytt.dmxjz(request.SourcePath))
+                if (request.Item.IsLink && gwytt.IsUncPath(request.SourcePath))
                 {
                     exceptionMessage = string.Format("Cannot list directory '{0}' because the current connection is asynchronous. ", request.SourcePath) + ex.Message;
                 }
@@ -2520,7 +2520,7 @@ namespace pelletro
             try
             {
                 string directoryPath = SpecialFolders.TrimTrailingSlashes(targetPath);
-                gwytt.dgvws(directoryPath);
+                gwytt.CreateDirectory(directoryPath);
             }
             catch (UnauthorizedAccessException exception)
             {
@@ -2536,7 +2536,7 @@ namespace pelletro
         {
             try
             {
-                gwytt.uukhb(targetPath, item, zwmis);
+                gwytt.SetFileTimes(targetPath, item, zwmis);
             }
             catch (UnauthorizedAccessException exception)
             {

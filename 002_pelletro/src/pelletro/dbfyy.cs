@@ -5,7 +5,7 @@ namespace pelletro
     /// <summary>
     /// Holds the PBES2 parameters: the key derivation algorithm followed by the encryption scheme.
     /// </summary>
-    class Pbes2Parameters : hstaz
+    class Pbes2Parameters : IAsn1Value
     {
         private AlgorithmIdentifier keyDerivation;
         private AlgorithmIdentifier encryption;
@@ -23,9 +23,9 @@ namespace pelletro
             encryption = encryptionAlgorithm;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
@@ -34,7 +34,7 @@ namespace pelletro
         /// Children are assigned by position: index 0 is the key derivation algorithm and index 1
         /// the encryption algorithm.
         /// </summary>
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
 
 
@@ -55,14 +55,14 @@ namespace pelletro
 
 
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
         /// <summary>
         /// Both identifiers are required, and a missing one throws the same error.
         /// </summary>
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
 
             if ((this.keyDerivation == null))
@@ -76,14 +76,14 @@ namespace pelletro
             }
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            jwxzq output = writer;
-            hstaz[] items = new hstaz[]{
+            DerWriter output = writer;
+            IAsn1Value[] items = new IAsn1Value[]{
             keyDerivation,
 			encryption
 		};
-            output.uehbr(items);
+            output.WriteSequence(items);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace pelletro
                 }
                 for (int index = 0; index < target.ngytd / 4; index++)
                 {
-                    aidxv.twlzd(target.sbzvc, target.gttla + index * 4, words[offset + index]);
+                    ByteArrayHelper.WriteUInt32LittleEndian(target.sbzvc, target.gttla + index * 4, words[offset + index]);
                 }
             }
         }
@@ -165,12 +165,12 @@ namespace pelletro
             int index;
             for (index = 0; index < fullWords; index++)
             {
-                words[index] = aidxv.udsft(bytes, offset + index * 4);
+                words[index] = ByteArrayHelper.ReadUInt32LittleEndian(bytes, offset + index * 4);
             }
             int rest = length % 4;
             if (rest > 0)
             {
-                words[index] = aidxv.aovxn(bytes, offset + fullWords * 4, rest);
+                words[index] = ByteArrayHelper.ReadLittleEndian(bytes, offset + fullWords * 4, rest);
             }
         }
 
@@ -253,7 +253,7 @@ namespace pelletro
                 int limit = Math.Min(length, words.Length * 4);
                 for (int index = 0; index < limit; index += 4)
                 {
-                    aidxv.twlzd(bytes, offset + index, words[index / 4]);
+                    ByteArrayHelper.WriteUInt32LittleEndian(bytes, offset + index, words[index / 4]);
                 }
                 if (limit < length)
                 {

@@ -12,7 +12,7 @@ namespace pelletro
     /// Names of key algorithms, curves and hashes. A key algorithm name is "rsa-2048",
     /// "dsa-1024", "ecdsa-sha2-nistp256", "ecdh-sha2-nistp256" or "ssh-ed25519".
     /// </summary>
-    internal static partial class efkux
+    internal static partial class AlgorithmNames
     {
         private const string Ecdsa = "ecdsa";
         private const string EcdhOid = "1.3.132.1.12";
@@ -47,7 +47,7 @@ namespace pelletro
         /// <summary>
         /// Returns the OID of a known curve given by OID or name, or null.
         /// </summary>
-        public static string wjxnt(string curve)
+        public static string GetCurveOid(string curve)
         {
             int index = FindCurve(curve);
             return index < 0 ? null : CurveOids[index];
@@ -57,30 +57,30 @@ namespace pelletro
         /// Returns the curve OID the algorithm's parameters hold, known or not, or null when they
         /// hold none.
         /// </summary>
-        public static string keoeq(AlgorithmIdentifier algorithm)
+        public static string GetCurveOidFromParameters(AlgorithmIdentifier algorithm)
         {
             byte[] parameters = algorithm.Parameters;
-            if (parameters.Length == 0 || parameters[0] != (byte)zsayt.ObjectIdentifier)
+            if (parameters.Length == 0 || parameters[0] != (byte)Asn1Tag.ObjectIdentifier)
                 return null;
-            return tinmv.buadl(parameters).otieq.Value;
+            return Asn1ObjectIdentifier.Decode(parameters).Oid.Value;
         }
 
         /// <summary>
         /// Returns the OID of the key's curve when it is a known one, else null. Ed25519 and
         /// X25519 keys carry no parameters; their curve is the algorithm OID.
         /// </summary>
-        public static string kusta(AlgorithmIdentifier algorithm)
+        public static string GetKnownCurveOid(AlgorithmIdentifier algorithm)
         {
-            string curve = keoeq(algorithm);
+            string curve = GetCurveOidFromParameters(algorithm);
             if (curve == null)
                 curve = algorithm.Oid.Value;
-            return wjxnt(curve);
+            return GetCurveOid(curve);
         }
 
         /// <summary>
         /// Returns the size of a known curve in bits.
         /// </summary>
-        public static int bpdjz(string curve)
+        public static int GetCurveSize(string curve)
         {
             int index = FindCurve(curve);
             if (index < 0)
@@ -91,13 +91,13 @@ namespace pelletro
         /// <summary>
         /// Returns the hash that signatures on the curve use.
         /// </summary>
-        public static SignatureHashAlgorithm stmla(string curve)
+        public static SignatureHashAlgorithm GetCurveHashAlgorithm(string curve)
         {
             int index = FindCurve(curve);
             return index < 0 ? SignatureHashAlgorithm.Unsupported : CurveHashes[index];
         }
 
-        public static SignatureHashAlgorithm nweap(HashingAlgorithmId hashAlgorithm)
+        public static SignatureHashAlgorithm ToSignatureHashAlgorithm(HashingAlgorithmId hashAlgorithm)
         {
             switch (hashAlgorithm)
             {
@@ -112,7 +112,7 @@ namespace pelletro
             }
         }
 
-        public static HashingAlgorithmId paamd(SignatureHashAlgorithm hashAlgorithm)
+        public static HashingAlgorithmId ToHashingAlgorithmId(SignatureHashAlgorithm hashAlgorithm)
         {
             switch (hashAlgorithm)
             {
@@ -130,7 +130,7 @@ namespace pelletro
         /// <summary>
         /// The display name of a hash algorithm.
         /// </summary>
-        public static string xzxjv(HashingAlgorithmId hashAlgorithm)
+        public static string GetHashAlgorithmDisplayName(HashingAlgorithmId hashAlgorithm)
         {
             return hashAlgorithm.ToString();
         }
@@ -138,7 +138,7 @@ namespace pelletro
         /// <summary>
         /// The display name of a key algorithm.
         /// </summary>
-        public static string tckhh(AsymmetricKeyAlgorithmId algorithm)
+        public static string GetKeyAlgorithmDisplayName(AsymmetricKeyAlgorithmId algorithm)
         {
             return algorithm.ToString();
         }
@@ -146,7 +146,7 @@ namespace pelletro
         /// <summary>
         /// The display form of a key algorithm name, "null" for none.
         /// </summary>
-        public static string jueya(string algorithm)
+        public static string FormatAlgorithmName(string algorithm)
         {
             return algorithm ?? "null";
         }
@@ -155,7 +155,7 @@ namespace pelletro
         /// Builds a key algorithm name; for RSA and DSA the key size is appended when
         /// includeKeySize is set.
         /// </summary>
-        public static string izikw(AsymmetricKeyAlgorithmId algorithm, string curve, int keySize, bool includeKeySize)
+        public static string BuildKeyAlgorithmName(AsymmetricKeyAlgorithmId algorithm, string curve, int keySize, bool includeKeySize)
         {
             string size = includeKeySize ? SshAlgorithmNames.Separator + keySize.ToString(CultureInfo.InvariantCulture) : "";
             int index = FindCurve(curve);
@@ -178,9 +178,9 @@ namespace pelletro
         }
 
         /// <summary>
-        /// Parses a key algorithm name made by izikw; false when it is not one.
+        /// Parses a key algorithm name made by BuildKeyAlgorithmName; false when it is not one.
         /// </summary>
-        public static bool pzqxr(string name, out AsymmetricKeyAlgorithmId algorithm, out int keySize)
+        public static bool TryParseKeyAlgorithmName(string name, out AsymmetricKeyAlgorithmId algorithm, out int keySize)
         {
             algorithm = (AsymmetricKeyAlgorithmId)(-1);
             keySize = 0;
@@ -220,22 +220,22 @@ namespace pelletro
         /// <summary>
         /// Returns the public key algorithm identifier for a key algorithm name.
         /// </summary>
-        public static AlgorithmIdentifier jphta(string name)
+        public static AlgorithmIdentifier GetAlgorithmIdentifier(string name)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
-            if (!pzqxr(name, out algorithm, out keySize))
-                throw new CryptographicException("Unsupported key algorithm '" + jueya(name) + "'.");
+            if (!TryParseKeyAlgorithmName(name, out algorithm, out keySize))
+                throw new CryptographicException("Unsupported key algorithm '" + FormatAlgorithmName(name) + "'.");
             switch (algorithm)
             {
                 case AsymmetricKeyAlgorithmId.RSA:
-                    return new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new ishpm().thsbg());
+                    return new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new Asn1NullValue().Encode());
                 case AsymmetricKeyAlgorithmId.DSA:
                     return new AlgorithmIdentifier(new ObjectIdentifier(OID.dsaWithSHA1));
                 case AsymmetricKeyAlgorithmId.EdDsa:
                     return new AlgorithmIdentifier(new ObjectIdentifier(Oid.Ed25519));
                 default:
-                    string curve = wjxnt(name.Substring(name.LastIndexOf(SshAlgorithmNames.Separator, StringComparison.Ordinal) + 1));
+                    string curve = GetCurveOid(name.Substring(name.LastIndexOf(SshAlgorithmNames.Separator, StringComparison.Ordinal) + 1));
                     string oid = algorithm == AsymmetricKeyAlgorithmId.ECDH ? EcdhOid : OID.ECPublicKey;
                     return new AlgorithmIdentifier(new ObjectIdentifier(oid), new ObjectIdentifier(curve).ToArray(true));
             }
@@ -244,7 +244,7 @@ namespace pelletro
         /// <summary>
         /// Throws when the value is not one of the declared checksum algorithms.
         /// </summary>
-        internal static void qyymo(ChecksumAlgorithm algorithm, string argName)
+        internal static void CheckChecksumAlgorithm(ChecksumAlgorithm algorithm, string argName)
         {
             if (!algorithm.IsDefined())
                 throw ArgumentErrors.OutOfRange(argName, algorithm, "Unsupported checksum algorithm.");

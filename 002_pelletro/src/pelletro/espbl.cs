@@ -16,7 +16,7 @@ namespace pelletro
         {
             Asn1Integer r = new Asn1Integer();
             Asn1Integer s = new Asn1Integer();
-            mcuqp.wrglr(new Asn1Sequence(2, r, s), signature);
+            DerDecoder.Decode(new Asn1Sequence(2, r, s), signature);
             int half = size / 2;
             byte[] result = new byte[size];
             Buffer.BlockCopy(Asn1Integer.ToFixedLength(r.Value, half, half + 1), 0, result, 0, half);
@@ -36,7 +36,7 @@ namespace pelletro
             byte[] s = new byte[half];
             Buffer.BlockCopy(signature, 0, r, 0, half);
             Buffer.BlockCopy(signature, half, s, 0, half);
-            return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(r, false), new Asn1Integer(s, false)));
+            return DerWriter.Encode(new Asn1Sequence(2, new Asn1Integer(r, false), new Asn1Integer(s, false)));
         }
     }
 }

@@ -6,12 +6,12 @@ namespace pelletro
     internal partial class CustomProviderKey
     {
         /// <summary>
-        /// Wraps a custom provider object as a key of the named algorithm (see efkux).
+        /// Wraps a custom provider object as a key of the named algorithm (see AlgorithmNames).
         /// </summary>
         internal CustomProviderKey(string key, object custom)
         {
-            if (!efkux.pzqxr(key, out algorithmId, out keySize))
-                throw new CryptographicException("Unsupported key algorithm '" + efkux.jueya(key) + "'.");
+            if (!AlgorithmNames.TryParseKeyAlgorithmName(key, out algorithmId, out keySize))
+                throw new CryptographicException("Unsupported key algorithm '" + AlgorithmNames.FormatAlgorithmName(key) + "'.");
             algorithmName = key;
             instance = custom;
             provider = new pkwdg(custom.GetType());
@@ -19,7 +19,7 @@ namespace pelletro
             {
                 case AsymmetricKeyAlgorithmId.ECDsa:
                 case AsymmetricKeyAlgorithmId.ECDH:
-                    hashAlgorithm = efkux.paamd(efkux.stmla(key.Substring(key.LastIndexOf('-') + 1)));
+                    hashAlgorithm = AlgorithmNames.ToHashingAlgorithmId(AlgorithmNames.GetCurveHashAlgorithm(key.Substring(key.LastIndexOf('-') + 1)));
                     break;
                 case AsymmetricKeyAlgorithmId.EdDsa:
                     hashAlgorithm = HashingAlgorithmId.SHA512;

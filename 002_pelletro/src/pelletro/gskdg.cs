@@ -12,18 +12,18 @@ namespace pelletro
         /// <summary>
         /// Returns the key factory for an ECDSA or ECDH algorithm name on a known curve, else null.
         /// </summary>
-        public static qywvs upoyp(string algorithmName)
+        public static IKeyFactory upoyp(string algorithmName)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
-            if (!efkux.pzqxr(algorithmName, out algorithm, out keySize))
+            if (!AlgorithmNames.TryParseKeyAlgorithmName(algorithmName, out algorithm, out keySize))
                 return null;
             if (algorithm != AsymmetricKeyAlgorithmId.ECDsa && algorithm != AsymmetricKeyAlgorithmId.ECDH)
                 return null;
-            return new KeyFactory(algorithm, efkux.wjxnt(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1)), keySize);
+            return new KeyFactory(algorithm, AlgorithmNames.GetCurveOid(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1)), keySize);
         }
 
-        private sealed class KeyFactory : qywvs
+        private sealed class KeyFactory : IKeyFactory
         {
             private readonly AsymmetricKeyAlgorithmId algorithm;
             private readonly string curve;
@@ -36,17 +36,17 @@ namespace pelletro
                 this.keySize = keySize;
             }
 
-            public iwkqy hzsnn(PrivateKeyInfo privateKey)
+            public IAsymmetricKey FromPrivateKey(PrivateKeyInfo privateKey)
             {
                 return new ManagedKey(algorithm, keySize, curve, privateKey.GetRawPrivateKey());
             }
 
-            public iwkqy stzwi(PublicKeyInfo publicKey)
+            public IAsymmetricKey FromPublicKey(PublicKeyInfo publicKey)
             {
                 return new ManagedKey(algorithm, keySize, curve, publicKey.ToBytes());
             }
 
-            public iwkqy lgnze()
+            public IAsymmetricKey Generate()
             {
                 throw new NotSupportedException("Generating elliptic curve keys is not supported.");
             }

@@ -5,29 +5,29 @@ namespace pelletro
 	/// <summary>
 	/// The issuing distribution point of a CRL.
 	/// </summary>
-	internal class gwrtj
+	internal class CrlIssuingDistributionPoint
 	{
 		/// <summary>
 		/// The distribution point the list was issued for, or null.
 		/// </summary>
-		public readonly DistributionPointUrl xaecj;
+		public readonly DistributionPointUrl DistributionPoint;
 
 		/// <summary>
 		/// The reason bits the list is limited to; 0 when it covers every reason.
 		/// </summary>
-		public readonly int ertcp;
+		public readonly int OnlySomeReasons;
 
-		public gwrtj(IssuingDistributionPoint point)
+		public CrlIssuingDistributionPoint(IssuingDistributionPoint point)
 		{
 			DistributionPointName name = point.DistributionPoint;
 			if (name != null && name.Type == DistributionPointName.FullName)
 			{
 				string url = Rebex.Security.Certificates.CrlDistributionPointCollection.FirstUri(GeneralNames.GetInstance(name.Name));
 				if (url != null)
-					xaecj = new DistributionPointUrl(url);
+					DistributionPoint = new DistributionPointUrl(url);
 			}
 			if (point.OnlySomeReasons != null)
-				ertcp = point.OnlySomeReasons.IntValue;
+				OnlySomeReasons = point.OnlySomeReasons.IntValue;
 		}
 	}
 
@@ -36,11 +36,11 @@ namespace pelletro
 	/// </summary>
 	internal class DistributionPointUrl
 	{
-		public readonly string hagrs;
+		public readonly string Url;
 
 		public DistributionPointUrl(string url)
 		{
-			hagrs = url;
+			Url = url;
 		}
 	}
 }

@@ -17,15 +17,15 @@ namespace pelletro
         /// <summary>
         /// Creates (or overwrites) a file for writing.
         /// </summary>
-        internal static Stream iqpge(string path)
+        internal static Stream CreateFile(string path)
         {
             return jvxya(path, FileMode.Create, FileAccess.Write, FileShare.None);
         }
 
         /// <summary>
-        /// Options of a file opened by rptzm.
+        /// Options of a file opened by OpenFile.
         /// </summary>
-        internal sealed class zqhje
+        internal sealed class FileOpenOptions
         {
             internal int BufferSize = 4096;
             internal FileOptions Options = FileOptions.None;
@@ -34,12 +34,12 @@ namespace pelletro
         /// <summary>
         /// Opens an existing file for reading, letting others read it too.
         /// </summary>
-        internal static FileStream nwzea(string path)
+        internal static FileStream OpenRead(string path)
         {
             return jvxya(path, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
 
-        internal static FileStream rptzm(string path, FileMode mode, FileAccess access, FileShare share, zqhje options)
+        internal static FileStream OpenFile(string path, FileMode mode, FileAccess access, FileShare share, FileOpenOptions options)
         {
             return new FileStream(path, mode, access, share, options.BufferSize, options.Options);
         }
@@ -47,7 +47,7 @@ namespace pelletro
         /// <summary>
         /// The local file a stream reads or writes, or null when it is not a file stream.
         /// </summary>
-        internal static string fyxhy(Stream stream)
+        internal static string GetFileName(Stream stream)
         {
             FileStream file = stream as FileStream;
             return file == null ? null : file.Name;
@@ -56,7 +56,7 @@ namespace pelletro
         /// <summary>
         /// The absolute form of a local path.
         /// </summary>
-        internal static string ijpmv(string path)
+        internal static string GetFullPath(string path)
         {
             return Path.GetFullPath(path);
         }
@@ -64,12 +64,12 @@ namespace pelletro
         /// <summary>
         /// True for a network (UNC) path, which starts with two separators.
         /// </summary>
-        internal static bool dmxjz(string path)
+        internal static bool IsUncPath(string path)
         {
             return path.Length >= 2 && (path[0] == '\\' || path[0] == '/') && (path[1] == '\\' || path[1] == '/');
         }
 
-        internal static void dgvws(string path)
+        internal static void CreateDirectory(string path)
         {
             Directory.CreateDirectory(path);
         }
@@ -77,7 +77,7 @@ namespace pelletro
         /// <summary>
         /// Copies the chosen timestamps that the item knows onto the local file.
         /// </summary>
-        internal static void uukhb(string path, TransferItem item, ItemDateTimes times)
+        internal static void SetFileTimes(string path, TransferItem item, ItemDateTimes times)
         {
             FileSystemItem source = item.Item;
             if ((times & ItemDateTimes.Creation) != 0 && source.CreationTime.HasValue)
@@ -91,7 +91,7 @@ namespace pelletro
         /// <summary>
         /// The error for an item that is not a directory where one is needed.
         /// </summary>
-        internal static Exception xcqig(string format, object[] args)
+        internal static Exception CreateNotDirectoryException(string format, object[] args)
         {
             return new IOException(TextHelper.Format(format, args));
         }
@@ -99,7 +99,7 @@ namespace pelletro
         /// <summary>
         /// The error for an item that is not a file where one is needed.
         /// </summary>
-        internal static Exception vbkos(string format, object[] args)
+        internal static Exception CreateNotFileException(string format, object[] args)
         {
             return new IOException(TextHelper.Format(format, args));
         }

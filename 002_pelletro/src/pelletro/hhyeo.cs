@@ -6,35 +6,35 @@ namespace pelletro
     /// Classifies a DER blob by the tags of its first few child elements, without decoding their
     /// contents.
     /// </summary>
-    class KeyDataFormatDetector : hstaz
+    class KeyDataFormatDetector : IAsn1Value
     {
-        private zsayt[] tags;
+        private Asn1Tag[] tags;
         private int tagCount;
 
         static public bool TryDetectFormat(byte[] data, int count, out PrivateKeyInfo.KeyDataFormat pki, out Rebex.Security.Certificates.KeyAlgorithm algo, out string curveName)
         {
             KeyDataFormatDetector parser = new KeyDataFormatDetector();
-            mcuqp.ftfyq(parser, data, 0, count);
+            DerDecoder.DecodeRange(parser, data, 0, count);
 
             curveName = null;
             algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
             pki = PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo;
-            // A first child other than opnqc means a two-element form; with opnqc first, at least
+            // A first child other than Integer means a two-element form; with Integer first, at least
             // three children are needed to tell the formats apart.
-            if (parser.tags[0] != zsayt.opnqc)
+            if (parser.tags[0] != Asn1Tag.Integer)
             {
                 if (parser.tagCount == 2)
                 {
-                    // Two children with the second being ibpfx is reported as the Pkcs8EncryptedPrivateKeyInfo container,
+                    // Two children with the second being OctetString is reported as the Pkcs8EncryptedPrivateKeyInfo container,
                     // with the algorithm left unknown.
-                    if (parser.tags[1] == zsayt.ibpfx)
+                    if (parser.tags[1] == Asn1Tag.OctetString)
                     {
 
                         pki = PrivateKeyInfo.KeyDataFormat.Pkcs8EncryptedPrivateKeyInfo;
                         algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
                         return true;
                     }
-                    else if (parser.tags[1] == zsayt.duyym)
+                    else if (parser.tags[1] == Asn1Tag.BitString)
                     {
                         pki = PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo;
                         algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
@@ -44,12 +44,12 @@ namespace pelletro
             }
             else if (parser.tagCount >= 3)
             {
-                if (parser.tags[1] == zsayt.opnqc)
+                if (parser.tags[1] == Asn1Tag.Integer)
                 {
 
-                    // Three opnqc children in a row mark the BarePrivateKey form; the algorithm is then
+                    // Three Integer children in a row mark the BarePrivateKey form; the algorithm is then
                     // inferred from how many children there are.
-                    if (parser.tags[2] != zsayt.opnqc)
+                    if (parser.tags[2] != Asn1Tag.Integer)
                         return false;
 
                     curveName = "";
@@ -71,7 +71,7 @@ namespace pelletro
                     }
 
                 }
-                else if (parser.tags[2] == zsayt.ibpfx)
+                else if (parser.tags[2] == Asn1Tag.OctetString)
                 {
                     pki = PrivateKeyInfo.KeyDataFormat.Pkcs8PrivateKeyInfo;
                     algo = Rebex.Security.Certificates.KeyAlgorithm.Unsupported;
@@ -82,14 +82,14 @@ namespace pelletro
             return false;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
             // tagCount tracks the highest index seen, even past the four stored tags, so that
             // counts such as 6 or 9 can still be checked.
@@ -101,17 +101,17 @@ namespace pelletro
 
 
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
 
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
 
         }
 
-        public void qpxke(jwxzq writer)
+        public void WriteTo(DerWriter writer)
         {
         }
 
@@ -119,7 +119,7 @@ namespace pelletro
         {
 
             // Four slots are enough because only tags[0] to tags[2] are ever inspected.
-            tags = new zsayt[4];
+            tags = new Asn1Tag[4];
         }
     }
 }

@@ -22,7 +22,7 @@ namespace pelletro
 		public void SetExpectedTag(byte[] tag, int offset, int count)
 		{
 			#region Contracts
-			jagkb.bmjvd(tag, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13616), offset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), count, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822));
+			jagkb.CheckArrayRange(tag, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13616), offset, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13806), count, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(13822));
 
 			// The tag must be exactly 16 bytes.
 			if (count != TagSize)
@@ -49,7 +49,7 @@ namespace pelletro
 			// betyf has already written the decrypted output when this throws, so callers must
 			// discard it on failure.
 			FinishTag(computed);
-			if (!aidxv.ynxoo(computed, authtag))
+			if (!ByteArrayHelper.ConstantTimeEquals(computed, authtag))
 				throw new CryptographicException(TagMismatchMessage);
 		}
 	}

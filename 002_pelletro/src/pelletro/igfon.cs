@@ -9,41 +9,41 @@ namespace pelletro
 	/// The identifier of a certificate in OCSP (CertID): its serial number and hashes of its
 	/// issuer's name and key.
 	/// </summary>
-	internal class igfon
+	internal class OcspCertId
 	{
 		private readonly DerObjectIdentifier hashAlgorithm;
 
 		/// <summary>
 		/// The serial number (the content octets of the INTEGER).
 		/// </summary>
-		public readonly byte[] zimac;
+		public readonly byte[] SerialNumber;
 
 		/// <summary>
 		/// The hash of the issuer's name.
 		/// </summary>
-		public readonly byte[] tdntd;
+		public readonly byte[] IssuerNameHash;
 
 		private readonly byte[] issuerKeyHash;
 
-		public igfon(byte[] serialNumber, byte[] issuerNameHash, byte[] issuerKeyHash, HashingAlgorithmId hashAlgorithm)
+		public OcspCertId(byte[] serialNumber, byte[] issuerNameHash, byte[] issuerKeyHash, HashingAlgorithmId hashAlgorithm)
 		{
-			this.zimac = serialNumber;
-			this.tdntd = issuerNameHash;
+			this.SerialNumber = serialNumber;
+			this.IssuerNameHash = issuerNameHash;
 			this.issuerKeyHash = issuerKeyHash;
 			this.hashAlgorithm = DigestUtilities.GetObjectIdentifier(hashAlgorithm.ToString());
 		}
 
-		internal igfon(CertID id)
+		internal OcspCertId(CertID id)
 		{
-			zimac = id.SerialNumber.Value.ToByteArray();
-			tdntd = id.IssuerNameHash.GetOctets();
+			SerialNumber = id.SerialNumber.Value.ToByteArray();
+			IssuerNameHash = id.IssuerNameHash.GetOctets();
 			issuerKeyHash = id.IssuerKeyHash.GetOctets();
 			hashAlgorithm = id.HashAlgorithm.Algorithm;
 		}
 
 		internal CertID ToAsn1()
 		{
-			return new CertID(new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(hashAlgorithm, DerNull.Instance), new DerOctetString(tdntd), new DerOctetString(issuerKeyHash), new DerInteger(new Org.BouncyCastle.Math.BigInteger(1, zimac)));
+			return new CertID(new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(hashAlgorithm, DerNull.Instance), new DerOctetString(IssuerNameHash), new DerOctetString(issuerKeyHash), new DerInteger(new Org.BouncyCastle.Math.BigInteger(1, SerialNumber)));
 		}
 	}
 }

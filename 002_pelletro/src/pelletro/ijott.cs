@@ -234,7 +234,7 @@ namespace pelletro
         {
             var dataSegment = diyzu.imdhp(2);
             // Both bytes from dataSegment.Offset are decoded before tojtg(2) consumes them.
-            var value = aidxv.aawkz(dataSegment.Array, dataSegment.Offset);
+            var value = ByteArrayHelper.ReadUInt16BigEndian(dataSegment.Array, dataSegment.Offset);
             diyzu.tojtg(2);
             return value;
         }

@@ -5,11 +5,11 @@ namespace pelletro
     /// <summary>
     /// ASN.1 NULL.
     /// </summary>
-    internal class ishpm : Asn1Primitive
+    internal class Asn1NullValue : Asn1Primitive
     {
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
-            get { return zsayt.Null; }
+            get { return Asn1Tag.Null; }
         }
 
         protected override byte[] GetContent()

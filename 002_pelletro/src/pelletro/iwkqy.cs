@@ -7,25 +7,25 @@ namespace pelletro
     /// <summary>
     /// An asymmetric key: its algorithm name, algorithm and size in bits.
     /// </summary>
-    internal interface iwkqy
+    internal interface IAsymmetricKey
     {
-        string nunpt { get; }
+        string AlgorithmName { get; }
 
         int KeySize { get; }
 
-        AsymmetricKeyAlgorithmId rizvj { get; }
+        AsymmetricKeyAlgorithmId Algorithm { get; }
     }
 
     /// <summary>
     /// Makes keys of one algorithm: from a private key, from a public key, or new.
     /// </summary>
-    internal interface qywvs
+    internal interface IKeyFactory
     {
-        iwkqy hzsnn(PrivateKeyInfo privateKey);
+        IAsymmetricKey FromPrivateKey(PrivateKeyInfo privateKey);
 
-        iwkqy stzwi(PublicKeyInfo publicKey);
+        IAsymmetricKey FromPublicKey(PublicKeyInfo publicKey);
 
-        iwkqy lgnze();
+        IAsymmetricKey Generate();
     }
 
     /// <summary>

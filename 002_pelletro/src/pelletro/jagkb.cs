@@ -19,13 +19,13 @@ namespace pelletro
         /// <summary>
         /// When set, the native crypto API counts as unavailable without being probed.
         /// </summary>
-        internal static bool ckbbp;
+        internal static bool CryptoApiDisabled;
 
         /// <summary>
         /// Checks that array is not null and holds count items from offset; the exceptions name
         /// the arguments.
         /// </summary>
-        internal static void bmjvd<T>(T[] array, string arrayName, int offset, string offsetName, int count, string countName)
+        internal static void CheckArrayRange<T>(T[] array, string arrayName, int offset, string offsetName, int count, string countName)
         {
             if (array == null)
                 throw new ArgumentNullException(arrayName);
@@ -38,15 +38,15 @@ namespace pelletro
         /// <summary>
         /// The same check with the usual argument names.
         /// </summary>
-        internal static void ewozv<T>(T[] array, int offset, int count)
+        internal static void CheckArrayRange<T>(T[] array, int offset, int count)
         {
-            bmjvd(array, "array", offset, "offset", count, "count");
+            CheckArrayRange(array, "array", offset, "offset", count, "count");
         }
 
         /// <summary>
         /// The time in UTC; a time of unspecified kind counts as local.
         /// </summary>
-        internal static DateTime gpxia(DateTime value)
+        internal static DateTime ToUtc(DateTime value)
         {
             return value.Kind == DateTimeKind.Utc ? value : value.ToUniversalTime();
         }
@@ -54,7 +54,7 @@ namespace pelletro
         /// <summary>
         /// True on Windows (desktop and CE), where the root stores are the system's own.
         /// </summary>
-        internal static bool cjpct
+        internal static bool IsWindows
         {
             get { return Environment.OSVersion.Platform == PlatformID.Win32NT || Environment.OSVersion.Platform == PlatformID.WinCE; }
         }
@@ -62,7 +62,7 @@ namespace pelletro
         /// <summary>
         /// Reads a whole number written with the invariant culture; false when the text is not one.
         /// </summary>
-        internal static bool uspea(string s, out int result)
+        internal static bool TryParseInvariant(string s, out int result)
         {
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
         }
@@ -70,7 +70,7 @@ namespace pelletro
         /// <summary>
         /// Swaps the two values.
         /// </summary>
-        internal static void nhumu<T>(ref T a, ref T b)
+        internal static void Swap<T>(ref T a, ref T b)
         {
             T temp = a;
             a = b;

@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     /// Encodes <see cref="hstaz"/> values as DER.
     /// </summary>
-    internal class jwxzq
+    internal class DerWriter
     {
         private readonly MemoryStream output = new MemoryStream();
         private MemoryStream sequence;
@@ -14,10 +14,10 @@ namespace pelletro
         /// <summary>
         /// Returns the DER encoding of value.
         /// </summary>
-        public static byte[] ihnrw(hstaz value)
+        public static byte[] Encode(IAsn1Value value)
         {
-            jwxzq writer = new jwxzq();
-            value.qpxke(writer);
+            DerWriter writer = new DerWriter();
+            value.WriteTo(writer);
             return writer.ToArray();
         }
 
@@ -32,7 +32,7 @@ namespace pelletro
         /// <summary>
         /// Opens a SEQUENCE that the following <see cref="uehbr"/> calls write into.
         /// </summary>
-        public void grcdr()
+        public void BeginSequence()
         {
             sequence = new MemoryStream();
         }
@@ -40,33 +40,33 @@ namespace pelletro
         /// <summary>
         /// Closes the SEQUENCE opened by <see cref="grcdr"/> and writes it.
         /// </summary>
-        public void douti()
+        public void EndSequence()
         {
             byte[] content = sequence.ToArray();
             sequence = null;
-            WriteElement(zsayt.yckxh, true, content);
+            WriteElement(Asn1Tag.Sequence, true, content);
         }
 
         /// <summary>
         /// Writes the items into the open SEQUENCE, or as a SEQUENCE of their own when none is
         /// open.
         /// </summary>
-        public void uehbr(hstaz[] items)
+        public void WriteSequence(IAsn1Value[] items)
         {
             MemoryStream content = sequence ?? new MemoryStream();
-            foreach (hstaz item in items)
+            foreach (IAsn1Value item in items)
             {
-                byte[] encoded = ihnrw(item);
+                byte[] encoded = Encode(item);
                 content.Write(encoded, 0, encoded.Length);
             }
             if (sequence == null)
-                WriteElement(zsayt.yckxh, true, content.ToArray());
+                WriteElement(Asn1Tag.Sequence, true, content.ToArray());
         }
 
         /// <summary>
         /// Writes one element with the given tag, form and content.
         /// </summary>
-        public void WriteElement(zsayt tag, bool constructed, byte[] content)
+        public void WriteElement(Asn1Tag tag, bool constructed, byte[] content)
         {
             output.WriteByte((byte)((int)tag | (constructed ? 0x20 : 0)));
             int length = content.Length;

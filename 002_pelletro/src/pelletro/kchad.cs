@@ -8,7 +8,7 @@ namespace pelletro
 	/// <summary>
 	/// Internal utility class providing CRL and OCSP helper methods.
 	/// </summary>
-	internal static class kchad
+	internal static class CrlHelper
 	{
 
 		#region Operations (public / static)
@@ -21,18 +21,18 @@ namespace pelletro
 		/// <param name="cacheOnly">If <c>true</c>, nothing is downloaded.</param>
 		/// <param name="log">A log to write to.</param>
 		/// <returns>Returns the CRL or <c>null</c></returns>
-		public static CertificateRevocationList mjixa(vhhqd repository, string uri, bool cacheOnly, sjfcc log)
+		public static CertificateRevocationList GetCrl(CrlCertificateFileRepository repository, string uri, bool cacheOnly, LibraryLog log)
 		{
 			CertificateRevocationList crl = null;
 
 			// try cache
-			wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0}", new object[] { uri });
-			Stream stream = repository.xdtkd(uri, log);
+			LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0}", new object[] { uri });
+			Stream stream = repository.LoadContent(uri, log);
 			if (stream != null)
 			{
 				try
 				{
-					crl = injoh(stream, log);
+					crl = LoadCrl(stream, log);
 				}
 				finally
 				{
@@ -42,54 +42,54 @@ namespace pelletro
 				{
 					// NextUpdate is compared in UTC; the cached list is used only while that time
 					// is still in the future.
-					if (jagkb.gpxia(crl.NextUpdate) > DateTime.UtcNow)
+					if (jagkb.ToUtc(crl.NextUpdate) > DateTime.UtcNow)
 					{
-						wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Using CRL for {0} from cache", new object[] { uri });
+						LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Using CRL for {0} from cache", new object[] { uri });
 						return crl;
 					}
 
-					wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "CRL for {0} from cache is expired, downloading", new object[] { uri });
+					LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "CRL for {0} from cache is expired, downloading", new object[] { uri });
 				}
 				else
 				{
 					// A cached file that no longer parses is ignored and fetched again. The new
 					// download overwrites it under the same id.
-					wrgwi.fjtce(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to read cached CRL for {0}, downloading", new object[] { uri });
+					LogHelper.WriteFormat(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to read cached CRL for {0}, downloading", new object[] { uri });
 				}
 			}
 
 			// download
 			if (cacheOnly)
 			{
-				wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0} from web", new object[] { uri });
+				LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0} from web", new object[] { uri });
 				return null;
 			}
 
-			wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0} from web", new object[] { uri });
+			LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Downloading CRL for {0} from web", new object[] { uri });
 			crl = null;
 			stream = naycj.zkcjz(uri, log, "CrlCertificateFileRepository");
 			if (stream != null)
 			{
-				wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Reading CRL for {0} from web", new object[] { uri });
-				crl = injoh(stream, log);
+				LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Reading CRL for {0} from web", new object[] { uri });
+				crl = LoadCrl(stream, log);
 				if (crl != null)
 				{
-					wrgwi.fjtce(log, LogLevel.Debug, "CrlCertificateFileRepository", "Saving CRL for {0} to cache", new object[] { uri });
+					LogHelper.WriteFormat(log, LogLevel.Debug, "CrlCertificateFileRepository", "Saving CRL for {0} to cache", new object[] { uri });
 					// Parsing read the stream to its end; it is rewound so the full bytes are
 					// saved to the cache.
 					stream.Position = 0L;	// was read...
 					// Only content that parsed as a valid CRL is saved, so the cache never holds
 					// data that cannot be read back.
-					repository.hngzo(uri, stream, log);
+					repository.SaveContent(uri, stream, log);
 				}
 				else
 				{
-					wrgwi.fjtce(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to download CRL for {0} (not a valid CRL)", new object[] { uri });
+					LogHelper.WriteFormat(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to download CRL for {0} (not a valid CRL)", new object[] { uri });
 				}
 			}
 			else
 			{
-				wrgwi.fjtce(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to download CRL for {0}", new object[] { uri });
+				LogHelper.WriteFormat(log, LogLevel.Error, "CrlCertificateFileRepository", "Failed to download CRL for {0}", new object[] { uri });
 			}
 			return crl;
 		}
@@ -100,7 +100,7 @@ namespace pelletro
 		/// <param name="stream">The stream to read.</param>
 		/// <param name="log">A log to write to.</param>
 		/// <returns>Returns the CRL or <c>null</c> if stream cannot be parsed (invalid CRL).</returns>
-		public static CertificateRevocationList injoh(Stream stream, sjfcc log)
+		public static CertificateRevocationList LoadCrl(Stream stream, LibraryLog log)
 		{
 			try
 			{
@@ -110,7 +110,7 @@ namespace pelletro
 			}
 			catch (System.Security.Cryptography.CryptographicException ex)
 			{
-				wrgwi.fjtce(log, LogLevel.Error, "CrlCertificateFileRepository", "Cannot parse CRL content (invalid CRL): {0}", new object[] { ex });
+				LogHelper.WriteFormat(log, LogLevel.Error, "CrlCertificateFileRepository", "Cannot parse CRL content (invalid CRL): {0}", new object[] { ex });
 				return null;
 			}
 		}

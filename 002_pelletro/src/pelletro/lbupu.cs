@@ -11,10 +11,10 @@ namespace pelletro
         /// </summary>
         public static byte[] sqjhq(byte[] privateKey, string algorithmName)
         {
-            string curve = efkux.wjxnt(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1));
+            string curve = AlgorithmNames.GetCurveOid(algorithmName.Substring(algorithmName.LastIndexOf('-') + 1));
             if (curve == null)
-                return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(1), new xeavs(privateKey)));
-            return jwxzq.ihnrw(new Asn1Sequence(2, new Asn1Integer(1), new xeavs(privateKey), new Asn1Explicit(zsayt.ContextSpecific0, new tinmv(curve))));
+                return DerWriter.Encode(new Asn1Sequence(2, new Asn1Integer(1), new Asn1OctetStringValue(privateKey)));
+            return DerWriter.Encode(new Asn1Sequence(2, new Asn1Integer(1), new Asn1OctetStringValue(privateKey), new Asn1Explicit(Asn1Tag.ContextSpecific0, new Asn1ObjectIdentifier(curve))));
         }
     }
 }

@@ -3,14 +3,14 @@ namespace pelletro
 	/// <summary>
 	/// Defines a repository for OCSP hashs.
 	/// </summary>
-	internal class lfiko : odypp
+	internal class OcspCertificateFileRepository : CertificateFileRepository
 	{
 		#region Statics
 
 		/// <summary>
 		/// The singleton instance of <see cref="lfiko"/>.
 		/// </summary>
-		public static readonly lfiko ktmkk = new lfiko(null);
+		public static readonly OcspCertificateFileRepository Instance = new OcspCertificateFileRepository(null);
 
 		#endregion
 		#region Properties (implementation)
@@ -45,7 +45,7 @@ namespace pelletro
 		/// The root path for cached files; if <c>null</c>, a default path is used
 		/// and the key mapping is kept in the registry.
 		/// </param>
-		public lfiko(string cachePathRoot)
+		public OcspCertificateFileRepository(string cachePathRoot)
 			: base(cachePathRoot)
 		{
 		}

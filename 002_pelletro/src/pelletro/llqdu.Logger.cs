@@ -6,7 +6,7 @@ namespace pelletro
 		/// A Deflate compressor at a level from 0 (stored) to maxCompressionLevel, taking input in
 		/// blocks of blockSize bytes; with no logger it logs nowhere.
 		/// </summary>
-		public DeflateCompressor(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel, zzhrw logger)
+		public DeflateCompressor(bool useEnhancedDeflate, int compressionLevel, int blockSize, int maxCompressionLevel, ILibraryLog logger)
 		{
 			if (compressionLevel < 0 || compressionLevel > maxCompressionLevel)
 			{
@@ -15,7 +15,7 @@ namespace pelletro
 			this.enhanced = useEnhancedDeflate;
 			this.level = compressionLevel;
 			this.blockSize = blockSize;
-			this.logger = logger ?? sjfcc.tadxb;
+			this.logger = logger ?? LibraryLog.Null;
 			this.blockNumber = -1;
 			this.configurable = true;
 		}

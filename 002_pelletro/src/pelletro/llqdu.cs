@@ -53,7 +53,7 @@ namespace pelletro
 		private bool enhanced;
 		private bool configurable;
 		private int blockNumber;
-		private readonly zzhrw logger;
+		private readonly ILibraryLog logger;
 		private int storedRemaining;
 		private int storedComplement;
 		private int headerIndex;
@@ -230,7 +230,7 @@ namespace pelletro
 				// any stage when space runs out and resume on the next call.
 				case DeflateBlockState.PrepareBlock:
 					this.blockNumber++;
-					wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27174), new object[]
+					LogHelper.WriteFormat(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27174), new object[]
 					{
 						this.blockNumber
 					});
@@ -239,7 +239,7 @@ namespace pelletro
 					continue;
 				case DeflateBlockState.LastBlockBit:
 					this.WriteBits(this.lastBlock ? 1 : 0, 1);
-					wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27218), new object[]
+					LogHelper.WriteFormat(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27218), new object[]
 					{
 						this.blockNumber,
 						this.lastBlock
@@ -251,21 +251,21 @@ namespace pelletro
 					switch (this.blockType)
 					{
 					case DeflateBlockType.Stored:
-						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27288), new object[]
+						LogHelper.WriteFormat(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27288), new object[]
 						{
 							this.blockNumber
 						});
 						this.stage = DeflateBlockState.StoredLength;
 						break;
 					case DeflateBlockType.FixedHuffman:
-						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27360), new object[]
+						LogHelper.WriteFormat(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27360), new object[]
 						{
 							this.blockNumber
 						});
 						this.stage = DeflateBlockState.BlockData;
 						break;
 					case DeflateBlockType.DynamicHuffman:
-						wrgwi.fjtce(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27440), new object[]
+						LogHelper.WriteFormat(this.logger, Rebex.LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27156), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(27440), new object[]
 						{
 							this.blockNumber
 						});

@@ -7,22 +7,22 @@ namespace pelletro
     /// <summary>
     /// Decodes DER data into <see cref="hstaz"/> values.
     /// </summary>
-    internal partial class mcuqp : Stream
+    internal partial class DerDecoder : Stream
     {
         /// <summary>
         /// Decodes the whole buffer, which must hold exactly one element, into target.
         /// </summary>
-        public static void wrglr(hstaz target, byte[] data)
+        public static void Decode(IAsn1Value target, byte[] data)
         {
             if (data == null)
                 throw new ArgumentNullException("data");
-            ftfyq(target, data, 0, data.Length);
+            DecodeRange(target, data, 0, data.Length);
         }
 
         /// <summary>
         /// Decodes the count bytes from offset, which must hold exactly one element, into target.
         /// </summary>
-        public static void ftfyq(hstaz target, byte[] data, int offset, int count)
+        public static void DecodeRange(IAsn1Value target, byte[] data, int offset, int count)
         {
             int end = Decode(target, data, offset, offset + count);
             if (end != offset + count)
@@ -33,41 +33,41 @@ namespace pelletro
         /// Throws unless the tag is the expected one in its proper form (constructed for a
         /// SEQUENCE, primitive for the other universal types).
         /// </summary>
-        public static void vcwsj(zsayt expected, zsayt tag, bool constructed)
+        public static void CheckTag(Asn1Tag expected, Asn1Tag tag, bool constructed)
         {
-            if (tag != expected || constructed != (expected == zsayt.yckxh))
+            if (tag != expected || constructed != (expected == Asn1Tag.Sequence))
                 throw new CryptographicException("Invalid ASN.1 data: unexpected tag " + tag + ".");
         }
 
-        private static int Decode(hstaz target, byte[] data, int offset, int end)
+        private static int Decode(IAsn1Value target, byte[] data, int offset, int end)
         {
-            zsayt tag;
+            Asn1Tag tag;
             bool constructed;
             int contentOffset, length;
             ReadHeader(data, offset, end, out tag, out constructed, out contentOffset, out length);
             int contentEnd = contentOffset + length;
 
             // A raw value keeps the whole element as it was encoded.
-            pzkdo raw = target as pzkdo;
+            Asn1RawElement raw = target as Asn1RawElement;
             if (raw != null)
             {
                 byte[] element = new byte[contentEnd - offset];
                 Buffer.BlockCopy(data, offset, element, 0, element.Length);
-                raw.rifap = element;
+                raw.Encoded = element;
                 return contentEnd;
             }
 
-            target.bxtxk(tag, constructed, length);
+            target.OnElementStart(tag, constructed, length);
             if (constructed)
             {
                 int position = contentOffset;
                 for (int index = 0; position < contentEnd; index++)
                 {
-                    zsayt childTag;
+                    Asn1Tag childTag;
                     bool childConstructed;
                     int childOffset, childLength;
                     ReadHeader(data, position, contentEnd, out childTag, out childConstructed, out childOffset, out childLength);
-                    hstaz child = target.eymtp(childTag, childConstructed, index);
+                    IAsn1Value child = target.GetChild(childTag, childConstructed, index);
                     if (child != null)
                         position = Decode(child, data, position, contentEnd);
                     else
@@ -76,13 +76,13 @@ namespace pelletro
             }
             else
             {
-                target.opjoi(data, contentOffset, length);
+                target.OnContent(data, contentOffset, length);
             }
-            target.yoyxo();
+            target.OnElementEnd();
             return contentEnd;
         }
 
-        private static void ReadHeader(byte[] data, int offset, int end, out zsayt tag, out bool constructed, out int contentOffset, out int length)
+        private static void ReadHeader(byte[] data, int offset, int end, out Asn1Tag tag, out bool constructed, out int contentOffset, out int length)
         {
             if (offset + 2 > end)
                 throw new CryptographicException("Invalid ASN.1 data: the element is truncated.");
@@ -90,7 +90,7 @@ namespace pelletro
             int identifier = data[offset];
             if ((identifier & 0x1F) == 0x1F)
                 throw new CryptographicException("Invalid ASN.1 data: high tag numbers are not supported.");
-            tag = (zsayt)(identifier & ~0x20);
+            tag = (Asn1Tag)(identifier & ~0x20);
             constructed = (identifier & 0x20) != 0;
 
             int position = offset + 1;
@@ -119,11 +119,11 @@ namespace pelletro
             contentOffset = position;
         }
 
-        private readonly hstaz target;
+        private readonly IAsn1Value target;
         private readonly MemoryStream data = new MemoryStream();
         private bool decoded;
 
-        public mcuqp(hstaz target)
+        public DerDecoder(IAsn1Value target)
         {
             if (target == null)
                 throw new ArgumentNullException("target");
@@ -172,7 +172,7 @@ namespace pelletro
             if (disposing && !decoded)
             {
                 decoded = true;
-                wrglr(target, data.ToArray());
+                Decode(target, data.ToArray());
             }
             base.Dispose(disposing);
         }

@@ -8,48 +8,48 @@ namespace pelletro
 	/// <summary>
 	/// The access methods of an authority information access entry.
 	/// </summary>
-	internal enum moadz
+	internal enum AccessMethodKind
 	{
 		/// <summary>Another method (such as CA issuers).</summary>
 		Other,
 		/// <summary>An OCSP responder.</summary>
-		fvnon,
+		Ocsp,
 	}
 
 	/// <summary>
 	/// One entry of a certificate's authority information access extension.
 	/// </summary>
-	internal class xebvw
+	internal class AccessDescriptionEntry
 	{
 		/// <summary>
 		/// The access method.
 		/// </summary>
-		public readonly moadz uugyn;
+		public readonly AccessMethodKind Method;
 
 		/// <summary>
 		/// The URL of the location, or null when it is another kind of name.
 		/// </summary>
-		public readonly string hiags;
+		public readonly string Url;
 
-		public xebvw(AccessDescription description)
+		public AccessDescriptionEntry(AccessDescription description)
 		{
-			uugyn = description.AccessMethod.Equals(AccessDescription.IdADOcsp) ? moadz.fvnon : moadz.Other;
+			Method = description.AccessMethod.Equals(AccessDescription.IdADOcsp) ? AccessMethodKind.Ocsp : AccessMethodKind.Other;
 			if (description.AccessLocation.TagNo == GeneralName.UniformResourceIdentifier)
-				hiags = DerIA5String.GetInstance(description.AccessLocation.Name).GetString();
+				Url = DerIA5String.GetInstance(description.AccessLocation.Name).GetString();
 		}
 	}
 
 	/// <summary>
 	/// A certificate's authority information access extension.
 	/// </summary>
-	internal class mgdoo : IEnumerable<xebvw>
+	internal class AuthorityInfoAccess : IEnumerable<AccessDescriptionEntry>
 	{
-		private readonly List<xebvw> entries = new List<xebvw>();
+		private readonly List<AccessDescriptionEntry> entries = new List<AccessDescriptionEntry>();
 
-		public mgdoo(byte[] extensionValue)
+		public AuthorityInfoAccess(byte[] extensionValue)
 		{
 			foreach (AccessDescription description in AuthorityInformationAccess.GetInstance(Asn1Object.FromByteArray(extensionValue)).GetAccessDescriptions())
-				entries.Add(new xebvw(description));
+				entries.Add(new AccessDescriptionEntry(description));
 		}
 
 		public int Count
@@ -57,7 +57,7 @@ namespace pelletro
 			get { return entries.Count; }
 		}
 
-		public IEnumerator<xebvw> GetEnumerator()
+		public IEnumerator<AccessDescriptionEntry> GetEnumerator()
 		{
 			return entries.GetEnumerator();
 		}

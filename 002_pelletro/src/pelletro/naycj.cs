@@ -13,7 +13,7 @@ namespace pelletro
 		/// <summary>
 		/// Gets the resource at uri; null (logged) when it cannot be had.
 		/// </summary>
-		public static Stream zkcjz(string uri, sjfcc log, string area)
+		public static Stream zkcjz(string uri, LibraryLog log, string area)
 		{
 			return Send(uri, null, null, log, area);
 		}
@@ -22,7 +22,7 @@ namespace pelletro
 		/// Posts content with the given headers to uri and returns the reply; null (logged) when
 		/// there is none.
 		/// </summary>
-		public static Stream wnkjd(string uri, byte[] content, sjfcc log, string area, qgkqu<string, string>[] headers)
+		public static Stream wnkjd(string uri, byte[] content, LibraryLog log, string area, qgkqu<string, string>[] headers)
 		{
 			return Send(uri, content, headers, log, area);
 		}
@@ -31,7 +31,7 @@ namespace pelletro
 		/// The reply is read whole into a seekable stream, so callers can parse it and then save
 		/// it from the start.
 		/// </summary>
-		private static Stream Send(string uri, byte[] content, qgkqu<string, string>[] headers, sjfcc log, string area)
+		private static Stream Send(string uri, byte[] content, qgkqu<string, string>[] headers, LibraryLog log, string area)
 		{
 			try
 			{
@@ -61,12 +61,12 @@ namespace pelletro
 			}
 			catch (WebException ex)
 			{
-				wrgwi.fjtce(log, LogLevel.Error, area, "Cannot get {0}: {1}", new object[] { uri, ex.Message });
+				LogHelper.WriteFormat(log, LogLevel.Error, area, "Cannot get {0}: {1}", new object[] { uri, ex.Message });
 				return null;
 			}
 			catch (IOException ex)
 			{
-				wrgwi.fjtce(log, LogLevel.Error, area, "Cannot get {0}: {1}", new object[] { uri, ex.Message });
+				LogHelper.WriteFormat(log, LogLevel.Error, area, "Cannot get {0}: {1}", new object[] { uri, ex.Message });
 				return null;
 			}
 		}

@@ -29,7 +29,7 @@ namespace pelletro
             }
 
             // The check above guarantees first.ngytd is the count for all three.
-            aidxv.qvcnu(first.ygdky(), 0, second.ygdky(), 0, destination.ygdky(), 0, first.ngytd);
+            ByteArrayHelper.Xor(first.ygdky(), 0, second.ygdky(), 0, destination.ygdky(), 0, first.ngytd);
             return destination;
         }
     }

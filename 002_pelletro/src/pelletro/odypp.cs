@@ -10,7 +10,7 @@ namespace pelletro
 	/// <summary>
 	/// Base class for caching content on disk.
 	/// </summary>
-	internal abstract class odypp
+	internal abstract class CertificateFileRepository
 	{
 		#region Constants and definitions
 
@@ -53,7 +53,7 @@ namespace pelletro
 		/// The root path for cached files; if <c>null</c>, a default path is used
 		/// and the key mapping is kept in the registry.
 		/// </param>
-		protected odypp(string cachePathRoot)
+		protected CertificateFileRepository(string cachePathRoot)
 		{
 			this.syncRoot = new object();
 
@@ -84,7 +84,7 @@ namespace pelletro
 			return Path.Combine(this.CachePath, fileName);
 		}
 
-		private void SaveFile(Stream source, string fileName, sjfcc log)
+		private void SaveFile(Stream source, string fileName, LibraryLog log)
 		{
 			// When this flag is set nothing is written and the caller sees no error.
 			if (!ctwsy.csciq)
@@ -117,16 +117,16 @@ namespace pelletro
 				{
 					// Save failures are logged, not thrown; the caller goes on with the content it
 					// already has.
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Cannot save {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Cannot save {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
 				}
 				catch (IOException ex)
 				{
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Cannot save {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Cannot save {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
 				}
 			}
 		}
 
-		private Stream OpenFile(string fileName, sjfcc log)
+		private Stream OpenFile(string fileName, LibraryLog log)
 		{
 			string path = this.GetFilePath(fileName);
 			try
@@ -135,7 +135,7 @@ namespace pelletro
 			}
 			catch (UnauthorizedAccessException ex)
 			{
-				wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Cannot open {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
+				LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Cannot open {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
 				return null;
 			}
 			catch (IOException ex)
@@ -143,9 +143,9 @@ namespace pelletro
 				// A missing file or folder is logged with only the exception type and message, not
 				// the whole exception.
 				if (ex is DirectoryNotFoundException || ex is FileNotFoundException) {
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Cannot open {0} ({1}: {2}), disabling {3}", new object[] { path, ex.GetType().FullName, ex.Message, this.FeatureName });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Cannot open {0} ({1}: {2}), disabling {3}", new object[] { path, ex.GetType().FullName, ex.Message, this.FeatureName });
 				} else {
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Cannot open {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Cannot open {0}, disabling {2}: {1}", new object[] { path, ex, this.FeatureName });
 				}
 				// Null means "not cached", so callers fall back to downloading.
 				return null;
@@ -169,7 +169,7 @@ namespace pelletro
 		/// <exception cref="ArgumentException">
 		/// <para><paramref name="hash"/> is an empty string.</para>
 		/// </exception>
-		public void hngzo(string hash, Stream contentStream, sjfcc log)
+		public void SaveContent(string hash, Stream contentStream, LibraryLog log)
 		{
 			// When the flag is set the call returns before any argument check, so even a null key
 			// is accepted.
@@ -213,7 +213,7 @@ namespace pelletro
 		/// <para><paramref name="hash"/> is an empty string.</para>
 		/// </exception>
 		/// <returns>Returns the stream of content or <c>null</c>.</returns>
-		public Stream xdtkd(string hash, sjfcc log)
+		public Stream LoadContent(string hash, LibraryLog log)
 		{
 			if (hash == null) { throw new ArgumentNullException("hash"); }
 			if (hash.Length == 0) { throw new ArgumentException("Hash cannot be empty string.", "hash"); }
@@ -249,7 +249,7 @@ namespace pelletro
 			return System.Guid.NewGuid().ToString().ToLower(CultureInfo.InvariantCulture);
 		}
 
-		private string GetIdFromRegistry(string key, sjfcc log, bool create)
+		private string GetIdFromRegistry(string key, LibraryLog log, bool create)
 		{
 			string keyPath = Path.Combine(RegistryPath, this.CacheFolder);
 			if (create)
@@ -258,7 +258,7 @@ namespace pelletro
 				{
 					if (regKey == null)
 					{
-						wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Unable to create or open {0}, disabling {2} for {1}", new object[] { keyPath, key, this.FeatureName });
+						LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Unable to create or open {0}, disabling {2} for {1}", new object[] { keyPath, key, this.FeatureName });
 						return null;
 					}
 
@@ -290,7 +290,7 @@ namespace pelletro
 
 		#region Internals (file)
 
-		private string GetIdFromFile(string key, sjfcc log, bool create)
+		private string GetIdFromFile(string key, LibraryLog log, bool create)
 		{
 			// The index file is named by the SHA-1 of the key, so any web address becomes a
 			// fixed-length file name. Different keys with the same hash share one file, which is
@@ -356,13 +356,13 @@ namespace pelletro
 				// An error is logged only while saving; during a read a missing or locked index is
 				// treated as a cache miss.
 				if (create)
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Unable to open hash mapping file '{0}', disabling {2} for path {1}: {3}", new object[] { mapPath, key, this.FeatureName, ex });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Unable to open hash mapping file '{0}', disabling {2} for path {1}: {3}", new object[] { mapPath, key, this.FeatureName, ex });
 				return null;
 			}
 			catch (IOException ex)
 			{
 				if (create)
-					wrgwi.fjtce(log, LogLevel.Error, this.LogSource, "Unable to open hash mapping file '{0}', disabling {2} for path {1}: {3}", new object[] { mapPath, key, this.FeatureName, ex });
+					LogHelper.WriteFormat(log, LogLevel.Error, this.LogSource, "Unable to open hash mapping file '{0}', disabling {2} for path {1}: {3}", new object[] { mapPath, key, this.FeatureName, ex });
 				return null;
 			}
 		}

@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     /// RSASSA-PSS parameters; of them the hash algorithm ([0], SHA-1 when absent) is used.
     /// </summary>
-    internal class ogqby : hstaz
+    internal class ogqby : IAsn1Value
     {
         private AlgorithmIdentifier hashAlgorithm;
 
@@ -22,33 +22,33 @@ namespace pelletro
             return result;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
-            if (tag != zsayt.ContextSpecific0)
+            if (tag != Asn1Tag.ContextSpecific0)
                 return null;
             hashAlgorithm = new AlgorithmIdentifier();
-            return new Asn1Explicit(zsayt.ContextSpecific0, hashAlgorithm);
+            return new Asn1Explicit(Asn1Tag.ContextSpecific0, hashAlgorithm);
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
             if (hashAlgorithm == null)
-                writer.uehbr(new hstaz[0]);
+                writer.WriteSequence(new IAsn1Value[0]);
             else
-                writer.uehbr(new hstaz[] { new Asn1Explicit(zsayt.ContextSpecific0, hashAlgorithm) });
+                writer.WriteSequence(new IAsn1Value[] { new Asn1Explicit(Asn1Tag.ContextSpecific0, hashAlgorithm) });
         }
     }
 }

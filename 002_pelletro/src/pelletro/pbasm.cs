@@ -6,48 +6,48 @@ namespace pelletro
 	/// <summary>
 	/// The status of a certificate in an OCSP reply.
 	/// </summary>
-	internal enum ewcrs
+	internal enum OcspCertStatusCode
 	{
 		/// <summary>Good.</summary>
-		mxnhg = 0,
+		Good = 0,
 		/// <summary>Revoked.</summary>
-		qedes = 1,
+		Revoked = 1,
 		/// <summary>Unknown.</summary>
-		tjzkm = 2,
+		Unknown = 2,
 	}
 
 	/// <summary>
 	/// The answer an OCSP reply gives for one certificate (SingleResponse).
 	/// </summary>
-	internal class pbasm
+	internal class OcspSingleResponse
 	{
 		/// <summary>
 		/// The certificate the answer is for.
 		/// </summary>
-		public readonly igfon sieyf;
+		public readonly OcspCertId CertificateId;
 
 		/// <summary>
 		/// Its status.
 		/// </summary>
-		public readonly OcspCertStatus leuxi;
+		public readonly OcspCertStatus Status;
 
 		/// <summary>
 		/// When the status was known to be correct (UTC).
 		/// </summary>
-		public readonly DateTime iudql;
+		public readonly DateTime ThisUpdate;
 
 		/// <summary>
 		/// When newer information will be had (UTC), if the reply says.
 		/// </summary>
-		public readonly DateTime? iznxl;
+		public readonly DateTime? NextUpdate;
 
-		internal pbasm(SingleResponse response)
+		internal OcspSingleResponse(SingleResponse response)
 		{
-			sieyf = new igfon(response.CertId);
-			leuxi = new OcspCertStatus(response.CertStatus);
-			iudql = response.ThisUpdate.ToDateTime();
+			CertificateId = new OcspCertId(response.CertId);
+			Status = new OcspCertStatus(response.CertStatus);
+			ThisUpdate = response.ThisUpdate.ToDateTime();
 			if (response.NextUpdate != null)
-				iznxl = response.NextUpdate.ToDateTime();
+				NextUpdate = response.NextUpdate.ToDateTime();
 		}
 	}
 
@@ -56,14 +56,14 @@ namespace pelletro
 	/// </summary>
 	internal class OcspCertStatus
 	{
-		public readonly ewcrs wgxlf;
-		public readonly OcspRevokedInfo sbqlt;
+		public readonly OcspCertStatusCode Code;
+		public readonly OcspRevokedInfo Revocation;
 
 		internal OcspCertStatus(CertStatus status)
 		{
-			wgxlf = (ewcrs)status.TagNo;
-			if (wgxlf == ewcrs.qedes)
-				sbqlt = new OcspRevokedInfo(RevokedInfo.GetInstance(status.Status));
+			Code = (OcspCertStatusCode)status.TagNo;
+			if (Code == OcspCertStatusCode.Revoked)
+				Revocation = new OcspRevokedInfo(RevokedInfo.GetInstance(status.Status));
 		}
 	}
 
@@ -72,11 +72,11 @@ namespace pelletro
 	/// </summary>
 	internal class OcspRevokedInfo
 	{
-		public readonly DateTime abtrc;
+		public readonly DateTime RevocationTime;
 
 		internal OcspRevokedInfo(RevokedInfo info)
 		{
-			abtrc = info.RevocationTime.ToDateTime();
+			RevocationTime = info.RevocationTime.ToDateTime();
 		}
 	}
 }

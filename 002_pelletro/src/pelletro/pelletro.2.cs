@@ -357,7 +357,7 @@ namespace pelletro
 			{
 				// The counter, written into four bytes and starting at 1, is hashed together with
 				// the salt so each block gets its own salt hash.
-				aidxv.jlnva(countBytes, 0, count);
+				ByteArrayHelper.WriteInt32BigEndian(countBytes, 0, count);
 
 				byte[] saltHash;
 				using (Rebex.Security.Cryptography.HashingAlgorithm hashAlgorithm = CreateHashAlgorithm())

@@ -297,7 +297,7 @@ namespace pelletro
 
 		protected override void HashCore(byte[] array, int ibStart, int cbSize)
 		{
-			jagkb.bmjvd(array, "array", ibStart, "ibStart", cbSize, "cbSize");
+			jagkb.CheckArrayRange(array, "array", ibStart, "ibStart", cbSize, "cbSize");
 			ProcessCore(array, ibStart, cbSize, false);
 		}
 

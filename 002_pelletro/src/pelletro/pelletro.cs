@@ -77,30 +77,30 @@ namespace pelletro
             // The first call passes no buffer so Windows only reports the size needed; the second
             // call fills a buffer of that size. Property id 2 is the key provider info attached to
             // the certificate.
-            if (fbiue.CertGetCertificateContextProperty(handle, 2u, IntPtr.Zero, out pcbData) == false)
+            if (CertificateNativeMethods.CertGetCertificateContextProperty(handle, 2u, IntPtr.Zero, out pcbData) == false)
             {
                 if (!throwOnError) return null;
                 throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
             }
-            using (ckpub buffer = new ckpub(pcbData))
+            using (MemoryBlock buffer = new MemoryBlock(pcbData))
             {
-                if (fbiue.CertGetCertificateContextProperty(handle, 2u, buffer.lbbqb(), out pcbData) == false)
+                if (CertificateNativeMethods.CertGetCertificateContextProperty(handle, 2u, buffer.GetPointer(), out pcbData) == false)
                 {
                     if (!throwOnError) return null;
                     throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75284), Marshal.GetLastWin32Error()));
                 }
-                fbiue.drpxe keyProvInfo = (fbiue.drpxe)Marshal.PtrToStructure(buffer.lbbqb(), typeof(fbiue.drpxe));
+                CertificateNativeMethods.CryptKeyProvInfo keyProvInfo = (CertificateNativeMethods.CryptKeyProvInfo)Marshal.PtrToStructure(buffer.GetPointer(), typeof(CertificateNativeMethods.CryptKeyProvInfo));
                 CspParameters cspParameters = new CspParameters();
-                cspParameters.ProviderName = Marshal.PtrToStringUni(keyProvInfo.xrdji);
-                cspParameters.KeyContainerName = Marshal.PtrToStringUni(keyProvInfo.qdhxy);
-                cspParameters.ProviderType = keyProvInfo.fynby;
-                cspParameters.KeyNumber = keyProvInfo.vfpsu;
+                cspParameters.ProviderName = Marshal.PtrToStringUni(keyProvInfo.ProviderName);
+                cspParameters.KeyContainerName = Marshal.PtrToStringUni(keyProvInfo.ContainerName);
+                cspParameters.ProviderType = keyProvInfo.ProviderType;
+                cspParameters.KeyNumber = keyProvInfo.KeySpec;
                 // UseExistingKey makes the provider fail rather than create a new empty container
                 // under this name.
                 cspParameters.Flags = CspProviderFlags.UseExistingKey;
                 // Bit 0x20 in the stored flags marks a machine-wide key set; without carrying it
                 // over, the container would be looked up in the user store and not found.
-                if ((keyProvInfo.djqfl & 0x20) != 0) cspParameters.Flags |= CspProviderFlags.UseMachineKeyStore;
+                if ((keyProvInfo.Flags & 0x20) != 0) cspParameters.Flags |= CspProviderFlags.UseMachineKeyStore;
                 return cspParameters;
             }
         }
@@ -112,7 +112,7 @@ namespace pelletro
                 // machine-store container is the one deleted.
                 uint num = 80u;
                 if ((parameters.Flags & CspProviderFlags.UseMachineKeyStore) != 0) { num |= 0x20u; }
-                if (fbiue.nghhl(out IntPtr phProv, parameters.KeyContainerName, parameters.ProviderName, parameters.ProviderType, num) == false)
+                if (CertificateNativeMethods.CryptAcquireContext(out IntPtr phProv, parameters.KeyContainerName, parameters.ProviderName, parameters.ProviderType, num) == false)
                 {
                     int lastWin32Error = Marshal.GetLastWin32Error();
                     // This error means the container is already gone, which is the wanted end
@@ -134,7 +134,7 @@ namespace pelletro
                 // 0x40 forbids any user prompt; acquiring a key that needs a prompt then fails
                 // instead of showing a dialog.
                 if (silent) { num |= 0x40; }
-                if (fbiue.CryptAcquireCertificatePrivateKey(holder.Certificate.Handle, num, IntPtr.Zero, out IntPtr phCryptProv, out int pdwKeySpec, out int pfCallerFreeProvOrNCryptKey))
+                if (CertificateNativeMethods.CryptAcquireCertificatePrivateKey(holder.Certificate.Handle, num, IntPtr.Zero, out IntPtr phCryptProv, out int pdwKeySpec, out int pfCallerFreeProvOrNCryptKey))
                 {
                     // The holder is captured so the key can look up its container details again
                     // later from the same certificate.
@@ -142,7 +142,7 @@ namespace pelletro
                     // A nonzero value means this code owns the handle and must release it when the
                     // key is disposed.
                     bool callerFree = pfCallerFreeProvOrNCryptKey != 0;
-                    return new unqzj(phCryptProv, getInfo, holder.Certificate.KeyAlgorithm, pdwKeySpec, callerFree);
+                    return new CryptoApiPrivateKey(phCryptProv, getInfo, holder.Certificate.KeyAlgorithm, pdwKeySpec, callerFree);
                 }
                 errorCode = Marshal.GetLastWin32Error();
             }
@@ -162,17 +162,17 @@ namespace pelletro
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(1632) == false)
             {
-                fbiue.drpxe pData = default(fbiue.drpxe);
-                ckpub providerNameBuffer = ckpub.xbujd(parameters.ProviderName);
-                ckpub containerNameBuffer = ckpub.xbujd(parameters.KeyContainerName);
-                pData.xrdji = providerNameBuffer.lbbqb();
-                pData.qdhxy = containerNameBuffer.lbbqb();
-                pData.fynby = parameters.ProviderType;
-                pData.vfpsu = parameters.KeyNumber;
+                CertificateNativeMethods.CryptKeyProvInfo pData = default(CertificateNativeMethods.CryptKeyProvInfo);
+                MemoryBlock providerNameBuffer = MemoryBlock.FromString(parameters.ProviderName);
+                MemoryBlock containerNameBuffer = MemoryBlock.FromString(parameters.KeyContainerName);
+                pData.ProviderName = providerNameBuffer.GetPointer();
+                pData.ContainerName = containerNameBuffer.GetPointer();
+                pData.ProviderType = parameters.ProviderType;
+                pData.KeySpec = parameters.KeyNumber;
                 // Only the machine store choice is written back; other CspParameters flags are not
                 // kept in the certificate property.
-                pData.djqfl = (((parameters.Flags & CspProviderFlags.UseMachineKeyStore) != 0) ? 32u : 0u);
-                if (fbiue.CertSetCertificateContextProperty(certificate.Handle, 2u, 0u, ref pData) == false)
+                pData.Flags = (((parameters.Flags & CspProviderFlags.UseMachineKeyStore) != 0) ? 32u : 0u);
+                if (CertificateNativeMethods.CertSetCertificateContextProperty(certificate.Handle, 2u, 0u, ref pData) == false)
                 {
                     throw new CryptographicException(TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(75756), Marshal.GetLastWin32Error()));
                 }

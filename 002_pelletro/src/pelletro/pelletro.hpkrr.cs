@@ -82,7 +82,7 @@ namespace pelletro
 		/// </summary>
 		public void Process(byte[] buffer, int offset, int count, bool isFinal)
 		{
-			jagkb.ewozv(buffer, offset, count);
+			jagkb.CheckArrayRange(buffer, offset, count);
 			ProcessCore(buffer, offset, count, isFinal);
 		}
 

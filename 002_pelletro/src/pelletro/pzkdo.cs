@@ -1,45 +1,45 @@
 namespace pelletro
 {
     /// <summary>
-    /// Any ASN.1 element, kept as its whole DER encoding; mcuqp fills it without decoding the
+    /// Any ASN.1 element, kept as its whole DER encoding; DerDecoder fills it without decoding the
     /// content.
     /// </summary>
-    internal class pzkdo : hstaz
+    internal class Asn1RawElement : IAsn1Value
     {
-        public pzkdo()
+        public Asn1RawElement()
         {
         }
 
-        public pzkdo(byte[] encoded)
+        public Asn1RawElement(byte[] encoded)
         {
-            rifap = encoded;
+            Encoded = encoded;
         }
 
         /// <summary>
         /// The DER encoding of the element.
         /// </summary>
-        public byte[] rifap { get; set; }
+        public byte[] Encoded { get; set; }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
             return null;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            writer.WriteEncoded(rifap);
+            writer.WriteEncoded(Encoded);
         }
     }
 }

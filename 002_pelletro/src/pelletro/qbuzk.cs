@@ -5,7 +5,7 @@ namespace pelletro
     /// <summary>
     /// RSAES-OAEP parameters.
     /// </summary>
-    internal class qbuzk : hstaz
+    internal class qbuzk : IAsn1Value
     {
         /// <summary>
         /// Returns OAEP encryption parameters.
@@ -17,27 +17,27 @@ namespace pelletro
             return result;
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
             return null;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            writer.uehbr(new hstaz[0]);
+            writer.WriteSequence(new IAsn1Value[0]);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace pelletro
         private tpxxj outputWindow;
         private bool useEnhanced;
         private bool canChangeSettings;
-        private readonly zzhrw logger;
+        private readonly ILibraryLog logger;
         private int literalCodeCount;
         private int distanceCodeCount;
         private int codeLengthCodeCount;
@@ -75,16 +75,16 @@ namespace pelletro
         
         }
 
-        public DeflateDecompressor(bool useEnhancedDeflate, zzhrw logger)
+        public DeflateDecompressor(bool useEnhancedDeflate, ILibraryLog logger)
         {
          
             this.state = CoderState.NeedsInput;
             this.blockIndex = -1;
             this.canChangeSettings = true;
             this.useEnhanced = useEnhancedDeflate;
-            zzhrw actualLogger = logger;
+            ILibraryLog actualLogger = logger;
             if (logger == null)
-                actualLogger = sjfcc.tadxb;
+                actualLogger = LibraryLog.Null;
             this.logger = actualLogger;
         }
 
@@ -559,7 +559,7 @@ namespace pelletro
                 // parts are logged before throwing.
                 if (this.matchDistance > this.outputWindow.yoqrv)
                 {
-                    wrgwi.fjtce(this.logger, LogLevel.Error, "Deflate", "Invalid distance code; distance={0}; enhanced={1}; code={2}; baseDistance={3}; offsetBits={4}; mask={5}", new object[] { this.matchDistance, this.useEnhanced, symbol, DistanceBase[symbol], DistanceExtraBits[symbol], BitMasks[this.extraBits] });
+                    LogHelper.WriteFormat(this.logger, LogLevel.Error, "Deflate", "Invalid distance code; distance={0}; enhanced={1}; code={2}; baseDistance={3}; offsetBits={4}; mask={5}", new object[] { this.matchDistance, this.useEnhanced, symbol, DistanceBase[symbol], DistanceExtraBits[symbol], BitMasks[this.extraBits] });
                     throw new InvalidCompressedDataException(TextHelper.Format("Invalid distance code {0}; stream={1:X}", this.matchDistance, this.blockIndex));
                 }
                 // If the match fits strictly inside the space left, it is copied whole and
@@ -914,7 +914,7 @@ namespace pelletro
                         this.isLastBlock = a == 1;
                         this.blockIndex++;
                         this.blockState = DeflateBlockState.BlockType;
-                        wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; Last block: {1}", new object[] { this.blockIndex, this.isLastBlock });
+                        LogHelper.WriteFormat(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; Last block: {1}", new object[] { this.blockIndex, this.isLastBlock });
                         break;
 
                     case DeflateBlockState.BlockType:
@@ -930,7 +930,7 @@ namespace pelletro
                                 int bitsToPad = this.bitCount % 8;
                                 this.bitBuffer = this.bitBuffer >> bitsToPad;
                                 this.bitCount -= bitsToPad;
-                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; bitsToPad", new object[] { this.blockIndex });
+                                LogHelper.WriteFormat(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; bitsToPad", new object[] { this.blockIndex });
                                 break;
                             }
                             case 1:
@@ -939,14 +939,14 @@ namespace pelletro
                                 this.literalTree = HuffmanCode.gkzyh;
                                 this.distanceTree = HuffmanCode.fexio;
                                 this.blockState = DeflateBlockState.BlockData;
-                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; fixed block", new object[] { this.blockIndex });
+                                LogHelper.WriteFormat(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; fixed block", new object[] { this.blockIndex });
                                 break;
 
                             case 2:
                                 this.blockType = DeflateBlockType.DynamicHuffman;
                                 this.mode = DeflateDecoderStep.LiteralCodeCount;
                                 this.blockState = DeflateBlockState.DynamicTables;
-                                wrgwi.fjtce(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; dynamic block", new object[] { this.blockIndex });
+                                LogHelper.WriteFormat(this.logger, LogLevel.Debug, "Deflate", "index: {0:X}; InflateSlow; dynamic block", new object[] { this.blockIndex });
                                 break;
 
                             case 3:

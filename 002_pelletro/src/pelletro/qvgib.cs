@@ -6,7 +6,7 @@ namespace pelletro
     /// Holds the password-based parameters shared by PBES1 and PBKDF2: the salt, the iteration
     /// count, and an optional PRF.
     /// </summary>
-    class PasswordBasedParameters : hstaz
+    class PasswordBasedParameters : IAsn1Value
     {
         public byte[] GetSalt()
         {
@@ -23,7 +23,7 @@ namespace pelletro
             }
         }
 
-        private readonly xeavs saltOctets = new xeavs();
+        private readonly Asn1OctetStringValue saltOctets = new Asn1OctetStringValue();
         private readonly Asn1Integer iterations = new Asn1Integer();
 
         private AlgorithmIdentifier prfAlgorithm;
@@ -72,20 +72,20 @@ namespace pelletro
 
         public PasswordBasedParameters(byte[] salt, int iterationCount)
         {
-            saltOctets = new xeavs(salt);
+            saltOctets = new Asn1OctetStringValue(salt);
             iterations = new Asn1Integer(iterationCount);
         }
 
 
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
 
 
@@ -93,8 +93,8 @@ namespace pelletro
             {
                 case 0:
 
-                    // The salt must be an ibpfx element; any other form at index 0 is rejected.
-                    if (tag != zsayt.ibpfx)
+                    // The salt must be an OctetString element; any other form at index 0 is rejected.
+                    if (tag != Asn1Tag.OctetString)
                         throw new System.Security.Cryptography.CryptographicException("Rebex Error: 2001: PBES1Parameters is not valid.");
 
                     return saltOctets;
@@ -120,12 +120,12 @@ namespace pelletro
 
 
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
 
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             // The salt is not checked here; only a missing iteration count is an error.
             if (!hasIterations)
@@ -134,28 +134,28 @@ namespace pelletro
             }
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
 
             // The PRF is written only if it is present, so the output matches the parsed form.
             if (prfAlgorithm == null)
             {
-                jwxzq output = writer;
-                hstaz[] items = new hstaz[]{
+                DerWriter output = writer;
+                IAsn1Value[] items = new IAsn1Value[]{
 				saltOctets,
 				iterations,
 			};
-                output.uehbr(items);
+                output.WriteSequence(items);
             }
             else
             {
-                jwxzq output = writer;
-                hstaz[] items = new hstaz[]{
+                DerWriter output = writer;
+                IAsn1Value[] items = new IAsn1Value[]{
 				saltOctets,
 				iterations,
                 prfAlgorithm,
 				};
-                output.uehbr(items);
+                output.WriteSequence(items);
             }
 
 

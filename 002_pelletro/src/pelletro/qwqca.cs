@@ -29,7 +29,7 @@ namespace pelletro
         /// </summary>
         public static byte[] oknzw(fjddw parameters, string curve)
         {
-            int size = (efkux.bpdjz(curve) + 7) / 8;
+            int size = (AlgorithmNames.GetCurveSize(curve) + 7) / 8;
             byte[] result = new byte[1 + 2 * size];
             result[0] = 4;
             Put(parameters.X, result, 1, size);

@@ -97,9 +97,9 @@ namespace pelletro
             return result;
         }
 
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
-            get { return zsayt.opnqc; }
+            get { return Asn1Tag.Integer; }
         }
 
         protected override byte[] GetContent()

@@ -4,15 +4,15 @@ namespace pelletro
 	using Rebex;
 
 	/// <summary>
-	/// A log that hands entries on to an ILogWriter; tadxb has no writer and drops them.
+	/// A log that hands entries on to an ILogWriter; Null has no writer and drops them.
 	/// </summary>
-	internal partial class sjfcc : zzhrw
+	internal partial class LibraryLog : ILibraryLog
 	{
-		internal static readonly sjfcc tadxb = new sjfcc(null);
+		internal static readonly LibraryLog Null = new LibraryLog(null);
 
 		private readonly ILogWriter writer;
 
-		internal sjfcc(ILogWriter writer)
+		internal LibraryLog(ILogWriter writer)
 		{
 			this.writer = writer;
 		}
@@ -26,7 +26,7 @@ namespace pelletro
 		/// <summary>
 		/// Writes the message followed by the bytes in hexadecimal.
 		/// </summary>
-		public void ukygj(LogLevel level, string area, string message, byte[] data, int offset, int count)
+		public void WriteHex(LogLevel level, string area, string message, byte[] data, int offset, int count)
 		{
 			if (writer != null)
 				Write(level, area, message + BitConverter.ToString(data, offset, count));

@@ -3,22 +3,22 @@ namespace pelletro
 	/// <summary>
 	/// The basic constraints of a certificate.
 	/// </summary>
-	internal class smpdj
+	internal class CertificateBasicConstraints
 	{
 		/// <summary>
 		/// Whether the subject is a CA.
 		/// </summary>
-		public readonly bool ivrwk;
+		public readonly bool IsCertificateAuthority;
 
 		/// <summary>
 		/// The most intermediates that may follow; int.MaxValue when unlimited.
 		/// </summary>
-		public readonly int xqpwh;
+		public readonly int PathLengthLimit;
 
-		public smpdj(bool ca, int pathLength)
+		public CertificateBasicConstraints(bool ca, int pathLength)
 		{
-			ivrwk = ca;
-			xqpwh = pathLength;
+			IsCertificateAuthority = ca;
+			PathLengthLimit = pathLength;
 		}
 	}
 }

@@ -6,10 +6,10 @@ namespace pelletro
     /// RC2-CBC parameters (RFC 8018): an optional parameter version giving the effective key
     /// size, and the IV.
     /// </summary>
-    internal class sqyfy : hstaz
+    internal class sqyfy : IAsn1Value
     {
         private Asn1Integer version;
-        private readonly xeavs iv = new xeavs();
+        private readonly Asn1OctetStringValue iv = new Asn1OctetStringValue();
         private bool hasIV;
 
         /// <summary>
@@ -46,14 +46,14 @@ namespace pelletro
             get { return iv.Value; }
         }
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
-            if (tag == zsayt.opnqc && index == 0)
+            if (tag == Asn1Tag.Integer && index == 0)
             {
                 version = new Asn1Integer();
                 return version;
@@ -64,19 +64,19 @@ namespace pelletro
             return iv;
         }
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
         }
 
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             if (!hasIV)
                 throw new CryptographicException("RC2 parameters are not valid.");
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            writer.uehbr(version == null ? new hstaz[] { iv } : new hstaz[] { version, iv });
+            writer.WriteSequence(version == null ? new IAsn1Value[] { iv } : new IAsn1Value[] { version, iv });
         }
     }
 }

@@ -12,20 +12,20 @@ namespace pelletro
     /// <summary>
     /// ASN.1 OBJECT IDENTIFIER.
     /// </summary>
-    internal class tinmv : Asn1Primitive
+    internal class Asn1ObjectIdentifier : Asn1Primitive
     {
         private ObjectIdentifier oid;
 
-        public tinmv()
+        public Asn1ObjectIdentifier()
         {
         }
 
-        public tinmv(ObjectIdentifier oid)
+        public Asn1ObjectIdentifier(ObjectIdentifier oid)
         {
             this.oid = oid;
         }
 
-        public tinmv(string oid)
+        public Asn1ObjectIdentifier(string oid)
         {
             this.oid = new ObjectIdentifier(oid);
         }
@@ -33,7 +33,7 @@ namespace pelletro
         /// <summary>
         /// The identifier, null until one is read.
         /// </summary>
-        public ObjectIdentifier otieq
+        public ObjectIdentifier Oid
         {
             get { return oid; }
         }
@@ -41,10 +41,10 @@ namespace pelletro
         /// <summary>
         /// Decodes a DER OBJECT IDENTIFIER.
         /// </summary>
-        public static tinmv buadl(byte[] data)
+        public static Asn1ObjectIdentifier Decode(byte[] data)
         {
-            tinmv result = new tinmv();
-            mcuqp.wrglr(result, data);
+            Asn1ObjectIdentifier result = new Asn1ObjectIdentifier();
+            DerDecoder.Decode(result, data);
             return result;
         }
 
@@ -52,7 +52,7 @@ namespace pelletro
         /// Returns the content octets of the dotted identifier; text that is not a valid
         /// identifier throws ArgumentException.
         /// </summary>
-        public static byte[] pbawy(string oid)
+        public static byte[] EncodeContent(string oid)
         {
             if (oid == null)
                 throw new ArgumentNullException("oid");
@@ -127,14 +127,14 @@ namespace pelletro
             return text.ToString();
         }
 
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
-            get { return zsayt.ObjectIdentifier; }
+            get { return Asn1Tag.ObjectIdentifier; }
         }
 
         protected override byte[] GetContent()
         {
-            return pbawy(oid.Value);
+            return EncodeContent(oid.Value);
         }
 
         protected override void SetContent(byte[] data, int offset, int count)

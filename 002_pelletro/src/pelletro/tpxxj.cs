@@ -12,7 +12,7 @@ namespace pelletro
 
 		internal int rbydb;
 
-		public tpxxj(int windowBits, zzhrw logger)
+		public tpxxj(int windowBits, ILibraryLog logger)
 		{
 			yoqrv = 1 << windowBits;
 			rzvzc = new byte[yoqrv];

@@ -6,7 +6,7 @@ namespace pelletro
     /// Holds an encrypted private key container: an algorithm identifier followed by the encrypted
     /// octets.
     /// </summary>
-    class EncryptedPrivateKeyInfo : hstaz
+    class EncryptedPrivateKeyInfo : IAsn1Value
     {
         private enum PasswordBasedScheme
         {
@@ -17,7 +17,7 @@ namespace pelletro
 
         private AlgorithmIdentifier algorithm;
         private AlgorithmIdentifier algorithmCopy;
-        private readonly xeavs encryptedContent = new xeavs();
+        private readonly Asn1OctetStringValue encryptedContent = new Asn1OctetStringValue();
         private bool hasEncryptedContent;
 
         public AlgorithmIdentifier jemig
@@ -68,7 +68,7 @@ namespace pelletro
                 case "1.2.840.113549.1.5.13":
                     symmetricAlgorithmName = null;
                     Pbes2Parameters pbes2Parameters = new Pbes2Parameters();
-                    mcuqp.wrglr(pbes2Parameters, parameters);
+                    DerDecoder.Decode(pbes2Parameters, parameters);
                     // Under PBES2, only the key derivation OID checked here is accepted; anything
                     // else throws before the cipher is built.
                     if (pbes2Parameters.KeyDerivationAlgorithm.Oid.Value != "1.2.840.113549.1.5.12")
@@ -163,7 +163,7 @@ namespace pelletro
             }
 
             PasswordBasedParameters pbes1Parameters = new PasswordBasedParameters();
-            mcuqp.wrglr(pbes1Parameters, parameters);
+            DerDecoder.Decode(pbes1Parameters, parameters);
             var salt_ada = pbes1Parameters.GetSalt();
             int iterationCount_ada = pbes1Parameters.IterationCount;
             switch (pbe)
@@ -213,14 +213,14 @@ namespace pelletro
         }
 
 
-        void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+        void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
         {
-            mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+            DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
         }
 
 
 
-        hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+        IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
         {
 
             // The first child is the algorithm and the second the encrypted data; any later
@@ -245,7 +245,7 @@ namespace pelletro
 
 
 
-        void hstaz.opjoi(byte[] data, int offset, int count)
+        void IAsn1Value.OnContent(byte[] data, int offset, int count)
         {
 
         }
@@ -253,7 +253,7 @@ namespace pelletro
         /// <summary>
         /// Called after parsing; both required children must have been seen.
         /// </summary>
-        void hstaz.yoyxo()
+        void IAsn1Value.OnElementEnd()
         {
             if (this.algorithm == null)
             {
@@ -266,15 +266,15 @@ namespace pelletro
             }
         }
 
-        void hstaz.qpxke(jwxzq writer)
+        void IAsn1Value.WriteTo(DerWriter writer)
         {
-            jwxzq output = writer;
-            hstaz[] items = new hstaz[]{
+            DerWriter output = writer;
+            IAsn1Value[] items = new IAsn1Value[]{
             algorithm,
             encryptedContent,
             };
 
-            output.uehbr(items);
+            output.WriteSequence(items);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace pelletro
     /// A certificate's private key in a CryptoAPI provider: signs hashes and decrypts with the
     /// key the provider holds; the key cannot be exported.
     /// </summary>
-    internal sealed class unqzj : CspPrivateKey
+    internal sealed class CryptoApiPrivateKey : CspPrivateKey
     {
         private const int HP_HASHVAL = 2;
 
@@ -20,7 +20,7 @@ namespace pelletro
         private readonly int keySpec;
         private readonly bool callerFree;
 
-        public unqzj(IntPtr provider, Func<CspParameters> getInfo, KeyAlgorithm keyAlgorithm, int keySpec, bool callerFree)
+        public CryptoApiPrivateKey(IntPtr provider, Func<CspParameters> getInfo, KeyAlgorithm keyAlgorithm, int keySpec, bool callerFree)
             : base(getInfo)
         {
             this.provider = provider;

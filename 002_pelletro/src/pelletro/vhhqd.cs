@@ -3,14 +3,14 @@ namespace pelletro
 	/// <summary>
 	/// Defines a repository for CRLs.
 	/// </summary>
-	internal class vhhqd : odypp
+	internal class CrlCertificateFileRepository : CertificateFileRepository
 	{
 		#region Statics
 
 		/// <summary>
 		/// The singleton instance of <see cref="vhhqd"/>.
 		/// </summary>
-		public static readonly vhhqd zvnts = new vhhqd(null);
+		public static readonly CrlCertificateFileRepository Instance = new CrlCertificateFileRepository(null);
 
 		#endregion
 		#region Properties (implementation)
@@ -45,7 +45,7 @@ namespace pelletro
 		/// The root path for cached files; if <c>null</c>, a default path is used
 		/// and the key mapping is kept in the registry.
 		/// </param>
-		public vhhqd(string cachePathRoot)
+		public CrlCertificateFileRepository(string cachePathRoot)
 			: base(cachePathRoot)
 		{
 		}

@@ -231,7 +231,7 @@ namespace pelletro
       }
       else
       {
-        var localPath = gwytt.fyxhy( stream );
+        var localPath = gwytt.GetFileName( stream );
         var info = ForFile( action, remotePath, localPath, directorySeparators );
 
         // The cast is valid only because a null localPath made ForFile create a FileDescriptor.

@@ -6,9 +6,9 @@ namespace pelletro
 	/// <summary>
 	/// Writes formatted entries to a library log.
 	/// </summary>
-	internal static partial class wrgwi
+	internal static partial class LogHelper
 	{
-		internal static void fjtce(zzhrw logger, LogLevel level, string area, string format, object[] args)
+		internal static void WriteFormat(ILibraryLog logger, LogLevel level, string area, string format, object[] args)
 		{
 			if (logger != null)
 				logger.Write(level, area, TextHelper.Format(format, args));
@@ -17,7 +17,7 @@ namespace pelletro
 		/// <summary>
 		/// Writes the entry that message makes; message runs only when there is a logger.
 		/// </summary>
-		internal static void ytzsz(zzhrw logger, LogLevel level, string area, Func<string> message)
+		internal static void WriteDeferred(ILibraryLog logger, LogLevel level, string area, Func<string> message)
 		{
 			if (logger != null)
 				logger.Write(level, area, message());

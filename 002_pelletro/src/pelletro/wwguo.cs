@@ -3,18 +3,18 @@ namespace pelletro
     /// <summary>
     /// An ASN.1 string of the given string type, kept as its encoded octets.
     /// </summary>
-    internal class wwguo : Asn1Primitive
+    internal class Asn1String : Asn1Primitive
     {
-        private readonly zsayt stringType;
+        private readonly Asn1Tag stringType;
         private byte[] value;
 
-        public wwguo(zsayt stringType, byte[] value)
+        public Asn1String(Asn1Tag stringType, byte[] value)
         {
             this.stringType = stringType;
             this.value = value;
         }
 
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
             get { return stringType; }
         }

@@ -3,15 +3,15 @@ namespace pelletro
     /// <summary>
     /// ASN.1 OCTET STRING.
     /// </summary>
-    internal class xeavs : Asn1Primitive
+    internal class Asn1OctetStringValue : Asn1Primitive
     {
         private byte[] value;
 
-        public xeavs()
+        public Asn1OctetStringValue()
         {
         }
 
-        public xeavs(byte[] value)
+        public Asn1OctetStringValue(byte[] value)
         {
             this.value = value;
         }
@@ -27,16 +27,16 @@ namespace pelletro
         /// <summary>
         /// Decodes a DER OCTET STRING.
         /// </summary>
-        public static xeavs gzbwh(byte[] data)
+        public static Asn1OctetStringValue Decode(byte[] data)
         {
-            xeavs result = new xeavs();
-            mcuqp.wrglr(result, data);
+            Asn1OctetStringValue result = new Asn1OctetStringValue();
+            DerDecoder.Decode(result, data);
             return result;
         }
 
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
-            get { return zsayt.ibpfx; }
+            get { return Asn1Tag.OctetString; }
         }
 
         protected override byte[] GetContent()

@@ -15,82 +15,82 @@ namespace pelletro
 	/// <summary>
 	/// The status of an OCSP reply (OCSPResponseStatus).
 	/// </summary>
-	internal enum issbq
+	internal enum OcspReplyStatus
 	{
 		/// <summary>Successful.</summary>
-		gqwlb = 0,
+		Successful = 0,
 		/// <summary>Malformed request.</summary>
-		dnwla = 1,
+		MalformedRequest = 1,
 		/// <summary>Internal error.</summary>
-		gclaf = 2,
+		InternalError = 2,
 		/// <summary>Try later.</summary>
-		knihm = 3,
+		TryLater = 3,
 		/// <summary>A status code no reply should carry.</summary>
-		ltfkv = 4,
+		NotUsed = 4,
 		/// <summary>Signature required.</summary>
-		ujhel = 5,
+		SignatureRequired = 5,
 		/// <summary>Unauthorized.</summary>
-		fhwvp = 6,
+		Unauthorized = 6,
 	}
 
 	/// <summary>
-	/// An OCSP reply. mcuqp reads it: the elements of its SEQUENCE are gathered whole, and the
+	/// An OCSP reply. DerDecoder reads it: the elements of its SEQUENCE are gathered whole, and the
 	/// reply is parsed (BouncyCastle) when the SEQUENCE ends.
 	/// </summary>
-	internal class xlfht : hstaz
+	internal class OcspReply : IAsn1Value
 	{
-		private readonly List<pzkdo> elements = new List<pzkdo>();
+		private readonly List<Asn1RawElement> elements = new List<Asn1RawElement>();
 		private byte[] encoded;
 
 		/// <summary>
 		/// The reply status.
 		/// </summary>
-		public issbq xbyzk { get; private set; }
+		public OcspReplyStatus Status { get; private set; }
 
 		/// <summary>
 		/// The signed reply; null when the status is not successful.
 		/// </summary>
-		public OcspBasicResponse sclck { get; private set; }
+		public OcspBasicResponse BasicResponse { get; private set; }
 
 		/// <summary>
 		/// The data of the signed reply; null when there is none.
 		/// </summary>
-		public OcspResponseData vmuau
+		public OcspResponseData ResponseData
 		{
-			get { return sclck == null ? null : sclck.nmptb; }
+			get { return BasicResponse == null ? null : BasicResponse.ResponseData; }
 		}
 
-		void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+		void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
 		{
-			mcuqp.vcwsj(zsayt.yckxh, tag, constructed);
+			DerDecoder.CheckTag(Asn1Tag.Sequence, tag, constructed);
 		}
 
-		hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+		IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
 		{
-			pzkdo element = new pzkdo();
+			Asn1RawElement element = new Asn1RawElement();
 			elements.Add(element);
 			return element;
 		}
 
-		void hstaz.opjoi(byte[] data, int offset, int count)
+		void IAsn1Value.OnContent(byte[] data, int offset, int count)
 		{
 		}
 
-		void hstaz.yoyxo()
+		void IAsn1Value.OnElementEnd()
 		{
 			MemoryStream content = new MemoryStream();
-			foreach (pzkdo element in elements)
-				content.Write(element.rifap, 0, element.rifap.Length);
-			jwxzq writer = new jwxzq();
-			writer.WriteElement(zsayt.yckxh, true, content.ToArray());
+			foreach (Asn1RawElement element in elements)
+				content.Write(element.Encoded, 0, element.Encoded.Length);
+			DerWriter writer = new DerWriter();
+			writer.WriteElement(Asn1Tag.Sequence, true, content.ToArray());
 			encoded = writer.ToArray();
 			try
 			{
 				OcspResp response = new OcspResp(encoded);
-				xbyzk = (issbq)response.Status;
+				Status = (OcspReplyStatus)response.Status;
 				BasicOcspResp basic = response.GetResponseObject() as BasicOcspResp;
 				if (basic != null)
-					sclck = new OcspBasicResponse(basic);
+					BasicResponse = new OcspBasicResponse(basic);
 			}
 			catch (Exception ex) when (!(ex is CryptographicException))
 			{
@@ -98,7 +98,7 @@ namespace pelletro
 			}
 		}
 
-		void hstaz.qpxke(jwxzq writer)
+		void IAsn1Value.WriteTo(DerWriter writer)
 		{
 			writer.WriteEncoded(encoded);
 		}
@@ -114,33 +114,33 @@ namespace pelletro
 		/// <summary>
 		/// The reply data.
 		/// </summary>
-		public readonly OcspResponseData nmptb;
+		public readonly OcspResponseData ResponseData;
 
 		/// <summary>
 		/// The signature algorithm.
 		/// </summary>
-		public readonly AlgorithmIdentifier sgnmb;
+		public readonly AlgorithmIdentifier SignatureAlgorithm;
 
 		/// <summary>
 		/// The certificates sent with the reply.
 		/// </summary>
-		public readonly List<Certificate> awpqf = new List<Certificate>();
+		public readonly List<Certificate> Certificates = new List<Certificate>();
 
 		internal OcspBasicResponse(BasicOcspResp response)
 		{
 			this.response = response;
 			BasicOcspResponse asn1 = BasicOcspResponse.GetInstance(Asn1Object.FromByteArray(response.GetEncoded()));
-			nmptb = new OcspResponseData(asn1.TbsResponseData);
+			ResponseData = new OcspResponseData(asn1.TbsResponseData);
 			Asn1Encodable parameters = asn1.SignatureAlgorithm.Parameters;
-			sgnmb = new AlgorithmIdentifier(new ObjectIdentifier(asn1.SignatureAlgorithm.Algorithm.Id), parameters == null ? null : parameters.GetDerEncoded());
+			SignatureAlgorithm = new AlgorithmIdentifier(new ObjectIdentifier(asn1.SignatureAlgorithm.Algorithm.Id), parameters == null ? null : parameters.GetDerEncoded());
 			foreach (X509Certificate certificate in response.GetCerts())
-				awpqf.Add(new Certificate(certificate.GetEncoded()));
+				Certificates.Add(new Certificate(certificate.GetEncoded()));
 		}
 
 		/// <summary>
 		/// True when the certificate's key verifies the reply's signature.
 		/// </summary>
-		public bool fxcns(Certificate certificate)
+		public bool VerifySignature(Certificate certificate)
 		{
 			try
 			{
@@ -161,17 +161,17 @@ namespace pelletro
 		/// <summary>
 		/// The answers, one for each certificate.
 		/// </summary>
-		public readonly List<pbasm> syesc = new List<pbasm>();
+		public readonly List<OcspSingleResponse> Responses = new List<OcspSingleResponse>();
 
 		/// <summary>
 		/// The reply extensions, found by OID.
 		/// </summary>
-		public readonly CertificateExtensionCollection emdny;
+		public readonly CertificateExtensionCollection Extensions;
 
 		internal OcspResponseData(ResponseData data)
 		{
 			foreach (Asn1Encodable response in data.Responses)
-				syesc.Add(new pbasm(SingleResponse.GetInstance(response)));
+				Responses.Add(new OcspSingleResponse(SingleResponse.GetInstance(response)));
 			List<CertificateExtension> extensions = new List<CertificateExtension>();
 			if (data.ResponseExtensions != null)
 			{
@@ -181,7 +181,7 @@ namespace pelletro
 					extensions.Add(new CertificateExtension(oid.Id, extension.IsCritical, extension.Value.GetOctets()));
 				}
 			}
-			emdny = new CertificateExtensionCollection(extensions);
+			Extensions = new CertificateExtensionCollection(extensions);
 		}
 	}
 }

@@ -5,16 +5,16 @@ namespace pelletro
     /// <summary>
     /// ASN.1 BIT STRING: the data octets and the number of unused bits in the last one.
     /// </summary>
-    internal class xuply : Asn1Primitive
+    internal class Asn1BitString : Asn1Primitive
     {
         private byte[] data;
         private int unusedBits;
 
-        public xuply()
+        public Asn1BitString()
         {
         }
 
-        public xuply(byte[] data, int unusedBits)
+        public Asn1BitString(byte[] data, int unusedBits)
         {
             this.data = data;
             this.unusedBits = unusedBits;
@@ -28,9 +28,9 @@ namespace pelletro
             get { return data; }
         }
 
-        protected override zsayt Tag
+        protected override Asn1Tag Tag
         {
-            get { return zsayt.duyym; }
+            get { return Asn1Tag.BitString; }
         }
 
         protected override byte[] GetContent()

@@ -9,7 +9,7 @@ namespace pelletro
 	/// <summary>
 	/// A parsed X.509 certificate; the framework's X509Certificate2 reads it.
 	/// </summary>
-	internal class ylenb
+	internal class ParsedCertificate
 	{
 		private readonly X509Certificate2 certificate;
 		private readonly CertificateExtensionCollection extensions;
@@ -17,7 +17,7 @@ namespace pelletro
 		/// <summary>
 		/// Parses the DER encoded certificate.
 		/// </summary>
-		public ylenb(byte[] rawData)
+		public ParsedCertificate(byte[] rawData)
 		{
 			certificate = new X509Certificate2(rawData);
 			extensions = new CertificateExtensionCollection(certificate.Extensions);
@@ -26,7 +26,7 @@ namespace pelletro
 		/// <summary>
 		/// The extensions, found by object identifier.
 		/// </summary>
-		public CertificateExtensionCollection zhvwb
+		public CertificateExtensionCollection Extensions
 		{
 			get { return extensions; }
 		}
@@ -34,7 +34,7 @@ namespace pelletro
 		/// <summary>
 		/// The encoded version field: 0 for v1, 2 for v3 (the only one with extensions).
 		/// </summary>
-		public int tmwfe()
+		public int GetVersion()
 		{
 			return certificate.Version - 1;
 		}
@@ -43,7 +43,7 @@ namespace pelletro
 		/// True when the issuer's public key verifies the certificate's signature (BouncyCastle
 		/// checks it).
 		/// </summary>
-		public bool kimyc(Certificate issuer)
+		public bool IsSignedBy(Certificate issuer)
 		{
 			try
 			{

@@ -9,12 +9,12 @@ namespace pelletro
 	/// <summary>
 	/// An extension of an OCSP request.
 	/// </summary>
-	internal class wufqv
+	internal class OcspRequestExtension
 	{
 		private readonly DerObjectIdentifier oid;
 		private readonly byte[] value;
 
-		private wufqv(DerObjectIdentifier oid, byte[] value)
+		private OcspRequestExtension(DerObjectIdentifier oid, byte[] value)
 		{
 			this.oid = oid;
 			this.value = value;
@@ -23,9 +23,9 @@ namespace pelletro
 		/// <summary>
 		/// The nonce extension carrying the given bytes.
 		/// </summary>
-		public static wufqv xwwny(byte[] nonce)
+		public static OcspRequestExtension CreateNonce(byte[] nonce)
 		{
-			return new wufqv(OcspObjectIdentifiers.PkixOcspNonce, new DerOctetString(nonce).GetEncoded());
+			return new OcspRequestExtension(OcspObjectIdentifiers.PkixOcspNonce, new DerOctetString(nonce).GetEncoded());
 		}
 
 		internal void AddTo(IDictionary<DerObjectIdentifier, X509Extension> extensions)
@@ -35,55 +35,55 @@ namespace pelletro
 	}
 
 	/// <summary>
-	/// An OCSP request for one certificate; it is only written (jwxzq), never read.
+	/// An OCSP request for one certificate; it is only written (DerWriter), never read.
 	/// </summary>
-	internal class yohjd : hstaz
+	internal class OcspRequestMessage : IAsn1Value
 	{
-		private readonly wufqv[] extensions;
+		private readonly OcspRequestExtension[] extensions;
 
 		/// <summary>
 		/// The requests, one for each certificate asked about.
 		/// </summary>
-		public readonly List<Entry> eoggu;
+		public readonly List<Entry> Requests;
 
-		public yohjd(igfon certificate, wufqv[] extensions)
+		public OcspRequestMessage(OcspCertId certificate, OcspRequestExtension[] extensions)
 		{
-			this.eoggu = new List<Entry> { new Entry(certificate) };
+			this.Requests = new List<Entry> { new Entry(certificate) };
 			this.extensions = extensions;
 		}
 
-		void hstaz.qpxke(jwxzq writer)
+		void IAsn1Value.WriteTo(DerWriter writer)
 		{
 			Asn1EncodableVector requests = new Asn1EncodableVector();
-			foreach (Entry entry in eoggu)
-				requests.Add(new Request(entry.nivmc.ToAsn1(), null));
+			foreach (Entry entry in Requests)
+				requests.Add(new Request(entry.CertificateId.ToAsn1(), null));
 			X509Extensions requestExtensions = null;
 			if (extensions.Length > 0)
 			{
 				Dictionary<DerObjectIdentifier, X509Extension> table = new Dictionary<DerObjectIdentifier, X509Extension>();
-				foreach (wufqv extension in extensions)
+				foreach (OcspRequestExtension extension in extensions)
 					extension.AddTo(table);
 				requestExtensions = new X509Extensions(table);
 			}
 			writer.WriteEncoded(new OcspRequest(new TbsRequest(null, new DerSequence(requests), requestExtensions), null).GetEncoded(Asn1Encodable.Der));
 		}
 
-		void hstaz.bxtxk(zsayt tag, bool constructed, int length)
+		void IAsn1Value.OnElementStart(Asn1Tag tag, bool constructed, int length)
 		{
 			throw new NotSupportedException();
 		}
 
-		hstaz hstaz.eymtp(zsayt tag, bool constructed, int index)
+		IAsn1Value IAsn1Value.GetChild(Asn1Tag tag, bool constructed, int index)
 		{
 			throw new NotSupportedException();
 		}
 
-		void hstaz.opjoi(byte[] data, int offset, int count)
+		void IAsn1Value.OnContent(byte[] data, int offset, int count)
 		{
 			throw new NotSupportedException();
 		}
 
-		void hstaz.yoyxo()
+		void IAsn1Value.OnElementEnd()
 		{
 			throw new NotSupportedException();
 		}
@@ -93,11 +93,11 @@ namespace pelletro
 		/// </summary>
 		internal class Entry
 		{
-			public readonly igfon nivmc;
+			public readonly OcspCertId CertificateId;
 
-			public Entry(igfon certificate)
+			public Entry(OcspCertId certificate)
 			{
-				nivmc = certificate;
+				CertificateId = certificate;
 			}
 		}
 	}

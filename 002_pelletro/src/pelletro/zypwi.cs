@@ -105,7 +105,7 @@ namespace pelletro {
 				// is none. An unparsable value counts as 0.
 				var xy = s.IndexOf(',', xz); if( xy < 0) xy = s.Length;
 				w = s.Substring( xz, xy - xz);
-				if( !jagkb.uspea( w, out poll)) poll = 0;
+				if( !jagkb.TryParseInvariant( w, out poll)) poll = 0;
 			}
 			// Every poll value gives a message, 200 included, which falls to the default case.
 			// Callers get re as well as xj and must judge the reply themselves.

@@ -5,7 +5,7 @@ namespace pelletro
 	/// <summary>
 	/// Where a part of the library writes its log entries.
 	/// </summary>
-	internal interface zzhrw
+	internal interface ILibraryLog
 	{
 		void Write(LogLevel level, string area, string message);
 	}

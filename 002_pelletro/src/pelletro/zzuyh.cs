@@ -6,7 +6,7 @@ using Rebex;
 
 namespace pelletro
 {
-  internal partial class zzuyh
+  internal partial class CertificateChainValidator
   {
     private const int MinimumRsaKeySize = 1024;
     private const string KeyUsageOid = "2.5.29.15";
@@ -23,23 +23,23 @@ namespace pelletro
     private const string CrlReasonOid = "2.5.29.21";
     private const long ChainErrorMask = -4398046576642L;
 
-    private readonly vhhqd crlContext;
-    private readonly lfiko ocspContext;
+    private readonly CrlCertificateFileRepository crlContext;
+    private readonly OcspCertificateFileRepository ocspContext;
     private readonly CertificateChain chain;
     private readonly Rebex.Security.Certificates.Certificate rootCertificate;
     private readonly CertificateValidationParameters parameters;
     private readonly ValidationOptions options;
-    private readonly mbafv revocationScope;
+    private readonly RevocationCheckScope revocationScope;
     private readonly bool useOcsp;
     private readonly bool useCrl;
     private readonly CertificateStore customRootStore;
-    private readonly sjfcc logger;
+    private readonly LibraryLog logger;
     private readonly DateTime validationTime;
     private int remainingPathLength;
     private bool continueValidation;
     private bool rootInStore;
 
-    public static ValidationResult fpbpz(CertificateEngine engine, lfiko ocspContext, vhhqd crlContext, CertificateChain chain, CertificateValidationParameters parameters, CertificateStore store) => new zzuyh(engine, ocspContext, crlContext, chain, parameters, store).Validate();
+    public static ValidationResult ValidateChain(CertificateEngine engine, OcspCertificateFileRepository ocspContext, CrlCertificateFileRepository crlContext, CertificateChain chain, CertificateValidationParameters parameters, CertificateStore store) => new CertificateChainValidator(engine, ocspContext, crlContext, chain, parameters, store).Validate();
 
     private ValidationStatus Stop(ValidationStatus status)
     {
@@ -49,7 +49,7 @@ namespace pelletro
 
     private void Log(LogLevel level, string format, params object[] args)
     {
-      wrgwi.fjtce(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), format, args);
+      LogHelper.WriteFormat(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), format, args);
     }
 
     private void LogCertificate(
@@ -57,7 +57,7 @@ namespace pelletro
       string message,
       Rebex.Security.Certificates.Certificate certificate)
     {
-      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61974), message, certificate.GetSubject(), FormatBytes(certificate.GetSubjectKeyIdentifier()), certificate.GetIssuer(), FormatBytes(certificate.GetAuthorityKeyIdentifier()), FormatBytes(certificate.GetSerialNumber()), certificate.Thumbprint, certificate.GetEffectiveDate(), certificate.GetExpirationDate(), certificate.KeyAlgorithm, certificate.GetKeySize(), certificate.GetSignatureHashAlgorithm()));
+      LogHelper.WriteDeferred(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61974), message, certificate.GetSubject(), FormatBytes(certificate.GetSubjectKeyIdentifier()), certificate.GetIssuer(), FormatBytes(certificate.GetAuthorityKeyIdentifier()), FormatBytes(certificate.GetSerialNumber()), certificate.Thumbprint, certificate.GetEffectiveDate(), certificate.GetExpirationDate(), certificate.KeyAlgorithm, certificate.GetKeySize(), certificate.GetSignatureHashAlgorithm()));
     }
 
     private void LogCrl(
@@ -66,7 +66,7 @@ namespace pelletro
       CertificateRevocationList crl,
       string url)
     {
-      wrgwi.ytzsz(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.GetAuthorityKeyIdentifier()), crl.ThisUpdate, crl.NextUpdate));
+      LogHelper.WriteDeferred(this.logger, level, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(48372), () => TextHelper.Format(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(62350), message, url, crl.Issuer, FormatBytes(crl.GetAuthorityKeyIdentifier()), crl.ThisUpdate, crl.NextUpdate));
     }
 
     private static string FormatBytes(byte[] data) => data == null || data.Length == 0 ? eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58262) : BitConverter.ToString(data);
@@ -86,7 +86,7 @@ namespace pelletro
         this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58336), this.rootCertificate.GetSubject());
         this.LogCertificate(LogLevel.Verbose, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58382), this.rootCertificate);
         status |= this.CheckValidityPeriod(this.rootCertificate, out rootPeriod);
-        status |= this.CheckCertificate(this.rootCertificate, this.rootCertificate, rootPeriod, rootPeriod, cp.Root, status);
+        status |= this.CheckCertificate(this.rootCertificate, this.rootCertificate, rootPeriod, rootPeriod, CertificatePosition.Root, status);
       }
       // When a root is present it is the last chain entry and has already been checked above, so
       // the walk starts one below it. Example: with 4 entries and a root, indexes 2, 1, 0 are
@@ -106,7 +106,7 @@ namespace pelletro
         status |= this.CheckValidityPeriod(certificate, out period);
         // The running status is passed in so that CheckSignature can skip verification once a
         // signature error is already recorded.
-        status |= this.CheckCertificate(certificate, issuer, period, issuerPeriod, index == 0 ? cp.EndEntity : cp.Intermediate, status);
+        status |= this.CheckCertificate(certificate, issuer, period, issuerPeriod, index == 0 ? CertificatePosition.EndEntity : CertificatePosition.Intermediate, status);
         this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(58524), certificate.GetSubject(), status);
         issuer = certificate;
         issuerPeriod = period;
@@ -148,18 +148,18 @@ namespace pelletro
       // index 0.
       switch (this.revocationScope)
       {
-        case mbafv.emrut:
-          status |= this.CheckCertificateRevocation(this.rootCertificate, this.rootCertificate, cp.Root);
+        case RevocationCheckScope.RootAndChain:
+          status |= this.CheckCertificateRevocation(this.rootCertificate, this.rootCertificate, CertificatePosition.Root);
           // The root may or may not be stored as the last chain entry. Reference equality skips it
           // here so it is not looked up twice.
           if (object.ReferenceEquals(this.chain[index], this.rootCertificate))
             --index;
           break;
-        case mbafv.rmdrr:
+        case RevocationCheckScope.ChainWithoutRoot:
           if (object.ReferenceEquals(this.chain[index], this.rootCertificate))
             --index;
           break;
-        case mbafv.jqnht:
+        case RevocationCheckScope.EndEntityOnly:
           // If the only certificate in scope is the root itself, nothing is checked. Otherwise the
           // end entity's issuer is chain[1], or the root when the chain has a single entry.
           if (this.chain.Count == 0 || object.ReferenceEquals(this.chain[0], this.rootCertificate))
@@ -175,7 +175,7 @@ namespace pelletro
       for (int i = index; i >= 0 && this.continueValidation; --i)
       {
         Rebex.Security.Certificates.Certificate certificate = this.chain[i];
-        status |= this.CheckCertificateRevocation(certificate, issuer, i == 0 ? cp.EndEntity : cp.Intermediate);
+        status |= this.CheckCertificateRevocation(certificate, issuer, i == 0 ? CertificatePosition.EndEntity : CertificatePosition.Intermediate);
         // A Stop on any certificate above the end entity leaves the ones below it unchecked, so
         // their revocation state is marked unknown and offline.
         if (!this.continueValidation && i > 0)
@@ -190,7 +190,7 @@ namespace pelletro
     /// Stop and returns the status unchanged. A revocation is never tolerated, whatever the options
     /// say.
     /// </summary>
-    private ValidationStatus ApplyRevocationTolerance(ValidationStatus status, cp kind)
+    private ValidationStatus ApplyRevocationTolerance(ValidationStatus status, CertificatePosition kind)
     {
       if (status == 0)
         return 0;
@@ -199,13 +199,13 @@ namespace pelletro
       int ignoreFlag;
       switch (kind)
       {
-        case cp.EndEntity:
+        case CertificatePosition.EndEntity:
           ignoreFlag = 256;
           break;
-        case cp.Intermediate:
+        case CertificatePosition.Intermediate:
           ignoreFlag = 1024;
           break;
-        case cp.Root:
+        case CertificatePosition.Root:
           ignoreFlag = 2048;
           break;
         default:
@@ -225,8 +225,8 @@ namespace pelletro
         return 0;
       // Both dates pass through the same conversion, so the comparison and the later Contains
       // check use one time basis.
-      DateTime effectiveDate = jagkb.gpxia(certificate.GetEffectiveDate());
-      DateTime expirationDate = jagkb.gpxia(certificate.GetExpirationDate());
+      DateTime effectiveDate = jagkb.ToUtc(certificate.GetEffectiveDate());
+      DateTime expirationDate = jagkb.ToUtc(certificate.GetExpirationDate());
       // An inverted period leaves period null. CheckTimeValidity then skips the time check for
       // this certificate and for any certificate it issues, so the only flag raised is the one
       // returned here.
@@ -249,7 +249,7 @@ namespace pelletro
       Rebex.Security.Certificates.Certificate[] rootStoreCertificates = new CertificateStore(CertificateStoreName.Root).FindCertificates(this.rootCertificate.GetIssuer(), CertificateFindOptions.None);
       for (int index = 0; index < rootStoreCertificates.Length; ++index)
       {
-        if (aidxv.mrxlx(rootStoreCertificates[index].GetRawCertData(), rawCertData))
+        if (ByteArrayHelper.AreEqual(rootStoreCertificates[index].GetRawCertData(), rawCertData))
         {
           this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59074));
           // This flag is read later by CheckSignature, which may skip verifying the root's
@@ -265,7 +265,7 @@ namespace pelletro
         Rebex.Security.Certificates.Certificate[] customStoreCertificates = this.customRootStore.FindCertificates(this.rootCertificate.GetIssuer(), CertificateFindOptions.None);
         for (int index = 0; index < customStoreCertificates.Length; ++index)
         {
-          if (aidxv.mrxlx(customStoreCertificates[index].GetRawCertData(), rawCertData))
+          if (ByteArrayHelper.AreEqual(customStoreCertificates[index].GetRawCertData(), rawCertData))
           {
             this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59180));
             this.rootInStore = true;
@@ -283,17 +283,17 @@ namespace pelletro
 
     private ValidationStatus CheckDisallowed(
       Rebex.Security.Certificates.Certificate certificate,
-      cp kind)
+      CertificatePosition kind)
     {
       byte[] rawCertData = certificate.GetRawCertData();
       Rebex.Security.Certificates.Certificate[] disallowedCertificates = new CertificateStore(CertificateStoreName.Disallowed).FindCertificates(certificate.GetIssuer(), CertificateFindOptions.None);
       for (int index = 0; index < disallowedCertificates.Length; ++index)
       {
-        if (aidxv.mrxlx(disallowedCertificates[index].GetRawCertData(), rawCertData))
+        if (ByteArrayHelper.AreEqual(disallowedCertificates[index].GetRawCertData(), rawCertData))
         {
           // Distrust of the root also sets RootNotTrusted, so a caller sees it the same way as an
           // unknown root.
-          if (kind == cp.Root)
+          if (kind == CertificatePosition.Root)
             return this.Stop(ValidationStatus.RootNotTrusted | ValidationStatus.ExplicitDistrust | ValidationStatus.NotTrusted);
           return this.Stop(ValidationStatus.ExplicitDistrust | ValidationStatus.NotTrusted);
         }
@@ -306,16 +306,16 @@ namespace pelletro
       Rebex.Security.Certificates.Certificate issuer,
       ValidityPeriod period,
       ValidityPeriod issuerPeriod,
-      cp kind,
+      CertificatePosition kind,
       ValidationStatus status)
     {
       // The certificate is parsed once here, and the key usage, basic constraints and signature
       // checks share the result.
-      ylenb parsed = new ylenb(certificate.GetRawCertData());
+      ParsedCertificate parsed = new ParsedCertificate(certificate.GetRawCertData());
       // The order matters: CheckSignature reads the status built up by the checks before it. A
       // check that calls Stop does not skip the later checks for the same certificate; it only
       // ends the walk.
-      status |= this.jnpdg(certificate, issuer);
+      status |= this.CheckIssuerMatch(certificate, issuer);
       status |= this.CheckDisallowed(certificate, kind);
       status |= this.CheckCriticalExtensions(certificate);
       status |= this.CheckTimeValidity(period, issuerPeriod);
@@ -345,7 +345,7 @@ namespace pelletro
     private ValidationStatus CheckCertificateRevocation(
       Rebex.Security.Certificates.Certificate certificate,
       Rebex.Security.Certificates.Certificate issuer,
-      cp kind)
+      CertificatePosition kind)
     {
       // When this option bit is set, revocation is skipped for every certificate while the rest of
       // validation still runs.
@@ -354,7 +354,7 @@ namespace pelletro
       this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59494), certificate.GetSubject());
       // The online status responder is tried first. A null result from CheckOcsp means no
       // responder gave a usable answer, and the code falls back to revocation lists.
-      mgdoo accessInfo = this.useOcsp ? certificate.waqpu() : null;
+      AuthorityInfoAccess accessInfo = this.useOcsp ? certificate.GetAuthorityInfoAccess() : null;
       if (accessInfo == null)
       {
         if (this.useOcsp)
@@ -378,7 +378,7 @@ namespace pelletro
         // A root with no distribution points is accepted, because it is normally self-issued. For
         // other certificates, the offline flag is added only when a responder was listed but gave
         // no answer.
-        if (kind == cp.Root)
+        if (kind == CertificatePosition.Root)
           return 0;
         if (accessInfo != null)
           return this.ApplyRevocationTolerance(ValidationStatus.UnknownRev | ValidationStatus.OfflineRev, kind);
@@ -388,61 +388,61 @@ namespace pelletro
     }
 
     private ValidationStatus? CheckOcsp(
-      mgdoo accessInfo,
+      AuthorityInfoAccess accessInfo,
       Rebex.Security.Certificates.Certificate certificate,
       Rebex.Security.Certificates.Certificate issuer,
-      cp kind)
+      CertificatePosition kind)
     {
       bool cacheOnly = (this.options & ValidationOptions.UseCacheOnly) != 0;
-      foreach (xebvw location in accessInfo)
+      foreach (AccessDescriptionEntry location in accessInfo)
       {
         // Only access entries of the expected kind whose location begins with the required scheme
         // prefix are used. Other entries are skipped.
-        if (location.uugyn != moadz.fvnon || location.hiags == null || !location.hiags.StartsWith(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59792), StringComparison.OrdinalIgnoreCase))
+        if (location.Method != AccessMethodKind.Ocsp || location.Url == null || !location.Url.StartsWith(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59792), StringComparison.OrdinalIgnoreCase))
           continue;
         byte[] serialNumber = certificate.GetSerialNumber();
         // A fresh 16-byte nonce is sent with each request, so a live reply can be tied to this
         // request. A cached reply cannot carry the nonce, so the nonce check is skipped for it.
         byte[] nonce = CryptoHelper.GetRandomBytes(16);
-        yohjd request = TimestampUtil.CreateRequestInfo(serialNumber, issuer, HashingAlgorithmId.SHA1, nonce);
+        OcspRequestMessage request = TimestampUtil.CreateRequestInfo(serialNumber, issuer, HashingAlgorithmId.SHA1, nonce);
         bool cached;
-        xlfht response = TimestampUtil.RequestTimestamp(this.ocspContext, location.hiags, request, cacheOnly, this.logger, out cached);
+        OcspReply response = TimestampUtil.RequestTimestamp(this.ocspContext, location.Url, request, cacheOnly, this.logger, out cached);
         // A reply that failed, or that lacks its body or its inner data, is treated like no reply,
         // and the next responder is tried.
-        if (response == null || response.xbyzk != 0 || response.vmuau == null || response.vmuau.syesc == null)
+        if (response == null || response.Status != 0 || response.ResponseData == null || response.ResponseData.Responses == null)
           continue;
         if (!cached && !TimestampUtil.CheckSessionId(response, nonce))
         {
-          this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59810), certificate.GetSubject(), location.hiags);
+          this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59810), certificate.GetSubject(), location.Url);
           continue;
         }
-        pbasm singleResponse = TimestampUtil.FindSignerInfo(response, serialNumber);
+        OcspSingleResponse singleResponse = TimestampUtil.FindSignerInfo(response, serialNumber);
         if (singleResponse == null)
         {
-          this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59942), certificate.GetSubject(), location.hiags);
+          this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59942), certificate.GetSubject(), location.Url);
           continue;
         }
-        this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60114), certificate.GetSubject(), location.hiags);
+        this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60114), certificate.GetSubject(), location.Url);
         // The status returned here covers the reply's own checks, such as its signature against
         // the issuer. The certificate's state is then added to it.
         ValidationStatus status = TimestampUtil.ValidateTimestamper(response, issuer, this.logger);
-        this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60196), certificate.GetSubject(), location.hiags, status);
+        this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60196), certificate.GetSubject(), location.Url, status);
         switch (this.GetOcspStatus(singleResponse))
         {
-          case ewcrs.mxnhg:
-            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60330), certificate.GetSubject(), location.hiags);
+          case OcspCertStatusCode.Good:
+            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60330), certificate.GetSubject(), location.Url);
             break;
-          case ewcrs.qedes:
+          case OcspCertStatusCode.Revoked:
             status |= this.Stop(ValidationStatus.Revoked);
-            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60434), certificate.GetSubject(), location.hiags);
+            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60434), certificate.GetSubject(), location.Url);
             break;
           // These two cases do not settle the question, so the loop moves on to the next responder
           // instead of returning.
-          case ewcrs.tjzkm:
-            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60530), certificate.GetSubject(), location.hiags);
+          case OcspCertStatusCode.Unknown:
+            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60530), certificate.GetSubject(), location.Url);
             continue;
           default:
-            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60638), certificate.GetSubject(), location.hiags);
+            this.Log(LogLevel.Info, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(60638), certificate.GetSubject(), location.Url);
             continue;
         }
         return this.ApplyRevocationTolerance(status, kind);
@@ -454,7 +454,7 @@ namespace pelletro
       CrlDistributionPointCollection distributionPoints,
       Rebex.Security.Certificates.Certificate certificate,
       Rebex.Security.Certificates.Certificate issuer,
-      cp kind)
+      CertificatePosition kind)
     {
       bool found = false;
       bool cacheOnly = (this.options & ValidationOptions.UseCacheOnly) != 0;
@@ -464,12 +464,12 @@ namespace pelletro
         // CRL issuer still counts as found, so the method does not end with UnknownRev.
         if (point.Url == null || !point.Url.StartsWith(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(59792), StringComparison.OrdinalIgnoreCase))
         {
-          if (kind == cp.Root && point.jgoyq != null)
+          if (kind == CertificatePosition.Root && point.jgoyq != null)
             found = true;
           continue;
         }
         found = true;
-        CertificateRevocationList crl = kchad.mjixa(this.crlContext, point.Url, cacheOnly, this.logger);
+        CertificateRevocationList crl = CrlHelper.GetCrl(this.crlContext, point.Url, cacheOnly, this.logger);
         // A list that cannot be fetched is a tolerated problem when the options allow it, and the
         // next distribution point is tried.
         if (crl == null)
@@ -479,10 +479,10 @@ namespace pelletro
             continue;
           return offlineStatus;
         }
-        gwrtj distributionInfo = crl.GetIssuingDistributionPoint();
+        CrlIssuingDistributionPoint distributionInfo = crl.GetIssuingDistributionPoint();
         // The list names the distribution point it was issued for. A mismatch with the URL it was
         // fetched from is reported as malformed, unless that is tolerated.
-        if (distributionInfo != null && distributionInfo.xaecj != null && !distributionInfo.xaecj.hagrs.Equals(point.Url))
+        if (distributionInfo != null && distributionInfo.DistributionPoint != null && !distributionInfo.DistributionPoint.Url.Equals(point.Url))
         {
           ValidationStatus mismatchStatus = this.ApplyRevocationTolerance(ValidationStatus.UnknownRev | ValidationStatus.Malformed, kind);
           if (mismatchStatus != 0)
@@ -505,7 +505,7 @@ namespace pelletro
           return status;
         // When the list is not partial, one good list answers the question. Otherwise the loop
         // goes on to the remaining distribution points.
-        if (distributionInfo == null || distributionInfo.ertcp == 0)
+        if (distributionInfo == null || distributionInfo.OnlySomeReasons == 0)
           return status;
       }
       // If at least one point could be fetched and nothing was reported, the result is clean. If
@@ -555,44 +555,44 @@ namespace pelletro
       RevokedCertificate revokedCertificate = crl.FindRevokedCertificate(certificate);
       // An entry counts only if its revocation date is not after the validation time. An entry
       // marked as removed from the list counts as not revoked.
-      return revokedCertificate != null && jagkb.gpxia(revokedCertificate.RevocationDate) <= jagkb.gpxia(this.validationTime) && revokedCertificate.GetRevocationReason() != RevocationReason.RemoveFromCrl;
+      return revokedCertificate != null && jagkb.ToUtc(revokedCertificate.RevocationDate) <= jagkb.ToUtc(this.validationTime) && revokedCertificate.GetRevocationReason() != RevocationReason.RemoveFromCrl;
     }
 
-    private ewcrs GetOcspStatus(pbasm singleResponse)
+    private OcspCertStatusCode GetOcspStatus(OcspSingleResponse singleResponse)
     {
-      if (singleResponse.leuxi.wgxlf == ewcrs.qedes && singleResponse.leuxi.sbqlt != null)
+      if (singleResponse.Status.Code == OcspCertStatusCode.Revoked && singleResponse.Status.Revocation != null)
       {
-        DateTime now = jagkb.gpxia(this.validationTime);
-        DateTime thisUpdate = jagkb.gpxia(singleResponse.iudql);
-        DateTime revocationTime = jagkb.gpxia(singleResponse.leuxi.sbqlt.abtrc);
+        DateTime now = jagkb.ToUtc(this.validationTime);
+        DateTime thisUpdate = jagkb.ToUtc(singleResponse.ThisUpdate);
+        DateTime revocationTime = jagkb.ToUtc(singleResponse.Status.Revocation.RevocationTime);
         // A revocation time after the validation time but more than a minute before the reply's
         // update time is read as good. The one-minute margin allows for small clock differences.
         // Example: a reply issued at 12:00 that names 11:58 leaves a validation time of 11:30 as
         // good.
         if (now < revocationTime && revocationTime < thisUpdate.AddMinutes(-1.0))
-          return ewcrs.mxnhg;
+          return OcspCertStatusCode.Good;
       }
-      return singleResponse.leuxi.wgxlf;
+      return singleResponse.Status.Code;
     }
 
     private ValidationStatus CheckAdditionalConstraints(
       Rebex.Security.Certificates.Certificate certificate,
-      ylenb parsed,
-      cp kind)
+      ParsedCertificate parsed,
+      CertificatePosition kind)
     {
       return 0;
     }
 
     private ValidationStatus CheckKeyUsage(
       Rebex.Security.Certificates.Certificate certificate,
-      ylenb parsed,
-      cp kind)
+      ParsedCertificate parsed,
+      CertificatePosition kind)
     {
       // Key usage matters only for issuers. End-entity usage is not checked here.
-      if (kind == cp.EndEntity)
+      if (kind == CertificatePosition.EndEntity)
         return 0;
       ValidationStatus status = 0;
-      CertificateExtension keyUsageExtension = parsed.zhvwb[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45946)];
+      CertificateExtension keyUsageExtension = parsed.Extensions[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45946)];
       KeyUses intendedUsage = certificate.GetIntendedUsage();
       bool canSignCertificates = (intendedUsage & KeyUses.KeyCertSign) != 0;
       // A key usage extension is present, but no usage is set in it.
@@ -605,13 +605,13 @@ namespace pelletro
 
     private ValidationStatus CheckBasicConstraints(
       Rebex.Security.Certificates.Certificate certificate,
-      ylenb parsed,
-      cp kind)
+      ParsedCertificate parsed,
+      CertificatePosition kind)
     {
-      if (kind == cp.EndEntity)
+      if (kind == CertificatePosition.EndEntity)
         return 0;
       ValidationStatus status = 0;
-      if (kind != cp.Root)
+      if (kind != CertificatePosition.Root)
       {
         // Each intermediate uses up one unit of the path budget. It is decremented even when the
         // PathTooLong error is ignored, so later certificates still see the reduced budget.
@@ -621,28 +621,28 @@ namespace pelletro
       }
       // This compares a parsed value against 2 before it reads the extension. A certificate whose
       // value is below 2 keeps the running budget without further checks.
-      if (parsed.tmwfe() < 2)
+      if (parsed.GetVersion() < 2)
         return status;
-      CertificateExtension basicConstraintsExtension = parsed.zhvwb[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45924)];
+      CertificateExtension basicConstraintsExtension = parsed.Extensions[eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45924)];
       if (basicConstraintsExtension == null)
         return status;
-      smpdj basicConstraints = certificate.jwvol();
+      CertificateBasicConstraints basicConstraints = certificate.GetBasicConstraints();
       // The certificate's own path length limit can only shrink the budget, never raise it.
-      this.remainingPathLength = Math.Min(basicConstraints.xqpwh, this.remainingPathLength);
+      this.remainingPathLength = Math.Min(basicConstraints.PathLengthLimit, this.remainingPathLength);
       // For intermediates, a basic constraints extension that is not marked critical is rejected
       // unless that check is ignored. A root is allowed to carry it as non-critical.
-      if (!basicConstraintsExtension.Critical && (this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0 && kind == cp.Intermediate)
+      if (!basicConstraintsExtension.Critical && (this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0 && kind == CertificatePosition.Intermediate)
         status |= this.Stop(ValidationStatus.InvalidBasicConstraints);
-      if (!basicConstraints.ivrwk && (this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0)
+      if (!basicConstraints.IsCertificateAuthority && (this.options & ValidationOptions.IgnoreInvalidBasicConstraints) == 0)
         status |= this.Stop(ValidationStatus.InvalidBasicConstraints);
       return status;
     }
 
     private ValidationStatus CheckSignature(
       Rebex.Security.Certificates.Certificate certificate,
-      ylenb parsed,
+      ParsedCertificate parsed,
       Rebex.Security.Certificates.Certificate issuer,
-      cp kind,
+      CertificatePosition kind,
       ValidationStatus status)
     {
       // RSA keys shorter than 1024 bits are rejected. This also turns off verification of the
@@ -654,7 +654,7 @@ namespace pelletro
       {
         case SignatureHashAlgorithm.MD5:
           // MD5 counts as weak except on a root, whose own signature is not what makes it trusted.
-          if (kind != cp.Root)
+          if (kind != CertificatePosition.Root)
             status |= ValidationStatus.WeakAlgorithm;
           break;
         case SignatureHashAlgorithm.SHA1:
@@ -664,7 +664,7 @@ namespace pelletro
         case SignatureHashAlgorithm.SHA512:
           break;
         default:
-          this.Log(LogLevel.Error, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61262), certificate.ahhty().Oid.Value);
+          this.Log(LogLevel.Error, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61262), certificate.GetSignatureAlgorithm().Oid.Value);
           verify = false;
           status |= this.Stop(ValidationStatus.UnsupportedSignatureAlgorithm);
           break;
@@ -683,7 +683,7 @@ namespace pelletro
         case KeyAlgorithm.ECDsa:
           // Whether ECDsa is supported depends on the curve of the issuer's key, so it is checked
           // at run time.
-          supported = AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, issuer.flavc(), 0);
+          supported = AsymmetricKeyAlgorithm.IsSupported(AsymmetricKeyAlgorithmId.ECDsa, issuer.GetKeyCurveOid(), 0);
           break;
         default:
           supported = false;
@@ -691,13 +691,13 @@ namespace pelletro
       }
       if (!supported)
       {
-        this.Log(LogLevel.Error, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61422), issuer.sadlv().Oid.Value);
+        this.Log(LogLevel.Error, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61422), issuer.GetPublicKeyAlgorithm().Oid.Value);
         verify = false;
         status |= this.Stop(ValidationStatus.UnsupportedSignatureAlgorithm);
       }
       // When the platform condition holds, a root found in a store is trusted for what it is, and
       // its self-signature is not verified.
-      if (jagkb.cjpct && kind == cp.Root && this.rootInStore)
+      if (jagkb.IsWindows && kind == CertificatePosition.Root && this.rootInStore)
       {
         this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61570));
         verify = false;
@@ -705,7 +705,7 @@ namespace pelletro
       if (!verify)
         return status;
       this.Log(LogLevel.Debug, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61652));
-      if (!parsed.kimyc(issuer))
+      if (!parsed.IsSignedBy(issuer))
       {
         this.Log(LogLevel.Error, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(61720));
         status |= this.Stop(ValidationStatus.SignatureNotValid);
@@ -727,7 +727,7 @@ namespace pelletro
       return status;
     }
 
-    internal ValidationStatus jnpdg(Rebex.Security.Certificates.Certificate certificate, Rebex.Security.Certificates.Certificate issuer)
+    internal ValidationStatus CheckIssuerMatch(Rebex.Security.Certificates.Certificate certificate, Rebex.Security.Certificates.Certificate issuer)
     {
       // Without an issuer the link cannot be judged. The chain is marked incomplete without
       // calling Stop.
@@ -741,7 +741,7 @@ namespace pelletro
       // either identifier is absent.
       if (authorityKeyIdentifier != null && subjectKeyIdentifier != null)
       {
-        if (!aidxv.mrxlx(authorityKeyIdentifier, subjectKeyIdentifier))
+        if (!ByteArrayHelper.AreEqual(authorityKeyIdentifier, subjectKeyIdentifier))
           return this.Stop(ValidationStatus.InvalidChain);
         return 0;
       }
@@ -774,7 +774,7 @@ namespace pelletro
     /// <summary>
     /// The root is the chain's last certificate when that one is self-issued.
     /// </summary>
-    private zzuyh(CertificateEngine engine, lfiko ocspContext, vhhqd crlContext, CertificateChain chain, CertificateValidationParameters parameters, CertificateStore store)
+    private CertificateChainValidator(CertificateEngine engine, OcspCertificateFileRepository ocspContext, CrlCertificateFileRepository crlContext, CertificateChain chain, CertificateValidationParameters parameters, CertificateStore store)
     {
       this.ocspContext = ocspContext;
       this.crlContext = crlContext;
@@ -785,8 +785,8 @@ namespace pelletro
       this.useOcsp = (parameters.RevocationCheckModes & RevocationCheckModes.Ocsp) != 0;
       this.useCrl = (parameters.RevocationCheckModes & RevocationCheckModes.Crl) != 0;
       this.customRootStore = store;
-      this.logger = sjfcc.tadxb;
-      this.validationTime = jagkb.gpxia(parameters.ValidationTime);
+      this.logger = LibraryLog.Null;
+      this.validationTime = jagkb.ToUtc(parameters.ValidationTime);
       if (chain.Count > 0)
       {
         Rebex.Security.Certificates.Certificate last = chain[chain.Count - 1];

@@ -266,7 +266,7 @@ namespace Rebex.IO
 		{
 			EnsureExists();
 			if (!IsDirectory)
-				throw gwytt.xcqig(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35224), new object[] { FullPath });
+				throw gwytt.CreateNotDirectoryException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35224), new object[] { FullPath });
 			List<LocalItem> items = new List<LocalItem>();
 			FileInfo[] files = new DirectoryInfo(fullPath).GetFiles();
 			foreach (FileInfo file in files)
@@ -286,7 +286,7 @@ namespace Rebex.IO
 		{
 			EnsureExists();
 			if (!IsDirectory)
-				throw gwytt.xcqig(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35224), new object[] { FullPath });
+				throw gwytt.CreateNotDirectoryException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35224), new object[] { FullPath });
 			List<LocalItem> items = new List<LocalItem>();
 			DirectoryInfo[] directories = new DirectoryInfo(fullPath).GetDirectories();
 			foreach (DirectoryInfo directory in directories)
@@ -303,11 +303,11 @@ namespace Rebex.IO
 		{
 			EnsureExists();
 			if (!IsFile)
-				throw gwytt.vbkos(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35298), new object[] { FullPath });
+				throw gwytt.CreateNotFileException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(35298), new object[] { FullPath });
 			Crc32Checksum crc = new Crc32Checksum();
 			// The stream is disposed even when hashing throws; the null check guards a helper that
 			// may return no stream.
-			Stream stream = gwytt.nwzea(fullPath);
+			Stream stream = gwytt.OpenRead(fullPath);
 			try
 			{
 				crc.ProcessStream(stream);
@@ -331,14 +331,14 @@ namespace Rebex.IO
 			return GetFileChecksum(path, algorithm, offset, count, null);
 		}
 
-		internal static Checksum GetFileChecksum(string path, ChecksumAlgorithm algorithm, long offset, long count, gwytt.zqhje options)
+		internal static Checksum GetFileChecksum(string path, ChecksumAlgorithm algorithm, long offset, long count, gwytt.FileOpenOptions options)
 		{
-			efkux.qyymo(algorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25696));
+			AlgorithmNames.CheckChecksumAlgorithm(algorithm, eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(25696));
 			FileStream stream;
 			if (options == null)
 				stream = gwytt.jvxya(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 			else
-				stream = gwytt.rptzm(path, FileMode.Open, FileAccess.Read, FileShare.Read, options);
+				stream = gwytt.OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.Read, options);
 			try
 			{
 				// A zero or negative offset leaves the stream at its start; no seek is attempted.

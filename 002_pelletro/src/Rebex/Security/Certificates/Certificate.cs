@@ -93,7 +93,7 @@ namespace Rebex.Security.Certificates
         public byte[] GetSubjectKeyIdentifier()
         {
             X509Extension extension = certificate.Extensions["2.5.29.14"];
-            return extension == null ? null : pelletro.xeavs.gzbwh(extension.RawData).Value;
+            return extension == null ? null : pelletro.Asn1OctetStringValue.Decode(extension.RawData).Value;
         }
 
         /// <summary>
@@ -157,12 +157,12 @@ namespace Rebex.Security.Certificates
 
         public SignatureHashAlgorithm GetSignatureHashAlgorithm()
         {
-            return ahhty().GetSignatureHashAlgorithm();
+            return GetSignatureAlgorithm().GetSignatureHashAlgorithm();
         }
 
         private PublicKeyInfo GetPublicKeyInfo()
         {
-            return new PublicKeyInfo(sadlv(), certificate.PublicKey.EncodedKeyValue.RawData);
+            return new PublicKeyInfo(GetPublicKeyAlgorithm(), certificate.PublicKey.EncodedKeyValue.RawData);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Rebex.Security.Certificates
         /// <summary>
         /// The signature algorithm.
         /// </summary>
-        internal AlgorithmIdentifier ahhty()
+        internal AlgorithmIdentifier GetSignatureAlgorithm()
         {
             return new AlgorithmIdentifier(new ObjectIdentifier(certificate.SignatureAlgorithm.Value));
         }
@@ -184,7 +184,7 @@ namespace Rebex.Security.Certificates
         /// <summary>
         /// The public key algorithm with its parameters.
         /// </summary>
-        internal AlgorithmIdentifier sadlv()
+        internal AlgorithmIdentifier GetPublicKeyAlgorithm()
         {
             PublicKey key = certificate.PublicKey;
             byte[] parameters = key.EncodedParameters.RawData;
@@ -194,38 +194,38 @@ namespace Rebex.Security.Certificates
         /// <summary>
         /// The curve of an elliptic curve key, or null.
         /// </summary>
-        internal string flavc()
+        internal string GetKeyCurveOid()
         {
-            return KeyAlgorithm == KeyAlgorithm.ECDsa ? pelletro.efkux.kusta(sadlv()) : null;
+            return KeyAlgorithm == KeyAlgorithm.ECDsa ? pelletro.AlgorithmNames.GetKnownCurveOid(GetPublicKeyAlgorithm()) : null;
         }
 
         /// <summary>
         /// The basic constraints; a certificate without them is no CA and has no path limit.
         /// </summary>
-        internal pelletro.smpdj jwvol()
+        internal pelletro.CertificateBasicConstraints GetBasicConstraints()
         {
             X509Extension extension = certificate.Extensions["2.5.29.19"];
             if (extension == null)
-                return new pelletro.smpdj(false, int.MaxValue);
+                return new pelletro.CertificateBasicConstraints(false, int.MaxValue);
             X509BasicConstraintsExtension constraints = new X509BasicConstraintsExtension(extension, extension.Critical);
-            return new pelletro.smpdj(constraints.CertificateAuthority, constraints.HasPathLengthConstraint ? constraints.PathLengthConstraint : int.MaxValue);
+            return new pelletro.CertificateBasicConstraints(constraints.CertificateAuthority, constraints.HasPathLengthConstraint ? constraints.PathLengthConstraint : int.MaxValue);
         }
 
         /// <summary>
         /// The authority information access extension, or null.
         /// </summary>
-        internal pelletro.mgdoo waqpu()
+        internal pelletro.AuthorityInfoAccess GetAuthorityInfoAccess()
         {
             X509Extension extension = certificate.Extensions["1.3.6.1.5.5.7.1.1"];
-            return extension == null ? null : new pelletro.mgdoo(extension.RawData);
+            return extension == null ? null : new pelletro.AuthorityInfoAccess(extension.RawData);
         }
 
         /// <summary>
         /// True when issuer's key verifies this certificate's signature.
         /// </summary>
-        internal bool txude(Certificate issuer)
+        internal bool IsSignedBy(Certificate issuer)
         {
-            return new pelletro.ylenb(certificate.RawData).kimyc(issuer);
+            return new pelletro.ParsedCertificate(certificate.RawData).IsSignedBy(issuer);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Rebex.Security.Certificates
         {
             CertificateValidationParameters parameters = new CertificateValidationParameters();
             parameters.Options = options;
-            return zzuyh.fpbpz(new CertificateEngine(), lfiko.ktmkk, vhhqd.zvnts, this, parameters, null);
+            return CertificateChainValidator.ValidateChain(new CertificateEngine(), OcspCertificateFileRepository.Instance, CrlCertificateFileRepository.Instance, this, parameters, null);
         }
     }
 
@@ -71,6 +71,6 @@ namespace Rebex.Security.Certificates
         /// <summary>
         /// Which certificates get a revocation lookup; the chain without its root by default.
         /// </summary>
-        internal mbafv RevocationScope = mbafv.rmdrr;
+        internal RevocationCheckScope RevocationScope = RevocationCheckScope.ChainWithoutRoot;
     }
 }

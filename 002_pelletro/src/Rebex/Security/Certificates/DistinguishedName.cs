@@ -29,7 +29,7 @@ namespace Rebex.Security.Certificates
         public override bool Equals(object obj)
         {
             DistinguishedName other = obj as DistinguishedName;
-            return other != null && pelletro.aidxv.mrxlx(encoded, other.encoded);
+            return other != null && pelletro.ByteArrayHelper.AreEqual(encoded, other.encoded);
         }
 
         public override int GetHashCode()

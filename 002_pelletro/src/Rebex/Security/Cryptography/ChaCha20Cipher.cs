@@ -206,8 +206,8 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		protected static void TransformBytesToDestination(byte[] srcData, int srcOffset, int count, byte[] dstData, int dstOffset)
 		{
-			pelletro.jagkb.bmjvd(srcData, nameof(srcData), srcOffset, nameof(srcOffset), count, nameof(count));
-			pelletro.jagkb.ewozv(dstData, dstOffset, count);
+			pelletro.jagkb.CheckArrayRange(srcData, nameof(srcData), srcOffset, nameof(srcOffset), count, nameof(count));
+			pelletro.jagkb.CheckArrayRange(dstData, dstOffset, count);
 		}
 	}
 }

@@ -24,16 +24,16 @@ namespace Rebex.Security.Cryptography
         /// <summary>
         /// Returns the key factory for a DSA algorithm name ("dsa" or "dsa-bits"), else null.
         /// </summary>
-        internal static pelletro.qywvs FindKeyFactory(string algorithmName)
+        internal static pelletro.IKeyFactory FindKeyFactory(string algorithmName)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
-            if (!pelletro.efkux.pzqxr(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.DSA)
+            if (!pelletro.AlgorithmNames.TryParseKeyAlgorithmName(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.DSA)
                 return null;
             return new KeyFactory(keySize == 0 ? 1024 : keySize);
         }
 
-        private sealed class KeyFactory : pelletro.qywvs
+        private sealed class KeyFactory : pelletro.IKeyFactory
         {
             private readonly int keySize;
 
@@ -42,21 +42,21 @@ namespace Rebex.Security.Cryptography
                 this.keySize = keySize;
             }
 
-            public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
+            public pelletro.IAsymmetricKey FromPrivateKey(Pkcs.PrivateKeyInfo privateKey)
             {
                 DSAParameters parameters = pelletro.bfzzk.njtzz(privateKey.KeyAlgorithm.Parameters);
                 pelletro.Asn1Integer x = new pelletro.Asn1Integer();
-                pelletro.mcuqp.wrglr(x, privateKey.GetPrivateKey());
+                pelletro.DerDecoder.Decode(x, privateKey.GetPrivateKey());
                 parameters.X = pelletro.Asn1Integer.TrimLeadingZeros(x.Value);
                 return CreateKey(parameters);
             }
 
-            public pelletro.iwkqy stzwi(Pkcs.PublicKeyInfo publicKey)
+            public pelletro.IAsymmetricKey FromPublicKey(Pkcs.PublicKeyInfo publicKey)
             {
                 return CreateKey(publicKey.GetDSAParameters());
             }
 
-            public pelletro.iwkqy lgnze()
+            public pelletro.IAsymmetricKey Generate()
             {
                 using (DSACryptoServiceProvider dsa = new DSACryptoServiceProvider(keySize))
                 {
@@ -64,7 +64,7 @@ namespace Rebex.Security.Cryptography
                 }
             }
 
-            private static pelletro.iwkqy CreateKey(DSAParameters parameters)
+            private static pelletro.IAsymmetricKey CreateKey(DSAParameters parameters)
             {
                 int bits = pelletro.BigInteger.FromUnsignedBytes(parameters.P).GetBitLength();
                 return new pelletro.ManagedKey(AsymmetricKeyAlgorithmId.DSA, bits, null, parameters);

@@ -50,7 +50,7 @@ public sealed class ObjectIdentifier
 
     public static ObjectIdentifier Parse(byte[] buffer)
     {
-        return tinmv.buadl(buffer).otieq;
+        return Asn1ObjectIdentifier.Decode(buffer).Oid;
     }
 
     internal ObjectIdentifier(string oid, string friendlyName)
@@ -101,16 +101,16 @@ public sealed class ObjectIdentifier
     }
 
     /// <summary>
-    /// The useDer flag chooses between tinmv.pbawy and jwxzq.ihnrw wrapped around a tinmv.
+    /// The useDer flag chooses between Asn1ObjectIdentifier.EncodeContent and DerWriter.Encode wrapped around a Asn1ObjectIdentifier.
     /// </summary>
     public byte[] ToArray(bool useDer)
     {
         if (!useDer)
         {
-            return tinmv.pbawy(oidValue);
+            return Asn1ObjectIdentifier.EncodeContent(oidValue);
         }
 
-        return jwxzq.ihnrw(new tinmv(oidValue));
+        return DerWriter.Encode(new Asn1ObjectIdentifier(oidValue));
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ public sealed class ObjectIdentifier
     /// </summary>
     private static void ValidateOid(string oid)
     {
-        tinmv.pbawy(oid);
+        Asn1ObjectIdentifier.EncodeContent(oid);
     }
 
     public override string ToString()

@@ -59,16 +59,16 @@ namespace Rebex.Security.Cryptography
         /// <summary>
         /// Returns the key factory for an RSA algorithm name ("rsa" or "rsa-bits"), else null.
         /// </summary>
-        internal static pelletro.qywvs FindKeyFactory(string algorithmName)
+        internal static pelletro.IKeyFactory FindKeyFactory(string algorithmName)
         {
             AsymmetricKeyAlgorithmId algorithm;
             int keySize;
-            if (!pelletro.efkux.pzqxr(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.RSA)
+            if (!pelletro.AlgorithmNames.TryParseKeyAlgorithmName(algorithmName, out algorithm, out keySize) || algorithm != AsymmetricKeyAlgorithmId.RSA)
                 return null;
             return new KeyFactory(keySize == 0 ? 2048 : keySize);
         }
 
-        private sealed class KeyFactory : pelletro.qywvs
+        private sealed class KeyFactory : pelletro.IKeyFactory
         {
             private readonly int keySize;
 
@@ -77,19 +77,19 @@ namespace Rebex.Security.Cryptography
                 this.keySize = keySize;
             }
 
-            public pelletro.iwkqy hzsnn(Pkcs.PrivateKeyInfo privateKey)
+            public pelletro.IAsymmetricKey FromPrivateKey(Pkcs.PrivateKeyInfo privateKey)
             {
                 pelletro.RsaPrivateKeyStructure key = new pelletro.RsaPrivateKeyStructure();
-                pelletro.mcuqp.wrglr(key, privateKey.GetPrivateKey());
+                pelletro.DerDecoder.Decode(key, privateKey.GetPrivateKey());
                 return CreateKey(key.GetParameters());
             }
 
-            public pelletro.iwkqy stzwi(Pkcs.PublicKeyInfo publicKey)
+            public pelletro.IAsymmetricKey FromPublicKey(Pkcs.PublicKeyInfo publicKey)
             {
                 return CreateKey(publicKey.GetRSAParameters());
             }
 
-            public pelletro.iwkqy lgnze()
+            public pelletro.IAsymmetricKey Generate()
             {
                 using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider(keySize))
                 {
@@ -97,7 +97,7 @@ namespace Rebex.Security.Cryptography
                 }
             }
 
-            private static pelletro.iwkqy CreateKey(RSAParameters parameters)
+            private static pelletro.IAsymmetricKey CreateKey(RSAParameters parameters)
             {
                 int bits = pelletro.BigInteger.FromUnsignedBytes(parameters.Modulus).GetBitLength();
                 return new pelletro.ManagedKey(AsymmetricKeyAlgorithmId.RSA, bits, null, parameters);

@@ -6,10 +6,10 @@ using Rebex.Security.Certificates;
 
 namespace Rebex.Security.Cryptography.Pkcs
 {
-	public class AlgorithmIdentifier : pelletro.hstaz
+	public class AlgorithmIdentifier : pelletro.IAsn1Value
 	{
-		private pelletro.tinmv identifier;
-		private pelletro.pzkdo parameterData;
+		private pelletro.Asn1ObjectIdentifier identifier;
+		private pelletro.Asn1RawElement parameterData;
 		private byte[] cachedParameters;
 
 		/// <summary>
@@ -22,7 +22,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			// Without parameters the copy keeps parameterData null, so it encodes with the
 			// identifier alone, as the source does.
 			if (alg.parameterData != null)
-				parameterData = new pelletro.pzkdo((byte[])alg.parameterData.rifap.Clone());
+				parameterData = new pelletro.Asn1RawElement((byte[])alg.parameterData.Encoded.Clone());
 		}
 
 		internal AlgorithmIdentifier Duplicate()
@@ -42,20 +42,20 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		public AlgorithmIdentifier(ObjectIdentifier oid, byte[] parameters)
 		{
-			// A null OID is rejected here; the other getters read identifier.otieq.Value and
+			// A null OID is rejected here; the other getters read identifier.Oid.Value and
 			// assume an identifier is always set.
 			if (oid == null)
 				throw new ArgumentNullException("oid");
 
-			this.identifier = new pelletro.tinmv(oid);
+			this.identifier = new pelletro.Asn1ObjectIdentifier(oid);
 			if (parameters != null)
 			{
-				this.parameterData = new pelletro.pzkdo();
+				this.parameterData = new pelletro.Asn1RawElement();
 				// Any parse failure of the supplied bytes is rewrapped as ArgumentException,
 				// keeping the original as the inner exception.
 				try
 				{
-					pelletro.mcuqp.wrglr(this.parameterData, parameters);
+					pelletro.DerDecoder.Decode(this.parameterData, parameters);
 				}
 				catch (Exception ex)
 				{
@@ -70,7 +70,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal AlgorithmIdentifier()
 		{
-			this.identifier = new pelletro.tinmv();
+			this.identifier = new pelletro.Asn1ObjectIdentifier();
 		}
 
 		/// <summary>
@@ -121,9 +121,9 @@ namespace Rebex.Security.Cryptography.Pkcs
 			case AsymmetricKeyAlgorithmId.DSA:
 				return ForDsaSignature(hashAlgorithm);
 			case AsymmetricKeyAlgorithmId.ECDsa:
-				return ForEcdsaSignature(pelletro.efkux.kusta(publicKeyAlgorithm), hashAlgorithm);
+				return ForEcdsaSignature(pelletro.AlgorithmNames.GetKnownCurveOid(publicKeyAlgorithm), hashAlgorithm);
 			default:
-				throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99400) + pelletro.efkux.tckhh(keyAlgorithm) + eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(47400));
+				throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99400) + pelletro.AlgorithmNames.GetKeyAlgorithmDisplayName(keyAlgorithm) + eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(47400));
 			}
 		}
 
@@ -163,7 +163,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 			// RSA and digest identifiers are built with explicitly encoded parameters rather than
 			// none.
-			return new AlgorithmIdentifier((ObjectIdentifier)text, new pelletro.ishpm().thsbg());
+			return new AlgorithmIdentifier((ObjectIdentifier)text, new pelletro.Asn1NullValue().Encode());
 		}
 
 		internal static AlgorithmIdentifier ForDsaSignature(SignatureHashAlgorithm? hashAlgorithm)
@@ -199,7 +199,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					return new AlgorithmIdentifier((ObjectIdentifier)eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(45718), null);
 				}
 			}
-			throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99400) + pelletro.efkux.jueya(keyAlgorithm) + eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(47400));
+			throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99400) + pelletro.AlgorithmNames.FormatAlgorithmName(keyAlgorithm) + eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(47400));
 		}
 
 		internal static AlgorithmIdentifier ForEcdsaSignature(string curve, SignatureHashAlgorithm? hashAlgorithm)
@@ -207,7 +207,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			string text;
 			// When no hash is given it is derived from the curve, so the hash follows the curve
 			// strength.
-			SignatureHashAlgorithm value = hashAlgorithm.HasValue ? hashAlgorithm.Value : pelletro.efkux.stmla(curve);
+			SignatureHashAlgorithm value = hashAlgorithm.HasValue ? hashAlgorithm.Value : pelletro.AlgorithmNames.GetCurveHashAlgorithm(curve);
 			switch (value)
 			{
 			case SignatureHashAlgorithm.SHA1:
@@ -236,7 +236,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// Identifier of the algorithm.
 		/// </summary>
-		public ObjectIdentifier Oid { get { return identifier.otieq; } }
+		public ObjectIdentifier Oid { get { return identifier.Oid; } }
 
 		/// <summary>
 		/// Parameters of the identifier. Depending on the value of <see cref="Oid"/>,
@@ -259,7 +259,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					cachedParameters = new byte[0];
 					return cachedParameters;
 				}
-				cachedParameters = parameterData.rifap;
+				cachedParameters = parameterData.Encoded;
 				return cachedParameters;
 			}
 		}
@@ -294,7 +294,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				// Unknown hash ids return null instead of throwing; callers must check.
 				return null;
 			}
-			return new AlgorithmIdentifier((ObjectIdentifier)text, new pelletro.ishpm().thsbg());
+			return new AlgorithmIdentifier((ObjectIdentifier)text, new pelletro.Asn1NullValue().Encode());
 		}
 
 		/// <summary>
@@ -303,7 +303,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal SignatureHashAlgorithm GetSignatureHashAlgorithm()
 		{
-			string text = identifier.otieq.Value;
+			string text = identifier.Oid.Value;
 			if (text != null)
 			{
 				// The lookup table is built lazily on first use and kept in a shared static field.
@@ -374,7 +374,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 						pelletro.ogqby pssParameters = ReadPssParameters();
 						if (pssParameters != null)
 						{
-							return pelletro.efkux.nweap(pssParameters.zoopu().HashAlgorithm);
+							return pelletro.AlgorithmNames.ToSignatureHashAlgorithm(pssParameters.zoopu().HashAlgorithm);
 						}
 						return SignatureHashAlgorithm.SHA1;
 					}
@@ -390,7 +390,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal KeyAlgorithm GetKeyAlgorithm()
 		{
-			string text = identifier.otieq.Value;
+			string text = identifier.Oid.Value;
 			if (text != null)
 			{
 				if (pelletro.gzfkk.kpfvz == null)
@@ -461,7 +461,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		internal AsymmetricKeyAlgorithmId GetAsymmetricKeyAlgorithmId()
 		{
-			string text = identifier.otieq.Value;
+			string text = identifier.Oid.Value;
 			if (text != null)
 			{
 				if (pelletro.gzfkk.vrndk == null)
@@ -528,7 +528,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		{
 			// The PSS decision is made from the OID alone; otherwise only RSA and DSA identifiers
 			// produce parameters and others return null.
-			bool isPss = identifier.otieq.Value == eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99680);
+			bool isPss = identifier.Oid.Value == eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(99680);
 			SignaturePaddingScheme paddingScheme;
 			if (isPss)
 			{
@@ -583,7 +583,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			byte[] parameters;
 			// Missing or empty parameters yield a default-constructed PSS object rather than null,
 			// so only an explicit NULL encoding produces null.
-			if (parameterData != null && (parameters = parameterData.rifap) != null && parameters.Length != 0)
+			if (parameterData != null && (parameters = parameterData.Encoded) != null && parameters.Length != 0)
 			{
 				// A first parameter byte of 5 is the ASN.1 NULL tag: such parameters carry no PSS
 				// settings, so null is returned and callers fall back to their own defaults
@@ -592,14 +592,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 				{
 					return null;
 				}
-				pelletro.mcuqp.wrglr(pssParameters, parameterData.rifap);
+				pelletro.DerDecoder.Decode(pssParameters, parameterData.Encoded);
 			}
 			return pssParameters;
 		}
 
 		internal EncryptionParameters GetEncryptionParameters()
 		{
-			string text = identifier.otieq.Value;
+			string text = identifier.Oid.Value;
 			if (text == null)
 			{
 				return null;
@@ -610,7 +610,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				// Without parameters the OAEP defaults of a freshly constructed object are used.
 				if (parameterData != null)
 				{
-					pelletro.mcuqp.wrglr(oaepParameters, parameterData.rifap);
+					pelletro.DerDecoder.Decode(oaepParameters, parameterData.Encoded);
 				}
 				return oaepParameters.aezdc();
 			}
@@ -630,7 +630,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal HashingAlgorithmId GetHashingAlgorithmId(bool throwIfUnsupported)
 		{
-			string item = identifier.otieq.Value;
+			string item = identifier.Oid.Value;
 			if (item != null)
 			{
 				if (pelletro.gzfkk.zluzj == null)
@@ -707,7 +707,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		internal string GetHashAlgorithmName()
 		{
-			string value = identifier.otieq.Value;
+			string value = identifier.Oid.Value;
 			if (value != null)
 			{
 				if (pelletro.gzfkk.xnjek == null)
@@ -782,21 +782,21 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// </summary>
 		internal SymmetricKeyAlgorithm GetSymmetricKeyAlgorithm()
 		{
-			string value = identifier.otieq.Value;
+			string value = identifier.Oid.Value;
 			SymmetricKeyAlgorithm symmetricKeyAlgorithm = new SymmetricKeyAlgorithm(value);
 			// This algorithm encodes an effective key size along with the IV, so it needs its own
 			// parameter structure.
 			if (symmetricKeyAlgorithm.Algorithm == SymmetricKeyAlgorithmId.ArcTwo)
 			{
 				pelletro.sqyfy rc2Parameters = new pelletro.sqyfy();
-				pelletro.mcuqp.wrglr(rc2Parameters, parameterData.rifap);
+				pelletro.DerDecoder.Decode(rc2Parameters, parameterData.Encoded);
 				symmetricKeyAlgorithm.EffectiveKeySize = rc2Parameters.oyvqq;
 				symmetricKeyAlgorithm.SetIV(rc2Parameters.zvdsq);
 			}
 			else
 			{
-				pelletro.xeavs ivParameters = new pelletro.xeavs();
-				pelletro.mcuqp.wrglr(ivParameters, parameterData.rifap);
+				pelletro.Asn1OctetStringValue ivParameters = new pelletro.Asn1OctetStringValue();
+				pelletro.DerDecoder.Decode(ivParameters, parameterData.Encoded);
 				symmetricKeyAlgorithm.SetIV(ivParameters.Value);
 			}
 			return symmetricKeyAlgorithm;
@@ -804,7 +804,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		internal System.Security.Cryptography.DSAParameters GetDsaParameters()
 		{
-			if (identifier.otieq.Value != eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(71694))
+			if (identifier.Oid.Value != eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(71694))
 			{
 				throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(100004));
 			}
@@ -818,40 +818,40 @@ namespace Rebex.Security.Cryptography.Pkcs
 			return pelletro.bfzzk.njtzz(parameters);
 		}
 
-		void pelletro.hstaz.bxtxk(pelletro.zsayt tag, bool flag, int index)
+		void pelletro.IAsn1Value.OnElementStart(pelletro.Asn1Tag tag, bool flag, int index)
 		{
-			pelletro.mcuqp.vcwsj(pelletro.zsayt.yckxh, tag, flag);
+			pelletro.DerDecoder.CheckTag(pelletro.Asn1Tag.Sequence, tag, flag);
 		}
 
 		/// <summary>
 		/// Decoding callback: element 0 is the identifier and element 1 the parameters; further
 		/// elements are ignored by returning null.
 		/// </summary>
-		pelletro.hstaz pelletro.hstaz.eymtp(pelletro.zsayt tag, bool flag, int index)
+		pelletro.IAsn1Value pelletro.IAsn1Value.GetChild(pelletro.Asn1Tag tag, bool flag, int index)
 		{
 			switch (index)
 			{
 			case 0:
-				identifier = new pelletro.tinmv();
+				identifier = new pelletro.Asn1ObjectIdentifier();
 				return identifier;
 			case 1:
-				parameterData = new pelletro.pzkdo();
+				parameterData = new pelletro.Asn1RawElement();
 				return parameterData;
 			default:
 				return null;
 			}
 		}
 
-		void pelletro.hstaz.opjoi(byte[] buffer, int offset, int count)
+		void pelletro.IAsn1Value.OnContent(byte[] buffer, int offset, int count)
 		{
 		}
 
 		/// <summary>
 		/// Validation after decoding: a structure without an identifier is rejected.
 		/// </summary>
-		void pelletro.hstaz.yoyxo()
+		void pelletro.IAsn1Value.OnElementEnd()
 		{
-			if (identifier == null || identifier.otieq == null)
+			if (identifier == null || identifier.Oid == null)
 			{
 				throw new System.Security.Cryptography.CryptographicException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(100118));
 			}
@@ -861,23 +861,23 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// Encodes a sequence of the identifier followed by the parameters only when they exist, so
 		/// absent parameters are omitted instead of written as NULL.
 		/// </summary>
-		void pelletro.hstaz.qpxke(pelletro.jwxzq writer)
+		void pelletro.IAsn1Value.WriteTo(pelletro.DerWriter writer)
 		{
-			writer.grcdr();
+			writer.BeginSequence();
 			if (parameterData == null)
 			{
-				pelletro.hstaz[] array = new pelletro.hstaz[1];
+				pelletro.IAsn1Value[] array = new pelletro.IAsn1Value[1];
 				array[0] = identifier;
-				writer.uehbr(array);
+				writer.WriteSequence(array);
 			}
 			else
 			{
-				pelletro.hstaz[] array = new pelletro.hstaz[2];
+				pelletro.IAsn1Value[] array = new pelletro.IAsn1Value[2];
 				array[0] = identifier;
 				array[1] = parameterData;
-				writer.uehbr(array);
+				writer.WriteSequence(array);
 			}
-			writer.douti();
+			writer.EndSequence();
 		}
 
 		private static int IndexOf(int value, params int[] values)

@@ -131,17 +131,17 @@ namespace Rebex.Security.Cryptography.Pkcs
 		/// <summary>
 		/// The issuing distribution point, or null when the list has none.
 		/// </summary>
-		internal pelletro.gwrtj GetIssuingDistributionPoint()
+		internal pelletro.CrlIssuingDistributionPoint GetIssuingDistributionPoint()
 		{
 			Asn1OctetString value = crl.GetExtensionValue(X509Extensions.IssuingDistributionPoint);
-			return value == null ? null : new pelletro.gwrtj(IssuingDistributionPoint.GetInstance(Asn1Object.FromByteArray(value.GetOctets())));
+			return value == null ? null : new pelletro.CrlIssuingDistributionPoint(IssuingDistributionPoint.GetInstance(Asn1Object.FromByteArray(value.GetOctets())));
 		}
 
 		/// <summary>
 		/// Checks the list against its issuer at the given time (the time check is left out with
 		/// ignoreTime).
 		/// </summary>
-		internal CertificateRevocationListStatus CheckValidity(Certificate issuer, DateTime time, bool ignoreTime, pelletro.sjfcc log)
+		internal CertificateRevocationListStatus CheckValidity(Certificate issuer, DateTime time, bool ignoreTime, pelletro.LibraryLog log)
 		{
 			CertificateRevocationListStatus status = CertificateRevocationListStatus.Valid;
 			if (!Issuer.Equals(issuer.GetSubject()))
@@ -149,7 +149,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			KeyUses usage = issuer.GetIntendedUsage();
 			if (usage != 0 && (usage & KeyUses.CrlSign) == 0)
 				status |= CertificateRevocationListStatus.WrongIssuerUsage;
-			time = pelletro.jagkb.gpxia(time);
+			time = pelletro.jagkb.ToUtc(time);
 			if (!ignoreTime && (time < ThisUpdate || time > NextUpdate))
 				status |= CertificateRevocationListStatus.TimeNotValid;
 			foreach (string oid in crl.GetCriticalExtensionOids())
@@ -163,7 +163,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 			catch (Exception ex)
 			{
-				pelletro.wrgwi.fjtce(log, LogLevel.Debug, "CertificateRevocationList", "CRL signature not valid: {0}", new object[] { ex.Message });
+				pelletro.LogHelper.WriteFormat(log, LogLevel.Debug, "CertificateRevocationList", "CRL signature not valid: {0}", new object[] { ex.Message });
 				status |= CertificateRevocationListStatus.SignatureNotValid;
 			}
 			return status;
@@ -179,7 +179,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (value == null)
 				return true;
 			IssuingDistributionPoint point = IssuingDistributionPoint.GetInstance(Asn1Object.FromByteArray(value.GetOctets()));
-			bool ca = certificate.jwvol().ivrwk;
+			bool ca = certificate.GetBasicConstraints().IsCertificateAuthority;
 			if (point.OnlyContainsAttributeCerts)
 				return false;
 			if (point.OnlyContainsUserCerts && ca)

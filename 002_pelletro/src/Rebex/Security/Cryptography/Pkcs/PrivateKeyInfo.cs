@@ -65,14 +65,14 @@ namespace Rebex.Security.Cryptography.Pkcs
             switch (algorithmId)
             {
                 case AsymmetricKeyAlgorithmId.EdDsa:
-                    if (privateKey.Length > 2 && privateKey[0] == (byte)zsayt.ibpfx && privateKey[1] == privateKey.Length - 2)
-                        return xeavs.gzbwh(privateKey).Value;
+                    if (privateKey.Length > 2 && privateKey[0] == (byte)Asn1Tag.OctetString && privateKey[1] == privateKey.Length - 2)
+                        return Asn1OctetStringValue.Decode(privateKey).Value;
                     return privateKey;
                 case AsymmetricKeyAlgorithmId.ECDsa:
                 case AsymmetricKeyAlgorithmId.ECDH:
                     // ECPrivateKey (RFC 5915): version, the private key octets and optional fields.
-                    xeavs key = new xeavs();
-                    mcuqp.wrglr(new Asn1Sequence(2, new Asn1Integer(), key), privateKey);
+                    Asn1OctetStringValue key = new Asn1OctetStringValue();
+                    DerDecoder.Decode(new Asn1Sequence(2, new Asn1Integer(), key), privateKey);
                     return key.Value;
                 default:
                     return privateKey;

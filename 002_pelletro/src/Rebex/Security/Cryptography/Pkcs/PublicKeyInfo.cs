@@ -2,7 +2,7 @@ using System;
 
 namespace Rebex.Security.Cryptography.Pkcs
 {
-	public class PublicKeyInfo : PkcsBase, pelletro.hstaz
+	public class PublicKeyInfo : PkcsBase, pelletro.IAsn1Value
 	{
 		#region private members
 
@@ -11,7 +11,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 		[NonSerialized]
 		AlgorithmIdentifier algorithmCached;
 		[NonSerialized]
-		pelletro.xuply publicKey;
+		pelletro.Asn1BitString publicKey;
 		[NonSerialized]
 		bool frozen;
 
@@ -21,14 +21,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		public PublicKeyInfo()
 		{
-			publicKey = new pelletro.xuply();
+			publicKey = new pelletro.Asn1BitString();
 		}
 
 		PublicKeyInfo(pelletro.RsaPublicKeyStructure rsaPublicKey)
 		{
-			publicKey = new pelletro.xuply();
-			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.ishpm().thsbg());
-			publicKey = new pelletro.xuply(pelletro.jwxzq.ihnrw(rsaPublicKey), 0);
+			publicKey = new pelletro.Asn1BitString();
+			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.Asn1NullValue().Encode());
+			publicKey = new pelletro.Asn1BitString(pelletro.DerWriter.Encode(rsaPublicKey), 0);
 		}
 
 		public PublicKeyInfo(System.Security.Cryptography.RSAParameters parameters)
@@ -38,7 +38,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		public PublicKeyInfo(System.Security.Cryptography.DSAParameters parameters)
 		{
-			publicKey = new pelletro.xuply();
+			publicKey = new pelletro.Asn1BitString();
 			pelletro.Asn1Integer p = new pelletro.Asn1Integer(parameters.P, false);
 			pelletro.Asn1Integer q = new pelletro.Asn1Integer(parameters.Q, false);
 			pelletro.Asn1Integer g = new pelletro.Asn1Integer(parameters.G, false);
@@ -46,14 +46,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			pelletro.bfzzk dsaParams = new pelletro.bfzzk(p, q, g);
 			
-			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.dsaWithSHA1), pelletro.jwxzq.ihnrw(dsaParams));
-			publicKey = new pelletro.xuply(pelletro.jwxzq.ihnrw(y), 0);		
+			algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.dsaWithSHA1), pelletro.DerWriter.Encode(dsaParams));
+			publicKey = new pelletro.Asn1BitString(pelletro.DerWriter.Encode(y), 0);		
 		}
 
 		internal PublicKeyInfo(pelletro.fjddw parameters)
 		{
-			publicKey = new pelletro.xuply();
-			string curveName = pelletro.efkux.wjxnt(parameters.kkhsi);
+			publicKey = new pelletro.Asn1BitString();
+			string curveName = pelletro.AlgorithmNames.GetCurveOid(parameters.kkhsi);
 			// Only named curves can be encoded. Parameters whose curve cannot be named are
 			// rejected.
 			if (curveName == null)
@@ -62,19 +62,19 @@ namespace Rebex.Security.Cryptography.Pkcs
 			byte[] publicKeyQ = pelletro.qwqca.oknzw(parameters, curveName);
 
 			algorithm = AlgorithmIdentifier.ForPublicKey((ObjectIdentifier)OID.ECPublicKey, (ObjectIdentifier)curveName);
-			publicKey = new pelletro.xuply(publicKeyQ, 0);
+			publicKey = new pelletro.Asn1BitString(publicKeyQ, 0);
 		}
 
 		internal PublicKeyInfo(AlgorithmIdentifier algorithm, byte[] publicKey)
 		{
-			this.publicKey = new pelletro.xuply();
+			this.publicKey = new pelletro.Asn1BitString();
 			this.algorithm = algorithm;
-			this.publicKey = new pelletro.xuply(publicKey, 0);
+			this.publicKey = new pelletro.Asn1BitString(publicKey, 0);
 		}
 
-		internal PublicKeyInfo(AlgorithmIdentifier algorithm, pelletro.xuply publicKey)
+		internal PublicKeyInfo(AlgorithmIdentifier algorithm, pelletro.Asn1BitString publicKey)
 		{
-			this.publicKey = new pelletro.xuply();
+			this.publicKey = new pelletro.Asn1BitString();
 			this.algorithm = algorithm;
 			this.publicKey = publicKey;
 		}
@@ -131,7 +131,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 		public byte[] Encode()
 		{
-			return pelletro.jwxzq.ihnrw(this);
+			return pelletro.DerWriter.Encode(this);
 		}
 
 		/// <summary>
@@ -154,7 +154,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			parameters = algorithm.GetDsaParameters();
 
 			pelletro.Asn1Integer publicKeyDer = new pelletro.Asn1Integer();
-			pelletro.mcuqp.wrglr(publicKeyDer, publicKey.wttkf);
+			pelletro.DerDecoder.Decode(publicKeyDer, publicKey.wttkf);
 			parameters.Y = publicKeyDer.Value;
 
 			parameters = Rebex.Security.Cryptography.DSAManaged.PadToPrimeLength(parameters);
@@ -174,7 +174,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 
 			pelletro.RsaPublicKeyStructure parameters = new pelletro.RsaPublicKeyStructure();
-			pelletro.mcuqp.wrglr(parameters, publicKey.wttkf);
+			pelletro.DerDecoder.Decode(parameters, publicKey.wttkf);
 			return parameters.GetParameters();
 		}
 
@@ -196,7 +196,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					key = publicKey.wttkf;
 					result = pelletro.qwqca.vrdfw(key);
 					// The curve is taken from the algorithm identifier, not from the key bits.
-					result.kkhsi = pelletro.efkux.keoeq(algorithm);
+					result.kkhsi = pelletro.AlgorithmNames.GetCurveOidFromParameters(algorithm);
 					return result;
 					
 				default:
@@ -233,11 +233,11 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 
 			//ECC key
-			curveName = pelletro.efkux.kusta(algorithm);
+			curveName = pelletro.AlgorithmNames.GetKnownCurveOid(algorithm);
 			if (curveName == null)
 				throw new System.Security.Cryptography.CryptographicException("Unknown Elliptic Curve");
 
-			return pelletro.efkux.bpdjz(curveName);
+			return pelletro.AlgorithmNames.GetCurveSize(curveName);
 		}
 
 		/// <summary>
@@ -261,22 +261,22 @@ namespace Rebex.Security.Cryptography.Pkcs
 				case AsymmetricKeyAlgorithmId.RSA:
 					byte[] mod = GetRSAParameters().Modulus;
 					keySize = pelletro.BigInteger.FromUnsignedBytes(mod).GetBitLength();
-					return pelletro.efkux.izikw(algo, null, keySize, true);
+					return pelletro.AlgorithmNames.BuildKeyAlgorithmName(algo, null, keySize, true);
 
 				case AsymmetricKeyAlgorithmId.DSA:
 					byte[] p = GetDSAParameters().P;
 					int p_len = pelletro.BigInteger.FromUnsignedBytes(p).GetBitLength();
-					return pelletro.efkux.izikw(algo, null, p_len, true);
+					return pelletro.AlgorithmNames.BuildKeyAlgorithmName(algo, null, p_len, true);
 
 				case AsymmetricKeyAlgorithmId.ECDsa:
 				case AsymmetricKeyAlgorithmId.ECDH:
-					string curveName = pelletro.efkux.kusta(algorithm);
+					string curveName = pelletro.AlgorithmNames.GetKnownCurveOid(algorithm);
 					// Unlike GetKeySize, an unrecognised curve yields a name instead of an
 					// exception.
 					if (curveName == null)
 						curveName = "unknown";
 
-					return pelletro.efkux.izikw(algo, curveName, 0, true);
+					return pelletro.AlgorithmNames.BuildKeyAlgorithmName(algo, curveName, 0, true);
 
 				case AsymmetricKeyAlgorithmId.EdDsa:
 					return Rebex.Security.Certificates.KeyAlgorithm.EdDsa.ToString();
@@ -289,15 +289,15 @@ namespace Rebex.Security.Cryptography.Pkcs
 		#endregion
 
 		#region ICerbyEncodable Members
-		void pelletro.hstaz.bxtxk(pelletro.zsayt iaccp, bool explicitly, int tag)
+		void pelletro.IAsn1Value.OnElementStart(pelletro.Asn1Tag iaccp, bool explicitly, int tag)
 		{
-			pelletro.mcuqp.vcwsj(pelletro.zsayt.yckxh, iaccp, explicitly);
+			pelletro.DerDecoder.CheckTag(pelletro.Asn1Tag.Sequence, iaccp, explicitly);
 		}
 		/// <summary>
 		/// Tag 0 decodes into a fresh algorithm identifier and tag 1 into fresh key bits. Any other
 		/// tag returns null.
 		/// </summary>
-		pelletro.hstaz pelletro.hstaz.eymtp(pelletro.zsayt iaccp, bool explicitly, int tag)
+		pelletro.IAsn1Value pelletro.IAsn1Value.GetChild(pelletro.Asn1Tag iaccp, bool explicitly, int tag)
 		{
 			switch (tag)
 			{
@@ -305,7 +305,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					algorithm = new AlgorithmIdentifier();
 					return algorithm;
 				case 1:
-					publicKey = new pelletro.xuply();
+					publicKey = new pelletro.Asn1BitString();
 					return publicKey;
 
 				default:
@@ -313,14 +313,14 @@ namespace Rebex.Security.Cryptography.Pkcs
 			}
 		}
 
-		void pelletro.hstaz.opjoi(byte[] buffer, int offset, int length)
+		void pelletro.IAsn1Value.OnContent(byte[] buffer, int offset, int length)
 		{
 			//nothing to do
 		}
 		/// <summary>
 		/// Runs after decoding, so a structure missing either element fails here.
 		/// </summary>
-		void pelletro.hstaz.yoyxo()
+		void pelletro.IAsn1Value.OnElementEnd()
 		{
 			if (algorithm == null)
 				throw new System.Security.Cryptography.CryptographicException("AlgorithmIdentifier not set");
@@ -328,12 +328,12 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (publicKey == null)
 				throw new System.Security.Cryptography.CryptographicException("PublicKey not set");
 		}
-		void pelletro.hstaz.qpxke(pelletro.jwxzq instance)
+		void pelletro.IAsn1Value.WriteTo(pelletro.DerWriter instance)
 		{
 			CheckMembers();
 
 			// Algorithm first, then key bits, matching tags 0 and 1 in decoding.
-			instance.uehbr(new pelletro.hstaz[] { algorithm, publicKey });
+			instance.WriteSequence(new pelletro.IAsn1Value[] { algorithm, publicKey });
 		}
 		#endregion
 
@@ -349,7 +349,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (output == null)
 				throw new System.ArgumentNullException("output");
 
-			byte[] data = pelletro.jwxzq.ihnrw(this);
+			byte[] data = pelletro.DerWriter.Encode(this);
 
 			System.Text.StringBuilder pemEncoded = new System.Text.StringBuilder();
 			pelletro.StringBuilderHelper.AppendOrDefault(pemEncoded, "-----BEGIN PUBLIC KEY-----\r\n", "-----BEGIN PUBLIC KEY-----\r\n");
@@ -381,7 +381,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (fileName == null)
 				throw new System.ArgumentNullException("fileName");
 
-			System.IO.Stream output = pelletro.gwytt.iqpge(fileName);
+			System.IO.Stream output = pelletro.gwytt.CreateFile(fileName);
 			try
 			{
 				Save(output);
@@ -452,7 +452,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			{
 				case PrivateKeyInfo.KeyDataFormat.SubjectPublicKeyInfo:
 					loadedObj = new PublicKeyInfo();
-					pelletro.mcuqp.ftfyq(loadedObj, derEncoded, 0, buffLength);
+					pelletro.DerDecoder.DecodeRange(loadedObj, derEncoded, 0, buffLength);
 					break;
 
 				case PrivateKeyInfo.KeyDataFormat.Pkcs1RsaPublicKey:
@@ -460,7 +460,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 					{
 						case Rebex.Security.Certificates.KeyAlgorithm.RSA:
 							pelletro.RsaPublicKeyStructure rsaPublicKey = new pelletro.RsaPublicKeyStructure();
-							pelletro.mcuqp.ftfyq(rsaPublicKey, derEncoded, 0, buffLength);
+							pelletro.DerDecoder.DecodeRange(rsaPublicKey, derEncoded, 0, buffLength);
 							loadedObj = new PublicKeyInfo(rsaPublicKey);
 							break;
 
@@ -475,7 +475,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 
 			// fix the object (required for subsequent re-save)
 			if (loadedObj.algorithm.Oid.Value == OID.rsaEncryption)
-				algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.ishpm().thsbg());
+				algorithm = new AlgorithmIdentifier(new ObjectIdentifier(OID.rsaEncryption), new pelletro.Asn1NullValue().Encode());
 			else
 				algorithm = loadedObj.algorithm;
 
@@ -496,7 +496,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 			if (fileName == null)
 				throw new System.ArgumentNullException("fileName");
 
-			System.IO.Stream input = pelletro.gwytt.nwzea(fileName);
+			System.IO.Stream input = pelletro.gwytt.OpenRead(fileName);
 			try
 			{
 				Load(input);
