@@ -24,20 +24,20 @@ namespace CETimeSync.Tests
         [Fact]
         public void QueueKeepsOrderAndHonoursCancellation()
         {
-            var queue = new djddf<int>();
-            queue.wtgnx(1);
-            queue.pgxlo(2);
-            queue.wtgnx(3);
-            Assert.Equal(new[] { 1, 2, 3 }, queue.gplpt());
-            Assert.Equal(new[] { 1, 2, 3 }, new[] { queue.okuew(cmpye.ngljb).rdlze, queue.okuew(cmpye.ngljb).rdlze, queue.okuew(cmpye.ngljb).rdlze });
+            var queue = new AsyncQueue<int>();
+            queue.Enqueue(1);
+            queue.EnqueueAsync(2);
+            queue.Enqueue(3);
+            Assert.Equal(new[] { 1, 2, 3 }, queue.ToArray());
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { queue.DequeueAsync(WorkCancellationToken.None).Result, queue.DequeueAsync(WorkCancellationToken.None).Result, queue.DequeueAsync(WorkCancellationToken.None).Result });
 
-            var waiting = queue.okuew(cmpye.ngljb);
+            var waiting = queue.DequeueAsync(WorkCancellationToken.None);
             Assert.False(waiting.IsCompleted);
-            queue.wtgnx(4);
-            Assert.Equal(4, waiting.rdlze);
+            queue.Enqueue(4);
+            Assert.Equal(4, waiting.Result);
 
             var source = new CancellationSource();
-            var canceled = queue.okuew(source.Token);
+            var canceled = queue.DequeueAsync(source.Token);
             source.Cancel();
             Finish(canceled);
             Assert.True(canceled.IsCanceled);
@@ -46,7 +46,7 @@ namespace CETimeSync.Tests
         [Fact]
         public void RunnerRunsOneAtATimeInCallOrderAndCancelsAfterDispose()
         {
-            var runner = new gujxt();
+            var runner = new SerialTaskRunner();
             var log = new List<string>();
             Func<int, Func<WorkTask>> operation = i => () =>
             {
@@ -59,14 +59,14 @@ namespace CETimeSync.Tests
                 task.Start();
                 return task;
             };
-            var tasks = Enumerable.Range(0, 3).Select(i => runner.pfdqg(operation(i))).ToArray();
-            Assert.Equal(7, runner.pjjdw(() => fmekz.azici(7)).rdlze);
+            var tasks = Enumerable.Range(0, 3).Select(i => runner.RunAsync(operation(i))).ToArray();
+            Assert.Equal(7, runner.RunWithResultAsync(() => WorkTaskCombinators.FromResult(7)).Result);
             foreach (var task in tasks)
                 Finish(task);
             Assert.Equal(new[] { "start0", "end0", "start1", "end1", "start2", "end2" }, log);
 
             runner.Dispose();
-            var after = runner.pfdqg(operation(9));
+            var after = runner.RunAsync(operation(9));
             Finish(after);
             Assert.True(after.IsCanceled);
         }
@@ -74,12 +74,12 @@ namespace CETimeSync.Tests
         [Fact]
         public void AsyncLockLetsOneInAndFailsACanceledWait()
         {
-            var asyncLock = new hyzak();
-            var first = asyncLock.jbwal();
+            var asyncLock = new AsyncLock();
+            var first = asyncLock.LockAsync();
             Assert.True(first.IsCompleted);
-            var second = asyncLock.jbwal();
+            var second = asyncLock.LockAsync();
             var source = new CancellationSource();
-            var third = asyncLock.kveuq(source.Token);
+            var third = asyncLock.LockAsync(source.Token);
             Assert.False(second.IsCompleted);
 
             source.Cancel();
@@ -87,10 +87,10 @@ namespace CETimeSync.Tests
             Assert.IsType<AsyncWaitFailedException>(third.Error.InnerException);
             Assert.False(second.IsCompleted);
 
-            first.rdlze.Dispose();
+            first.Result.Dispose();
             Finish(second);
-            second.rdlze.Dispose();
-            Assert.True(asyncLock.jbwal().IsCompleted);
+            second.Result.Dispose();
+            Assert.True(asyncLock.LockAsync().IsCompleted);
         }
 
         [Fact]

@@ -4,16 +4,16 @@ using pelletro;
 namespace LightTasks
 {
 	/// <summary>
-	/// The cancellation token the LightTask factory takes: a pelletro.cmpye. The default token can
+	/// The cancellation token the LightTask factory takes: a pelletro.WorkCancellationToken. The default token can
 	/// never be canceled.
 	/// </summary>
 	internal struct LightCancellationToken
 	{
-		private readonly cmpye token;
+		private readonly WorkCancellationToken token;
 
 		public bool IsCancellationRequested
 		{
-			get { return token.expzw; }
+			get { return token.IsCancellationRequested; }
 		}
 
 		/// <summary>
@@ -21,7 +21,7 @@ namespace LightTasks
 		/// </summary>
 		public CancellationRegistration Register(Action<object> callback, object state)
 		{
-			return token.tlckz(callback, state);
+			return token.Register(callback, state);
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace LightTasks
 		{
 		}
 
-		internal LightTask(sntnq status)
+		internal LightTask(WorkTaskStatus status)
 			: base(status)
 		{
 		}
@@ -68,7 +68,7 @@ namespace LightTasks
 		{
 		}
 
-		internal LightTask(sntnq status)
+		internal LightTask(WorkTaskStatus status)
 			: base(status)
 		{
 			box = new ResultBox(null, null);
@@ -100,7 +100,7 @@ namespace LightTasks
 
 		internal bool TrySetResult(TResult result, bool throwOnInvalidTransition)
 		{
-			return TrySetStatus(sntnq.xqklm, StoreResult, null, null, result, throwOnInvalidTransition);
+			return TrySetStatus(WorkTaskStatus.RanToCompletion, StoreResult, null, null, result, throwOnInvalidTransition);
 		}
 
 		private sealed class ResultBox
@@ -128,7 +128,7 @@ namespace LightTasks
 	}
 
 	/// <summary>
-	/// The status of a LightTask, in the order of pelletro.sntnq.
+	/// The status of a LightTask, in the order of pelletro.WorkTaskStatus.
 	/// </summary>
 	internal enum LightTaskStatus
 	{

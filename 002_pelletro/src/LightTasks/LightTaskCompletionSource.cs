@@ -10,7 +10,7 @@ namespace LightTasks
 	/// </summary>
 	internal class LightTaskCompletionSource<TResult>
 	{
-		private readonly LightTask<TResult> task = new LightTask<TResult>(sntnq.guuwp);
+		private readonly LightTask<TResult> task = new LightTask<TResult>(WorkTaskStatus.WaitingForActivation);
 
 		public LightTask<TResult> Task
 		{

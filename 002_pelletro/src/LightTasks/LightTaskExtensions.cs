@@ -23,7 +23,7 @@ namespace LightTasks
 		/// </summary>
 		public static TResult GetResult<TResult>(this LightTask<TResult> task)
 		{
-			vexkv.gndpz(task);
+			WorkTaskHelpers.WaitAndUnwrapException(task);
 			return task.Result;
 		}
 	}

@@ -42,7 +42,7 @@ namespace pelletro
         void SetValue(string name, object value);
     }
 
-    internal delegate dpnks<int> AsyncSegmentReader<T>(ArraySegment<T> segment);
+    internal delegate WorkTask<int> AsyncSegmentReader<T>(ArraySegment<T> segment);
 
     /// <summary>
     /// These are the curve suffixes used in the SSH names below. For example, "ecdsa-sha2-" plus
@@ -114,14 +114,14 @@ namespace pelletro
 
     internal interface ICompletionSource<T>
     {
-        bool TrySetResult(T result, flkks<T> task);
-        void SetResult(T result, flkks<T> task);
-        bool TrySetExceptions(IEnumerable<Exception> exceptions, flkks<T> task);
-        bool TrySetException(Exception exception, flkks<T> task);
-        void SetExceptions(IEnumerable<Exception> exceptions, flkks<T> task);
-        void SetException(Exception exception, flkks<T> task);
-        bool TrySetCanceled(flkks<T> task);
-        void SetCanceled(flkks<T> task);
+        bool TrySetResult(T result, WorkTaskCompletionSource<T> task);
+        void SetResult(T result, WorkTaskCompletionSource<T> task);
+        bool TrySetExceptions(IEnumerable<Exception> exceptions, WorkTaskCompletionSource<T> task);
+        bool TrySetException(Exception exception, WorkTaskCompletionSource<T> task);
+        void SetExceptions(IEnumerable<Exception> exceptions, WorkTaskCompletionSource<T> task);
+        void SetException(Exception exception, WorkTaskCompletionSource<T> task);
+        bool TrySetCanceled(WorkTaskCompletionSource<T> task);
+        void SetCanceled(WorkTaskCompletionSource<T> task);
     }
 
     internal enum RunState
@@ -290,7 +290,7 @@ namespace pelletro
 
     internal interface IAsyncChannel : jhraq, IDisposable, ICloseable
     {
-        dpnks<int> ReadAsync(ArraySegment<byte> buffer);
+        WorkTask<int> ReadAsync(ArraySegment<byte> buffer);
         WorkTask FlushAsync();
     }
 
@@ -372,7 +372,7 @@ namespace pelletro
 
     internal delegate TResult Func5<T1, T2, T3, T4, T5, TResult>(T1 arg1, T2 arg2, T3 arg3, T4 arg4, T5 arg5);
 
-    internal delegate dpnks<int> AsyncSegmentWriter<T>(ArraySegment<T> segment);
+    internal delegate WorkTask<int> AsyncSegmentWriter<T>(ArraySegment<T> segment);
 
     /// <summary>
     /// This enum lacks [Flags], so a combined value prints as a number rather than as a list of
@@ -480,7 +480,7 @@ namespace pelletro
         byte ReadByte();
         void Read(byte[] buffer, int offset, int count);
         byte[] ReadBytes(int count);
-        lefum<byte> ReadSegment(int count);
+        ArrayView<byte> ReadSegment(int count);
         byte[] ReadRemaining();
         bool ReadBoolean();
         long ReadInt64();
@@ -495,9 +495,9 @@ namespace pelletro
         string[] ReadNameList();
         byte[] ReadMpint();
         string ReadUtf8String();
-        lefum<byte> ReadBlobSegment();
-        lefum<byte> ReadMpintSegment();
-        lefum<byte> ReadInto(lefum<byte> target);
+        ArrayView<byte> ReadBlobSegment();
+        ArrayView<byte> ReadMpintSegment();
+        ArrayView<byte> ReadInto(ArrayView<byte> target);
     }
 
     internal interface ICipherTransform : tukgr, IDisposable
@@ -529,7 +529,7 @@ namespace pelletro
     {
         void Enqueue(T item);
         WorkTask EnqueueAsync(T item);
-        dpnks<T> DequeueAsync(cmpye cancellation);
+        WorkTask<T> DequeueAsync(WorkCancellationToken cancellation);
         T[] ToArray();
     }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace pelletro
 {
     /// <summary>
-    /// Helpers over the segmented lefum arrays. Operations that join parts build a lefum from
+    /// Helpers over the segmented ArrayView arrays. Operations that join parts build a ArrayView from
     /// several parts rather than copying elements into one buffer.
     /// </summary>
     internal static class ArrayExtensions
@@ -15,16 +15,16 @@ namespace pelletro
         /// </summary>
         /// <exception cref="ArgumentNullException"><paramref name="others"/>
         /// is <see langword="null" />.</exception>
-        public static lefum<T> ConcatAll<T>(this lefum<T> first, params lefum<T>[] others)
+        public static ArrayView<T> ConcatAll<T>(this ArrayView<T> first, params ArrayView<T>[] others)
         {
             if (others == null)
             {
                 throw new ArgumentNullException(@"p1");
             }
 
-            // first is passed to tnukt together with others, and the combined sequence becomes the
-            // parts of a single lefum.
-            return others.tnukt<lefum<T>>(first).Flatten<T>();
+            // first is passed to Prepend together with others, and the combined sequence becomes the
+            // parts of a single ArrayView.
+            return others.Prepend<ArrayView<T>>(first).Flatten<T>();
         }
 
         /// <summary>
@@ -38,36 +38,36 @@ namespace pelletro
         /// this method is the other operand itself (not a new instance with
         /// the copy of elements.)
         /// </remarks>
-        public static lefum<T> ConcatWith<T>(this lefum<T> first, lefum<T> second)
+        public static ArrayView<T> ConcatWith<T>(this ArrayView<T> first, ArrayView<T> second)
         {
-            lefum<T>[] parts;
+            ArrayView<T>[] parts;
             
             // Empty operands are short-circuited, so no two-part wrapper is ever built around an
             // empty part.
-            if (first.sbjfl && second.sbjfl)
+            if (first.IsEmpty && second.IsEmpty)
             {
-                return lefum<T>.btmwv;
+                return ArrayView<T>.Empty;
             }
 
-            if (first.sbjfl)
+            if (first.IsEmpty)
             {
                 // The other operand is returned as the same instance, so later writes through
                 // either reference affect the same storage.
                 return second;
             }
 
-            if (second.sbjfl)
+            if (second.IsEmpty)
             {
                 return first;
             }
 
-            parts = new lefum<T>[2];
+            parts = new ArrayView<T>[2];
 
             parts[0] = first;
             parts[1] = second;
 
             // Exactly two parts, in argument order.
-            return new lefum<T>(parts);
+            return new ArrayView<T>(parts);
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace pelletro
         /// <returns>
         /// Concatenated arrays.
         /// </returns>
-        public static lefum<T> Flatten<T>(this IEnumerable<lefum<T>> arrays)
+        public static ArrayView<T> Flatten<T>(this IEnumerable<ArrayView<T>> arrays)
         {
             if (arrays == null)
             {
@@ -85,7 +85,7 @@ namespace pelletro
 
             // ToArray snapshots the sequence, so a lazy enumerable is enumerated exactly once
             // here.
-            return new lefum<T>(arrays.ToArray());
+            return new ArrayView<T>(arrays.ToArray());
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace pelletro
         /// <returns>
         /// Concatenated arrays.
         /// </returns>
-        public static lefum<T> ConcatRange<T>(this lefum<T> first, IEnumerable<lefum<T>> others)
+        public static ArrayView<T> ConcatRange<T>(this ArrayView<T> first, IEnumerable<ArrayView<T>> others)
         {
             if (others == null)
             {
@@ -102,7 +102,7 @@ namespace pelletro
             }
 
             // Same as ConcatAll, but takes any enumerable instead of a params array.
-            return others.tnukt<lefum<T>>(first).Flatten<T>();
+            return others.Prepend<ArrayView<T>>(first).Flatten<T>();
         }
 
         /// <summary>
@@ -111,23 +111,23 @@ namespace pelletro
         /// <returns>
         /// Provided array.
         /// </returns>
-        public static lefum<byte> Zero(this lefum<byte> array)
+        public static ArrayView<byte> Zero(this ArrayView<byte> array)
         {
             // An empty array is returned unchanged, with no access to its storage.
-            if (array.sbjfl)
+            if (array.IsEmpty)
             {
                 return array;
             }
 
-            // A lefum backed by one contiguous range is cleared in a single call. Otherwise each
+            // A ArrayView backed by one contiguous range is cleared in a single call. Otherwise each
             // element is written through the indexer, which spans all parts.
-            if (array.jrcpa)
+            if (array.IsContiguous)
             {
-                Array.Clear(array.sbzvc, array.gttla, array.mlnhh);
+                Array.Clear(array.Array, array.Offset, array.Length);
             }
             else
             {
-                for (int index = 0; index < array.ngytd; index++)
+                for (int index = 0; index < array.Count; index++)
                 {
                     array[index] = 0;
                 }
@@ -142,24 +142,24 @@ namespace pelletro
         /// <returns>
         /// Provided array.
         /// </returns>
-        public static lefum<T> ClearAll<T>(this lefum<T> array)
+        public static ArrayView<T> ClearAll<T>(this ArrayView<T> array)
         {
             int index;
 
-            if (array.sbjfl)
+            if (array.IsEmpty)
             {
                 return array;
             }
 
-            if (array.jrcpa)
+            if (array.IsContiguous)
             {
                 // Array.Clear sets reference types to null and value types to zero, which matches
                 // default(T).
-                Array.Clear(array.sbzvc, array.gttla, array.mlnhh);
+                Array.Clear(array.Array, array.Offset, array.Length);
             }
             else
             {
-                for (index = 0; index < array.ngytd; index++)
+                for (index = 0; index < array.Count; index++)
                 {
                     array[index] = default(T);
                 }
@@ -178,7 +178,7 @@ namespace pelletro
         /// </returns>
         /// <exception cref="ArgumentOutOfRangeException"><paramref name="size" /> is
         /// negative.</exception>
-        public static lefum<T> Crop<T>(this lefum<T> array, int size)
+        public static ArrayView<T> Crop<T>(this ArrayView<T> array, int size)
         {
             if (size < 0)
             {
@@ -191,8 +191,8 @@ namespace pelletro
                 return array;
             }
 
-            // A new zero-filled buffer of size elements is handed to jcskb.
-            return array.jcskb(new T[size]);
+            // A new zero-filled buffer of size elements is handed to Concat.
+            return array.Concat(new T[size]);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace pelletro
         /// </returns>
         /// <exception cref="ArgumentOutOfRangeException"><paramref name="size" /> is
         /// negative.</exception>
-        public static lefum<T> Extend<T>(this lefum<T> array, int size)
+        public static ArrayView<T> Extend<T>(this ArrayView<T> array, int size)
         {
             if (size < 0)
             {
@@ -218,8 +218,8 @@ namespace pelletro
                 return array;
             }
 
-            // oskay receives a new buffer of size default-valued elements.
-            return array.oskay(new T[size]);
+            // ConcatInFront receives a new buffer of size default-valued elements.
+            return array.ConcatInFront(new T[size]);
         }
 
         /// <summary>
@@ -230,21 +230,21 @@ namespace pelletro
         /// </returns>
         /// <exception cref="OverflowException">The sum is greater than <see
         /// cref="Int32.MaxValue"/> or lesser than <see cref="Int32.MinValue"/>.</exception>
-        public static int SumValues(this lefum<int> array)
+        public static int SumValues(this ArrayView<int> array)
         {
             int sum;
             int length, index;
 
-            if (array.sbjfl)
+            if (array.IsEmpty)
             {
                 // An empty array sums to 0.
                 return 0;
             }
 
             sum = 0;
-            length = array.ngytd;
+            length = array.Count;
 
-            // The loop starts at 0 and runs while index is below ngytd.
+            // The loop starts at 0 and runs while index is below Count.
             for (index = 0; index < length; index++)
             {
                 // checked throws OverflowException instead of wrapping. For example, int.MaxValue
@@ -263,18 +263,18 @@ namespace pelletro
         /// </returns>
         /// <exception cref="OverflowException">The sum is greater than <see
         /// cref="Int64.MaxValue"/> or lesser than <see cref="Int64.MinValue"/>.</exception>
-        public static long SumValues(this lefum<long> array)
+        public static long SumValues(this ArrayView<long> array)
         {
             long sum;
             int length, index;
 
-            if (array.sbjfl)
+            if (array.IsEmpty)
             {
                 return 0;
             }
 
             sum = 0L;
-            length = array.ngytd;
+            length = array.Count;
 
             for (index = 0; index < length; index++)
             {

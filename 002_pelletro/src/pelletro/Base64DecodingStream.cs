@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     /// Stream that decodes incoming Base64 data.
     /// </summary>
-    internal class Base64DecodingStream : xjaqn
+    internal class Base64DecodingStream : FinishOnCloseStream
     {
         /// <summary>
         /// This write-only stream buffers Base64 characters and writes the decoded bytes to inner.
@@ -130,7 +130,7 @@ namespace pelletro
         /// <summary>
         /// Finishes base64 decoding
         /// </summary>
-        protected override void acqbt()
+        protected override void Finish()
         {
             // Characters still held are decoded before inner is closed or flushed, so the final
             // partial group is not lost.

@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     /// Stream that encodes incoming data into Base64.
     /// </summary>
-    internal class Base64EncodingStream : xjaqn
+    internal class Base64EncodingStream : FinishOnCloseStream
     {
         /// <summary>
         /// Characters in a row for Base64 part (excluding CRLF at the end)
@@ -114,7 +114,7 @@ namespace pelletro
         /// <summary>
         /// Finishes the base64 stream by encoding the buffered bytes.
         /// </summary>
-        protected override void acqbt()
+        protected override void Finish()
         {
             // The leftover bytes become a shorter, padded final line. inner is always closed here,
             // even when nothing was buffered.

@@ -45,8 +45,8 @@ namespace pelletro {
         /// <summary>
         /// Forwards a segment's array, offset and count unchanged.
         /// </summary>
-        public static PooledByteArray LendSegmentBytes(lefum<ulong> segment, bool copy) {
-            return LendBytes(segment.sbzvc, segment.gttla, segment.mlnhh, copy);
+        public static PooledByteArray LendSegmentBytes(ArrayView<ulong> segment, bool copy) {
+            return LendBytes(segment.Array, segment.Offset, segment.Length, copy);
         }
         public static PooledUintArray LendUints(byte[] data, int offset, int count, bool copy) {
             if (!eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3328)) {

@@ -35,14 +35,14 @@ namespace pelletro
             }
         }
 
-        public cmpye Token
+        public WorkCancellationToken Token
         {
             get
             {
                 ThrowIfDisposed();
                 // Each call wraps this source in a new token. It throws once the source is
                 // disposed.
-                return new cmpye(this);
+                return new WorkCancellationToken(this);
             }
         }
 
@@ -91,7 +91,7 @@ namespace pelletro
             }
         }
 
-        public static CancellationSource CreateLinked(params cmpye[] tokens)
+        public static CancellationSource CreateLinked(params WorkCancellationToken[] tokens)
         {
             // A null or empty token array is rejected.
             if (tokens == null)
@@ -108,7 +108,7 @@ namespace pelletro
             // ToArray registers with every token now, because Select alone is lazy. The array is
             // kept so Dispose can dispose those registrations. Cancelling any token cancels the
             // linked source.
-            linked.linkedRegistrations = tokens.Select(token => token.tlckz(new Action<object>(CancelLinked), linked)).ToArray();
+            linked.linkedRegistrations = tokens.Select(token => token.Register(new Action<object>(CancelLinked), linked)).ToArray();
             return linked;
         }
 
@@ -312,7 +312,7 @@ namespace pelletro
         private Action<WorkTask, object> continuationAction;
         private List<WorkTask> continuations;
         private ManualResetEvent completedEvent;
-        private sntnq status;
+        private WorkTaskStatus status;
         private int id;
         private wcanu error;
         private object state;
@@ -343,7 +343,7 @@ namespace pelletro
             InitStateAction(action, state);
         }
 
-        internal WorkTask(sntnq status)
+        internal WorkTask(WorkTaskStatus status)
         {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             SyncRoot = new object();
@@ -351,7 +351,7 @@ namespace pelletro
             this.status = status;
         }
 
-        internal WorkTask(object state, sntnq status)
+        internal WorkTask(object state, WorkTaskStatus status)
             : this(status)
         {
             this.state = state;
@@ -370,7 +370,7 @@ namespace pelletro
             }
         }
 
-        public sntnq Status
+        public WorkTaskStatus Status
         {
             get
             {
@@ -419,7 +419,7 @@ namespace pelletro
         {
             get
             {
-                return Status == sntnq.simfi;
+                return Status == WorkTaskStatus.Canceled;
             }
         }
 
@@ -427,7 +427,7 @@ namespace pelletro
         {
             get
             {
-                return Status == sntnq.xwtdx;
+                return Status == WorkTaskStatus.Faulted;
             }
         }
 
@@ -507,7 +507,7 @@ namespace pelletro
         /// The scheduler is only checked for null. The continuation is queued the same way as the
         /// overload without it.
         /// </summary>
-        public WorkTask ContinueWith(Action<WorkTask> continuation, exexc scheduler)
+        public WorkTask ContinueWith(Action<WorkTask> continuation, WorkTaskScheduler scheduler)
         {
             if (scheduler == null)
             {
@@ -517,14 +517,14 @@ namespace pelletro
             return ContinueWith(continuation);
         }
 
-        public dpnks<TNewResult> ContinueWith<TNewResult>(Func<WorkTask, TNewResult> continuation)
+        public WorkTask<TNewResult> ContinueWith<TNewResult>(Func<WorkTask, TNewResult> continuation)
         {
             if (continuation == null)
             {
                 throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
             }
 
-            dpnks<TNewResult> task = new dpnks<TNewResult>(new Func<TNewResult>(() => continuation(this)));
+            WorkTask<TNewResult> task = new WorkTask<TNewResult>(new Func<TNewResult>(() => continuation(this)));
             AddContinuation(task);
             return task;
         }
@@ -557,10 +557,10 @@ namespace pelletro
                     throw error;
                 }
 
-                if (status == sntnq.simfi)
+                if (status == WorkTaskStatus.Canceled)
                 {
-                    // A canceled task surfaces as a wcanu wrapping a pgfiv.
-                    throw new wcanu(new Exception[] { new pgfiv() });
+                    // A canceled task surfaces as a wcanu wrapping a WorkTaskCanceledException.
+                    throw new wcanu(new Exception[] { new WorkTaskCanceledException() });
                 }
             }
 
@@ -585,7 +585,7 @@ namespace pelletro
             // outcome comes only from the TrySet methods.
             if (simpleAction != null || stateAction != null || continuationAction != null)
             {
-                phwtw.kcgrm(ExecuteCallback, this);
+                ThreadPoolQueue.QueueWorkItem(ExecuteCallback, this);
             }
         }
 
@@ -643,13 +643,13 @@ namespace pelletro
             return completedEvent;
         }
 
-        protected bool TrySetStatus<TResult>(sntnq newStatus, Action<WorkTask, TResult> resultSetter, Action<WorkTask, wcanu> exceptionSetter, wcanu exception, TResult result, bool throwOnInvalidTransition)
+        protected bool TrySetStatus<TResult>(WorkTaskStatus newStatus, Action<WorkTask, TResult> resultSetter, Action<WorkTask, wcanu> exceptionSetter, wcanu exception, TResult result, bool throwOnInvalidTransition)
         {
             IEnumerable<WorkTask> pending = null;
             bool isFinal = IsFinalStatus(newStatus);
             lock (SyncRoot)
             {
-                sntnq current = status;
+                WorkTaskStatus current = status;
                 // Status only moves forward in enum order, and a final status never changes. An
                 // equal status is refused too. So Start on a task already pending, for example a
                 // registered continuation, throws InvalidOperationException.
@@ -701,29 +701,29 @@ namespace pelletro
 
         protected void MarkRunning()
         {
-            TrySetStatus<xgzzo>(sntnq.rvkvu, null, null, null, xgzzo.sndti, true);
+            TrySetStatus<VoidResult>(WorkTaskStatus.Running, null, null, null, VoidResult.Value, true);
         }
 
         internal bool TrySetCanceled(bool throwOnInvalidTransition)
         {
-            return TrySetStatus<xgzzo>(sntnq.simfi, null, null, null, xgzzo.sndti, throwOnInvalidTransition);
+            return TrySetStatus<VoidResult>(WorkTaskStatus.Canceled, null, null, null, VoidResult.Value, throwOnInvalidTransition);
         }
 
         internal bool TrySetException(Exception exception, bool throwOnInvalidTransition)
         {
             wcanu aggregate = new wcanu(new Exception[] { exception });
-            return TrySetStatus<xgzzo>(sntnq.xwtdx, null, ExceptionSetter, aggregate, xgzzo.sndti, throwOnInvalidTransition);
+            return TrySetStatus<VoidResult>(WorkTaskStatus.Faulted, null, ExceptionSetter, aggregate, VoidResult.Value, throwOnInvalidTransition);
         }
 
         internal bool TrySetExceptions(IEnumerable<Exception> exceptions, bool throwOnInvalidTransition)
         {
             wcanu aggregate = new wcanu(exceptions);
-            return TrySetStatus<xgzzo>(sntnq.xwtdx, null, ExceptionSetter, aggregate, xgzzo.sndti, throwOnInvalidTransition);
+            return TrySetStatus<VoidResult>(WorkTaskStatus.Faulted, null, ExceptionSetter, aggregate, VoidResult.Value, throwOnInvalidTransition);
         }
 
         internal bool TrySetCompleted(bool throwOnInvalidTransition)
         {
-            return TrySetStatus<xgzzo>(sntnq.xqklm, null, null, null, xgzzo.sndti, throwOnInvalidTransition);
+            return TrySetStatus<VoidResult>(WorkTaskStatus.RanToCompletion, null, null, null, VoidResult.Value, throwOnInvalidTransition);
         }
 
         private void InitAction(Action action)
@@ -765,12 +765,12 @@ namespace pelletro
 
         private void MarkPending()
         {
-            TrySetStatus<xgzzo>(sntnq.guuwp, null, null, null, xgzzo.sndti, true);
+            TrySetStatus<VoidResult>(WorkTaskStatus.WaitingForActivation, null, null, null, VoidResult.Value, true);
         }
 
         private void MarkScheduledAndQueue()
         {
-            TrySetStatus<xgzzo>(sntnq.ijdvb, null, null, null, xgzzo.sndti, true);
+            TrySetStatus<VoidResult>(WorkTaskStatus.WaitingToRun, null, null, null, VoidResult.Value, true);
             ScheduleExecution();
         }
 
@@ -783,13 +783,13 @@ namespace pelletro
 
         public static bool WaitAll(WorkTask[] tasks, int millisecondsTimeout)
         {
-            WorkTask all = fmekz.mvyjp(tasks);
+            WorkTask all = WorkTaskCombinators.WhenAll(tasks);
             return all.Wait(millisecondsTimeout);
         }
 
         public static void WaitAll(params WorkTask[] tasks)
         {
-            WorkTask all = fmekz.mvyjp(tasks);
+            WorkTask all = WorkTaskCombinators.WhenAll(tasks);
             all.Wait();
         }
 
@@ -798,20 +798,20 @@ namespace pelletro
         /// </summary>
         public static int WaitAny(WorkTask[] tasks, int millisecondsTimeout)
         {
-            dpnks<WorkTask> any = fmekz.ymdxb(tasks);
+            WorkTask<WorkTask> any = WorkTaskCombinators.WhenAny(tasks);
             if (!any.Wait(millisecondsTimeout))
             {
                 return -1;
             }
 
-            return IndexOfTask(tasks, any.rdlze);
+            return IndexOfTask(tasks, any.Result);
         }
 
         public static int WaitAny(params WorkTask[] tasks)
         {
-            dpnks<WorkTask> any = fmekz.ymdxb(tasks);
+            WorkTask<WorkTask> any = WorkTaskCombinators.WhenAny(tasks);
             any.Wait();
-            return IndexOfTask(tasks, any.rdlze);
+            return IndexOfTask(tasks, any.Result);
         }
 
         private static int IndexOfTask(WorkTask[] tasks, WorkTask task)
@@ -860,13 +860,13 @@ namespace pelletro
             task.TrySetCompleted(true);
         }
 
-        private static bool IsFinalStatus(sntnq value)
+        private static bool IsFinalStatus(WorkTaskStatus value)
         {
             switch (value)
             {
-                case sntnq.xqklm:
-                case sntnq.simfi:
-                case sntnq.xwtdx:
+                case WorkTaskStatus.RanToCompletion:
+                case WorkTaskStatus.Canceled:
+                case WorkTaskStatus.Faulted:
                     return true;
                 default:
                     return false;

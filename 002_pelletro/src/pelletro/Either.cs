@@ -150,7 +150,7 @@ namespace pelletro
 
             // The actions are wrapped into functions so that one Match call picks the branch. The
             // result of that call is thrown away.
-            this.Match<xgzzo>(gexho.obpni<T0>(left), gexho.obpni<T1>(right));
+            this.Match<VoidResult>(ActionHelpers.ToFunc<T0>(left), ActionHelpers.ToFunc<T1>(right));
         }
 
         /// <summary>

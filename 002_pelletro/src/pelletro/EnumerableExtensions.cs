@@ -31,7 +31,7 @@ namespace pelletro
 		/// <summary>
 		/// The sequence with first put in front of it.
 		/// </summary>
-		public static IEnumerable<T> tnukt<T>(this IEnumerable<T> source, T first)
+		public static IEnumerable<T> Prepend<T>(this IEnumerable<T> source, T first)
 		{
 			if (source == null)
 				throw new ArgumentNullException("source");

@@ -43,14 +43,14 @@ namespace pelletro
 		// Process another block of data.
 		protected override void HashCore (byte[] array, int ibStart, int cbSize)
 		{
-			HmacSha2.Compute (ref hash, ztwml.popcj (array, ibStart, cbSize));
+			HmacSha2.Compute (ref hash, ArrayViewFactory.FromRange (array, ibStart, cbSize));
 		}
 
 		// Compute and return HMAC value.
 		protected override byte[] HashFinal ()
 		{
 			byte[] retval = new byte[BLOCK_SIZE];
-			HmacSha2.SafeGet (ref hash, (lefum<byte>) retval);
+			HmacSha2.SafeGet (ref hash, (ArrayView<byte>) retval);
 			return retval;
 		}
 
@@ -73,7 +73,7 @@ namespace pelletro
 			// The old state is cleared before a fresh keyed state replaces it, both on
 			// construction and on every Initialize.
 			hash.Clear ();
-			hash = HmacSha2.MakeHMAC ((lefum<byte>) keydata, BLOCK_SIZE);
+			hash = HmacSha2.MakeHMAC ((ArrayView<byte>) keydata, BLOCK_SIZE);
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace pelletro
 			}
 		}
 
-		public static State MakeHMAC(lefum<byte> key, int size)
+		public static State MakeHMAC(ArrayView<byte> key, int size)
 		{
 			HashingAlgorithmId algorithm;
 			switch (size)
@@ -46,26 +46,26 @@ namespace pelletro
 			}
 			State state = new State();
 			state.Size = size;
-			state.Mac = new Rebex.Security.Cryptography.HMAC(SmallHash.Make(algorithm), key.whqjl());
+			state.Mac = new Rebex.Security.Cryptography.HMAC(SmallHash.Make(algorithm), key.ToArray());
 			return state;
 		}
 
-		public static void Compute(ref State state, lefum<byte> data)
+		public static void Compute(ref State state, ArrayView<byte> data)
 		{
-			if (data.ngytd > 0)
-				state.Mac.TransformBlock(data.sbzvc, data.gttla, data.ngytd, null, 0);
+			if (data.Count > 0)
+				state.Mac.TransformBlock(data.Array, data.Offset, data.Count, null, 0);
 		}
 
 		/// <summary>
 		/// Finishes the MAC into output, which must hold the MAC size.
 		/// </summary>
-		public static void SafeGet(ref State state, lefum<byte> output)
+		public static void SafeGet(ref State state, ArrayView<byte> output)
 		{
-			if (output.ngytd < state.Size)
+			if (output.Count < state.Size)
 				throw new ArgumentException(InternalExceptionMessages.StateNot16, "output");
 
 			state.Mac.TransformFinalBlock(new byte[0], 0, 0);
-			((lefum<byte>)state.Mac.Hash).ovgqd(output);
+			((ArrayView<byte>)state.Mac.Hash).CopyTo(output);
 		}
 	}
 }

@@ -2,42 +2,42 @@ using System;
 using System.Threading;
 
 namespace pelletro {
-	static class achat {
-		public static TR mjore<TR>( IAsyncResult a) {
+	static class AsyncResultHelpers {
+		public static TR EndWithResult<TR>( IAsyncResult a) {
 			if( a == null)
 				throw new ArgumentNullException( "asyncResult"); 		// notranslate
-			var task = a as iazeb;
-			// Unwraps iazeb to reach the inner task; otherwise a itself must be a dpnks<TR>, or
+			var task = a as TaskAsyncResult;
+			// Unwraps TaskAsyncResult to reach the inner task; otherwise a itself must be a WorkTask<TR>, or
 			// the cast throws.
-			dpnks<TR> dAB = task == null ? (dpnks<TR>) a : (dpnks<TR>) task.sdhba;
-			vexkv.csxcx( dAB);
-			return dAB.rdlze;
+			WorkTask<TR> dAB = task == null ? (WorkTask<TR>) a : (WorkTask<TR>) task.Task;
+			WorkTaskHelpers.End( dAB);
+			return dAB.Result;
 		}
 
-		public static void ehhhq( IAsyncResult a) {
+		public static void End( IAsyncResult a) {
 			if( a == null)
 				throw new ArgumentNullException( "asyncResult"); 		// notranslate
-			var task = a as iazeb;
-			var dAB = task == null ? (WorkTask) a : task.sdhba;
-			vexkv.csxcx( dAB);
+			var task = a as TaskAsyncResult;
+			var dAB = task == null ? (WorkTask) a : task.Task;
+			WorkTaskHelpers.End( dAB);
 		}
 
-		public static IAsyncResult vkcxs( AsyncCallback callback,object yi,WorkTask dAB) {
+		public static IAsyncResult ToAsyncResult( AsyncCallback callback,object yi,WorkTask dAB) {
 			AsyncCallback glx = callback;
 			// The wrapper is used only when a state object is given, so AsyncState reports that
 			// state; otherwise the task itself is returned.
-			IAsyncResult a = yi != null ? (IAsyncResult) new iazeb( dAB,yi) : dAB;
+			IAsyncResult a = yi != null ? (IAsyncResult) new TaskAsyncResult( dAB,yi) : dAB;
 			if( glx != null)
-				vexkv.zhfgj( dAB, ac => glx( a));
+				WorkTaskHelpers.ContinueWith( dAB, ac => glx( a));
 			return a;
 		}
 	}
 
-	class iazeb : IAsyncResult {
+	class TaskAsyncResult : IAsyncResult {
 		private readonly IAsyncResult inner;
 		private readonly WorkTask task;
 		private readonly object state;
-		public iazeb( WorkTask task, object state) {
+		public TaskAsyncResult( WorkTask task, object state) {
 			if( task == null)
 				throw new ArgumentNullException( "task"); 		// notranslate
 			this.task = task;
@@ -48,6 +48,6 @@ namespace pelletro {
 		public System.Threading.WaitHandle AsyncWaitHandle { get { return inner.AsyncWaitHandle; } }
 		public object AsyncState { get { return state; } }
 		public bool CompletedSynchronously { get { return inner.CompletedSynchronously; } }
-		public WorkTask sdhba { get { return task; } }
+		public WorkTask Task { get { return task; } }
 	}
 }

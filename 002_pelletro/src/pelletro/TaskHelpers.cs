@@ -303,8 +303,8 @@ namespace pelletro {
 		}
 
 		private static async Task WithCancellationCore(Task task, CancellationToken token) {
-			TaskCompletionSource<xgzzo> cancellationSource = new TaskCompletionSource<xgzzo>();
-			using (token.Register(CancellationCallback<xgzzo>.Callback, cancellationSource)) {
+			TaskCompletionSource<VoidResult> cancellationSource = new TaskCompletionSource<VoidResult>();
+			using (token.Register(CancellationCallback<VoidResult>.Callback, cancellationSource)) {
 				Task completedTask = await Task.WhenAny(task, cancellationSource.Task).ConfigureAwait(false);
 				await completedTask.ConfigureAwait(false);
 			}

@@ -12,7 +12,7 @@ namespace pelletro {
         /// </summary>
         private const int ToleranceMs = 3;
         private static readonly int Infinite;
-        private static readonly hjtkw<TimerScheduler> LazyInstance;
+        private static readonly LazyValue<TimerScheduler> LazyInstance;
         /// <summary>
         /// Holds the tick at which the timer is armed, or null when stopped, so an unchanged rearm
         /// is skipped.
@@ -25,7 +25,7 @@ namespace pelletro {
         static TimerScheduler() {
             eC7UMYxffwgYWLHCJH.edVKxZeMKiqSgyh97v.SLV0fFIsptsZtjvFft17();
             Infinite = -1;
-            LazyInstance = new hjtkw<TimerScheduler>(() => new TimerScheduler());
+            LazyInstance = new LazyValue<TimerScheduler>(() => new TimerScheduler());
         }
 
         private TimerScheduler() {
@@ -139,7 +139,7 @@ namespace pelletro {
                     Entry entry = expired;
                     // Callbacks run on worker threads, so a slow callback cannot hold the lock or
                     // delay the others.
-                    phwtw.pvpmr(new WaitCallback(s => entry.Callback(entry.State)));
+                    ThreadPoolQueue.QueueWorkItem(new WaitCallback(s => entry.Callback(entry.State)));
                     entries.Remove(expired);
                 }
             }

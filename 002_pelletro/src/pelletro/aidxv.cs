@@ -52,12 +52,12 @@ namespace pelletro
         /// True when both views hold the same bytes. Every byte is compared, so the time taken does
         /// not tell where a tag differs.
         /// </summary>
-        public static bool ConstantTimeEquals(lefum<byte> left, lefum<byte> right)
+        public static bool ConstantTimeEquals(ArrayView<byte> left, ArrayView<byte> right)
         {
-            if (left.ngytd != right.ngytd)
+            if (left.Count != right.Count)
                 return false;
             int difference = 0;
-            for (int i = 0; i < left.ngytd; i++)
+            for (int i = 0; i < left.Count; i++)
             {
                 difference |= left[i] ^ right[i];
             }

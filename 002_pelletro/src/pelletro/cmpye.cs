@@ -3,27 +3,27 @@ namespace pelletro
     using System;
 
     /// <summary>
-    /// Cancellation token: a view of one CancellationSource. The default token (ngljb) has no
+    /// Cancellation token: a view of one CancellationSource. The default token (None) has no
     /// source, can never be canceled and registers nothing.
     /// </summary>
-    internal struct cmpye
+    internal struct WorkCancellationToken
     {
         private readonly CancellationSource source;
 
-        internal cmpye(CancellationSource source)
+        internal WorkCancellationToken(CancellationSource source)
         {
             this.source = source;
         }
 
-        public static cmpye ngljb
+        public static WorkCancellationToken None
         {
-            get { return default(cmpye); }
+            get { return default(WorkCancellationToken); }
         }
 
         /// <summary>
         /// True once the source has been canceled.
         /// </summary>
-        public bool expzw
+        public bool IsCancellationRequested
         {
             get { return source != null && source.IsCancellationRequested; }
         }
@@ -31,7 +31,7 @@ namespace pelletro
         /// <summary>
         /// True when the token has a source, so it can be canceled at all.
         /// </summary>
-        public bool yzeam
+        public bool CanBeCanceled
         {
             get { return source != null; }
         }
@@ -40,14 +40,14 @@ namespace pelletro
         /// Registers a callback run on cancellation (at once if already canceled); without a source
         /// it returns the default registration and the callback never runs.
         /// </summary>
-        public CancellationRegistration tlckz(Action<object> callback, object state)
+        public CancellationRegistration Register(Action<object> callback, object state)
         {
             return source == null ? default(CancellationRegistration) : source.Register(callback, state);
         }
 
-        public void vrycn()
+        public void ThrowIfCancellationRequested()
         {
-            if (expzw)
+            if (IsCancellationRequested)
             {
                 throw new yqulg();
             }

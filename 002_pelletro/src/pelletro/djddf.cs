@@ -11,23 +11,23 @@ namespace pelletro
     /// and the continuation slot locks items. Signal runs a waiting continuation after that lock is
     /// released, either inline or on the thread pool.
     /// </summary>
-    internal class djddf<T0> : owjoh<T0>, System.IDisposable, kuojv
+    internal class AsyncQueue<T0> : IAwaitableQueue<T0>, System.IDisposable, IAwaiter
   {
     /// <summary>
-    /// Holds either one item or nothing. default(goqbz) is the empty state, which jbmah returns
-    /// when the token's expzw is set.
+    /// Holds either one item or nothing. default(DequeueResult) is the empty state, which GetResult returns
+    /// when the token's IsCancellationRequested is set.
     /// </summary>
-    public struct goqbz
+    public struct DequeueResult
     {
-      public goqbz(T0 item)
+      public DequeueResult(T0 item)
       {
         storedItem = item;
         hasItem = true;
       }
 
-      public static implicit operator djddf<T0>.goqbz(T0 item)
+      public static implicit operator AsyncQueue<T0>.DequeueResult(T0 item)
       {
-        return new djddf<T0>.goqbz(item);
+        return new AsyncQueue<T0>.DequeueResult(item);
       }
 
       [vxpoz]
@@ -36,14 +36,14 @@ namespace pelletro
       private bool hasItem;
 
       /// <summary>
-      /// Reading Item from an empty goqbz throws yqulg, so check fqjim first when emptiness is
+      /// Reading Item from an empty DequeueResult throws yqulg, so check HasItem first when emptiness is
       /// possible.
       /// </summary>
       public T0 Item
       {
         get
         {
-          if (fqjim)
+          if (HasItem)
           {
             return storedItem;
           }
@@ -52,7 +52,7 @@ namespace pelletro
         }
       }
 
-      public bool downv
+      public bool IsEmpty
       {
         get
         {
@@ -60,7 +60,7 @@ namespace pelletro
         }
       }
 
-      public bool fqjim
+      public bool HasItem
       {
         get
         {
@@ -73,7 +73,7 @@ namespace pelletro
     private readonly bool inlineContinuations;
     private static readonly System.Threading.WaitCallback runContinuationCallback;
     private static readonly System.Action<object> cancelCallback;
-    private cmpye cancellationToken;
+    private WorkCancellationToken cancellationToken;
     private System.Action continuation;
     private CancellationRegistration cancellationRegistration;
     private readonly System.Collections.Generic.Queue<T0> items;
@@ -86,74 +86,74 @@ namespace pelletro
     /// Builds the two static delegates once per T0, so registering a continuation or a cancellation
     /// callback allocates no new delegate.
     /// </summary>
-    static djddf()
+    static AsyncQueue()
     {
-      if (djddf<T0>.runContinuationCache == null)
+      if (AsyncQueue<T0>.runContinuationCache == null)
       {
-        djddf<T0>.runContinuationCache = new System.Threading.WaitCallback(djddf<T0>.RunContinuation);
+        AsyncQueue<T0>.runContinuationCache = new System.Threading.WaitCallback(AsyncQueue<T0>.RunContinuation);
       }
-      djddf<T0>.runContinuationCallback = djddf<T0>.runContinuationCache;
-      if (djddf<T0>.cancelCache == null)
+      AsyncQueue<T0>.runContinuationCallback = AsyncQueue<T0>.runContinuationCache;
+      if (AsyncQueue<T0>.cancelCache == null)
       {
-        djddf<T0>.cancelCache = new System.Action<object>(djddf<T0>.OnCanceledCallback);
+        AsyncQueue<T0>.cancelCache = new System.Action<object>(AsyncQueue<T0>.OnCanceledCallback);
       }
-      djddf<T0>.cancelCallback = djddf<T0>.cancelCache;
+      AsyncQueue<T0>.cancelCallback = AsyncQueue<T0>.cancelCache;
     }
 
-    public djddf() : 
+    public AsyncQueue() : 
       this(false)
     {
     }
 
-    public djddf(bool tryInlineContinuations)
+    public AsyncQueue(bool tryInlineContinuations)
     {
       inlineContinuations = tryInlineContinuations;
       items = new System.Collections.Generic.Queue<T0>();
-      cancellationToken = cmpye.ngljb;
+      cancellationToken = WorkCancellationToken.None;
       continuation = null;
       disposed = false;
       pendingException = null;
     }
 
-    public void wtgnx(T0 p0)
+    public void Enqueue(T0 p0)
     {
-      xzjyg();
+      ThrowIfDisposed();
       Add(p0);
     }
 
     /// <summary>
-    /// The item is added synchronously before returning. The value returned is always fmekz.rjuwi.
+    /// The item is added synchronously before returning. The value returned is always WorkTaskCombinators.CompletedTask.
     /// </summary>
-    public WorkTask pgxlo(T0 p0)
+    public WorkTask EnqueueAsync(T0 p0)
     {
-      xzjyg();
+      ThrowIfDisposed();
       Add(p0);
 
-      return fmekz.rjuwi;
+      return WorkTaskCombinators.CompletedTask;
     }
 
     /// <summary>
-    /// p0 is stored on the queue through mitqn, so the token applies to the queue as a whole and
-    /// not just to this call. If jbmah returns an empty result, reading Item throws yqulg and the
+    /// p0 is stored on the queue through WithCancellation, so the token applies to the queue as a whole and
+    /// not just to this call. If GetResult returns an empty result, reading Item throws yqulg and the
     /// returned task faults.
     /// </summary>
-    [pieju(typeof(djddf<>.DequeueStateMachine))]
-    public dpnks<T0> okuew(cmpye p0)
+    [pieju(typeof(AsyncQueue<>.DequeueStateMachine))]
+    public WorkTask<T0> DequeueAsync(WorkCancellationToken p0)
     {
-      djddf<T0>.DequeueStateMachine stateMachine = default(djddf<T0>.DequeueStateMachine);
+      AsyncQueue<T0>.DequeueStateMachine stateMachine = default(AsyncQueue<T0>.DequeueStateMachine);
       stateMachine.owner = this;
       stateMachine.token = p0;
       stateMachine.builder = zlxum<T0>.veaiz();
       int num = -1;
       stateMachine.state = num;
       zlxum<T0> builder = stateMachine.builder;
-      builder.qyoyp<djddf<T0>.DequeueStateMachine>(ref stateMachine);
+      builder.qyoyp<AsyncQueue<T0>.DequeueStateMachine>(ref stateMachine);
       return stateMachine.builder.svpmx;
     }
 
-    public djddf<T0> mitqn(cmpye p0)
+    public AsyncQueue<T0> WithCancellation(WorkCancellationToken p0)
     {
-      xzjyg();
+      ThrowIfDisposed();
       cancellationToken = p0;
 
       return this;
@@ -163,10 +163,10 @@ namespace pelletro
     /// Returns a copy taken under the lock, oldest item first. Later adds or dequeues do not change
     /// it.
     /// </summary>
-    public T0[] gplpt()
+    public T0[] ToArray()
     {
       T0[] a;
-      xzjyg();
+      ThrowIfDisposed();
       System.Threading.Monitor.Enter((object)(items));
       try
       {
@@ -181,7 +181,7 @@ namespace pelletro
     }
 
     /// <summary>
-    /// Repeated calls return at once. disposed is set only after gexho.yunfb returns, so if that
+    /// Repeated calls return at once. disposed is set only after ActionHelpers.Run returns, so if that
     /// call throws, the queue is not marked disposed.
     /// </summary>
     public void Dispose()
@@ -191,15 +191,15 @@ namespace pelletro
         return;
       }
 
-      gexho.yunfb(() => DisposeRegistration());
+      ActionHelpers.Run(() => DisposeRegistration());
       disposed = true;
     }
 
     /// <summary>
-    /// Every public member except Dispose and luvdi calls this first. After Dispose, those members
+    /// Every public member except Dispose and GetAwaiter calls this first. After Dispose, those members
     /// throw ObjectDisposedException.
     /// </summary>
-    protected void xzjyg()
+    protected void ThrowIfDisposed()
     {
       bool flag = disposed;
       while (true)
@@ -215,20 +215,20 @@ namespace pelletro
 
     private void Add(T0 p0)
     {
-      djddf<T0>.Signal(this, p0, true);
+      AsyncQueue<T0>.Signal(this, p0, true);
     }
 
-    public djddf<T0> luvdi()
+    public AsyncQueue<T0> GetAwaiter()
     {
       return this;
     }
 
-    public bool attad
+    public bool HasItems
     {
       get
       {
         bool a;
-        xzjyg();
+        ThrowIfDisposed();
         System.Threading.Monitor.Enter((object)(items));
         try
         {
@@ -243,12 +243,12 @@ namespace pelletro
     }
 
     /// <summary>
-    /// The checks run in a fixed order. A stored exception wins over the token's expzw, and expzw
+    /// The checks run in a fixed order. A stored exception wins over the token's IsCancellationRequested, and IsCancellationRequested
     /// wins over the queue. Dequeue on an empty Queue throws InvalidOperationException.
     /// </summary>
-    public djddf<T0>.goqbz jbmah()
+    public AsyncQueue<T0>.DequeueResult GetResult()
     {
-      xzjyg();
+      ThrowIfDisposed();
       try
       {
         System.Threading.Monitor.Enter((object)(items));
@@ -259,9 +259,9 @@ namespace pelletro
             throw new System.InvalidOperationException("AsyncProducerConsumerQueue Dequeued", pendingException);
           }
 
-          if (cancellationToken.expzw)
+          if (cancellationToken.IsCancellationRequested)
           {
-            return default(djddf<T0>.goqbz);
+            return default(AsyncQueue<T0>.DequeueResult);
           }
 
           return DequeueItem();
@@ -281,10 +281,10 @@ namespace pelletro
       }
       finally
       {
-        // Runs on every path, so a stored exception is reported once only. When the token's yzeam
-        // is set, the registration made in xesyt is disposed after each resume.
+        // Runs on every path, so a stored exception is reported once only. When the token's CanBeCanceled
+        // is set, the registration made in OnCompleted is disposed after each resume.
         pendingException = null;
-        if (cancellationToken.yzeam)
+        if (cancellationToken.CanBeCanceled)
         {
           cancellationRegistration.Dispose();
         }
@@ -295,9 +295,9 @@ namespace pelletro
     /// If an item is already queued, p0 runs at once. Otherwise p0 goes into the single
     /// continuation slot and replaces any earlier one, so only one consumer can wait at a time.
     /// </summary>
-    public void xesyt(System.Action p0)
+    public void OnCompleted(System.Action p0)
     {
-      xzjyg();
+      ThrowIfDisposed();
       bool flag = false;
       System.Threading.Monitor.Enter((object)(items));
       try
@@ -322,14 +322,14 @@ namespace pelletro
       try
       {
         continuation = p0;
-        if (cancellationToken.yzeam)
+        if (cancellationToken.CanBeCanceled)
         {
-          cancellationRegistration = cancellationToken.tlckz(djddf<T0>.cancelCallback, this);
+          cancellationRegistration = cancellationToken.Register(AsyncQueue<T0>.cancelCallback, this);
         }
       }
       catch (System.Exception b)
       {
-        // The exception is kept and rethrown from jbmah, wrapped in InvalidOperationException.
+        // The exception is kept and rethrown from GetResult, wrapped in InvalidOperationException.
         pendingException = b;
       }
       finally
@@ -339,14 +339,14 @@ namespace pelletro
 
       // Checks again after p0 is stored. Without this, an item added between the first check and
       // this point would leave p0 waiting while the queue is non-empty.
-      djddf<T0>.Signal(this, default(T0), false);
+      AsyncQueue<T0>.Signal(this, default(T0), false);
     }
 
     /// <summary>
     /// When add is true, p1 is enqueued. In both cases, if a continuation is waiting and the queue
     /// is non-empty, it is removed from the slot and run after the lock is released.
     /// </summary>
-    private static void Signal(djddf<T0> queue, T0 p1, bool add)
+    private static void Signal(AsyncQueue<T0> queue, T0 p1, bool add)
     {
       System.Action pending = null;
       bool clearContinuation = false;
@@ -391,7 +391,7 @@ namespace pelletro
         }
 
         // With inline continuations, the producer's thread runs the consumer's continuation, so
-        // wtgnx returns only after that continuation does.
+        // Enqueue returns only after that continuation does.
         if (queue.inlineContinuations)
         {
           // pending is cleared before the call, so an exception thrown by the continuation is
@@ -402,7 +402,7 @@ namespace pelletro
         }
         else
         {
-          System.Threading.ThreadPool.QueueUserWorkItem(djddf<T0>.runContinuationCallback, (object)pending);
+          System.Threading.ThreadPool.QueueUserWorkItem(AsyncQueue<T0>.runContinuationCallback, (object)pending);
         }
       }
       catch (System.Exception c)
@@ -410,7 +410,7 @@ namespace pelletro
         queue.pendingException = c;
         if (pending != null)
         {
-          System.Threading.ThreadPool.QueueUserWorkItem(djddf<T0>.runContinuationCallback, (object)pending);
+          System.Threading.ThreadPool.QueueUserWorkItem(AsyncQueue<T0>.runContinuationCallback, (object)pending);
         }
       }
     }
@@ -422,10 +422,10 @@ namespace pelletro
 
     /// <summary>
     /// Wakes the waiting consumer on cancellation. Unlike Signal, an inline continuation here runs
-    /// while the items lock is held. Monitor is reentrant, so jbmah on the same thread can still
+    /// while the items lock is held. Monitor is reentrant, so GetResult on the same thread can still
     /// take the lock.
     /// </summary>
-    private static void OnCanceled(djddf<T0> queue)
+    private static void OnCanceled(AsyncQueue<T0> queue)
     {
       System.Action pending = null;
       bool clearContinuation = false;
@@ -452,7 +452,7 @@ namespace pelletro
             }
             else
             {
-              System.Threading.ThreadPool.QueueUserWorkItem(djddf<T0>.runContinuationCallback, (object)pending);
+              System.Threading.ThreadPool.QueueUserWorkItem(AsyncQueue<T0>.runContinuationCallback, (object)pending);
             }
           }
           finally
@@ -473,7 +473,7 @@ namespace pelletro
         queue.pendingException = c;
         if (pending != null)
         {
-          System.Threading.ThreadPool.QueueUserWorkItem(djddf<T0>.runContinuationCallback, (object)pending);
+          System.Threading.ThreadPool.QueueUserWorkItem(AsyncQueue<T0>.runContinuationCallback, (object)pending);
         }
       }
     }
@@ -490,7 +490,7 @@ namespace pelletro
 
     private static void OnCanceledCallback(object state)
     {
-      djddf<T0>.OnCanceled((djddf<T0>)state);
+      AsyncQueue<T0>.OnCanceled((AsyncQueue<T0>)state);
     }
 
     /// <summary>
@@ -502,9 +502,9 @@ namespace pelletro
     {
       public int state;
       public zlxum<T0> builder;
-      public djddf<T0> owner;
-      public cmpye token;
-      public djddf<T0>.goqbz result;
+      public AsyncQueue<T0> owner;
+      public WorkCancellationToken token;
+      public AsyncQueue<T0>.DequeueResult result;
       private object awaiter;
       private object box;
       void mhlsr.ayajy()
@@ -512,27 +512,27 @@ namespace pelletro
         T0 item;
         try
         {
-          djddf<T0> awaitable;
+          AsyncQueue<T0> awaitable;
           if (state != 0)
           {
-            owner.xzjyg();
-            awaitable = owner.mitqn(token).luvdi();
-            if (!awaitable.attad)
+            owner.ThrowIfDisposed();
+            awaitable = owner.WithCancellation(token).GetAwaiter();
+            if (!awaitable.HasItems)
             {
               state = 0;
               awaiter = awaitable;
-              builder.hzpky<djddf<T0>, djddf<T0>.DequeueStateMachine>(ref awaitable, ref this);
+              builder.hzpky<AsyncQueue<T0>, AsyncQueue<T0>.DequeueStateMachine>(ref awaitable, ref this);
               return;
             }
           }
           else
           {
-            awaitable = (djddf<T0>)awaiter;
+            awaitable = (AsyncQueue<T0>)awaiter;
             awaiter = null;
             state = -1;
           }
 
-          result = awaitable.jbmah();
+          result = awaitable.GetResult();
           item = result.Item;
         }
         catch (System.Exception e)

@@ -7,11 +7,11 @@ using System.Threading;
 namespace pelletro
 {
 	// Represents an asynchronous operation that produces a result at some time in the future.
-	internal class dpnks<T0> : WorkTask
+	internal class WorkTask<T0> : WorkTask
 	{
 		// Static delegate cached for creating instances of this task. Using a static delegate avoids
 		// implicit creation of a delegate object that otherwise needs to be created at each call site.
-		private static readonly WaitCallback s_invokeSelector = new WaitCallback(dpnks<T0>.InvokeSelector);
+		private static readonly WaitCallback s_invokeSelector = new WaitCallback(WorkTask<T0>.InvokeSelector);
 
 		// Static delegate cached for creating instances of this task.  Using a static delegate avoids
 		// implicit creation of a delegate object that otherwise would need to be created at each call site.
@@ -25,7 +25,7 @@ namespace pelletro
 		// If processing a "Func{TState, TResult}", the object passed to the action is TState,
 		// and the result is stored in Task.m_result.
 
-		public T0 rdlze
+		public T0 Result
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace pelletro
 		{
 			// The pool passes this task as the state object, so the cast never yields null here;
 			// MarkRunning runs before the selector so the task is marked as started first.
-			var task = a as dpnks<T0>;
+			var task = a as WorkTask<T0>;
 			task.MarkRunning();
 
 			T0 result = default(T0);
@@ -65,34 +65,34 @@ namespace pelletro
 
 			// A selector that returns normally completes the task with its value; passing true
 			// makes a second completion throw instead of being ignored.
-			task.mehyv(result, true);
+			task.TrySetResult(result, true);
 		}
 
 		private static void StoreResult(WorkTask task, T0 result)
 		{
-			((dpnks<T0>)task).m_result = result;
+			((WorkTask<T0>)task).m_result = result;
 		}
 
 		#region additions
 		// Constructors
-		public dpnks(Func<T0> func)
-			: base(sntnq.ukfup)
+		public WorkTask(Func<T0> func)
+			: base(WorkTaskStatus.Created)
 		{
 			SetValueSelector(func);
 		}
 
-		public dpnks(Func<object, T0> func, object state)
-			: base(sntnq.ukfup)
+		public WorkTask(Func<object, T0> func, object state)
+			: base(WorkTaskStatus.Created)
 		{
 			SetStateSelector(func, state);
 		}
 
-		internal dpnks(sntnq status)
+		internal WorkTask(WorkTaskStatus status)
 			: base(status)
 		{
 		}
 
-		internal dpnks(object state, sntnq status)
+		internal WorkTask(object state, WorkTaskStatus status)
 			: base(state, status)
 		{
 		}
@@ -110,7 +110,7 @@ namespace pelletro
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="continuationAction"/> argument is null.
 		/// </exception>
-		public WorkTask whwxy(Action<dpnks<T0>> continuationAction)
+		public WorkTask whwxy(Action<WorkTask<T0>> continuationAction)
 		{
 			if (continuationAction == null)
 			{
@@ -140,7 +140,7 @@ namespace pelletro
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="scheduler"/> argument is null.
 		/// </exception>
-		public WorkTask ojfue(Action<dpnks<T0>> continuationAction, exexc scheduler)
+		public WorkTask ojfue(Action<WorkTask<T0>> continuationAction, WorkTaskScheduler scheduler)
 		{
 			if (scheduler == null)
 			{
@@ -163,7 +163,7 @@ namespace pelletro
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="continuationFunction"/> argument is null.
 		/// </exception>
-		public dpnks<TNewResult> bucuk<TNewResult>(Func<dpnks<T0>, TNewResult> continuationFunction)
+		public WorkTask<TNewResult> bucuk<TNewResult>(Func<WorkTask<T0>, TNewResult> continuationFunction)
 		{
 			if (continuationFunction == null)
 			{
@@ -171,7 +171,7 @@ namespace pelletro
 			}
 			// The continuation's result is whatever the function returns when handed this
 			// completed task.
-			var continuation = new dpnks<TNewResult>(() => continuationFunction(this));
+			var continuation = new WorkTask<TNewResult>(() => continuationFunction(this));
 			AddContinuation(continuation);
 			return continuation;
 		}
@@ -193,7 +193,7 @@ namespace pelletro
 		/// <exception cref="ArgumentNullException">
 		/// The <paramref name="scheduler"/> argument is null.
 		/// </exception>
-		public dpnks<TNewResult> hkask<TNewResult>(Func<dpnks<T0>, TNewResult> continuationFunction, exexc scheduler)
+		public WorkTask<TNewResult> hkask<TNewResult>(Func<WorkTask<T0>, TNewResult> continuationFunction, WorkTaskScheduler scheduler)
 		{
 			if (scheduler == null)
 			{
@@ -206,20 +206,20 @@ namespace pelletro
 		}
 		#endregion
 
-		internal bool mehyv(T0 p0, bool p1)
+		internal bool TrySetResult(T0 p0, bool p1)
 		{
 			// The cached delegate writes the value into m_result only if the transition to the
 			// completed state succeeds; with p1 false a losing caller gets false back instead of
 			// an exception.
-			return TrySetStatus(sntnq.xqklm, s_storeResult, null, null, p0, p1);
+			return TrySetStatus(WorkTaskStatus.RanToCompletion, s_storeResult, null, null, p0, p1);
 		}
 
 		protected override void ScheduleExecution()
 		{
-			// Tasks built only from a status, as flkks builds them, have no selector and are never
+			// Tasks built only from a status, as WorkTaskCompletionSource builds them, have no selector and are never
 			// queued; they finish only when completed by hand.
 			if (m_valueSelector != null || m_stateSelector != null)
-				phwtw.kcgrm(s_invokeSelector, this);
+				ThreadPoolQueue.QueueWorkItem(s_invokeSelector, this);
 		}
 
 		#region additions
@@ -254,13 +254,13 @@ namespace pelletro
 
 	// Provides an awaitable object that allows for configured awaits on Task.
 	// This type is intended for compiler use only.
-	internal struct quppx : kuojv
+	internal struct ConfiguredWorkTaskAwaiter : IAwaiter
 	{
 		private readonly WorkTask m_task;
 		private readonly bool m_continueOnCapturedContext;
 
 
-		internal quppx(WorkTask task, bool continueOnCapturedContext)
+		internal ConfiguredWorkTaskAwaiter(WorkTask task, bool continueOnCapturedContext)
 		{
 			if (task == null)
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(12690));
@@ -268,24 +268,24 @@ namespace pelletro
 			m_continueOnCapturedContext = continueOnCapturedContext;
 		}
 
-		public bool ygppg { get { return m_task.IsCompleted; } }
-		public void xesyt(Action p0) { qhwrt.vvmpg(m_task, p0, m_continueOnCapturedContext); }
+		public bool IsCompleted { get { return m_task.IsCompleted; } }
+		public void OnCompleted(Action p0) { WorkTaskAwaiterHelpers.ScheduleContinuation(m_task, p0, m_continueOnCapturedContext); }
 		/// <summary>
-		/// Reading the outcome goes through vexkv, which receives the task and can surface its
+		/// Reading the outcome goes through WorkTaskHelpers, which receives the task and can surface its
 		/// stored error.
 		/// </summary>
-		public void ygvyu() { vexkv.gndpz(m_task); }
+		public void GetResult() { WorkTaskHelpers.WaitAndUnwrapException(m_task); }
 	}
 
 	// Provides an awaitable object that allows for configured awaits on Task<TResult>.
 	// This type is intended for compiler use only.
-	internal struct mkjxa<T0> : kuojv
+	internal struct ConfiguredWorkTaskAwaiter<T0> : IAwaiter
 	{
-		private readonly dpnks<T0> m_task;
+		private readonly WorkTask<T0> m_task;
 		private readonly bool m_continueOnCapturedContext;
 
 
-		internal mkjxa(dpnks<T0> task, bool continueOnCapturedContext)
+		internal ConfiguredWorkTaskAwaiter(WorkTask<T0> task, bool continueOnCapturedContext)
 		{
 			if (task == null)
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(12690));
@@ -293,58 +293,58 @@ namespace pelletro
 			m_continueOnCapturedContext = continueOnCapturedContext;
 		}
 
-		public bool asumd { get { return m_task.IsCompleted; } }
-		public void xesyt(Action p0) { qhwrt.vvmpg(m_task, p0, m_continueOnCapturedContext); }
+		public bool IsCompleted { get { return m_task.IsCompleted; } }
+		public void OnCompleted(Action p0) { WorkTaskAwaiterHelpers.ScheduleContinuation(m_task, p0, m_continueOnCapturedContext); }
 		/// <summary>
-		/// The value is read through vexkv rather than straight from the rdlze property.
+		/// The value is read through WorkTaskHelpers rather than straight from the Result property.
 		/// </summary>
-		public T0 buarf() { return vexkv.mnmow<T0>(m_task); }
+		public T0 GetResult() { return WorkTaskHelpers.WaitAndUnwrapResult<T0>(m_task); }
 	}
 
-	internal struct jjukb : kuojv
+	internal struct ConfiguredWorkTaskAwaitable : IAwaiter
 	{
-		quppx m_awaitable;
+		ConfiguredWorkTaskAwaiter m_awaitable;
 
-		internal jjukb(WorkTask task, bool continueOnCapturedContext)
+		internal ConfiguredWorkTaskAwaitable(WorkTask task, bool continueOnCapturedContext)
 		{
-			m_awaitable = new quppx(task, continueOnCapturedContext);
+			m_awaitable = new ConfiguredWorkTaskAwaiter(task, continueOnCapturedContext);
 		}
 		/// <summary>
 		/// Returning a copy of itself lets this struct serve both as the awaitable and as its own
 		/// awaiter.
 		/// </summary>
-		public jjukb jstnn() { return this; }
-		public bool shsgo { get { return m_awaitable.ygppg; } }
-		public void xesyt(Action p0) { m_awaitable.xesyt(p0); }
-		public void tkhyi() { m_awaitable.ygvyu(); }
+		public ConfiguredWorkTaskAwaitable jstnn() { return this; }
+		public bool IsCompleted { get { return m_awaitable.IsCompleted; } }
+		public void OnCompleted(Action p0) { m_awaitable.OnCompleted(p0); }
+		public void GetResult() { m_awaitable.GetResult(); }
 	}
 
-	internal struct ihyld<T0> : kuojv
+	internal struct ConfiguredWorkTaskAwaitable<T0> : IAwaiter
 	{
-		mkjxa<T0> m_awaitable;
+		ConfiguredWorkTaskAwaiter<T0> m_awaitable;
 
-		internal ihyld(dpnks<T0> task, bool continueOnCapturedContext)
+		internal ConfiguredWorkTaskAwaitable(WorkTask<T0> task, bool continueOnCapturedContext)
 		{
-			m_awaitable = new mkjxa<T0>(task, continueOnCapturedContext);
+			m_awaitable = new ConfiguredWorkTaskAwaiter<T0>(task, continueOnCapturedContext);
 		}
 		/// <summary>
-		/// Same as jjukb: the struct is its own awaiter, and copies share the one wrapped task.
+		/// Same as ConfiguredWorkTaskAwaitable: the struct is its own awaiter, and copies share the one wrapped task.
 		/// </summary>
-		public ihyld<T0> sjkek() { return this; }
-		public bool uybis { get { return m_awaitable.asumd; } }
-		public void xesyt(Action p0) { m_awaitable.xesyt(p0); }
-		public T0 qlrry() { return m_awaitable.buarf(); }
+		public ConfiguredWorkTaskAwaitable<T0> sjkek() { return this; }
+		public bool IsCompleted { get { return m_awaitable.IsCompleted; } }
+		public void OnCompleted(Action p0) { m_awaitable.OnCompleted(p0); }
+		public T0 GetResult() { return m_awaitable.GetResult(); }
 	}
 
 	// Utility methods for implementing TaskAwaiters.
-	internal static class qhwrt
+	internal static class WorkTaskAwaiterHelpers
 	{
-		static qhwrt()
+		static WorkTaskAwaiterHelpers()
 		{
-            fmekz.psaey();
+            WorkTaskCombinators.EnsureInitialized();
 		}
 
-		internal static void vvmpg(WorkTask p0, Action p1, bool p2)
+		internal static void ScheduleContinuation(WorkTask p0, Action p1, bool p2)
 		{
             // When this check holds the continuation is never registered, so p1 is not called.
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3036)) return;
@@ -355,57 +355,57 @@ namespace pelletro
 				throw new ArgumentNullException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(117768));
 
 			// The completed task handed to the callback is dropped; the awaiter reads the outcome
-			// itself through vexkv.
-			vexkv.zhfgj(p0, completedTask => p1());
+			// itself through WorkTaskHelpers.
+			WorkTaskHelpers.ContinueWith(p0, completedTask => p1());
 		}
 	}
 
 	[Serializable]
-	internal class pgfiv : yqulg
+	internal class WorkTaskCanceledException : yqulg
 	{
-		public pgfiv() { }
+		public WorkTaskCanceledException() { }
 
-		public pgfiv(string message)
+		public WorkTaskCanceledException(string message)
 				: base(message) { }
 
-		public pgfiv(string message, Exception innerException)
+		public WorkTaskCanceledException(string message, Exception innerException)
 				: base(message, innerException) { }
 	}
 
-	internal class flkks<T0>
+	internal class WorkTaskCompletionSource<T0>
 	{
-		private readonly dpnks<T0> m_task;
+		private readonly WorkTask<T0> m_task;
 
-		public flkks()
+		public WorkTaskCompletionSource()
 		{
 			// Built from a status only, with no selector, so the task changes state only through
 			// the methods below.
-			m_task = new dpnks<T0>(sntnq.guuwp);
+			m_task = new WorkTask<T0>(WorkTaskStatus.WaitingForActivation);
 		}
 
-		public flkks(Object state)
+		public WorkTaskCompletionSource(Object state)
 		{
-			m_task = new dpnks<T0>(state, sntnq.guuwp);
+			m_task = new WorkTask<T0>(state, WorkTaskStatus.WaitingForActivation);
 		}
 
-		public dpnks<T0> nbmcb { get { return m_task; } }
+		public WorkTask<T0> Task { get { return m_task; } }
 
 		/// <summary>
 		/// The void methods pass true and throw if the task is already complete; the bool ones pass
 		/// false and report whether this call won.
 		/// </summary>
-		public void otymt()
+		public void SetCanceled()
 		{
 			// Cancels the task; a second completion of any kind throws.
 			m_task.TrySetCanceled(true);
 		}
 
-		public bool rxdis()
+		public bool TrySetCanceled()
 		{
 			return m_task.TrySetCanceled(false);
 		}
 
-		public void ctunr(Exception p0)
+		public void SetException(Exception p0)
 		{
 			m_task.TrySetException(p0, true);
 		}
@@ -413,56 +413,56 @@ namespace pelletro
 		/// <summary>
 		/// Faults the task with every exception in the sequence at once.
 		/// </summary>
-		public void yfhnl(IEnumerable<Exception> p0)
+		public void SetExceptions(IEnumerable<Exception> p0)
 		{
 			m_task.TrySetExceptions(p0, true);
 		}
 
-		public bool qhhgr(Exception p0)
+		public bool TrySetException(Exception p0)
 		{
 			return m_task.TrySetException(p0, false);
 		}
 
-		public bool ysiqd(IEnumerable<Exception> p0)
+		public bool TrySetExceptions(IEnumerable<Exception> p0)
 		{
 			return m_task.TrySetExceptions(p0, false);
 		}
 
 		/// <summary>
 		/// Completes with a value through the same path a pool-run selector uses, so the value is
-		/// readable through rdlze afterwards.
+		/// readable through Result afterwards.
 		/// </summary>
-		public void sdbte(T0 p0)
+		public void SetResult(T0 p0)
 		{
-			m_task.mehyv(p0, true);
+			m_task.TrySetResult(p0, true);
 		}
 
-		public bool gipuf(T0 p0)
+		public bool TrySetResult(T0 p0)
 		{
-			return m_task.mehyv(p0, false);
+			return m_task.TrySetResult(p0, false);
 		}
 	}
 
 	#region Some Stubbing out
 	// Represents an operation scheduler.
-	internal sealed class exexc
+	internal sealed class WorkTaskScheduler
 	{
-		static exexc s_default;
+		static WorkTaskScheduler s_default;
 
-		private exexc()
+		private WorkTaskScheduler()
 		{
 		}
 
-		public static exexc tijrz
+		public static WorkTaskScheduler Default
 		{
 			get { return s_default; }
 		}
 
-		static exexc()
+		static WorkTaskScheduler()
 		{
-			// A single instance is made once; the private constructor means tijrz is the only way
+			// A single instance is made once; the private constructor means Default is the only way
 			// to get one.
-			s_default = new exexc();
+			s_default = new WorkTaskScheduler();
 		}
 	}
 	#endregion

@@ -22,26 +22,26 @@ namespace pelletro
             EmptyWords = new uint[0];
         }
 
-        public static void WriteWordsToSegment(uint[] words, int offset, lefum<byte> target)
+        public static void WriteWordsToSegment(uint[] words, int offset, ArrayView<byte> target)
         {
             if (eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eWx3g6sB7(3448))
             {
                 // Only whole 32-bit words are written, so the target length in bytes must be a
                 // multiple of four.
-                int remainder = target.ngytd % 4;
+                int remainder = target.Count % 4;
                 if (remainder > 0)
                 {
                     throw new NotSupportedException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(128680));
                 }
-                // The target takes ngytd/4 words, and all of them must exist in words from offset
+                // The target takes Count/4 words, and all of them must exist in words from offset
                 // onward.
-                if (target.ngytd / 4 > words.Length - offset)
+                if (target.Count / 4 > words.Length - offset)
                 {
                     throw new ArgumentOutOfRangeException(eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(26850), eCWcf2YQx4W78qU84W.etHPOCsowaidXHdSp8.eS7tS8GM4(128754));
                 }
-                for (int index = 0; index < target.ngytd / 4; index++)
+                for (int index = 0; index < target.Count / 4; index++)
                 {
-                    ByteArrayHelper.WriteUInt32LittleEndian(target.sbzvc, target.gttla + index * 4, words[offset + index]);
+                    ByteArrayHelper.WriteUInt32LittleEndian(target.Array, target.Offset + index * 4, words[offset + index]);
                 }
             }
         }

@@ -3,7 +3,7 @@ namespace pelletro
     using System;
 
     /// <summary>
-    /// A channel that a binary transceiver (ijott) reads from.
+    /// A channel that a binary transceiver (BinaryTransceiver) reads from.
     /// </summary>
     internal interface fbcvb
     {
@@ -17,6 +17,6 @@ namespace pelletro
         /// <summary>
         /// Reads up to the segment's count of bytes into it and gives the number read.
         /// </summary>
-        dpnks<int> bgsld(ArraySegment<byte> p0);
+        WorkTask<int> bgsld(ArraySegment<byte> p0);
     }
 }

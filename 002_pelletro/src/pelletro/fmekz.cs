@@ -7,41 +7,41 @@ namespace pelletro
     /// <summary>
     /// Builds finished tasks and tasks that wait for several others.
     /// </summary>
-    internal static class fmekz
+    internal static class WorkTaskCombinators
     {
         /// <summary>
         /// A task that has already run to completion, shared by every caller.
         /// </summary>
-        public static readonly WorkTask rjuwi = azici(xgzzo.sndti);
+        public static readonly WorkTask CompletedTask = FromResult(VoidResult.Value);
 
         /// <summary>
         /// Makes sure the shared tasks above exist.
         /// </summary>
-        public static void psaey()
+        public static void EnsureInitialized()
         {
-            GC.KeepAlive(rjuwi);
+            GC.KeepAlive(CompletedTask);
         }
 
-        public static dpnks<T> azici<T>(T result)
+        public static WorkTask<T> FromResult<T>(T result)
         {
-            flkks<T> completion = new flkks<T>();
-            completion.sdbte(result);
-            return completion.nbmcb;
+            WorkTaskCompletionSource<T> completion = new WorkTaskCompletionSource<T>();
+            completion.SetResult(result);
+            return completion.Task;
         }
 
         /// <summary>
         /// Finishes when every task has finished: faulted with all their errors if any faulted,
         /// else canceled if any was canceled, else completed.
         /// </summary>
-        public static WorkTask mvyjp(WorkTask[] tasks)
+        public static WorkTask WhenAll(WorkTask[] tasks)
         {
             WorkTask[] copy = CheckTasks(tasks);
-            flkks<xgzzo> completion = new flkks<xgzzo>();
+            WorkTaskCompletionSource<VoidResult> completion = new WorkTaskCompletionSource<VoidResult>();
             int remaining = copy.Length;
             if (remaining == 0)
             {
-                completion.sdbte(xgzzo.sndti);
-                return completion.nbmcb;
+                completion.SetResult(VoidResult.Value);
+                return completion.Task;
             }
 
             foreach (WorkTask task in copy)
@@ -55,26 +55,26 @@ namespace pelletro
 
                     if (copy.Any(t => t.IsFaulted))
                     {
-                        completion.yfhnl(copy.Where(t => t.IsFaulted).SelectMany(t => t.Error.InnerExceptions).ToArray());
+                        completion.SetExceptions(copy.Where(t => t.IsFaulted).SelectMany(t => t.Error.InnerExceptions).ToArray());
                     }
                     else if (copy.Any(t => t.IsCanceled))
                     {
-                        completion.otymt();
+                        completion.SetCanceled();
                     }
                     else
                     {
-                        completion.sdbte(xgzzo.sndti);
+                        completion.SetResult(VoidResult.Value);
                     }
                 });
             }
 
-            return completion.nbmcb;
+            return completion.Task;
         }
 
         /// <summary>
         /// Finishes with the first of the tasks to finish, whatever its outcome.
         /// </summary>
-        public static dpnks<WorkTask> ymdxb(WorkTask[] tasks)
+        public static WorkTask<WorkTask> WhenAny(WorkTask[] tasks)
         {
             WorkTask[] copy = CheckTasks(tasks);
             if (copy.Length == 0)
@@ -82,13 +82,13 @@ namespace pelletro
                 throw new ArgumentException("The tasks array is empty.", "tasks");
             }
 
-            flkks<WorkTask> completion = new flkks<WorkTask>();
+            WorkTaskCompletionSource<WorkTask> completion = new WorkTaskCompletionSource<WorkTask>();
             foreach (WorkTask task in copy)
             {
-                task.ContinueWith(finished => completion.gipuf(finished));
+                task.ContinueWith(finished => completion.TrySetResult(finished));
             }
 
-            return completion.nbmcb;
+            return completion.Task;
         }
 
         private static WorkTask[] CheckTasks(WorkTask[] tasks)

@@ -5,12 +5,12 @@ namespace pelletro
     /// <summary>
     /// Helpers that run actions or turn them into functions.
     /// </summary>
-    internal static class gexho
+    internal static class ActionHelpers
     {
         /// <summary>
         /// Runs the action on the calling thread; an exception it throws reaches the caller.
         /// </summary>
-        public static void yunfb(Action action)
+        public static void Run(Action action)
         {
             action();
         }
@@ -18,7 +18,7 @@ namespace pelletro
         /// <summary>
         /// Wraps an action as a function that runs it and returns the empty result.
         /// </summary>
-        public static Func<T, xgzzo> obpni<T>(Action<T> action)
+        public static Func<T, VoidResult> ToFunc<T>(Action<T> action)
         {
             if (action == null)
             {
@@ -28,7 +28,7 @@ namespace pelletro
             return value =>
             {
                 action(value);
-                return xgzzo.sndti;
+                return VoidResult.Value;
             };
         }
     }

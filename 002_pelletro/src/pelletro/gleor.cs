@@ -10,12 +10,12 @@ namespace pelletro
     /// </summary>
     internal struct gleor
     {
-        private flkks<xgzzo> completion;
+        private WorkTaskCompletionSource<VoidResult> completion;
 
         public static gleor yialw()
         {
             gleor builder = new gleor();
-            builder.completion = new flkks<xgzzo>();
+            builder.completion = new WorkTaskCompletionSource<VoidResult>();
             return builder;
         }
 
@@ -26,7 +26,7 @@ namespace pelletro
 
         public WorkTask zpkvl
         {
-            get { return completion.nbmcb; }
+            get { return completion.Task; }
         }
 
         public WorkTask Task
@@ -45,12 +45,12 @@ namespace pelletro
         }
 
         public void daibw<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : kuojv
+            where TAwaiter : IAwaiter
             where TStateMachine : mhlsr
         {
             mhlsr boxed = stateMachine;
             boxed.grdrb(boxed);
-            awaiter.xesyt(boxed.ayajy);
+            awaiter.OnCompleted(boxed.ayajy);
         }
 
         public void AwaitOnCompleted<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
@@ -78,7 +78,7 @@ namespace pelletro
 
         public void oeppl()
         {
-            completion.sdbte(xgzzo.sndti);
+            completion.SetResult(VoidResult.Value);
         }
 
         public void SetResult()
@@ -90,11 +90,11 @@ namespace pelletro
         {
             if (exception is OperationCanceledException)
             {
-                completion.otymt();
+                completion.SetCanceled();
             }
             else
             {
-                completion.ctunr(exception);
+                completion.SetException(exception);
             }
         }
 

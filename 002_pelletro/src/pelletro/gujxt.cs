@@ -7,36 +7,36 @@ namespace pelletro
   /// Runs operations one at a time, in the order they called in. Each acquire swaps its own release
   /// into lastRelease and waits on the release it replaced, which forms a chain.
   /// </summary>
-  internal class gujxt : System.IDisposable
+  internal class SerialTaskRunner : System.IDisposable
   {
     /// <summary>
-    /// Starts as fmekz.rjuwi, so the first acquire has something to wait on.
+    /// Starts as WorkTaskCombinators.CompletedTask, so the first acquire has something to wait on.
     /// </summary>
     private WorkTask lastRelease;
     private readonly CancellationSource cancellationSource;
 
     /// <summary>
-    /// The caller must call sdbte on the returned flkks. Until it does, the next caller stays
-    /// waiting on that release's nbmcb.
+    /// The caller must call SetResult on the returned WorkTaskCompletionSource. Until it does, the next caller stays
+    /// waiting on that release's Task.
     /// </summary>
-    [pieju(typeof(gujxt.AcquireStateMachine))]
-    private dpnks<flkks<object>> AcquireAsync()
+    [pieju(typeof(SerialTaskRunner.AcquireStateMachine))]
+    private WorkTask<WorkTaskCompletionSource<object>> AcquireAsync()
     {
-      gujxt.AcquireStateMachine stateMachine = default(gujxt.AcquireStateMachine);
+      SerialTaskRunner.AcquireStateMachine stateMachine = default(SerialTaskRunner.AcquireStateMachine);
       stateMachine.owner = this;
-      stateMachine.builder = zlxum<flkks<object>>.veaiz();
+      stateMachine.builder = zlxum<WorkTaskCompletionSource<object>>.veaiz();
       int num = -1;
       stateMachine.state = num;
-      zlxum<flkks<object>> builder = stateMachine.builder;
-      builder.qyoyp<gujxt.AcquireStateMachine>(ref stateMachine);
+      zlxum<WorkTaskCompletionSource<object>> builder = stateMachine.builder;
+      builder.qyoyp<SerialTaskRunner.AcquireStateMachine>(ref stateMachine);
       return stateMachine.builder.svpmx;
     }
 
     /// <summary>
-    /// When IsCancellationRequested is set, release.otymt is called before vrycn on the token, so the release is
-    /// handled even if vrycn throws.
+    /// When IsCancellationRequested is set, release.SetCanceled is called before ThrowIfCancellationRequested on the token, so the release is
+    /// handled even if ThrowIfCancellationRequested throws.
     /// </summary>
-    private void CheckCanceled(flkks<object> release)
+    private void CheckCanceled(WorkTaskCompletionSource<object> release)
     {
       bool flag = cancellationSource.IsCancellationRequested;
       while (true)
@@ -46,11 +46,11 @@ namespace pelletro
           break;
         }
 
-        release.otymt();
-        cmpye token = cancellationSource.Token;
+        release.SetCanceled();
+        WorkCancellationToken token = cancellationSource.Token;
         while (true)
         {
-          token.vrycn();
+          token.ThrowIfCancellationRequested();
           break;
         }
         break;
@@ -61,10 +61,10 @@ namespace pelletro
     /// p1 receives the task after it finishes and before the lock is let go, so p1 never overlaps
     /// the next operation. A null p1 is skipped.
     /// </summary>
-    [pieju(typeof(gujxt.RunStateMachine))]
-    public WorkTask pfdqg(System.Func<WorkTask> p0, System.Action<WorkTask> p1 = null)
+    [pieju(typeof(SerialTaskRunner.RunStateMachine))]
+    public WorkTask RunAsync(System.Func<WorkTask> p0, System.Action<WorkTask> p1 = null)
     {
-      gujxt.RunStateMachine stateMachine = default(gujxt.RunStateMachine);
+      SerialTaskRunner.RunStateMachine stateMachine = default(SerialTaskRunner.RunStateMachine);
       stateMachine.owner = this;
       stateMachine.action = p0;
       stateMachine.completed = p1;
@@ -72,17 +72,17 @@ namespace pelletro
       int num = -1;
       stateMachine.state = num;
       gleor builder = stateMachine.builder;
-      builder.uktnd<gujxt.RunStateMachine>(ref stateMachine);
+      builder.uktnd<SerialTaskRunner.RunStateMachine>(ref stateMachine);
       return stateMachine.builder.zpkvl;
     }
 
     /// <summary>
-    /// Works like pfdqg but yields the task's rdlze. p1 runs before that result is read.
+    /// Works like RunAsync but yields the task's Result. p1 runs before that result is read.
     /// </summary>
-    [pieju(typeof(gujxt.RunResultStateMachine<>))]
-    public dpnks<T> pjjdw<T>(System.Func<dpnks<T>> p0, System.Action<dpnks<T>> p1 = null)
+    [pieju(typeof(SerialTaskRunner.RunResultStateMachine<>))]
+    public WorkTask<T> RunWithResultAsync<T>(System.Func<WorkTask<T>> p0, System.Action<WorkTask<T>> p1 = null)
     {
-      gujxt.RunResultStateMachine<T> stateMachine = default(gujxt.RunResultStateMachine<T>);
+      SerialTaskRunner.RunResultStateMachine<T> stateMachine = default(SerialTaskRunner.RunResultStateMachine<T>);
       stateMachine.owner = this;
       stateMachine.action = p0;
       stateMachine.completed = p1;
@@ -90,7 +90,7 @@ namespace pelletro
       int num = -1;
       stateMachine.state = num;
       zlxum<T> builder = stateMachine.builder;
-      builder.qyoyp<gujxt.RunResultStateMachine<T>>(ref stateMachine);
+      builder.qyoyp<SerialTaskRunner.RunResultStateMachine<T>>(ref stateMachine);
       return stateMachine.builder.svpmx;
     }
 
@@ -99,9 +99,9 @@ namespace pelletro
       cancellationSource.Cancel();
     }
 
-    public gujxt()
+    public SerialTaskRunner()
     {
-      lastRelease = fmekz.rjuwi;
+      lastRelease = WorkTaskCombinators.CompletedTask;
       cancellationSource = new CancellationSource();
     }
 
@@ -109,52 +109,52 @@ namespace pelletro
     private struct AcquireStateMachine : mhlsr
     {
       public int state;
-      public zlxum<flkks<object>> builder;
-      public gujxt owner;
-      public flkks<object> release;
+      public zlxum<WorkTaskCompletionSource<object>> builder;
+      public SerialTaskRunner owner;
+      public WorkTaskCompletionSource<object> release;
       public WorkTask previous;
-      private jjukb previousAwaiter;
+      private ConfiguredWorkTaskAwaitable previousAwaiter;
       private object box;
       void mhlsr.ayajy()
       {
-        flkks<object> result;
+        WorkTaskCompletionSource<object> result;
         try
         {
           if (state != 0)
           {
             // Runs before the new release is swapped in. An acquire that throws here leaves the
             // chain unchanged.
-            owner.cancellationSource.Token.vrycn();
-            release = new flkks<object>();
+            owner.cancellationSource.Token.ThrowIfCancellationRequested();
+            release = new WorkTaskCompletionSource<object>();
             // The exchange is atomic. With concurrent callers, each one gets a distinct
             // predecessor, so no two operations wait on the same release.
-            previous = System.Threading.Interlocked.Exchange<WorkTask>(ref owner.lastRelease, (WorkTask)release.nbmcb);
+            previous = System.Threading.Interlocked.Exchange<WorkTask>(ref owner.lastRelease, (WorkTask)release.Task);
           }
           // Any exception from waiting on the previous release is swallowed, so one failed
           // operation does not block the ones after it.
           try
           {
-            jjukb configured;
-            jjukb awaiter;
+            ConfiguredWorkTaskAwaitable configured;
+            ConfiguredWorkTaskAwaitable awaiter;
             if (state != 0)
             {
-              configured = vexkv.ebdzi(previous, false);
+              configured = WorkTaskHelpers.ConfigureAwait(previous, false);
               awaiter = configured.jstnn();
-              if (!awaiter.shsgo)
+              if (!awaiter.IsCompleted)
               {
                 state = 0;
                 previousAwaiter = awaiter;
-                builder.hzpky<jjukb, gujxt.AcquireStateMachine>(ref awaiter, ref this);
+                builder.hzpky<ConfiguredWorkTaskAwaitable, SerialTaskRunner.AcquireStateMachine>(ref awaiter, ref this);
                 return;
               }
             }
             else
             {
               awaiter = previousAwaiter;
-              previousAwaiter = default(jjukb);
+              previousAwaiter = default(ConfiguredWorkTaskAwaitable);
               state = -1;
             }
-            awaiter.tkhyi();
+            awaiter.GetResult();
           }
           catch
           {
@@ -189,14 +189,14 @@ namespace pelletro
     {
       public int state;
       public gleor builder;
-      public gujxt owner;
+      public SerialTaskRunner owner;
       public System.Func<WorkTask> action;
       public System.Action<WorkTask> completed;
-      public flkks<object> release;
+      public WorkTaskCompletionSource<object> release;
       public WorkTask task;
-      private ihyld<flkks<object>> acquireAwaiter;
+      private ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> acquireAwaiter;
       private object box;
-      private jjukb taskAwaiter;
+      private ConfiguredWorkTaskAwaitable taskAwaiter;
       void mhlsr.ayajy()
       {
         try
@@ -204,44 +204,44 @@ namespace pelletro
           bool releaseOnExit = true;
           if (state != 1)
           {
-            ihyld<flkks<object>> configured;
-            ihyld<flkks<object>> lockAwaiter;
+            ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> configured;
+            ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> lockAwaiter;
             if (state != 0)
             {
-              configured = vexkv.gugey<flkks<object>>(owner.AcquireAsync(), false);
+              configured = WorkTaskHelpers.ConfigureAwait<WorkTaskCompletionSource<object>>(owner.AcquireAsync(), false);
               lockAwaiter = configured.sjkek();
-              if (!lockAwaiter.uybis)
+              if (!lockAwaiter.IsCompleted)
               {
                 state = 0;
                 acquireAwaiter = lockAwaiter;
-                builder.daibw<ihyld<flkks<object>>, gujxt.RunStateMachine>(ref lockAwaiter, ref this);
+                builder.daibw<ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>>, SerialTaskRunner.RunStateMachine>(ref lockAwaiter, ref this);
                 return;
               }
             }
             else
             {
               lockAwaiter = acquireAwaiter;
-              acquireAwaiter = default(ihyld<flkks<object>>);
+              acquireAwaiter = default(ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>>);
               state = -1;
             }
 
-            release = lockAwaiter.qlrry();
+            release = lockAwaiter.GetResult();
           }
 
           try
           {
-            jjukb configuredTask;
-            jjukb runAwaiter;
+            ConfiguredWorkTaskAwaitable configuredTask;
+            ConfiguredWorkTaskAwaitable runAwaiter;
             if (state != 1)
             {
               task = action.Invoke();
-              configuredTask = vexkv.ebdzi(task, false);
+              configuredTask = WorkTaskHelpers.ConfigureAwait(task, false);
               runAwaiter = configuredTask.jstnn();
-              if (!runAwaiter.shsgo)
+              if (!runAwaiter.IsCompleted)
               {
                 state = 1;
                 taskAwaiter = runAwaiter;
-                builder.daibw<jjukb, gujxt.RunStateMachine>(ref runAwaiter, ref this);
+                builder.daibw<ConfiguredWorkTaskAwaitable, SerialTaskRunner.RunStateMachine>(ref runAwaiter, ref this);
                 // Stops the finally block from releasing while the task is still running. On
                 // resume, releaseOnExit starts true again, so the lock is let go only once the
                 // task has ended.
@@ -252,10 +252,10 @@ namespace pelletro
             else
             {
               runAwaiter = taskAwaiter;
-              taskAwaiter = default(jjukb);
+              taskAwaiter = default(ConfiguredWorkTaskAwaitable);
               state = -1;
             }
-            runAwaiter.tkhyi();
+            runAwaiter.GetResult();
             if (completed != null)
             {
               completed(task);
@@ -267,7 +267,7 @@ namespace pelletro
             // operation still lets the next one in. completed is skipped in that case.
             if (releaseOnExit)
             {
-              release.sdbte(null);
+              release.SetResult(null);
             }
           }
         }
@@ -292,14 +292,14 @@ namespace pelletro
     {
       public int state;
       public zlxum<T> builder;
-      public gujxt owner;
-      public System.Func<dpnks<T>> action;
-      public System.Action<dpnks<T>> completed;
-      public flkks<object> release;
-      public dpnks<T> task;
-      private ihyld<flkks<object>> acquireAwaiter;
+      public SerialTaskRunner owner;
+      public System.Func<WorkTask<T>> action;
+      public System.Action<WorkTask<T>> completed;
+      public WorkTaskCompletionSource<object> release;
+      public WorkTask<T> task;
+      private ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> acquireAwaiter;
       private object box;
-      private ihyld<T> taskAwaiter;
+      private ConfiguredWorkTaskAwaitable<T> taskAwaiter;
       void mhlsr.ayajy()
       {
         T result;
@@ -308,44 +308,44 @@ namespace pelletro
           bool releaseOnExit = true;
           if (state != 1)
           {
-            ihyld<flkks<object>> configured;
-            ihyld<flkks<object>> lockAwaiter;
+            ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> configured;
+            ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>> lockAwaiter;
             if (state != 0)
             {
-              configured = vexkv.gugey<flkks<object>>(owner.AcquireAsync(), false);
+              configured = WorkTaskHelpers.ConfigureAwait<WorkTaskCompletionSource<object>>(owner.AcquireAsync(), false);
               lockAwaiter = configured.sjkek();
-              if (!lockAwaiter.uybis)
+              if (!lockAwaiter.IsCompleted)
               {
                 state = 0;
                 acquireAwaiter = lockAwaiter;
-                builder.hzpky<ihyld<flkks<object>>, gujxt.RunResultStateMachine<T>>(ref lockAwaiter, ref this);
+                builder.hzpky<ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>>, SerialTaskRunner.RunResultStateMachine<T>>(ref lockAwaiter, ref this);
                 return;
               }
             }
             else
             {
               lockAwaiter = acquireAwaiter;
-              acquireAwaiter = default(ihyld<flkks<object>>);
+              acquireAwaiter = default(ConfiguredWorkTaskAwaitable<WorkTaskCompletionSource<object>>);
               state = -1;
             }
 
-            release = lockAwaiter.qlrry();
+            release = lockAwaiter.GetResult();
           }
 
           try
           {
-            ihyld<T> configuredTask;
-            ihyld<T> runAwaiter;
+            ConfiguredWorkTaskAwaitable<T> configuredTask;
+            ConfiguredWorkTaskAwaitable<T> runAwaiter;
             if (state != 1)
             {
               task = action.Invoke();
-              configuredTask = vexkv.gugey<T>(task, false);
+              configuredTask = WorkTaskHelpers.ConfigureAwait<T>(task, false);
               runAwaiter = configuredTask.sjkek();
-              if (!runAwaiter.uybis)
+              if (!runAwaiter.IsCompleted)
               {
                 state = 1;
                 taskAwaiter = runAwaiter;
-                builder.hzpky<ihyld<T>, gujxt.RunResultStateMachine<T>>(ref runAwaiter, ref this);
+                builder.hzpky<ConfiguredWorkTaskAwaitable<T>, SerialTaskRunner.RunResultStateMachine<T>>(ref runAwaiter, ref this);
                 releaseOnExit = false;
                 return;
               }
@@ -353,23 +353,23 @@ namespace pelletro
             else
             {
               runAwaiter = taskAwaiter;
-              taskAwaiter = default(ihyld<T>);
+              taskAwaiter = default(ConfiguredWorkTaskAwaitable<T>);
               state = -1;
             }
-            // The awaiter's return value is discarded. The result is read from task.rdlze after p1
+            // The awaiter's return value is discarded. The result is read from task.Result after p1
             // has run.
-            runAwaiter.qlrry();
+            runAwaiter.GetResult();
             if (completed != null)
             {
               completed(task);
             }
-            result = task.rdlze;
+            result = task.Result;
           }
           finally
           {
             if (releaseOnExit)
             {
-              release.sdbte(null);
+              release.SetResult(null);
             }
           }
         }

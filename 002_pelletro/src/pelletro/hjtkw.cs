@@ -5,9 +5,9 @@ namespace pelletro
     /// <summary>
     /// A value made on first use by the given factory, once, even when several threads ask at once.
     /// </summary>
-    internal class hjtkw<T> : Lazy<T>
+    internal class LazyValue<T> : Lazy<T>
     {
-        public hjtkw(Func<T> valueFactory)
+        public LazyValue(Func<T> valueFactory)
             : base(valueFactory)
         {
         }

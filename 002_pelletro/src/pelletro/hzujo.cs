@@ -8,15 +8,15 @@ namespace pelletro
 		public const string TagMismatchMessage = "Authentication tag check failed.";
 		public const string TagLengthMessage = "Authentication tag must be exactly 16 bytes long.";
 
-		private lefum<byte> expectedTag; // Authentication tag
+		private ArrayView<byte> expectedTag; // Authentication tag
 
 		private readonly byte[] tagBuffer;
-		private readonly lefum<byte> computedTag;
+		private readonly ArrayView<byte> computedTag;
 
 		public ChaCha20Poly1305Decryptor(byte[] key) : base(key, CipherDirection.Decrypt)
 		{
 			tagBuffer = affeo<byte>.hevhs.uxpjx(TagSize);
-			computedTag = ztwml.popcj(tagBuffer, 0, TagSize);
+			computedTag = ArrayViewFactory.FromRange(tagBuffer, 0, TagSize);
 		}
 
 		public void SetExpectedTag(byte[] tag, int offset, int count)
@@ -29,7 +29,7 @@ namespace pelletro
 				throw new ArgumentException(TagLengthMessage);
 			#endregion
 
-			expectedTag = ztwml.matqu(tag, offset, count);
+			expectedTag = ArrayViewFactory.CopyOfRange(tag, offset, count);
 		}
 		protected override void Dispose(bool disposing)
 		{
@@ -43,8 +43,8 @@ namespace pelletro
 		protected override void OnFinish()
 		{
 			base.OnFinish();
-			lefum<byte> computed = computedTag;
-			lefum<byte> authtag = expectedTag;
+			ArrayView<byte> computed = computedTag;
+			ArrayView<byte> authtag = expectedTag;
 
 			// betyf has already written the decrypted output when this throws, so callers must
 			// discard it on failure.

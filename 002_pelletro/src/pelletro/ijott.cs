@@ -5,17 +5,17 @@ namespace pelletro
     /// <summary>
     ///     二进制收发器，用于在按流方式组织的数据和格式化的二进制数据之间进行转换。
     /// </summary>
-    internal class ijott
+    internal class BinaryTransceiver
     {
         private readonly fbcvb channel;
         private kwvpp<byte> _buffer;
 
         /// <summary>
-        ///     初始化 ijott 类的新实例。
+        ///     初始化 BinaryTransceiver 类的新实例。
         /// </summary>
         /// <param name="buffer">用于数据存储的可重置缓冲流。</param>
         /// <param name="channel">CETimeSync 通道。</param>
-        public ijott (kwvpp<byte> buffer, fbcvb channel)
+        public BinaryTransceiver (kwvpp<byte> buffer, fbcvb channel)
         {
             if (buffer == null)
             {
@@ -27,14 +27,14 @@ namespace pelletro
                 throw new ArgumentNullException("channel");
             }
 
-            diyzu = buffer;
+            Buffer = buffer;
             this.channel = channel;
         }
 
         /// <summary>
         ///     获取用于数据存储的可重置缓冲流。
         /// </summary>
-        public kwvpp<byte> diyzu
+        public kwvpp<byte> Buffer
         {
             get
             {
@@ -52,20 +52,20 @@ namespace pelletro
         /// </summary>
         /// <param name="byteCount">需要的字节数。</param>
         /// <returns>任务。</returns>
-        public async WorkTask vqslx (int byteCount)
+        public async WorkTask WaitForBytesAsync (int byteCount)
         {
-            // Rejects a count above diyzu.vtiyw before any waiting starts. Counts at or below it
+            // Rejects a count above Buffer.vtiyw before any waiting starts. Counts at or below it
             // go on to the loop.
-            if (byteCount > diyzu.vtiyw)
+            if (byteCount > Buffer.vtiyw)
             {
                 throw new ArgumentOutOfRangeException("byteCount", "必须在零和 CETimeSync 缓冲区大小之间。");
             }
 
             // Loops because a single kuuts pass is not relied on to bring vrzkg up to byteCount.
             // The await repeats until enough bytes are counted.
-            while (diyzu.vrzkg < byteCount)
+            while (Buffer.vrzkg < byteCount)
             {
-                await vexkv.gugey(diyzu.kuuts(((tmpuy) channel).bgsld), false);
+                await WorkTaskHelpers.ConfigureAwait(Buffer.kuuts(((tmpuy) channel).bgsld), false);
             }
         }
 
@@ -75,11 +75,11 @@ namespace pelletro
         /// <param name="value">用于判断的值。</param>
         /// <param name="failedMessage">判断失败后，用于异常中的消息。</param>
         /// <returns>预期的字节。</returns>
-        public byte xdkyw (byte value, string failedMessage = null)
+        public byte ExpectByte (byte value, string failedMessage = null)
         {
             // tojtg(1) runs only after the check passes. On a mismatch the exception leaves the
-            // byte unconsumed in diyzu.
-            var dataSegment = diyzu.fakol(1);
+            // byte unconsumed in Buffer.
+            var dataSegment = Buffer.fakol(1);
             byte value_unread = dataSegment [0];
             if (value != value_unread)
             {
@@ -87,7 +87,7 @@ namespace pelletro
                 throw new npikp(failedMessage ?? "数据格式错误，预期为 0x" + value.ToString("X2") + "，实际是 0x" + value_unread.ToString("X2") + "。");
             }
 
-            diyzu.tojtg(1);
+            Buffer.tojtg(1);
             return value;
         }
 
@@ -97,18 +97,18 @@ namespace pelletro
         /// <param name="match">用于判断的谓词函数。</param>
         /// <param name="failedMessage">判断失败后，用于异常中的消息。</param>
         /// <returns>读取的字节。</returns>
-        public byte egehu (Predicate<byte> match, string failedMessage = null)
+        public byte ExpectByteMatching (Predicate<byte> match, string failedMessage = null)
         {
-            // Same order as xdkyw: the predicate sees the byte first, and it is consumed only if
+            // Same order as ExpectByte: the predicate sees the byte first, and it is consumed only if
             // the predicate returns true.
-            var dataSegment = diyzu.fakol(1);
+            var dataSegment = Buffer.fakol(1);
             byte value_unread = dataSegment [0];
             if (!match(value_unread))
             {
                 throw new npikp(failedMessage ?? "未满足判断。");
             }
 
-            diyzu.tojtg(1);
+            Buffer.tojtg(1);
             return value_unread;
         }
 
@@ -119,11 +119,11 @@ namespace pelletro
         /// <param name="byteCount">要读取的字节数。</param>
         /// <param name="converter">转换函数。</param>
         /// <returns>任务对象，可通过相关方法取得转换函数返回的值。</returns>
-        public dpnks<T> ifhej<T> (int byteCount, Func<lefum<byte>, T> converter)
+        public WorkTask<T> ReadAndConvertAsync<T> (int byteCount, Func<ArrayView<byte>, T> converter)
         {
-            // espbs is passed to ctzah as the continuation of vqslx(byteCount), the wait for
+            // ReadAndConvert is passed to ctzah as the continuation of WaitForBytesAsync(byteCount), the wait for
             // byteCount bytes.
-            return vqslx(byteCount).ContinueWith<T>(completed => espbs(byteCount, converter));
+            return WaitForBytesAsync(byteCount).ContinueWith<T>(completed => ReadAndConvert(byteCount, converter));
         }
 
         /// <summary>
@@ -133,13 +133,13 @@ namespace pelletro
         /// <param name="byteCount">要读取的字节数。</param>
         /// <param name="converter">转换函数。</param>
         /// <returns>转换函数返回的值。</returns>
-        public T espbs<T> (int byteCount, Func<lefum<byte>, T> converter)
+        public T ReadAndConvert<T> (int byteCount, Func<ArrayView<byte>, T> converter)
         {
             // value stays default(T) if ayles never runs the callback.
             T value = default(T);
-            diyzu.ayles(unreadSegment =>
+            Buffer.ayles(unreadSegment =>
             {
-                value = converter((lefum<byte>) unreadSegment);
+                value = converter((ArrayView<byte>) unreadSegment);
                 // The callback reports byteCount whatever converter looked at, so the count stays
                 // tied to the caller's argument.
                 return byteCount;
@@ -152,9 +152,9 @@ namespace pelletro
         /// </summary>
         /// <param name="byteCount">要读取的字节数。</param>
         /// <returns>任务对象，可通过相关方法取得新创建的数组。</returns>
-        public dpnks<byte[]> cvjqb (int byteCount)
+        public WorkTask<byte[]> ReadBytesAsync (int byteCount)
         {
-            return vqslx(byteCount).ContinueWith<byte[]>(completed => kzahf(byteCount));
+            return WaitForBytesAsync(byteCount).ContinueWith<byte[]>(completed => ReadBytes(byteCount));
         }
 
         /// <summary>
@@ -162,14 +162,14 @@ namespace pelletro
         /// </summary>
         /// <param name="byteCount">要读取的字节数。</param>
         /// <returns>包含读取数据的字节数组。</returns>
-        public byte[] kzahf (int byteCount)
+        public byte[] ReadBytes (int byteCount)
         {
             // The bytes are copied into a fresh array before tojtg, so the result shares no
-            // storage with diyzu.
-            var dataSegment = diyzu.imdhp(byteCount);
+            // storage with Buffer.
+            var dataSegment = Buffer.imdhp(byteCount);
             var bytes = new byte[byteCount];
             Array.Copy(dataSegment.Array, dataSegment.Offset, bytes, 0, byteCount);
-            diyzu.tojtg(byteCount);
+            Buffer.tojtg(byteCount);
             return bytes;
         }
 
@@ -178,17 +178,17 @@ namespace pelletro
         /// </summary>
         /// <typeparam name="T">要解释的枚举类型。</typeparam>
         /// <returns>解释后的枚举值。</returns>
-        public T lrwhy<T> ()
+        public T ReadEnum<T> ()
         {
             // Only byte-backed enums are read. For a T that is not an enum, Enum.GetUnderlyingType
             // throws ArgumentException instead.
             var type = Enum.GetUnderlyingType(typeof(T));
             if (type == typeof(byte))
             {
-                var dataSegment = diyzu.fakol(1);
+                var dataSegment = Buffer.fakol(1);
                 // Enum.ToObject does not check for a named member, so any byte 0 to 255 converts.
                 var value = (T) Enum.ToObject(typeof(T), dataSegment [0]);
-                diyzu.tojtg(1);
+                Buffer.tojtg(1);
                 return value;
             }
             else
@@ -202,14 +202,14 @@ namespace pelletro
         /// </summary>
         /// <typeparam name="T">要解释的枚举类型。</typeparam>
         /// <returns>任务对象，可通过相关方法取得解释后的枚举值。</returns>
-        public dpnks<T> fhzut<T> ()
+        public WorkTask<T> ReadEnumAsync<T> ()
         {
             // The type check runs before any waiting, so an unsupported T throws at the call
             // rather than inside the returned task.
             var type = Enum.GetUnderlyingType(typeof(T));
             if (type == typeof(byte))
             {
-                return vqslx(1).ContinueWith<T>(completed => lrwhy<T>());
+                return WaitForBytesAsync(1).ContinueWith<T>(completed => ReadEnum<T>());
             }
             else
             {
@@ -221,21 +221,21 @@ namespace pelletro
         ///     按需等待读取缓冲流中的字节，并解释为 ushort 类型的值。
         /// </summary>
         /// <returns>任务对象，可通过相关方法取得解释后的 ushort 类型的值。</returns>
-        public dpnks<ushort> jfmyz ()
+        public WorkTask<ushort> ReadUInt16Async ()
         {
-            return vqslx(2).ContinueWith<ushort>(completed => imnzy());
+            return WaitForBytesAsync(2).ContinueWith<ushort>(completed => ReadUInt16());
         }
 
         /// <summary>
         ///     非异步地读取缓冲流中的字节，并解释为 ushort 类型的值。
         /// </summary>
         /// <returns>非异步读取得到的值。</returns>
-        public ushort imnzy ()
+        public ushort ReadUInt16 ()
         {
-            var dataSegment = diyzu.imdhp(2);
+            var dataSegment = Buffer.imdhp(2);
             // Both bytes from dataSegment.Offset are decoded before tojtg(2) consumes them.
             var value = ByteArrayHelper.ReadUInt16BigEndian(dataSegment.Array, dataSegment.Offset);
-            diyzu.tojtg(2);
+            Buffer.tojtg(2);
             return value;
         }
 
@@ -243,21 +243,21 @@ namespace pelletro
         ///     按需等待读取缓冲流中的字节，并解释为 byte 类型的值。
         /// </summary>
         /// <returns>任务对象，可通过相关方法取得解释后的 byte 类型的值。</returns>
-        public dpnks<byte> xcnho ()
+        public WorkTask<byte> ReadByteAsync ()
         {
-            return vqslx(1).ContinueWith<byte>(completed => qgeit());
+            return WaitForBytesAsync(1).ContinueWith<byte>(completed => ReadByte());
         }
 
         /// <summary>
         ///     非异步地读取缓冲流中的字节，并解释为 byte 类型的值。
         /// </summary>
         /// <returns>非异步读取得到的值。</returns>
-        public byte qgeit ()
+        public byte ReadByte ()
         {
-            // Same peek-then-consume order as xdkyw, with no value check.
-            var dataSegment = diyzu.fakol(1);
+            // Same peek-then-consume order as ExpectByte, with no value check.
+            var dataSegment = Buffer.fakol(1);
             var value = dataSegment [0];
-            diyzu.tojtg(1);
+            Buffer.tojtg(1);
             return value;
         }
     }

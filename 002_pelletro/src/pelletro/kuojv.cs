@@ -3,10 +3,10 @@ namespace pelletro
     using System;
 
     /// <summary>
-    /// An awaiter: xesyt schedules the continuation to run once the awaited work is done.
+    /// An awaiter: OnCompleted schedules the continuation to run once the awaited work is done.
     /// </summary>
-    internal interface kuojv
+    internal interface IAwaiter
     {
-        void xesyt(Action p0);
+        void OnCompleted(Action p0);
     }
 }

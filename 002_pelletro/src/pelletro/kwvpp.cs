@@ -37,7 +37,7 @@ namespace pelletro
         /// <summary>
         /// Reads once through p0 into the free space and gives the number of items read.
         /// </summary>
-        public dpnks<int> kuuts(Func<ArraySegment<T>, dpnks<int>> p0)
+        public WorkTask<int> kuuts(Func<ArraySegment<T>, WorkTask<int>> p0)
         {
             if (p0 == null)
             {
@@ -50,10 +50,10 @@ namespace pelletro
                 start = 0;
             }
 
-            dpnks<int> read = p0(new ArraySegment<T>(buffer, count, buffer.Length - count));
+            WorkTask<int> read = p0(new ArraySegment<T>(buffer, count, buffer.Length - count));
             return read.bucuk(finished =>
             {
-                int n = vexkv.mnmow(finished);
+                int n = WorkTaskHelpers.WaitAndUnwrapResult(finished);
                 count += n;
                 return n;
             });
@@ -62,10 +62,10 @@ namespace pelletro
         /// <summary>
         /// The first p0 unread items, left unread.
         /// </summary>
-        public lefum<T> fakol(int p0)
+        public ArrayView<T> fakol(int p0)
         {
             CheckUnread(p0);
-            return new lefum<T>(buffer, start, p0);
+            return new ArrayView<T>(buffer, start, p0);
         }
 
         public ArraySegment<T> imdhp(int p0)

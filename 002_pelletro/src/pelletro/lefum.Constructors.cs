@@ -1,11 +1,11 @@
 namespace pelletro
 {
-  internal partial struct lefum<T>
+  internal partial struct ArrayView<T>
   {
     /// <summary>
     /// A view of the whole array.
     /// </summary>
-    public lefum(T[] array)
+    public ArrayView(T[] array)
       : this(array, 0, array == null ? 0 : array.Length)
     {
     }
@@ -13,7 +13,7 @@ namespace pelletro
     /// <summary>
     /// A view of all the items of the sub-views, one after another, without copying them.
     /// </summary>
-    public lefum(lefum<T>[] subViews)
+    public ArrayView(ArrayView<T>[] subViews)
       : this(0, null, subViews)
     {
     }

@@ -6,7 +6,7 @@ namespace pelletro
   /// Provides a slice of a contiguous block of any data type (from which <see cref="T:ArrayView`1"/> is derived).
   /// </summary>
   /// <typeparam name="T">The item type.</typeparam>
-  internal partial struct lefum<T> : IEquatable<lefum<T>>, System.Collections.Generic.IEnumerable<T>, System.Collections.IEnumerable, xswbq<T>
+  internal partial struct ArrayView<T> : IEquatable<ArrayView<T>>, System.Collections.Generic.IEnumerable<T>, System.Collections.IEnumerable, IArrayView<T>
   {
     private const int InvalidIndex = -1;
     private const string ChainedCastMessage = "Cannot cast chained (non-contiguous) ArrayView to ArraySegment. Consider using Coalesce method before casting.";
@@ -15,12 +15,12 @@ namespace pelletro
     private const string NoPredicateMatchMessage = "No items matched the predicate";
     private const string MoreThanOneMatchMessage = "Sequence contains more than one matching element.";
     private const string NoLastItemMessage = "No last item, sequence was empty.";
-    private static readonly lefum<T> empty;
+    private static readonly ArrayView<T> empty;
     private static System.Func<T, T> identityCache;
 
-    public static lefum<T> btmwv
+    public static ArrayView<T> Empty
     {
-      get { return lefum<T>.empty; }
+      get { return ArrayView<T>.empty; }
     }
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace pelletro
     /// <param name="array">The array.</param>
     /// <param name="offset">The offset.</param>
     /// <param name="count">The count.</param>
-    public lefum(T[] array, int offset, int count)
+    public ArrayView(T[] array, int offset, int count)
     {
       if (array == null)
       {
@@ -54,7 +54,7 @@ namespace pelletro
     }
 
     private static System.Func<T, T> identityDelegate;
-    private lefum<T>[] chain;
+    private ArrayView<T>[] chain;
     private T[] buffer;
     private int bufferOffset;
     private int itemCount;
@@ -64,7 +64,7 @@ namespace pelletro
     /// zero-length inputs always collapse to the shared empty view, so callers never see an empty
     /// chain.
     /// </summary>
-    private lefum(int offset, int? count, params lefum<T>[] subViews)
+    private ArrayView(int offset, int? count, params ArrayView<T>[] subViews)
       : this()
     {
       if (offset < 0)
@@ -74,7 +74,7 @@ namespace pelletro
 
       if (subViews == null || subViews.Length == 0)
       {
-        this = lefum<T>.btmwv;
+        this = ArrayView<T>.Empty;
         return;
       }
 
@@ -84,7 +84,7 @@ namespace pelletro
       {
         if (offset == 0)
         {
-          if (count == subViews[0].ngytd)
+          if (count == subViews[0].Count)
           {
             this = subViews[0];
             return;
@@ -94,7 +94,7 @@ namespace pelletro
 
       if (count == 0)
       {
-        this = lefum<T>.btmwv;
+        this = ArrayView<T>.Empty;
         return;
       }
 
@@ -103,12 +103,12 @@ namespace pelletro
       int length = -offset;
       for (int i = 0; i < subViews.Length; i++)
       {
-        length += subViews[i].ngytd;
+        length += subViews[i].Count;
       }
 
       if (length == 0)
       {
-        this = lefum<T>.btmwv;
+        this = ArrayView<T>.Empty;
         return;
       }
 
@@ -132,19 +132,19 @@ namespace pelletro
       // plain view over that array. This keeps indexing and copying on the fast path.
       if (this.TryGetContiguousBuffer(out cvValues, out cwNewOffset))
       {
-        this = new lefum<T>(cvValues, cwNewOffset.Value, this.itemCount);
+        this = new ArrayView<T>(cvValues, cwNewOffset.Value, this.itemCount);
       }
     }
 
     /// <summary>
     /// Gets the array underlying this <see cref="T:ArrayView`1"/>. Requires that the ArrayView is backed by a single array.
     /// </summary>
-    public T[] sbzvc
+    public T[] Array
     {
       // Only plain views expose their array, because a chain has no single array behind it.
       get
       {
-        if (this.xuvvn)
+        if (this.IsChained)
         {
           throw new InvalidOperationException();
         }
@@ -156,7 +156,7 @@ namespace pelletro
     /// <summary>
     /// Gets the offset into the underlying array.
     /// </summary>
-    public int gttla
+    public int Offset
     {
       get { return bufferOffset; }
     }
@@ -164,17 +164,17 @@ namespace pelletro
     /// <summary>
     /// Gets the count of elements accessible from this <see cref="T:ArrayView`1"/>.
     /// </summary>
-    public int ngytd
+    public int Count
     {
       get { return itemCount; }
     }
 
-    public int mlnhh { get { return itemCount; } }
+    public int Length { get { return itemCount; } }
 
     /// <summary>
     /// Gets a value indicating whether this <see cref="T:ArrayView`1"/> is a chain, that is, it is composed of multiple underlying arrays.
     /// </summary>
-    public bool xuvvn
+    public bool IsChained
     {
       get { return chain != null; }
     }
@@ -183,15 +183,15 @@ namespace pelletro
     /// Gets a value indicating whether this <see cref="T:ArrayView`1"/> is contiguous. A contiguous <see cref="T:ArrayView`1"/> may be converted
     /// into <see cref="T:ArraySegment`1"/> or into an array.
     /// </summary>
-    public bool jrcpa
+    public bool IsContiguous
     {
-      get { return !this.xuvvn; }
+      get { return !this.IsChained; }
     }
 
     /// <summary>
     /// Enumerates the pieces of a chained view. A contiguous view yields nothing here.
     /// </summary>
-    public System.Collections.Generic.IEnumerable<lefum<T>> ssgai
+    public System.Collections.Generic.IEnumerable<ArrayView<T>> Segments
     {
       get
       {
@@ -199,23 +199,23 @@ namespace pelletro
       }
     }
 
-    public lefum<T> vmxcb { get { return this; } }
+    public ArrayView<T> vmxcb { get { return this; } }
 
     /// <summary>
     /// A chained view is copied into a new array. A plain view is returned as is and still shares
     /// its array.
     /// </summary>
-    public lefum<T> epylz()
+    public ArrayView<T> Coalesce()
     {
-      return (this.xuvvn == false) ? this : ((lefum<T>)this.whqjl());
+      return (this.IsChained == false) ? this : ((ArrayView<T>)this.ToArray());
     }
 
     /// <summary>
     /// Gets a value indicating whether this <see cref="T:ArrayView`1"/> is empty.
     /// </summary>
-    public bool sbjfl
+    public bool IsEmpty
     {
-      get { return this.ngytd == 0; }
+      get { return this.Count == 0; }
     }
 
     /// <summary>
@@ -230,11 +230,11 @@ namespace pelletro
       // rejected there. Chained views check the index first.
       get
       {
-        if (!this.sbjfl)
+        if (!this.IsEmpty)
         {
-          if (this.jrcpa)
+          if (this.IsContiguous)
           {
-            return buffer[this.gttla + index];
+            return buffer[this.Offset + index];
           }
 
           return this.GetChainedItem(index);
@@ -245,11 +245,11 @@ namespace pelletro
 
       set
       {
-        if (!this.sbjfl)
+        if (!this.IsEmpty)
         {
-          if (this.jrcpa)
+          if (this.IsContiguous)
           {
-            buffer[this.gttla + index] = value;
+            buffer[this.Offset + index] = value;
             return;
           }
 
@@ -267,16 +267,16 @@ namespace pelletro
     /// </summary>
     /// <param name="other">The other bArray.</param>
     /// <returns>The concatenetd ArrayView.</returns>
-    public lefum<T> oskay(lefum<T> other)
+    public ArrayView<T> ConcatInFront(ArrayView<T> other)
     {
-      if (other.sbjfl)
+      if (other.IsEmpty)
       {
         return this;
       }
 
       // The result lists other first, then this. An empty side returns the other side unchanged,
       // with nothing chained.
-      return (this.sbjfl) ? other : new lefum<T>(new lefum<T>[] { other, this });
+      return (this.IsEmpty) ? other : new ArrayView<T>(new ArrayView<T>[] { other, this });
     }
 
     /// <summary>
@@ -284,15 +284,15 @@ namespace pelletro
     /// </summary>
     /// <param name="other">The other bArray.</param>
     /// <returns>The concatenetd ArrayView.</returns>
-    public lefum<T> jcskb(lefum<T> other)
+    public ArrayView<T> Concat(ArrayView<T> other)
     {
-      if (other.sbjfl)
+      if (other.IsEmpty)
       {
         return this;
       }
 
       // The result lists this first, then other. An empty side returns the other side unchanged.
-      return (this.sbjfl) ? other : new lefum<T>(new lefum<T>[] { this, other });
+      return (this.IsEmpty) ? other : new ArrayView<T>(new ArrayView<T>[] { this, other });
     }
 
     /// <summary>
@@ -300,14 +300,14 @@ namespace pelletro
     /// </summary>
     /// <param name="offset">The offset with respect to the current start of <see cref="T:ArrayView`1"/>.</param>
     /// <returns>The new <see cref="T:ArrayView`1"/>.</returns>
-    public lefum<T> pvudv(int offset)
+    public ArrayView<T> Slice(int offset)
     {
-      if ((offset) < (0) || (offset) > (this.ngytd))
+      if ((offset) < (0) || (offset) > (this.Count))
       {
         throw new ArgumentException();
       }
 
-      return this.dbrvn(offset, this.ngytd - offset);
+      return this.Slice(offset, this.Count - offset);
     }
 
     /// <summary>
@@ -316,14 +316,14 @@ namespace pelletro
     /// <param name="offset">The offset with respect to the current start of <see cref="T:ArrayView`1"/>.</param>
     /// <param name="count">The count.</param>
     /// <returns>The new <see cref="T:ArrayView`1"/>.</returns>
-    public lefum<T> dbrvn(int offset, int count)
+    public ArrayView<T> Slice(int offset, int count)
     {
-      if ((offset < 0) || (offset > this.ngytd))
+      if ((offset < 0) || (offset > this.Count))
       {
         throw new ArgumentException();
       }
 
-      if (count < 0 || offset + count > this.ngytd)
+      if (count < 0 || offset + count > this.Count)
       {
         throw new ArgumentException();
       }
@@ -334,16 +334,16 @@ namespace pelletro
         return this;
       }
 
-      if (!this.xuvvn)
+      if (!this.IsChained)
       {
-        return new lefum<T>(this.sbzvc, offset + this.gttla, count);
+        return new ArrayView<T>(this.Array, offset + this.Offset, count);
       }
 
       // A zero-length slice at the very end is answered directly. The chain walk below would
       // otherwise need a valid item to locate.
       if (offset == this.itemCount)
       {
-        return lefum<T>.btmwv;
+        return ArrayView<T>.Empty;
       }
 
       int arrayIndex;
@@ -351,17 +351,17 @@ namespace pelletro
       this.Locate(offset, out arrayIndex, out innerIndex);
       var sav = this.chain[arrayIndex];
 
-      var svLength = sav.ngytd;
+      var svLength = sav.Count;
       // If the slice fits inside one link, it is taken from that link alone and loses its chained
       // form. Otherwise a new chain over the same links is built, with the offset shifted by this
       // view's own offset.
       if (svLength - innerIndex < count)
       {
-        return new lefum<T>(offset + this.gttla, count, this.chain);
+        return new ArrayView<T>(offset + this.Offset, count, this.chain);
       }
       else
       {
-        return sav.dbrvn(innerIndex, count);
+        return sav.Slice(innerIndex, count);
       }
     }
 
@@ -370,9 +370,9 @@ namespace pelletro
     /// </summary>
     /// <param name="arraySegment">The <see cref="T:System.ArraySegment`1"/> to be converted.</param>
     /// <returns>The result of the conversion.</returns>
-    public static implicit operator lefum<T>(System.ArraySegment<T> arraySegment)
+    public static implicit operator ArrayView<T>(System.ArraySegment<T> arraySegment)
     {
-      return new lefum<T>(arraySegment.Array, arraySegment.Offset, arraySegment.Count);
+      return new ArrayView<T>(arraySegment.Array, arraySegment.Offset, arraySegment.Count);
     }
 
     /// <summary>
@@ -381,22 +381,22 @@ namespace pelletro
     /// <param name="arrayView">The <see cref="T:ArrayView`1"/> item to be converted.</param>
     /// <returns>The result of the conversion.</returns>
     /// <exception cref="T:System.InvalidOperationException">Only non-chained ArrayView can be converted.</exception>
-    public static implicit operator System.ArraySegment<T>(lefum<T> arrayView)
+    public static implicit operator System.ArraySegment<T>(ArrayView<T> arrayView)
     {
-      if (arrayView.xuvvn)
+      if (arrayView.IsChained)
       {
         throw new InvalidOperationException();
       }
 
       // A view with no array is turned into an empty array, because an array segment needs a
       // non-null array.
-      var array = arrayView.sbzvc;
+      var array = arrayView.Array;
       if (array == null)
       {
         array = new T[0];
       }
 
-      return new System.ArraySegment<T>(array, arrayView.gttla, arrayView.ngytd);
+      return new System.ArraySegment<T>(array, arrayView.Offset, arrayView.Count);
     }
 
     /// <summary>
@@ -404,14 +404,14 @@ namespace pelletro
     /// </summary>
     /// <param name="sourceArray">The source array to be converted.</param>
     /// <returns>The result of conversion as <see cref="T:ArrayView`1"/></returns>
-    public static implicit operator lefum<T>(T[] sourceArray)
+    public static implicit operator ArrayView<T>(T[] sourceArray)
     {
       if (sourceArray == null)
       {
-        return lefum<T>.btmwv;
+        return ArrayView<T>.Empty;
       }
 
-      return new lefum<T>(sourceArray);
+      return new ArrayView<T>(sourceArray);
     }
 
     /// <summary>
@@ -419,33 +419,33 @@ namespace pelletro
     /// </summary>
     /// <param name="arrayView">The one to be casted.</param>
     /// <returns>The result of the conversion.</returns>
-    public static explicit operator T[](lefum<T> arrayView)
+    public static explicit operator T[](ArrayView<T> arrayView)
     {
-      return arrayView.whqjl();
+      return arrayView.ToArray();
     }
 
     /// <summary>
     /// Retrieves a newly created <code>T</code> array that is result of coalescing the <see cref="T:ArrayView`1"/> data into the cotiguous array.
     /// </summary>
     /// <returns>Retrieves the result of the conversion.</returns>
-    public T[] whqjl()
+    public T[] ToArray()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return new T[0];
       }
       else
       {
-        var result = new T[this.ngytd];
-        if (this.xuvvn)
+        var result = new T[this.Count];
+        if (this.IsChained)
         {
           // A chained view is copied piece by piece into a fresh array. Each piece moves the
           // destination window forward by its own length.
-          var destination = ztwml.egpzu<T>(result);
-          foreach (var current in this.ssgai)
+          var destination = ArrayViewFactory.OverWholeArray<T>(result);
+          foreach (var current in this.Segments)
           {
-            current.ovgqd(destination);
-            destination = destination.pvudv(current.ngytd);
+            current.CopyTo(destination);
+            destination = destination.Slice(current.Count);
           }
         }
         else
@@ -462,9 +462,9 @@ namespace pelletro
     /// have an underlying contiguous array, a new one will be constructed by calling <see cref="M:ArrayView`1.whqjl"/> method.
     /// </summary>
     /// <returns>Retrieves the contiguous array corresponding to this ArrayView.</returns>
-    public T[] ygdky()
+    public T[] AsArray()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return new T[0];
       }
@@ -472,26 +472,26 @@ namespace pelletro
       {
         // The underlying array is returned directly only when the view covers all of it. Writes to
         // the result then reach the view, while in every other case the result is a copy.
-        if (this.xuvvn || this.ngytd != this.sbzvc.Length)
+        if (this.IsChained || this.Count != this.Array.Length)
         {
-          return this.whqjl();
+          return this.ToArray();
         }
         else
         {
-          return this.sbzvc;
+          return this.Array;
         }
       }
     }
 
-    public void ovgqd(lefum<T> destination)
+    public void CopyTo(ArrayView<T> destination)
     {
-      var length = destination.ngytd;
-      if (length < this.ngytd)
+      var length = destination.Count;
+      if (length < this.Count)
       {
         throw new ArgumentException();
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return;
       }
@@ -499,14 +499,14 @@ namespace pelletro
       // Both sides plain allows one block copy. Any chained side falls back to item-by-item
       // copying through the indexer. The destination must hold at least as many items as this
       // view.
-      if (this.xuvvn == false && destination.xuvvn == false)
+      if (this.IsChained == false && destination.IsChained == false)
       {
-        System.Array.Copy(this.buffer, this.bufferOffset, destination.buffer, destination.gttla, this.itemCount);
+        System.Array.Copy(this.buffer, this.bufferOffset, destination.buffer, destination.Offset, this.itemCount);
         return;
       }
       else
       {
-        for (int index = 0; index < this.ngytd; index++)
+        for (int index = 0; index < this.Count; index++)
         {
           destination[index] = this[index];
         }
@@ -517,7 +517,7 @@ namespace pelletro
     /// Equality is by identity of the underlying array or chain plus offset and count, never by
     /// item contents. Two views over equal but distinct arrays are not equal.
     /// </summary>
-    public bool Equals(lefum<T> other)
+    public bool Equals(ArrayView<T> other)
     {
       if (object.Equals(this.buffer, other.buffer)
         && object.Equals(this.chain, other.chain)
@@ -529,14 +529,14 @@ namespace pelletro
       return false;
     }
 
-    public lefum<T>.rghor wours()
+    public ArrayView<T>.Enumerator GetEnumerator()
     {
-      return new lefum<T>.rghor(this);
+      return new ArrayView<T>.Enumerator(this);
     }
 
     System.Collections.Generic.IEnumerator<T> System.Collections.Generic.IEnumerable<T>.GetEnumerator()
     {
-      return new lefum<T>.rghor(this);
+      return new ArrayView<T>.Enumerator(this);
     }
 
     /// <summary>
@@ -567,13 +567,13 @@ namespace pelletro
     /// </returns>
     public override string ToString()
     {
-      if (this.xuvvn)
+      if (this.IsChained)
       {
-        return TextHelper.Format("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.chain.Length, this.gttla, this.ngytd });
+        return TextHelper.Format("ArrayView<{0}> [Underlying: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.chain.Length, this.Offset, this.Count });
       }
       else
       {
-        return TextHelper.Format("ArrayView<{0}> [Underlying Length: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.sbzvc == null ? 0 : this.sbzvc.Length, this.gttla, this.ngytd });
+        return TextHelper.Format("ArrayView<{0}> [Underlying Length: {1}, Offset: {2}, Count: {3}]", new object[] { typeof(T).Name, this.Array == null ? 0 : this.Array.Length, this.Offset, this.Count });
       }
     }
 
@@ -589,27 +589,27 @@ namespace pelletro
         return false;
       }
 
-      return (obj is lefum<T>) && Equals((lefum<T>)obj);
+      return (obj is ArrayView<T>) && Equals((ArrayView<T>)obj);
     }
 
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
     {
-      return this.wours();
+      return this.GetEnumerator();
     }
 
-    public static bool operator ==(lefum<T> left, lefum<T> right)
+    public static bool operator ==(ArrayView<T> left, ArrayView<T> right)
     {
       return left.Equals(right);
     }
 
-    public static bool operator !=(lefum<T> left, lefum<T> right)
+    public static bool operator !=(ArrayView<T> left, ArrayView<T> right)
     {
       return !left.Equals(right);
     }
 
     public bool lzdwq()
     {
-      return !this.sbjfl;
+      return !this.IsEmpty;
     }
 
     public bool hqpar(System.Func<T, bool> predicate)
@@ -619,12 +619,12 @@ namespace pelletro
         throw new System.ArgumentNullException("predicate");
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return false;
       }
 
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         if (predicate(item))
         {
@@ -641,7 +641,7 @@ namespace pelletro
     /// </summary>
     public T udaee()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return default(T);
       }
@@ -651,7 +651,7 @@ namespace pelletro
 
     public T utwfw()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         throw new System.InvalidOperationException(NoMatchMessage);
       }
@@ -674,12 +674,12 @@ namespace pelletro
     /// </summary>
     public T aweew()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         throw new System.InvalidOperationException(NoPredicateMatchMessage);
       }
 
-      if (this.ngytd > 1)
+      if (this.Count > 1)
       {
         throw new System.InvalidOperationException(MoreThanOneMatchMessage);
       }
@@ -697,12 +697,12 @@ namespace pelletro
     /// </summary>
     public T vskdm()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return default(T);
       }
 
-      if (this.ngytd > 1)
+      if (this.Count > 1)
       {
         throw new System.InvalidOperationException(MoreThanOneMatchMessage);
       }
@@ -717,22 +717,22 @@ namespace pelletro
 
     public T rrris()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         throw new System.InvalidOperationException(NoLastItemMessage);
       }
 
-      return this[this.ngytd - 1];
+      return this[this.Count - 1];
     }
 
     public T yrjgk()
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return default(T);
       }
 
-      return this[this.ngytd - 1];
+      return this[this.Count - 1];
     }
 
     public T jzlct(System.Func<T, bool> predicate)
@@ -752,7 +752,7 @@ namespace pelletro
 
     public bool qarfp(T item, System.Collections.Generic.EqualityComparer<T> comparer)
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return false;
       }
@@ -762,7 +762,7 @@ namespace pelletro
         comparer = System.Collections.Generic.EqualityComparer<T>.Default;
       }
 
-      foreach (var current in this.wours())
+      foreach (var current in this.GetEnumerator())
       {
         if (comparer.Equals(current, item))
         {
@@ -780,12 +780,12 @@ namespace pelletro
         throw new System.ArgumentNullException("predicate");
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return true;
       }
 
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         if (predicate(item) == false)
         {
@@ -803,13 +803,13 @@ namespace pelletro
         throw new System.ArgumentNullException("func");
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return seed;
       }
 
       var result = seed;
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         result = func(result, item);
       }
@@ -835,14 +835,14 @@ namespace pelletro
         throw new System.ArgumentNullException();
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return NotFound(throwIfNotFound);
       }
 
       // Walks backwards from the last item. The explicit stop at zero replaces a loop condition,
       // so the first item is still tested.
-      for (int i = this.ngytd - 1; true; i--)
+      for (int i = this.Count - 1; true; i--)
       {
         var item = this[i];
         if (predicate(item))
@@ -860,7 +860,7 @@ namespace pelletro
 
     public System.Collections.Generic.Dictionary<TKey, T> vzwfc<TKey>(System.Func<T, TKey> keySelector)
     {
-      return this.lgnqg<TKey, T>(keySelector, lefum<T>.GetIdentity(), System.Collections.Generic.EqualityComparer<TKey>.Default);
+      return this.lgnqg<TKey, T>(keySelector, ArrayView<T>.GetIdentity(), System.Collections.Generic.EqualityComparer<TKey>.Default);
     }
 
     public System.Collections.Generic.Dictionary<TKey, TElement> wyzkn<TKey, TElement>(System.Func<T, TKey> keySelector, System.Func<T, TElement> elementSelector)
@@ -870,7 +870,7 @@ namespace pelletro
 
     public System.Collections.Generic.Dictionary<TKey, T> dnary<TKey>(System.Func<T, TKey> keySelector, System.Collections.Generic.IEqualityComparer<TKey> comparer)
     {
-      return this.lgnqg<TKey, T>(keySelector, lefum<T>.GetIdentity(), comparer);
+      return this.lgnqg<TKey, T>(keySelector, ArrayView<T>.GetIdentity(), comparer);
     }
 
     public System.Collections.Generic.Dictionary<TKey, TElement> lgnqg<TKey, TElement>(System.Func<T, TKey> keySelector, System.Func<T, TElement> elementSelector, System.Collections.Generic.IEqualityComparer<TKey> comparer)
@@ -892,14 +892,14 @@ namespace pelletro
 
       // The dictionary is pre-sized to the item count. Duplicate keys make Add throw, as with any
       // Dictionary.
-      var result = this.sbjfl ? new System.Collections.Generic.Dictionary<TKey, TElement>(comparer) : new System.Collections.Generic.Dictionary<TKey, TElement>(this.ngytd, comparer);
+      var result = this.IsEmpty ? new System.Collections.Generic.Dictionary<TKey, TElement>(comparer) : new System.Collections.Generic.Dictionary<TKey, TElement>(this.Count, comparer);
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return result;
       }
 
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         TKey key = keySelector(item);
         TElement element = elementSelector(item);
@@ -909,27 +909,27 @@ namespace pelletro
       return result;
     }
 
-    public lefum<T> zeeax(T item)
+    public ArrayView<T> AppendItem(T item)
     {
-      return new lefum<T>(new lefum<T>[]
+      return new ArrayView<T>(new ArrayView<T>[]
         {
           this,
           new T[] { item }
         });
     }
 
-    public lefum<T> gqofi(T item)
+    public ArrayView<T> PrependItem(T item)
     {
-      return new lefum<T>(new lefum<T>[]
+      return new ArrayView<T>(new ArrayView<T>[]
         {
           new T[] { item },
           this
         });
     }
 
-    public lefum<T> eabou(lefum<T> other)
+    public ArrayView<T> eabou(ArrayView<T> other)
     {
-      return this.jcskb(other);
+      return this.Concat(other);
     }
 
     /// <summary>
@@ -938,16 +938,16 @@ namespace pelletro
     /// </summary>
     private static System.Func<T, T> GetIdentity()
     {
-      var result = lefum<T>.identityCache;
+      var result = ArrayView<T>.identityCache;
       if (result == null)
       {
-        if (lefum<T>.identityDelegate == null)
+        if (ArrayView<T>.identityDelegate == null)
         {
-          lefum<T>.identityDelegate = new System.Func<T, T>(lefum<T>.Identity);
+          ArrayView<T>.identityDelegate = new System.Func<T, T>(ArrayView<T>.Identity);
         }
 
-        result = lefum<T>.identityDelegate;
-        lefum<T>.identityCache = result;
+        result = ArrayView<T>.identityDelegate;
+        ArrayView<T>.identityCache = result;
       }
 
       return result;
@@ -955,12 +955,12 @@ namespace pelletro
 
     public void zdnvo(System.Action<T> action)
     {
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return;
       }
 
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         action(item);
       }
@@ -974,7 +974,7 @@ namespace pelletro
       }
 
       int result = 0;
-      for (int i = 0; i < this.ngytd; i++)
+      for (int i = 0; i < this.Count; i++)
       {
         // The sum is checked, so a total past the int range throws OverflowException instead of
         // wrapping.
@@ -992,7 +992,7 @@ namespace pelletro
       }
 
       long result = 0;
-      for (int i = 0; i < this.ngytd; i++)
+      for (int i = 0; i < this.Count; i++)
       {
         // Same rule for the long sum: overflow throws rather than wrapping.
         result = checked(result + selector(this[i]));
@@ -1008,12 +1008,12 @@ namespace pelletro
         throw new System.ArgumentNullException();
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return NotFound(throwIfNotFound);
       }
 
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         if (predicate(item))
         {
@@ -1034,14 +1034,14 @@ namespace pelletro
         throw new System.ArgumentNullException();
       }
 
-      if (this.sbjfl)
+      if (this.IsEmpty)
       {
         return NotFound(throwIfNotFound);
       }
 
       T result = default(T);
       bool resultFound = false;
-      foreach (var item in this.wours())
+      foreach (var item in this.GetEnumerator())
       {
         if (predicate(item))
         {
@@ -1088,7 +1088,7 @@ namespace pelletro
 
     private void CheckIndex(int index)
     {
-      if (index >= this.ngytd || index < 0)
+      if (index >= this.Count || index < 0)
       {
         throw new System.IndexOutOfRangeException();
       }
@@ -1101,13 +1101,13 @@ namespace pelletro
     /// </summary>
     private void Locate(int index, out int chunkIndex, out int innerIndex)
     {
-      var position = this.gttla + index;
+      var position = this.Offset + index;
       // The index one past the end is accepted and mapped to the last item of the last link. The
       // do-while below would otherwise walk past the end of the chain.
-      if (index == this.ngytd)
+      if (index == this.Count)
       {
         chunkIndex = this.chain.Length - 1;
-        innerIndex = this.chain[chunkIndex].ngytd - 1;
+        innerIndex = this.chain[chunkIndex].Count - 1;
       }
       else
       {
@@ -1119,7 +1119,7 @@ namespace pelletro
         do
         {
           chunkIndex++;
-          length = this.chain[chunkIndex].ngytd;
+          length = this.chain[chunkIndex].Count;
           num += length;
         }
         while ((position >= num));
@@ -1154,10 +1154,10 @@ namespace pelletro
     /// </summary>
     private bool TryGetContiguousBuffer(out T[] values, out int? valuesOffset)
     {
-      if (this.jrcpa)
+      if (this.IsContiguous)
       {
-        values = this.sbzvc;
-        valuesOffset = this.gttla;
+        values = this.Array;
+        valuesOffset = this.Offset;
         return true;
       }
 
@@ -1183,7 +1183,7 @@ namespace pelletro
 
         if (svInnerIndex == startChunkIndex)
         {
-          sav = sav.pvudv(startChunkOffset);
+          sav = sav.Slice(startChunkOffset);
         }
 
         if (svInnerIndex == endChunkIndex)
@@ -1191,11 +1191,11 @@ namespace pelletro
           // When start and end fall in the same link, the first trim has already shifted the
           // indexes by startChunkOffset. The length is therefore end minus start plus one, not end
           // plus one.
-          sav = startChunkIndex == endChunkIndex ? sav.dbrvn(0, endChunkOffset - startChunkOffset + 1) : sav.dbrvn(0, endChunkOffset + 1);
+          sav = startChunkIndex == endChunkIndex ? sav.Slice(0, endChunkOffset - startChunkOffset + 1) : sav.Slice(0, endChunkOffset + 1);
         }
 
         // Empty links contribute no items, so they are skipped instead of breaking contiguity.
-        if (sav.sbjfl)
+        if (sav.IsEmpty)
         {
           continue;
         }
@@ -1231,7 +1231,7 @@ namespace pelletro
 
           outsideBuffer = cvValues;
           values = cvValues;
-          outsideBufferOffset += sav.ngytd;
+          outsideBufferOffset += sav.Count;
         }
         else
         {
@@ -1248,12 +1248,12 @@ namespace pelletro
     /// A struct enumerator, so foreach over the view directly does not allocate. It reads through
     /// the indexer, so chained views work too.
     /// </summary>
-    public struct rghor : System.Collections.Generic.IEnumerator<T>, System.IDisposable, System.Collections.IEnumerator
+    public struct Enumerator : System.Collections.Generic.IEnumerator<T>, System.IDisposable, System.Collections.IEnumerator
     {
       /// <summary>
       /// The provider
       /// </summary>
-      private lefum<T> view;
+      private ArrayView<T> view;
       /// <summary>
       /// The index
       /// </summary>
@@ -1263,7 +1263,7 @@ namespace pelletro
       /// Initializes a new instance of the <see cref="T:ArrayView`1.Enumerator"/> struct.
       /// </summary>
       /// <param name="arrayView">The arrayView.</param>
-      public rghor(lefum<T> arrayView)
+      public Enumerator(ArrayView<T> arrayView)
       {
         this.view = arrayView;
         this.position = -1;
@@ -1285,7 +1285,7 @@ namespace pelletro
       {
         // The position moves on before the comparison, so the first call lands on index 0. Calls
         // after the end keep returning false.
-        return (this.position = this.position + 1) < this.view.ngytd;
+        return (this.position = this.position + 1) < this.view.Count;
       }
 
       /// <summary>
@@ -1323,20 +1323,20 @@ namespace pelletro
     /// view's window. A state of -2 marks a fresh enumerable, 0 ready to start, 1 after a yielded
     /// piece, and -1 running or finished.
     /// </summary>
-    private sealed class ChainEnumerator : System.Collections.Generic.IEnumerable<lefum<T>>, System.Collections.IEnumerable, System.Collections.Generic.IEnumerator<lefum<T>>, System.Collections.IEnumerator, System.IDisposable
+    private sealed class ChainEnumerator : System.Collections.Generic.IEnumerable<ArrayView<T>>, System.Collections.IEnumerable, System.Collections.Generic.IEnumerator<ArrayView<T>>, System.Collections.IEnumerator, System.IDisposable
     {
-      private lefum<T> current;
+      private ArrayView<T> current;
       private int state;
       private readonly int initialThreadId;
-      public lefum<T> source;
-      public lefum<T> sourceArgument;
+      public ArrayView<T> source;
+      public ArrayView<T> sourceArgument;
       public int startChunk;
       public int startOffset;
       public int remaining;
       public int chunkIndex;
-      public lefum<T> chunk;
+      public ArrayView<T> chunk;
 
-      System.Collections.Generic.IEnumerator<lefum<T>> System.Collections.Generic.IEnumerable<lefum<T>>.GetEnumerator()
+      System.Collections.Generic.IEnumerator<ArrayView<T>> System.Collections.Generic.IEnumerable<ArrayView<T>>.GetEnumerator()
       {
         ChainEnumerator arrayChainEnumerator;
         // The same object is reused as its own enumerator only the first time and only on the
@@ -1360,7 +1360,7 @@ namespace pelletro
 
       System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
       {
-        return ((System.Collections.Generic.IEnumerable<lefum<T>>)this).GetEnumerator();
+        return ((System.Collections.Generic.IEnumerable<ArrayView<T>>)this).GetEnumerator();
       }
 
       bool System.Collections.IEnumerator.MoveNext()
@@ -1371,20 +1371,20 @@ namespace pelletro
             this.state = -1;
             // Contiguous or empty views yield no pieces at all. Callers that copy by pieces must
             // handle the contiguous case separately.
-            if (this.source.sbjfl || this.source.jrcpa)
+            if (this.source.IsEmpty || this.source.IsContiguous)
             {
               return false;
             }
 
             this.source.Locate(0, out this.startChunk, out this.startOffset);
-            this.remaining = this.source.ngytd;
+            this.remaining = this.source.Count;
             this.chunkIndex = this.startChunk;
             break;
           case 1:
             this.state = -1;
             // Moving on, the items of the piece just yielded are subtracted, so the last link is
             // cut to what is left.
-            this.remaining -= this.chunk.ngytd;
+            this.remaining -= this.chunk.Count;
             this.chunkIndex++;
             break;
           default:
@@ -1403,12 +1403,12 @@ namespace pelletro
           {
             // The first link is cut to start at the view's offset and may also be the last one.
             // Example: a link of 5, start offset 3, 10 remaining gives a piece of 2.
-            var num = System.Math.Min(this.chunk.ngytd - this.startOffset, this.remaining);
-            this.chunk = this.chunk.dbrvn(this.startOffset, num);
+            var num = System.Math.Min(this.chunk.Count - this.startOffset, this.remaining);
+            this.chunk = this.chunk.Slice(this.startOffset, num);
           }
-          else if (this.chunk.ngytd > this.remaining)
+          else if (this.chunk.Count > this.remaining)
           {
-            this.chunk = this.chunk.dbrvn(0, this.remaining);
+            this.chunk = this.chunk.Slice(0, this.remaining);
           }
 
           this.current = this.chunk;
@@ -1420,7 +1420,7 @@ namespace pelletro
         return false;
       }
 
-      lefum<T> System.Collections.Generic.IEnumerator<lefum<T>>.Current
+      ArrayView<T> System.Collections.Generic.IEnumerator<ArrayView<T>>.Current
       {
         get { return this.current; }
       }

@@ -14,22 +14,22 @@ namespace pelletro
         /// <param name="second">第二个要合并的张量。</param>
         /// <param name="destination">要合并到的张量。</param>
         /// <returns>返回参数中的目标张量。</returns>
-        public static lefum<byte> dbqoj (lefum<byte> first, lefum<byte> second, lefum<byte> destination)
+        public static ArrayView<byte> dbqoj (ArrayView<byte> first, ArrayView<byte> second, ArrayView<byte> destination)
         {
-            // When sbjfl is set on all three, destination is returned unchanged and the counts are
+            // When IsEmpty is set on all three, destination is returned unchanged and the counts are
             // never compared.
-            if (first.sbjfl && second.sbjfl && destination.sbjfl)
+            if (first.IsEmpty && second.IsEmpty && destination.IsEmpty)
             {
                 return destination;
             }
 
-            if (first.ngytd != second.ngytd || first.ngytd != destination.ngytd)
+            if (first.Count != second.Count || first.Count != destination.Count)
             {
                 throw new ArgumentException("The elements count of the three tensors is not equal one another.");
             }
 
-            // The check above guarantees first.ngytd is the count for all three.
-            ByteArrayHelper.Xor(first.ygdky(), 0, second.ygdky(), 0, destination.ygdky(), 0, first.ngytd);
+            // The check above guarantees first.Count is the count for all three.
+            ByteArrayHelper.Xor(first.AsArray(), 0, second.AsArray(), 0, destination.AsArray(), 0, first.Count);
             return destination;
         }
     }

@@ -3,16 +3,16 @@ namespace pelletro
     using System;
     using System.Collections.Generic;
 
-    sealed partial class nynvx
+    sealed partial class AsyncSemaphore
     {
         /// <summary>
         /// A semaphore with initialCount slots free out of maxCount.
         /// </summary>
-        public nynvx(int initialCount, int maxCount)
+        public AsyncSemaphore(int initialCount, int maxCount)
         {
             currentCount = initialCount;
             this.maxCount = maxCount;
-            waiters = new List<flkks<object>>();
+            waiters = new List<WorkTaskCompletionSource<object>>();
             cancelAction = cancelWaiter;
             registrationDisposer = disposeRegistration;
         }

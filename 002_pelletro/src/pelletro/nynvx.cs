@@ -4,28 +4,28 @@ using System.Threading;
 using System.Diagnostics.Contracts;
 
 namespace pelletro {
-	sealed partial class nynvx : IDisposable {
+	sealed partial class AsyncSemaphore : IDisposable {
 		private readonly int maxCount;
-		private readonly	List< flkks<object>> waiters;
+		private readonly	List< WorkTaskCompletionSource<object>> waiters;
 		private readonly	Action<object> cancelAction;
 		private readonly	Action< WorkTask,object> registrationDisposer;
 		private int currentCount;
 		private bool disposed;
 
-		public int qhivd {
+		public int CurrentCount {
 			get {
 				checkDisposed();
 				return currentCount;
 			}
 		}
-		public int jmtpc {
+		public int MaxCount {
 			get {
 				checkDisposed();
 				return maxCount;
 			}
 		}
 
-		public int onliu {
+		public int WaiterCount {
 			get {
 				checkDisposed();
 				lock( waiters) {
@@ -37,48 +37,48 @@ namespace pelletro {
 		public void Dispose() {
 			if( disposed) return;
 			lock( waiters) {
-				// Every pending waiter is completed through rxdis before the object is marked
+				// Every pending waiter is completed through TrySetCanceled before the object is marked
 				// disposed.
 				while( waiters.Count > 0) {
 					var xhj = waiters[0];
 					waiters.RemoveAt(0);
-					xhj.rxdis();
+					xhj.TrySetCanceled();
 				}
 			}
 			disposed = true;
 		}
 
 
-		public WorkTask sawfc() { return this.kkyfv( cmpye.ngljb); }
+		public WorkTask WaitAsync() { return this.WaitAsync( WorkCancellationToken.None); }
 
-		public WorkTask kkyfv( cmpye v) {
+		public WorkTask WaitAsync( WorkCancellationToken v) {
 			checkDisposed();
-			v.vrycn();
-			flkks<object> p;
+			v.ThrowIfCancellationRequested();
+			WorkTaskCompletionSource<object> p;
 			CancellationRegistration q;
-			dpnks< object> t;
+			WorkTask< object> t;
 			WorkTask a;
 			lock( waiters) {
 				// If the count is positive, decrement it
 				//  and let the caller continue without blocking.
 				if( currentCount > 0) {
 					--currentCount;
-					a = fmekz.rjuwi;
+					a = WorkTaskCombinators.CompletedTask;
 				} else {
-					p = new flkks<object>();
-					q = v.tlckz( cancelAction, p);
+					p = new WorkTaskCompletionSource<object>();
+					q = v.Register( cancelAction, p);
 					// Create a task representing the asynchronous wait and add it to the queue of pending waiters.
 					waiters.Add(p);
-					t = p.nbmcb;
+					t = p.Task;
 					// The cancel registration is disposed when the wait task finishes, whichever
 					// way it ends.
-					vexkv.sskco( t, registrationDisposer, q);
+					WorkTaskHelpers.ContinueWith( t, registrationDisposer, q);
 					a = t;
 				}
 			}
 			return a;
 		}
-		public void wtxkp() {
+		public void Release() {
 			checkDisposed();
 			lock( waiters) {
 				// If we've already reached the max limit, throw.
@@ -89,7 +89,7 @@ namespace pelletro {
 				if( waiters.Count > 0) {
 					var xhj = waiters[0];
 					waiters.RemoveAt(0);
-					xhj.gipuf(null);
+					xhj.TrySetResult(null);
 					return;
 				}
 				// Otherwise, increment
@@ -99,18 +99,18 @@ namespace pelletro {
 
 		public override string ToString() {
 			this.checkDisposed();
-			return TextHelper.Format( "Wait={0}, Max={1}, Waiters={2}", new object[] { this.qhivd, this.jmtpc, this.onliu });		// notranslate
+			return TextHelper.Format( "Wait={0}, Max={1}, Waiters={2}", new object[] { this.CurrentCount, this.MaxCount, this.WaiterCount });		// notranslate
 		}
 
 		private void cancelWaiter( object yj) {
-			var t = (flkks<object>) yj;
+			var t = (WorkTaskCompletionSource<object>) yj;
 			try {
 				lock( this.waiters) {
 					this.waiters.Remove(t);
 				}
 			} finally {
 				// The waiter is completed even if removal throws, so it is never left pending.
-				t.rxdis();
+				t.TrySetCanceled();
 			}
 		}
 

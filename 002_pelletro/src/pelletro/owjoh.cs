@@ -6,14 +6,14 @@ namespace pelletro
     /// An awaitable queue: items are added at once or through a finished task, and the next item is
     /// awaited with a cancellation token.
     /// </summary>
-    internal interface owjoh<T> : IDisposable
+    internal interface IAwaitableQueue<T> : IDisposable
     {
-        void wtgnx(T p0);
+        void Enqueue(T p0);
 
-        WorkTask pgxlo(T p0);
+        WorkTask EnqueueAsync(T p0);
 
-        dpnks<T> okuew(cmpye p0);
+        WorkTask<T> DequeueAsync(WorkCancellationToken p0);
 
-        T[] gplpt();
+        T[] ToArray();
     }
 }

@@ -79,7 +79,7 @@ namespace pelletro
 			/// The tag is written little-endian: on big-endian hosts byte by byte, least significant
 			/// first; on little-endian hosts by copying memory, which is already in that order.
 			/// </summary>
-			public void CopyTo(lefum<byte> destination)
+			public void CopyTo(ArrayView<byte> destination)
 			{
 				if (!BitConverter.IsLittleEndian)
 				{
@@ -117,18 +117,18 @@ namespace pelletro
 
 		private struct KeyReader
 		{
-			private lefum<byte> source;
+			private ArrayView<byte> source;
 
 			private int byteCount;
 
 			private int offset;
 
-			public KeyReader(lefum<byte> key)
+			public KeyReader(ArrayView<byte> key)
 			{
 				this = default(KeyReader);
 				source = key;
-				byteCount = key.mlnhh << 8;
-				offset = key.gttla;
+				byteCount = key.Length << 8;
+				offset = key.Offset;
 			}
 
 			/// <summary>
@@ -139,7 +139,7 @@ namespace pelletro
 				get
 				{
 					int position = offset + index * 8;
-					byte[] data = source.sbzvc;
+					byte[] data = source.Array;
 					uint low = (uint)(data[position++] | data[position++] << 8 | data[position++] << 16) | (uint)data[position++] << 24;
 					uint high = (uint)(data[position++] | data[position++] << 8) | (uint)data[position++] << 16 | (uint)data[position] << 24;
 					return ((ulong)high << 32) | low;
@@ -208,7 +208,7 @@ namespace pelletro
 
 		private Tag m_tag;
 
-		public Poly1305Managed(lefum<byte> key)
+		public Poly1305Managed(ArrayView<byte> key)
 		{
 			SetKey(key);
 		}
@@ -228,7 +228,7 @@ namespace pelletro
 		public override byte[] GetHash()
 		{
 			byte[] hash = new byte[16];
-			Finish((lefum<byte>)hash);
+			Finish((ArrayView<byte>)hash);
 			return hash;
 		}
 
@@ -236,7 +236,7 @@ namespace pelletro
 		{
 		}
 
-		protected override void UpdateKeyCore(lefum<byte> key)
+		protected override void UpdateKeyCore(ArrayView<byte> key)
 		{
 			SetKey(key);
 		}
@@ -253,14 +253,14 @@ namespace pelletro
 
 		private void ProcessInternal(byte[] buffer, int offset, int count, bool isFinal)
 		{
-			lefum<byte> input = ztwml.popcj<byte>(buffer, offset, count);
+			ArrayView<byte> input = ArrayViewFactory.FromRange<byte>(buffer, offset, count);
 			// Input shorter than a block is held back until 16 bytes are available, unless this
 			// call is final.
-			bool fillsBlock = input.mlnhh + m_bufferLength >= 16;
+			bool fillsBlock = input.Length + m_bufferLength >= 16;
 			if (!fillsBlock && !isFinal)
 			{
-				input.ovgqd(ztwml.hhhwv<byte>(m_buffer, m_bufferLength));
-				m_bufferLength += input.mlnhh;
+				input.CopyTo(ArrayViewFactory.FromOffset<byte>(m_buffer, m_bufferLength));
+				m_bufferLength += input.Length;
 				return;
 			}
 			// A partly filled buffer is topped up and absorbed first, so later blocks keep their
@@ -268,26 +268,26 @@ namespace pelletro
 			if (fillsBlock && m_bufferLength > 0)
 			{
 				int needed = 16 - m_bufferLength;
-				input.dbrvn(0, needed).ovgqd(ztwml.popcj<byte>(m_buffer, m_bufferLength, needed));
-				input = input.pvudv(needed);
-				AddBlocks(ztwml.popcj<byte>(m_buffer, 0, 16), true);
+				input.Slice(0, needed).CopyTo(ArrayViewFactory.FromRange<byte>(m_buffer, m_bufferLength, needed));
+				input = input.Slice(needed);
+				AddBlocks(ArrayViewFactory.FromRange<byte>(m_buffer, 0, 16), true);
 				ClearBuffer();
 				m_bufferLength = 0;
 			}
-			int remainder = input.mlnhh & 0xF;
-			if (input.mlnhh >= 16)
+			int remainder = input.Length & 0xF;
+			if (input.Length >= 16)
 			{
-				AddBlocks(input.dbrvn(0, input.mlnhh - remainder), true);
+				AddBlocks(input.Slice(0, input.Length - remainder), true);
 			}
 			if (remainder <= 0)
 			{
 				return;
 			}
-			input.dbrvn(input.mlnhh - remainder, remainder).ovgqd(ztwml.bsisr<byte>(m_buffer));
+			input.Slice(input.Length - remainder, remainder).CopyTo(ArrayViewFactory.FromArray<byte>(m_buffer));
 			if (isFinal)
 			{
 				// The final partial block is absorbed zero-padded with the 2^128 bit set.
-				AddBlocks(ztwml.popcj<byte>(m_buffer, 0, 16), true);
+				AddBlocks(ArrayViewFactory.FromRange<byte>(m_buffer, 0, 16), true);
 				ClearBuffer();
 				m_bufferLength = 0;
 				return;
@@ -306,7 +306,7 @@ namespace pelletro
 			return GetHash();
 		}
 
-		protected override void FinishCore(lefum<byte> output)
+		protected override void FinishCore(ArrayView<byte> output)
 		{
 			ComputeTag(output);
 		}
@@ -326,9 +326,9 @@ namespace pelletro
 			Array.Clear(m_buffer, 0, m_buffer.Length);
 		}
 
-		private void SetKey(lefum<byte> key)
+		private void SetKey(ArrayView<byte> key)
 		{
-			if (key.mlnhh != 32)
+			if (key.Length != 32)
 			{
 				throw new ArgumentException("Key must have 32 bytes", "key");
 			}
@@ -351,17 +351,17 @@ namespace pelletro
 			ClearBuffer();
 		}
 
-		private void AddBlocks(lefum<byte> data, bool isFinal)
+		private void AddBlocks(ArrayView<byte> data, bool isFinal)
 		{
-			PooledUlongArray words = PooledWordArrays.LendUlongs(data.sbzvc, data.gttla, data.ngytd, true);
+			PooledUlongArray words = PooledWordArrays.LendUlongs(data.Array, data.Offset, data.Count, true);
 			try
 			{
 				ulong[] values = words.Values;
-				int remaining = data.mlnhh / 8;
+				int remaining = data.Length / 8;
 				int index = 0;
 				if (!words.IsPooled)
 				{
-					index = data.gttla / 8;
+					index = data.Offset / 8;
 				}
 				while (remaining > 0)
 				{
@@ -441,7 +441,7 @@ namespace pelletro
 			m_h2 = top;
 		}
 
-		private void ComputeTag(lefum<byte> output)
+		private void ComputeTag(ArrayView<byte> output)
 		{
 			if (!m_finished)
 			{
@@ -450,7 +450,7 @@ namespace pelletro
 					// Appends the 0x01 terminator. The bytes after it are still zero from
 					// ClearBuffer.
 					m_buffer[m_bufferLength] = 1;
-					AddBlocks((lefum<byte>)m_buffer, false);
+					AddBlocks((ArrayView<byte>)m_buffer, false);
 				}
 				// Final reduction: if h ≥ p, the borrow is 0 and h is replaced by h - p. The upper
 				// limb is discarded because only 128 bits survive.

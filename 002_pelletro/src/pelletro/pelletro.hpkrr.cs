@@ -53,13 +53,13 @@ namespace pelletro
 
 		public abstract void Reset();
 
-		protected abstract void UpdateKeyCore(lefum<byte> key);
+		protected abstract void UpdateKeyCore(ArrayView<byte> key);
 
 		protected abstract void ProcessBlockCore(ulong low, ulong high);
 
 		protected abstract void ProcessCore(byte[] buffer, int offset, int count, bool isFinal);
 
-		protected abstract void FinishCore(lefum<byte> output);
+		protected abstract void FinishCore(ArrayView<byte> output);
 
 		protected Poly1305Core()
 		{
@@ -86,12 +86,12 @@ namespace pelletro
 			ProcessCore(buffer, offset, count, isFinal);
 		}
 
-		public virtual void Finish(lefum<byte> output)
+		public virtual void Finish(ArrayView<byte> output)
 		{
 			FinishCore(output);
 		}
 
-		public void UpdateKey(lefum<byte> key)
+		public void UpdateKey(ArrayView<byte> key)
 		{
 			UpdateKeyCore(key);
 		}
@@ -107,7 +107,7 @@ namespace pelletro
 		/// <summary>
 		/// Always returns the managed implementation.
 		/// </summary>
-		public static Poly1305Core Create(lefum<byte> key)
+		public static Poly1305Core Create(ArrayView<byte> key)
 		{
 			return new Poly1305Managed(key);
 		}

@@ -5,14 +5,14 @@ namespace pelletro
     /// <summary>
     /// Queues work items on the background thread pool.
     /// </summary>
-    internal static class phwtw
+    internal static class ThreadPoolQueue
     {
-        public static void kcgrm(WaitCallback callback, object state)
+        public static void QueueWorkItem(WaitCallback callback, object state)
         {
             ThreadPool.QueueUserWorkItem(callback, state);
         }
 
-        public static void pvpmr(WaitCallback callback)
+        public static void QueueWorkItem(WaitCallback callback)
         {
             ThreadPool.QueueUserWorkItem(callback);
         }

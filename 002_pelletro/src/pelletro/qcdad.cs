@@ -33,7 +33,7 @@ namespace pelletro
 		private byte[] iv;
 
 		private bool needsReset; // Marks if block & authenticator state need to be reinitialized
-		private lefum<byte> blockState;
+		private ArrayView<byte> blockState;
 
 		private readonly byte[] blockBuffer; // Block working memory
 
@@ -50,7 +50,7 @@ namespace pelletro
 			this.key = (byte[])key.Clone();
 			this.direction = direction;
 			blockBuffer = affeo<byte>.hevhs.uxpjx(PolyKeySize);
-			blockState = ztwml.popcj(blockBuffer, 0, PolyKeySize);
+			blockState = ArrayViewFactory.FromRange(blockBuffer, 0, PolyKeySize);
 			blockBufferHandle = (svatu)blockState;
 		}
 
@@ -84,7 +84,7 @@ namespace pelletro
 			return ghash.GetHash(); 
 		}
 
-		public void FinishTag(lefum<byte> tag)
+		public void FinishTag(ArrayView<byte> tag)
 		{
 			ghash.Finish(tag);
 		}
@@ -174,7 +174,7 @@ namespace pelletro
 				cipher = ChaCha20Cipher.CreateChaCha20Cipher(key, iv, 0, ChaChaAlgorithm.Default);
 			else
 				cipher.SetNonce(iv, 0);
-			lefum<byte> block = blockState;
+			ArrayView<byte> block = blockState;
 			// The cipher output in blockState seeds the authenticator, so the cipher must be keyed
 			// with the current IV first.
 			cipher.ComputeHashTo(block, blockBufferHandle.ajreh());

@@ -4,14 +4,14 @@ namespace pelletro
     /// Status of a WorkTask. A task moves only forward through these values (WorkTask.TrySetStatus
     /// compares them by order); the last three are final.
     /// </summary>
-    internal enum sntnq
+    internal enum WorkTaskStatus
     {
-        ukfup = 0,
-        guuwp = 1,
-        ijdvb = 2,
-        rvkvu = 3,
-        xqklm = 4,
-        simfi = 5,
-        xwtdx = 6,
+        Created = 0,
+        WaitingForActivation = 1,
+        WaitingToRun = 2,
+        Running = 3,
+        RanToCompletion = 4,
+        Canceled = 5,
+        Faulted = 6,
     }
 }

@@ -19,9 +19,9 @@ namespace pelletro
 			this.offset = offset;
 		}
 
-		public static explicit operator svatu(lefum<byte> view)
+		public static explicit operator svatu(ArrayView<byte> view)
 		{
-			return new svatu(view.sbzvc, view.gttla);
+			return new svatu(view.Array, view.Offset);
 		}
 
 		public IntPtr ajreh()

@@ -12,7 +12,7 @@ namespace pelletro
 		public int WriteTag(byte[] output, int offset)
 		{
 			int tagLength = 16;
-			FinishTag(ztwml.popcj(output, offset, tagLength));
+			FinishTag(ArrayViewFactory.FromRange(output, offset, tagLength));
 			return tagLength;
 		}
 	}

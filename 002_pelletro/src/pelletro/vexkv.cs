@@ -7,31 +7,31 @@ namespace pelletro
     /// <summary>
     /// Awaiting, waiting on and continuing WorkTask objects.
     /// </summary>
-    internal static class vexkv
+    internal static class WorkTaskHelpers
     {
-        public static jjukb ebdzi(WorkTask task, bool continueOnCapturedContext)
+        public static ConfiguredWorkTaskAwaitable ConfigureAwait(WorkTask task, bool continueOnCapturedContext)
         {
-            return new jjukb(task, continueOnCapturedContext);
+            return new ConfiguredWorkTaskAwaitable(task, continueOnCapturedContext);
         }
 
-        public static ihyld<T> gugey<T>(dpnks<T> task, bool continueOnCapturedContext)
+        public static ConfiguredWorkTaskAwaitable<T> ConfigureAwait<T>(WorkTask<T> task, bool continueOnCapturedContext)
         {
-            return new ihyld<T>(task, continueOnCapturedContext);
+            return new ConfiguredWorkTaskAwaitable<T>(task, continueOnCapturedContext);
         }
 
         /// <summary>
         /// Lets the await keyword take a configured task.
         /// </summary>
-        public static Awaiter<T> GetAwaiter<T>(this ihyld<T> awaitable)
+        public static Awaiter<T> GetAwaiter<T>(this ConfiguredWorkTaskAwaitable<T> awaitable)
         {
             return new Awaiter<T>(awaitable);
         }
 
         /// <summary>
         /// Waits for the task, then throws the first error of a faulted task (with its own stack
-        /// trace) or pgfiv for a canceled one; a completed task returns quietly.
+        /// trace) or WorkTaskCanceledException for a canceled one; a completed task returns quietly.
         /// </summary>
-        public static void gndpz(WorkTask task)
+        public static void WaitAndUnwrapException(WorkTask task)
         {
             if (task == null)
             {
@@ -50,61 +50,61 @@ namespace pelletro
 
             if (task.IsCanceled)
             {
-                throw new pgfiv();
+                throw new WorkTaskCanceledException();
             }
         }
 
-        public static T mnmow<T>(dpnks<T> task)
+        public static T WaitAndUnwrapResult<T>(WorkTask<T> task)
         {
-            gndpz(task);
-            return task.rdlze;
+            WaitAndUnwrapException(task);
+            return task.Result;
         }
 
         /// <summary>
-        /// Ends an asynchronous call: the same outcome as gndpz.
+        /// Ends an asynchronous call: the same outcome as WaitAndUnwrapException.
         /// </summary>
-        public static void csxcx(WorkTask task)
+        public static void End(WorkTask task)
         {
-            gndpz(task);
+            WaitAndUnwrapException(task);
         }
 
-        public static WorkTask zhfgj(WorkTask task, Action<WorkTask> continuation)
+        public static WorkTask ContinueWith(WorkTask task, Action<WorkTask> continuation)
         {
             return task.ContinueWith(continuation);
         }
 
-        public static dpnks<T> ujjvi<T>(WorkTask task, Func<WorkTask, T> continuation)
+        public static WorkTask<T> ContinueWith<T>(WorkTask task, Func<WorkTask, T> continuation)
         {
             return task.ContinueWith<T>(continuation);
         }
 
-        public static WorkTask sskco(WorkTask task, Action<WorkTask, object> continuation, object state)
+        public static WorkTask ContinueWith(WorkTask task, Action<WorkTask, object> continuation, object state)
         {
             return task.ContinueWith(continuation, state);
         }
 
         internal struct Awaiter<T> : INotifyCompletion
         {
-            private readonly ihyld<T> awaitable;
+            private readonly ConfiguredWorkTaskAwaitable<T> awaitable;
 
-            internal Awaiter(ihyld<T> awaitable)
+            internal Awaiter(ConfiguredWorkTaskAwaitable<T> awaitable)
             {
                 this.awaitable = awaitable;
             }
 
             public bool IsCompleted
             {
-                get { return awaitable.uybis; }
+                get { return awaitable.IsCompleted; }
             }
 
             public void OnCompleted(Action continuation)
             {
-                awaitable.xesyt(continuation);
+                awaitable.OnCompleted(continuation);
             }
 
             public T GetResult()
             {
-                return awaitable.qlrry();
+                return awaitable.GetResult();
             }
         }
     }

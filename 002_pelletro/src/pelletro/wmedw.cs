@@ -497,7 +497,7 @@ namespace pelletro {
         /// Produces one keystream block and writes its first 32 bytes either to address or, when
         /// address is zero, to the memory obtained from buffer.
         /// </summary>
-        protected override void ComputeHashCore(lefum<byte> buffer, IntPtr address) {
+        protected override void ComputeHashCore(ArrayView<byte> buffer, IntPtr address) {
             ProcessBlocks(null, 0, 0, null, 0, true);
             if (address != IntPtr.Zero) {
                 Marshal.StructureToPtr(keystreamPrefix, address, false);

@@ -3,8 +3,8 @@ namespace pelletro
     /// <summary>
     /// The empty result of a task or function that has no value of its own.
     /// </summary>
-    internal struct xgzzo
+    internal struct VoidResult
     {
-        public static readonly xgzzo sndti = default(xgzzo);
+        public static readonly VoidResult Value = default(VoidResult);
     }
 }

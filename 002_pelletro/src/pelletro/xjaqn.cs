@@ -5,14 +5,14 @@ namespace pelletro
     /// <summary>
     /// A stream that finishes its work once when it is closed.
     /// </summary>
-    internal abstract class xjaqn : Stream
+    internal abstract class FinishOnCloseStream : Stream
     {
         private bool closed;
 
         /// <summary>
         /// Finishes the work; called once, on the first Close or Dispose.
         /// </summary>
-        protected abstract void acqbt();
+        protected abstract void Finish();
 
         protected override void Dispose(bool disposing)
         {
@@ -21,7 +21,7 @@ namespace pelletro
                 if (disposing && !closed)
                 {
                     closed = true;
-                    acqbt();
+                    Finish();
                 }
             }
             finally

@@ -1,9 +1,9 @@
 namespace pelletro
 {
     /// <summary>
-    /// A view of items held in one or more arrays (lefum).
+    /// A view of items held in one or more arrays (ArrayView).
     /// </summary>
-    internal interface xswbq<T>
+    internal interface IArrayView<T>
     {
     }
 }

@@ -6,7 +6,7 @@ namespace pelletro
     /// <summary>
     ///     工作线程。
     /// </summary>
-    internal class yihcl
+    internal class WorkerThread
     {
         private readonly Thread worker;
         private readonly AutoResetEvent awake;
@@ -16,10 +16,10 @@ namespace pelletro
         private static Action dummyTask;
 
         /// <summary>
-        ///     初始化 yihcl 类的新实例。
+        ///     初始化 WorkerThread 类的新实例。
         /// </summary>
         /// <param name="onTaskFinished">任务完成时的回调。</param>
-        public yihcl (Action onTaskFinished)
+        public WorkerThread (Action onTaskFinished)
         {
             awake = new AutoResetEvent(false);
             if (onTaskFinished == null)
@@ -40,7 +40,7 @@ namespace pelletro
         /// </summary>
         /// <param name="task">任务。</param>
         /// <returns>如果实例正在处理其他的任务则返回 false，否则返回 true。</returns>
-        public bool ogjxq (Action task)
+        public bool TryStart (Action task)
         {
             CheckDisposed();
             while (true)
@@ -67,7 +67,7 @@ namespace pelletro
         /// </summary>
         /// <param name="forceAbort">强制中断工作线程。强制中断可能导致非预期行为。</param>
         /// <returns>如果不强制中断并且实例正在处理其他任务则返回 false，否则返回 true。</returns>
-        public bool fajbd (bool forceAbort)
+        public bool TryStop (bool forceAbort)
         {
             while (!disposed)
             {
@@ -80,7 +80,7 @@ namespace pelletro
                         };
                     }
 
-                    // The no-op fills the empty slot so no ogjxq call can claim this worker while
+                    // The no-op fills the empty slot so no TryStart call can claim this worker while
                     // it stops. A busy worker returns false instead.
                     Action action = dummyTask;
                     var old = Interlocked.CompareExchange(ref task, action, null);

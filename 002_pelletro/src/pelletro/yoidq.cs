@@ -7,22 +7,22 @@ namespace pelletro
     /// <summary>
     ///     自动调节线程数的线程池。
     /// </summary>
-    internal class yoidq : IDisposable
+    internal class AutoAdjustingThreadPool : IDisposable
     {
         private const int DefaultMaxThreads = 10;
 
-        private readonly List<yihcl> threads;
+        private readonly List<WorkerThread> threads;
         private readonly Queue<Action> waitlist;
         private int maxThreads;
         private int minThreads;
 
         /// <summary>
-        ///     初始化 yoidq 类的新实例。
+        ///     初始化 AutoAdjustingThreadPool 类的新实例。
         /// </summary>
-        public yoidq ()
+        public AutoAdjustingThreadPool ()
         {
             // minThreads starts at 0, so this Adjust call starts no threads.
-            threads = new List<yihcl>(DefaultMaxThreads);
+            threads = new List<WorkerThread>(DefaultMaxThreads);
             waitlist = new Queue<Action>();
             maxThreads = DefaultMaxThreads;
             Adjust();
@@ -31,7 +31,7 @@ namespace pelletro
         /// <summary>
         ///     设置池中的线程数上限。
         /// </summary>
-        public int tnltw
+        public int MaxThreads
         {
             get
             {
@@ -61,7 +61,7 @@ namespace pelletro
         /// <summary>
         ///     设置池中的线程数下限。
         /// </summary>
-        public int binmt
+        public int MinThreads
         {
             get
             {
@@ -90,7 +90,7 @@ namespace pelletro
         /// <summary>
         ///     获取排队的任务数。
         /// </summary>
-        public int epnbc
+        public int QueuedTaskCount
         {
             get
             {
@@ -107,8 +107,8 @@ namespace pelletro
         /// </summary>
         public void Dispose ()
         {
-            // With both limits at 0, Adjust stops every worker: idle ones through fajbd(false),
-            // the rest through fajbd(true).
+            // With both limits at 0, Adjust stops every worker: idle ones through TryStop(false),
+            // the rest through TryStop(true).
             minThreads = 0;
             maxThreads = 0;
             Adjust();
@@ -128,7 +128,7 @@ namespace pelletro
                 // Increase init thread, and reactivate.
                 for (var i = 0; i < newCount; i++)
                 {
-                    threads.Add(new yihcl(React));
+                    threads.Add(new WorkerThread(React));
                 }
 
                 if (newCount > 0)
@@ -146,7 +146,7 @@ namespace pelletro
                     }
 
                     var thread = threads [i];
-                    if (thread.fajbd(false))
+                    if (thread.TryStop(false))
                     {
                         threads.RemoveAt(i);
                     }
@@ -156,7 +156,7 @@ namespace pelletro
                 for (var i = threads.Count - 1; i >= maxThreads; i--)
                 {
                     var thread = threads [i];
-                    thread.fajbd(true);
+                    thread.TryStop(true);
                     threads.RemoveAt(i);
                 }
             }
@@ -168,7 +168,7 @@ namespace pelletro
         private void React ()
         {
             // Runs on the caller's thread and on worker threads through onTaskFinished. The lock
-            // is reentrant for calls from psucc and Adjust.
+            // is reentrant for calls from Enqueue and Adjust.
             lock (threads)
             {
                 while (waitlist.Count > 0)
@@ -177,7 +177,7 @@ namespace pelletro
                     // it is never lost.
                     var task = waitlist.Peek();
                     // Any stops at the first worker that accepts.
-                    if (threads.Any(thread => thread.ogjxq(task)))
+                    if (threads.Any(thread => thread.TryStart(task)))
                     {
                         waitlist.Dequeue();
                         continue;
@@ -190,9 +190,9 @@ namespace pelletro
                         break;
                     }
 
-                    var thread = new yihcl(React);
-                    // A new worker's slot is empty, so ogjxq is expected to succeed.
-                    if (!thread.ogjxq(task))
+                    var thread = new WorkerThread(React);
+                    // A new worker's slot is empty, so TryStart is expected to succeed.
+                    if (!thread.TryStart(task))
                     {
                         throw new InvalidOperationException();
                     }
@@ -207,7 +207,7 @@ namespace pelletro
         ///     将任务加入队列。 
         /// </summary>
         /// <param name="task">任务。</param>
-        public void psucc (Action task)
+        public void Enqueue (Action task)
         {
             lock (threads)
             {

@@ -3,24 +3,24 @@ namespace pelletro
     using System;
 
     /// <summary>
-    /// Builds the dpnks&lt;T&gt; of a hand-written async state machine: starts the machine, resumes it
+    /// Builds the WorkTask&lt;T&gt; of a hand-written async state machine: starts the machine, resumes it
     /// after each await and completes the task with its result, error or cancellation. Copies of
     /// a builder share one task.
     /// </summary>
     internal struct zlxum<T>
     {
-        private flkks<T> completion;
+        private WorkTaskCompletionSource<T> completion;
 
         public static zlxum<T> veaiz()
         {
             zlxum<T> builder = new zlxum<T>();
-            builder.completion = new flkks<T>();
+            builder.completion = new WorkTaskCompletionSource<T>();
             return builder;
         }
 
-        public dpnks<T> svpmx
+        public WorkTask<T> svpmx
         {
-            get { return completion.nbmcb; }
+            get { return completion.Task; }
         }
 
         public void qyoyp<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : mhlsr
@@ -33,12 +33,12 @@ namespace pelletro
         /// the awaiter completes.
         /// </summary>
         public void hzpky<TAwaiter, TStateMachine>(ref TAwaiter awaiter, ref TStateMachine stateMachine)
-            where TAwaiter : kuojv
+            where TAwaiter : IAwaiter
             where TStateMachine : mhlsr
         {
             mhlsr boxed = stateMachine;
             boxed.grdrb(boxed);
-            awaiter.xesyt(boxed.ayajy);
+            awaiter.OnCompleted(boxed.ayajy);
         }
 
         public void clbuz(mhlsr stateMachine)
@@ -47,7 +47,7 @@ namespace pelletro
 
         public void doncr(T result)
         {
-            completion.sdbte(result);
+            completion.SetResult(result);
         }
 
         /// <summary>
@@ -57,11 +57,11 @@ namespace pelletro
         {
             if (exception is OperationCanceledException)
             {
-                completion.otymt();
+                completion.SetCanceled();
             }
             else
             {
-                completion.ctunr(exception);
+                completion.SetException(exception);
             }
         }
     }

@@ -1,42 +1,42 @@
 namespace pelletro
 {
   /// <summary>
-  /// Makes array views (lefum): popcj over a range, hhhwv from an offset to the end, bsisr and
-  /// egpzu over a whole array, matqu over a copy of a range.
+  /// Makes array views (ArrayView): FromRange over a range, FromOffset from an offset to the end, FromArray and
+  /// OverWholeArray over a whole array, CopyOfRange over a copy of a range.
   /// </summary>
-  internal static class ztwml
+  internal static class ArrayViewFactory
   {
-    public static lefum<T> popcj<T>(T[] array, int offset, int count)
+    public static ArrayView<T> FromRange<T>(T[] array, int offset, int count)
     {
-      return new lefum<T>(array, offset, count);
+      return new ArrayView<T>(array, offset, count);
     }
 
-    public static lefum<T> hhhwv<T>(T[] array, int offset)
+    public static ArrayView<T> FromOffset<T>(T[] array, int offset)
     {
-      return new lefum<T>(array, offset, array.Length - offset);
+      return new ArrayView<T>(array, offset, array.Length - offset);
     }
 
-    public static lefum<T> bsisr<T>(T[] array)
+    public static ArrayView<T> FromArray<T>(T[] array)
     {
-      return new lefum<T>(array);
+      return new ArrayView<T>(array);
     }
 
-    public static lefum<T> egpzu<T>(T[] array)
+    public static ArrayView<T> OverWholeArray<T>(T[] array)
     {
-      return new lefum<T>(array);
+      return new ArrayView<T>(array);
     }
 
-    public static lefum<T> matqu<T>(T[] array, int offset, int count)
+    public static ArrayView<T> CopyOfRange<T>(T[] array, int offset, int count)
     {
       T[] copy = new T[count];
       System.Array.Copy(array, offset, copy, 0, count);
-      return new lefum<T>(copy, 0, count);
+      return new ArrayView<T>(copy, 0, count);
     }
 
     /// <summary>
-    /// Lets foreach run over a view's struct enumerator (lefum.wours) without boxing it.
+    /// Lets foreach run over a view's struct enumerator (ArrayView.GetEnumerator) without boxing it.
     /// </summary>
-    public static lefum<T>.rghor GetEnumerator<T>(this lefum<T>.rghor enumerator)
+    public static ArrayView<T>.Enumerator GetEnumerator<T>(this ArrayView<T>.Enumerator enumerator)
     {
       return enumerator;
     }

@@ -9,34 +9,34 @@ namespace pelletro {
 	/// Socket error codes that the helpers below classify or turn into user messages; the values
 	/// are the Windows Sockets codes named in the trailing notes.
 	/// </summary>
-	static class zypwi {
-	public const int emfpe = 995;	//#define ERROR_OPERATION_ABORTED	995
-	public const int dqvzi = 10004;	//#define WSAEINTR				(WSABASEERR+4)
-	public const int jaldz = 10035;	//#define WSAEWOULDBLOCK			(WSABASEERR+35)
-	public const int brsgd = 10038; //#define WSAENOTSOCK				(WSABASEERR+38)
+	static class SocketHelpers {
+	public const int ErrorOperationAborted = 995;	//#define ERROR_OPERATION_ABORTED	995
+	public const int WsaInterrupted = 10004;	//#define WSAEINTR				(WSABASEERR+4)
+	public const int WsaWouldBlock = 10035;	//#define WSAEWOULDBLOCK			(WSABASEERR+35)
+	public const int WsaNotSocket = 10038; //#define WSAENOTSOCK				(WSABASEERR+38)
 	public const int crmfc = 10053; 
 	public const int mzcfo = 10054;
 	public const int tmope = 10058;
-	public const int ibykn = 10060;	//#define WSAETIMEDOUT			(WSABASEERR+60)
+	public const int WsaTimedOut = 10060;	//#define WSAETIMEDOUT			(WSABASEERR+60)
 
 		/// <summary>
-		/// Delegate form of sdcwh, so a caller can pass the end step of the asynchronous host
+		/// Delegate form of EndGetHostEntry, so a caller can pass the end step of the asynchronous host
 		/// lookup as a function value.
 		/// </summary>
-		public static System.Func< IAsyncResult, System.Net.IPHostEntry> scpsg = sdcwh;
+		public static System.Func< IAsyncResult, System.Net.IPHostEntry> scpsg = EndGetHostEntry;
 		
-		public static int bzwzd( this System.Net.Sockets.SocketException e) { return e.ErrorCode; }
+		public static int GetErrorCode( this System.Net.Sockets.SocketException e) { return e.ErrorCode; }
 
 		/// <summary>
 		/// True only for network-down, unreachable, network-reset, aborted and reset codes
 		/// (10050–10054); any other code, timeouts included, gives false.
 		/// </summary>
-		public static bool ydtsl( this System.Net.Sockets.SocketException e) { int code = e.bzwzd(); switch (code) {
+		public static bool ydtsl( this System.Net.Sockets.SocketException e) { int code = e.GetErrorCode(); switch (code) {
 			case 10050: case 10051: case 10052: case crmfc: case mzcfo: return true; }
 			return false;
 		}
 
-		public static string itgxf( this System.Net.Sockets.SocketException e) { var n = e.bzwzd(); return dbftm(n); }		// notranslate
+		public static string itgxf( this System.Net.Sockets.SocketException e) { var n = e.GetErrorCode(); return dbftm(n); }		// notranslate
 		// See MSDN Windows Sockets 2, Error Codes
 		public static string dbftm(int n) { return naczu(n, null); }		// notranslate
 		/// <summary>
@@ -44,14 +44,14 @@ namespace pelletro {
 		/// error: {code}." instead.
 		/// </summary>
 		public static string naczu(int code,string me) { switch(code) {
-			case brsgd: return "Object is not a socket.";			// notranslate
+			case WsaNotSocket: return "Object is not a socket.";			// notranslate
 			case 10040 /* WSAEMSGSIZE */: return "Message exceeds buffer.";			// notranslate
 			case 10050 /* WSAENETDOWN */: return "Could not reach the network, it may be down.";	// notranslate
 			case 10051 /* WSAENETUNREACH */: return "Could not reach the computer, it may be off or disconnected from the network.";	// notranslate
 			case 10052 /* WSAENETRESET */: return "Reset by the network while performing the requested operation, try again.";	// notranslate
 			case crmfc: return "Connection aborted, try again.";	// notranslate
 			case mzcfo: return "Connection reset by the computer, the other one may be closed or disconnected from the network, try again.";		// notranslate
-			case ibykn: return "Connection timed out, try again later.";	// notranslate
+			case WsaTimedOut: return "Connection timed out, try again later.";	// notranslate
 			case 10061 /* WSAECONNREFUSED */: return "Connection refused by the computer, verify connection and settings.";		// notranslate
 			case 10064 /* WSAEHOSTDOWN */: return "The computer is not operational, try again later.";		// notranslate
 			case 10065 /* WSAEHOSTUNREACH */: return "No route to reach the computer, verify connection and settings.";		// notranslate
@@ -119,19 +119,19 @@ namespace pelletro {
 		}
 
 		// Blocking version of IP host entry.
-		public static System.Net.IPHostEntry xoxxk(string b) {
+		public static System.Net.IPHostEntry GetHostEntry(string b) {
 			var e = System.Net.Dns.GetHostEntry(b);
 			return completeHostEntry(e,b);
 		}
 
-		public static IAsyncResult xigwp(string b, AsyncCallback m) {
+		public static IAsyncResult BeginGetHostEntry(string b, AsyncCallback m) {
 			return System.Net.Dns.BeginGetHostEntry(b, m, b);
 		}
 
-		public static System.Net.IPHostEntry sdcwh(IAsyncResult gy) {
+		public static System.Net.IPHostEntry EndGetHostEntry(IAsyncResult gy) {
 			var e = System.Net.Dns.EndGetHostEntry(gy);
 			// The host name comes back from AsyncState, so this only works on results started by
-			// xigwp, which passes the name as state.
+			// BeginGetHostEntry, which passes the name as state.
 			var b = (string) gy.AsyncState;
 			return completeHostEntry(e,b);
 		}

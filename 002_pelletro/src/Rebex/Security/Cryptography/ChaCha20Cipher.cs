@@ -61,11 +61,11 @@ namespace Rebex.Security.Cryptography
 		/// </summary>
 		/// <param name="output">32 bytes.</param>
 		/// <param name="locked">Optional (can be <see cref="IntPtr.Zero"/>).</param>
-		public void ComputeHashTo(pelletro.lefum<byte> output, IntPtr locked)
+		public void ComputeHashTo(pelletro.ArrayView<byte> output, IntPtr locked)
 		{
 			// The output must hold exactly 32 bytes; any other length throws before
 			// ComputeHashCore runs.
-			if (output.mlnhh != KeySize)
+			if (output.Length != KeySize)
 			{
 				throw new ArgumentException(InternalExceptionMessages.StateNot16);
 			}
@@ -95,7 +95,7 @@ namespace Rebex.Security.Cryptography
 
 		protected abstract void SetNonceInternal(byte[] nonce, int counter);
 
-		protected abstract void ComputeHashCore(pelletro.lefum<byte> output, IntPtr locked);
+		protected abstract void ComputeHashCore(pelletro.ArrayView<byte> output, IntPtr locked);
 
 		public void Dispose()
 		{
