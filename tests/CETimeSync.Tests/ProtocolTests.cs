@@ -16,7 +16,7 @@ namespace CETimeSync.Tests
 {
     /// <summary>
     /// The log writers, and the protocol code under the library: Deflate (DeflateCompressor, DeflateDecompressor), the
-    /// GZip coders in HttpRequestWorker.cs (GZipCompressor, GZipDecompressor), the encodings and Digest-MD5.
+    /// GZip coders (GZipCompressor, GZipDecompressor), the encodings and Digest-MD5.
     /// </summary>
     public class ProtocolTests
     {

@@ -1,4 +1,4 @@
-// Types that 2467.2642.7697.cs names in its declarations and calls no members of.
+// Types that SharedDeclarations.cs names in its declarations and calls no members of.
 namespace pelletro
 {
     internal interface juuex

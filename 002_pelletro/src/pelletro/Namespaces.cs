@@ -1,4 +1,4 @@
-// Namespaces that pelletro.2.cs and Pkcs12KeyGenerator.cs import. The types those files use from
+// Namespaces that Argon2AndBcrypt.cs and Pkcs12KeyGenerator.cs import. The types those files use from
 // them live in pelletro (zsumj, lkydd, xtcey) and in the certificate classes, so they hold no types here.
 namespace jcVmr3cUED73J4x0 { }
 namespace jExxQ8LF { }
