@@ -168,13 +168,15 @@ namespace LightTasks
 			LightTaskCompletionSource<object> completion = new LightTaskCompletionSource<object>();
 			// Registration comes before the timer starts, so a token that is already canceled can
 			// cancel the task before any timer exists.
-			cancellationToken.Register(s_cancelCallback, completion);
+			CancellationRegistration registration = cancellationToken.Register(s_cancelCallback, completion);
 			if (millisecondsDelay > 0)
 			{
 				IDisposable timer = TimerScheduler.Schedule(s_elapsedCallback, completion, millisecondsDelay);
-				// The timer is disposed once the task finishes, whether it elapsed or was
-				// canceled.
-				return LightTaskExtensions.ContinueWith(completion.Task, s_disposeCallback, timer);
+				// The timer and the token registration are disposed once the task finishes,
+				// whether it elapsed or was canceled.
+				LightTaskExtensions.ContinueWith(completion.Task, s_disposeCallback, timer);
+				LightTaskExtensions.ContinueWith(completion.Task, s_disposeCallback, registration);
+				return completion.Task;
 			}
 			if (millisecondsDelay != -1)
 			{

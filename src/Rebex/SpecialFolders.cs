@@ -47,8 +47,8 @@ namespace Rebex
 			for (int i = 0x00; i < 0x20; i++)
 				fileChars.Add((char)i);
 
-			// Path characters start from the file-name set, so any character invalid in a name is
-			// also invalid in a path.
+			// Name characters start from the path set and add the separators, so any character
+			// invalid in a path is also invalid in a name.
 			List<char> pathChars = new List<char>(fileChars);
 			pathChars.Add('/');
 
@@ -60,8 +60,8 @@ namespace Rebex
 				pathChars.Add('?');
 			}
 
-			invalidFileNameChars = fileChars.ToArray();
-			invalidPathChars = pathChars.ToArray();
+			invalidFileNameChars = pathChars.ToArray();
+			invalidPathChars = fileChars.ToArray();
 
 			// When both separators are the same char, the arrays hold it once to avoid duplicates
 			// in TrimEnd and Split.

@@ -1136,7 +1136,10 @@ namespace pelletro
 			}
 
 			// reduce the result below the modulus
-			if (temp[temp.Length - 2] != 0 || temp[temp.Length - 3] > n[n.Length - 1])
+			int top = len - 1;
+			while (top > 0 && temp[top] == n[top])
+				top--;
+			if (temp[len] != 0 || temp[top] >= n[top])
 			{
 				temp = DoSubtract(temp, n);
 			}
@@ -1226,7 +1229,7 @@ namespace pelletro
 				// add 2 ^ (8 * countBytes) to get the two's complement
 				BigInteger b2 = FromInt32(1 << (8 * (countBytes % 4))).ShiftLeftDWords(countBytes / 4);
 				b2 += this;
-				byte[] bx = b2.ToByteArray(false);
+				byte[] bx = b2.ToByteArray(true);
 
 				if ((bx[0] & 0x80) != 0)
 					return bx;
@@ -1336,11 +1339,10 @@ namespace pelletro
 			if (data == null || data.Length == 0)
 				return false;
 
-			// Only the lowest dword is checked, so multi-dword values are screened here by parity
-			// alone.
-			if (data[0] == 2)
+			// The small values 1 and 2 are settled here; the rest are screened by parity.
+			if (data.Length == 1 && data[0] == 2)
 				return true;
-			else if (data[0] == 1)
+			else if (data.Length == 1 && data[0] == 1)
 				return false;
 			else if ((data[0] & 0x1) != 1)  // if num is even, then it's not a prime
 				return false;

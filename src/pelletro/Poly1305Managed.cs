@@ -283,7 +283,7 @@ namespace pelletro
 			{
 				return;
 			}
-			input.Slice(input.Length - remainder, remainder).CopyTo(ArrayViewFactory.FromArray<byte>(m_buffer));
+			input.Slice(input.Length - remainder, remainder).CopyTo(ArrayViewFactory.FromOffset<byte>(m_buffer, m_bufferLength));
 			if (isFinal)
 			{
 				// The final partial block is absorbed zero-padded with the 2^128 bit set.

@@ -94,8 +94,7 @@ namespace pelletro {
             return result;
         }
         /// <summary>
-        /// The offset goes to Buffer.BlockCopy, which counts in bytes, so it is a byte offset into
-        /// the ulong array.
+        /// The offset counts ulongs, as the count does; Buffer.BlockCopy is given it in bytes.
         /// </summary>
         private static PooledByteArray CopyToBytes(ulong[] values, int offset, int count, bool copy) {
             // For example, 5 ulongs need 40 bytes.
@@ -104,7 +103,7 @@ namespace pelletro {
             // Without copy the rented buffer keeps whatever the pool returned. Releasing zeroes
             // arrays, so reused arrays from this pool start cleared.
             if (copy) {
-                Buffer.BlockCopy(values, offset, buffer, 0, length);
+                Buffer.BlockCopy(values, offset << 3, buffer, 0, length);
             }
             PooledByteArray result;
             result = default(PooledByteArray);

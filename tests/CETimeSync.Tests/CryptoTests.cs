@@ -231,6 +231,17 @@ namespace CETimeSync.Tests
             decryptor.SetExpectedTag(tag, 0, 16);
             Assert.Throws<S.CryptographicException>(() => decryptor.rpaxe(cipher, 0, cipher.Length));
             Assert.Throws<ArgumentException>(() => decryptor.SetExpectedTag(tag, 0, 15));
+
+            // Bytes held back by an earlier call stay in front of a short final call.
+            var split = new pelletro.Poly1305Managed((pelletro.ArrayView<byte>)key);
+            var whole = new pelletro.Poly1305Managed((pelletro.ArrayView<byte>)key);
+            split.Process(plain, 0, 5);
+            split.Process(plain, 5, 3, true);
+            whole.Process(plain, 0, 8, true);
+            Assert.Equal(ToHex(whole.GetHash()), ToHex(split.GetHash()));
+            // A segment's offset counts ulongs.
+            var lent = pelletro.PooledWordArrays.LendSegmentBytes(pelletro.ArrayViewFactory.FromRange<ulong>(new ulong[] { 1, 2 }, 1, 1), true);
+            Assert.Equal(2, lent.Values[0]);
         }
 
         [Fact]
@@ -242,6 +253,18 @@ namespace CETimeSync.Tests
             pelletro.BigInteger.DivideWithRemainder(pelletro.BigInteger.PowerOfTwo(96), pelletro.BigInteger.FromDWords(new uint[] { 1, 0, 2 }), out quotient, out remainder);
             Assert.Equal("7FFFFFFF", quotient.ToHexString());
             Assert.Equal("01FFFFFFFF80000001", remainder.ToHexString());
+        }
+
+        [Fact]
+        public void BigIntegerModPowPrimalityAndSignedBytes()
+        {
+            // 0x1C20CB978C91 cubed is 5 modulo the prime 0x100000000003D; before the last
+            // reduction the product has the modulus's top dword and larger low dwords.
+            Assert.Equal(5, pelletro.BigInteger.FromUInt64(0x1C20CB978C91).ModPow(pelletro.BigInteger.FromInt32(3), pelletro.BigInteger.FromUInt64(0x100000000003D)).ToInt32());
+            // Values whose low dword is 1 or 2 are tested in full when they are longer.
+            Assert.True(pelletro.BigInteger.FromUInt64(0x1200000001).IsProbablePrime(8));
+            Assert.False(pelletro.BigInteger.FromUInt64(0x100000002).IsProbablePrime(8));
+            Assert.Equal(new byte[] { 0xFF }, pelletro.BigInteger.FromInt32(-1).ToByteArray(true));
         }
 
         [Fact]

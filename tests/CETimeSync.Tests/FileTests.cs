@@ -209,6 +209,9 @@ namespace CETimeSync.Tests
             Assert.True(Rebex.SpecialFolders.WildcardToRegex("a?c*.txt", false).IsMatch("abcde.txt"));
             Assert.False(Rebex.SpecialFolders.WildcardToRegex("a?c", false).IsMatch("ac"));
             Assert.Equal(typeof(FileTests).Assembly.GetName().Version, Rebex.SpecialFolders.GetAssemblyVersion(typeof(FileTests)));
+            // Separators divide a path and are barred only in a name.
+            Assert.True(Rebex.SpecialFolders.IsValidPath("dir/sub/file.txt"));
+            Assert.Contains('/', Rebex.SpecialFolders.GetInvalidFileNameChars());
         }
     }
 }

@@ -14,5 +14,6 @@ namespace Rebex.Security.Certificates
         /// Older name of <see cref="EdDsa"/>.
         /// </summary>
         ED25519 = EdDsa,
+        ECDH = 5,
     }
 }

@@ -446,7 +446,7 @@ namespace Rebex.Security.Cryptography.Pkcs
 				case 14:
 					return KeyAlgorithm.ED25519;
 				case 15:
-					return KeyAlgorithm.ECDsa;
+					return KeyAlgorithm.ECDH;
 				case 16:
 				case 17:
 				case 18:
